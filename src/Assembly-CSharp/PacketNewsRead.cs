@@ -1,0 +1,8 @@
+public class PacketNewsRead : Packet {
+	
+	public PacketNewsRead() {
+	}
+	
+	public override void doJob(PacketContext context) {
+	}
+}

@@ -1,0 +1,6 @@
+public class FightResultControl
+{
+	public UIPanel panel;
+	public UILabel[] dropItems;
+	public UILabel[] money;
+}

@@ -1,0 +1,4 @@
+public class Gorod3 : Env
+{
+
+}

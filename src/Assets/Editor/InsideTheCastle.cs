@@ -1,0 +1,4 @@
+public class InsideTheCastle : Env
+{
+
+}

@@ -1,0 +1,4 @@
+public class Izba2 : Env
+{
+
+}

@@ -1,0 +1,83 @@
+using UnityEngine;
+public class MessageWindow : EpicMightMonoBehaviour
+{
+	private const string messageWindowName = "MessageWindow";
+	private EventDelegate.Callback onOk;
+	private EventDelegate.Callback onCancel;
+	private GameObject buttonOk;
+	private GameObject buttonCancel;
+	private UILabel messageLabel;
+	public void onOkButtonClick()
+	{
+		if (onOk != null)
+		{
+			onOk();
+		}
+	}
+	public void onCancelButtonClick()
+	{
+		if (onCancel != null)
+		{
+			onCancel();
+		}
+	}
+	public void setOkButtonCaption(string caption)
+	{
+		setButtonCaption(buttonOk, caption);
+	}
+	public void setCancelButtonCaption(string caption)
+	{
+		setButtonCaption(buttonCancel, caption);
+	}
+	public void setOkButtonOnClick(EventDelegate.Callback onClick)
+	{
+		onOk = onClick;
+	}
+	public void setCancelButtonOnClick(EventDelegate.Callback onClick)
+	{
+		onCancel = onClick;
+	}
+	private static void setButtonCaption(GameObject button, string caption)
+	{
+		UILocalize component = button.transform.Find("Label").GetComponent<UILocalize>();
+		component.key = caption;
+	}
+	public void setMessage(string message)
+	{
+		messageLabel.text = message;
+	}
+	private void Start()
+	{
+		ready = true;
+	}
+	private void Awake()
+	{
+		ready = false;
+		onOk = null;
+		onCancel = null;
+		buttonOk = this.FindChild<UIButton>("ButtonOk").gameObject;
+		buttonCancel = this.FindChild<UIButton>("ButtonCancel").gameObject;
+		messageLabel = EpicMightMonoBehaviour.find<UILabel>("MessageLabel");
+	}
+	public static void create(string message, string okCaption, string cancelCaption, EventDelegate.Callback onOkClick, EventDelegate.Callback onCancelClick)
+	{
+		GameObject original = Resources.Load<GameObject>("Prefabs/UI/MessageWindow");
+		GameObject gameObject = find<UIAnchor>("WindowPanel/AnchorTop").gameObject;
+		GameObject obj = NGUITools.AddChild(gameObject, original);
+		obj.name = "MessageWindow";
+		MessageWindow component = obj.GetComponent<MessageWindow>();
+		component.setMessage(message);
+		component.setOkButtonCaption(okCaption);
+		component.setCancelButtonCaption(cancelCaption);
+		component.setOkButtonOnClick(onOkClick);
+		component.setCancelButtonOnClick(onCancelClick);
+	}
+	public static void destroy()
+	{
+		UnityEngine.Object @object = GameObject.Find("MessageWindow");
+		if (@object != null)
+		{
+			NGUITools.Destroy(@object);
+		}
+	}
+}

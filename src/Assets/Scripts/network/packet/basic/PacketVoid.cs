@@ -1,0 +1,9 @@
+public class PacketVoid : Packet {
+	public PacketVoid()
+	{
+	}
+
+	public override void doJob (PacketContext context)
+	{
+	}
+}

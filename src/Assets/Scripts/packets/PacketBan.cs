@@ -1,0 +1,4 @@
+public class PacketBan {
+	public int id;
+	public string name;
+}

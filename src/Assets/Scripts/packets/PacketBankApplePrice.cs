@@ -1,0 +1,5 @@
+public class PacketBankApplePrice : BankPrice {
+	public string productId;
+	public string productName;
+	public string gameMoneyString;
+}

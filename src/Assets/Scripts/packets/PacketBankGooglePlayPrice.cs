@@ -1,0 +1,5 @@
+public class PacketBankGooglePlayPrice : BankPrice {
+	public string productId;
+	public string productName;
+	public string gameMoneyString;
+}

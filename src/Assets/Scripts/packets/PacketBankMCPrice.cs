@@ -1,0 +1,3 @@
+public class PacketBankMCPrice : BankPrice {
+	public int id;
+}

@@ -1,0 +1,3 @@
+public class PacketBankQiwiPrice : BankPrice {
+	public int id;
+}

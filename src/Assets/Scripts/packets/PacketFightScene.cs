@@ -1,0 +1,6 @@
+public class PacketFightScene : Packet {
+	public int sceneId;
+
+	public override void doJob(PacketContext context) {
+	}
+}

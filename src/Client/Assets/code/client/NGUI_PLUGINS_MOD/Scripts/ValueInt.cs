@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class ValueInt : MonoBehaviour
+{
+    public int value;
+}

@@ -1,0 +1,4 @@
+public class PacketChatStop : Packet {
+	public override void doJob(PacketContext context) {
+	}
+}

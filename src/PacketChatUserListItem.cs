@@ -1,0 +1,5 @@
+public class PacketChatUserListItem {
+	public long userId;
+	public string name;
+	public int race;
+}

@@ -1,0 +1,4 @@
+public class PacketClanFightsRequest : Packet {
+    public override void doJob(PacketContext context) {
+    }
+}

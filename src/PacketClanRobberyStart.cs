@@ -1,0 +1,4 @@
+public class PacketClanRobberyStart : Packet {
+    public override void doJob(PacketContext context) {
+	}
+}

@@ -1,0 +1,4 @@
+public class PacketClanTotemBuy : Packet {
+	public override void doJob(PacketContext context) {
+	}
+}

@@ -1,0 +1,4 @@
+public class PacketDuelsCancelRequest : Packet {
+    public override void doJob(PacketContext context) {
+	}
+}

@@ -1,0 +1,5 @@
+public class PacketDuelsCancelResponse : Packet {
+    public override void doJob(PacketContext context) {
+        ScreenWait.Instance.cancelReceived();
+	}
+}

@@ -1,0 +1,4 @@
+public class PacketDuelsStartPrivate : Packet {
+	public override void doJob(PacketContext context) {
+	}
+}

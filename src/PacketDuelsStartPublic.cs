@@ -1,0 +1,4 @@
+public class PacketDuelsStartPublic : Packet {
+	public override void doJob(PacketContext context) {
+	}
+}

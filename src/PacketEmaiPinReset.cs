@@ -1,0 +1,4 @@
+public class PacketEmaiPinReset : Packet {
+	public override void doJob(PacketContext context) {
+    }
+}

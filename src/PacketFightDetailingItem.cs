@@ -1,0 +1,5 @@
+public class PacketFightDetailingItem {
+	public string name;
+	public int race;
+	public int hits;
+}

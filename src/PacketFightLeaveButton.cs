@@ -1,0 +1,5 @@
+public class PacketFightLeaveButton : Packet {
+    public override void doJob(PacketContext context) {
+        ScreenFight.Instance.setShowLeaveButton();
+    }
+}

@@ -1,0 +1,4 @@
+public class PacketFightResultOk : Packet {
+	public override void doJob(PacketContext context) {
+	}
+}

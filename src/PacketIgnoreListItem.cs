@@ -1,0 +1,4 @@
+public class PacketIgnoreListItem {
+	public long userId;
+	public string userName;
+}

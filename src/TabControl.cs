@@ -1,0 +1,47 @@
+using UnityEngine;
+
+public class TabControl
+{
+	public GameObject gameObject;
+	public UISprite sprite;
+	public UISprite activeSprite;
+	public UIToggle toggle;
+	public UILabel label;
+
+	public void disableFull(Color color, float alpha)
+	{
+		UIButtonScale component = this.gameObject.GetComponent<UIButtonScale>();
+		if (component != null)
+		{
+			component.enabled = false;
+		}
+		this.sprite.color = color;
+		this.sprite.alpha = alpha;
+		if (this.label != null)
+		{
+			this.label.color = color;
+			this.label.alpha = alpha;
+		}
+		this.toggle.enabled = false;
+		this.toggle.activeSprite.enabled = false;
+	}
+
+
+	public void enable()
+	{
+		UIButtonScale component = this.gameObject.GetComponent<UIButtonScale>();
+		if (component != null)
+		{
+			component.enabled = true;
+		}
+		this.sprite.color = Color.white;
+		this.sprite.alpha = 1f;
+		if (this.label != null)
+		{
+			this.label.color = Color.white;
+			this.label.alpha = 1f;
+		}
+		this.toggle.enabled = true;
+		this.toggle.activeSprite.enabled = true;
+	}
+}

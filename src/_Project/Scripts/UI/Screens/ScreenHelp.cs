@@ -1,0 +1,8 @@
+using UnityEngine;
+
+public class ScreenHelp : ScreenParent
+{
+	public ScreenHelp()
+	{
+	}
+}

@@ -1,0 +1,4 @@
+public class ColoredLabel {
+	public int color;
+	public string text;
+}

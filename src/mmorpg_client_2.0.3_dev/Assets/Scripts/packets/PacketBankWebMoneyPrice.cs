@@ -1,0 +1,3 @@
+public class PacketBankWebMoneyPrice : BankPrice {
+	public int id;
+}

@@ -1,0 +1,5 @@
+public class PacketSimulEnter : Packet {
+	public override void doJob(PacketContext context) {
+		NetworkManagerAsync.instance.simulEnter();
+	}
+}

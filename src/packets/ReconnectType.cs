@@ -1,0 +1,7 @@
+public enum ReconnectType : byte
+{
+	CONNECT,
+	PING,
+	ERROR,
+	PACKET
+}

@@ -1,0 +1,11 @@
+using UnityEngine;
+
+public enum ScreenLoad
+{
+	ScreenLocation,
+	ScreenFight,
+	ScreenFightResult,
+	ScreenInit,
+	None,
+	ScreenSimulEnter
+}
