@@ -152,7 +152,7 @@ public class ScreenParent : ScreenUtils
 		return screenDark != null;
 	}
 
-	public static void screenDarkAction (ScreenManager _sm, DarkAndTransparent.Action action, bool oneWay)
+	public static void screenDarkAction (ScreenManager _sm, DarkAndTransparent.Action action, bool oneWay = false)
 	{ 
 		if (screenDark == null)
 		{

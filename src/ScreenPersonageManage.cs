@@ -268,7 +268,7 @@ internal class ScreenPersonageManage : ScreenParent
 				AnchorsUtils.unified(ibc.uisprite, _parent.transform, metric2, new Vector4(1f, 0f, 1f, 0f));
 	
 				PacketEmailPinState.State state = AccountManager.Instance.PinState;
-				if (state == PacketEmailPinState.State.NONE && !AccountManager.isLinked())
+				if (state == PacketEmailPinState.State.NO_PIN && !AccountManager.isLinked())
 				{
 					ibc.uisprite.spriteName = "a1_button-4";
 					UISprite warning = ScreenUtils.addSprite(ibc.gameObject, "warning", "a1_warning", UIWidget.Pivot.Right);
@@ -291,7 +291,7 @@ internal class ScreenPersonageManage : ScreenParent
 			{
 				ScreenMsgBox.showEmailBindTooManyAtemptsDialog();
 			}
-			else if (state == PacketEmailPinState.State.NONE)
+			else if (state == PacketEmailPinState.State.NO_PIN)
 			{
 				if (AccountManager.isLinked())
 				{

@@ -42,7 +42,7 @@ public class ScreenQuestInfo : ScreenParent {
 
 		Audio.Stop (AUDIO_NAME);
 		if (sceneObject != null) {
-			sceneObject.destroy ();
+			SceneObject.destroy ();
 		}
 		ScreenMsgBox.Instance.hide (ScreenMsgBox.QUEST_SCREEN);
 	}

@@ -108,6 +108,10 @@ public static class FormatUtils
 		return gold(moneyGame) + " " + Localization.Get("gold");
 	}
 	
+	public static String formatMoney(int moneyGame) {
+		return formatMoney(0, moneyGame);
+	}
+	
 	public static String formatMoney(int moneyReal, int moneyGame) {
 		StringBuilder moneyStringBuilder = new StringBuilder();
 		if (moneyReal > 0) {

@@ -4,6 +4,7 @@ using System;
 public class GSize {
 	public static readonly GSize G480 = new GSize(0, 480, 320);
 	public static readonly GSize G800 = new GSize(1, 800, 480);
+	public static readonly GSize G720 = new GSize(2, 720, 480);
 	
 	public int index = -1;
 	

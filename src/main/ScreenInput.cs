@@ -36,7 +36,7 @@ public static class AnchorsUtils {
 			.ResetAndUpdate();
 	}
 	
-	public static UIRect anchor( this UIRect widget, UIRect.AnchorPoint anchorPoint, Transform target, float relative, float absolute )  {
+	public static UIRect anchor( this UIRect widget, UIRect.AnchorPoint anchorPoint, Transform target, float relative = 0, float absolute = 0 )  {
 		anchorPoint.target = target;
 		anchorPoint.Set( relative, absolute );
 		return widget;

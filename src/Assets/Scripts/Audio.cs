@@ -142,6 +142,8 @@ public class Audio : MonoBehaviour {
 	}
 
 	void Awake() {
+		if (mainAudio == null) mainAudio = transform.Find("Main").audio;
+		if (secondAudio == null) secondAudio = transform.Find("Second").audio;
 		if (I == null) {
 			I = this;
 			DontDestroyOnLoad (gameObject);

@@ -252,7 +252,7 @@ public class ScreenStartSelect : ScreenParent
 		{
 			ScreenMsgBox.showEmailBindTooManyAtemptsDialog();
 		}
-		else if(state == PacketEmailPinState.State.NONE)
+		else if(state == PacketEmailPinState.State.NO_PIN)
 		{
 			if(AccountManager.isLinked())
 			{

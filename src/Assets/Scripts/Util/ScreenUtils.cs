@@ -200,6 +200,11 @@ public class ScreenUtils
 		return go;
 	}
 
+	public static GameObject addBackgroundTiled(GameObject _panel, string _spriteName, UIWidget.Pivot _pivot)
+	{
+		return addBackgroundTiled(_panel, _spriteName, _pivot, 0);
+	}
+
 	public static GameObject addBackgroundTiled(GameObject _panel, string _spriteName, UIWidget.Pivot _pivot, int _depth)
 	{
 		UIAtlas tmpl = LocationSizeSetup.Instance.getAtlas(_spriteName);
@@ -274,6 +279,12 @@ public class ScreenUtils
 		}
 
 		return inputControl;
+	}
+
+	public static InputControl addInput(GameObject _parent, Transform target, Vector4 pos, Vector4 rel, int characterLimit, UIInput.InputType inputType,
+	                                    UIInput.KeyboardType keyboardType, UIInput.Validation validation, string text, Style inputStyle)
+	{
+		return addInput(_parent, target, pos, rel, characterLimit, inputType, keyboardType, validation, text, inputStyle, null);
 	}
 
 	public static InputControl addInput(GameObject _parent,
@@ -391,6 +402,11 @@ public class ScreenUtils
 	}
 
 	//ELEMENTS
+	public static UISprite addSprite(GameObject _panel, string _name, string _spriteName)
+	{
+		return addSprite(_panel, _name, _spriteName, UIWidget.Pivot.Center, 0);
+	}
+
 	public static UISprite addSprite(GameObject _panel, string _name, string _spriteName, UIWidget.Pivot _pivot)
 	{
 		return addSprite(_panel, _name, _spriteName, _pivot, 0);
@@ -422,6 +438,11 @@ public class ScreenUtils
 		return us;
 	}
 
+	public static UISprite addSlicedSprite(GameObject _panel, string _name, string _spriteName, int _width, int _height)
+	{
+		return addSlicedSprite(_panel, _name, _spriteName, _width, _height, UIWidget.Pivot.Center, 0);
+	}
+
 	public static UISprite addSlicedSprite(GameObject _panel, string _name, string _spriteName, int _width, int _height, UIWidget.Pivot _pivot)
 	{
 		return addSlicedSprite(_panel, _name, _spriteName, _width, _height, _pivot, 0);
@@ -436,6 +457,12 @@ public class ScreenUtils
 		usp.depth = _depth;
 		usp.MakePixelPerfect();
 		return usp;
+	}
+
+	public static ProgressBarControl addProgressBar(GameObject _parent, string _spriteBackground, int _width, int _height, int depth,
+	                                                string _spriteForeground, UIProgressBar.FillDirection direction, float value, Style style)
+	{
+		return addProgressBar(_parent, _spriteBackground, _width, _height, depth, _spriteForeground, direction, value, style, string.Empty);
 	}
 
 	/**
@@ -617,6 +644,18 @@ public class ScreenUtils
 		ibtc.collider = goTemp.gameObject.GetComponent<BoxCollider>();
 		
 		return ibtc;
+	}
+
+	public static ImageButton2Control addImageButton2Sprite(GameObject _panel, string _name, string _spriteName1, string _spriteName1Selected, string _spriteName2)
+	{
+		return addImageButton2Sprite(_panel, _name, _spriteName1, _spriteName1Selected, _spriteName2, Vector3.zero);
+	}
+
+	public static ImageButton2Control addImageButton2Sprite(GameObject _panel, string _name, string _spriteName1, string _spriteName1Selected,
+	                                                        UIWidget.Pivot _pivot, string _spriteName2, Style style)
+	{
+		return addImageButton2Sprite(_panel, _name, _spriteName1, _spriteName1Selected, _pivot, _spriteName2, style, string.Empty, false,
+		                             UIWidget.Pivot.Center, Vector3.zero, 0);
 	}
 
 	public static ImageButton3Control addImageButton3Sprite(GameObject _panel,
@@ -901,14 +940,14 @@ public class ScreenUtils
 	                                                      int _height,
 	                                                      Style style, 
 	                                                      string _text,
-	                                                      bool localize)
+	                                                      bool fullIcon)
 	{
 		ImageButtonControl ibc = addImageSlicedButton(_panel, _name, _spriteName1, _spriteName1Selected, _width, _height);
 
 		GameObject goTemp = ibc.gameObject;
 		if (_text != null)
 		{
-			UILabel label = localize ? 
+			UILabel label = fullIcon ? 
 							addLabelLocalized(goTemp, "label", style, _text, UIWidget.Pivot.Center) :
 							addLabel(goTemp, "label", style, _text, UIWidget.Pivot.Center);
 
@@ -921,25 +960,25 @@ public class ScreenUtils
 	}
 
 
-	public static ImageButtonControl addImageSlicedButton(GameObject _panel, 
-	                                                      string _name, 
-	                                                      string _spriteName1, 
-	                                                      string _spriteName1Selected, 
-	                                                      int _width, 
-	                                                      int _height,
-	                                                      Style style, 
-	                                                      string _text,
-	                                                      UIWidget.Pivot _pivot,
-	                                                      Vector3 offset)
+	public static ImageButtonControl addImageSlicedButton(GameObject gameObject, 
+	                                                      string name, 
+	                                                      string background, 
+	                                                      string backgroundHover, 
+	                                                      int sizeX, 
+	                                                      int sizeY,
+	                                                      Style textStyle, 
+	                                                      string text,
+	                                                      UIWidget.Pivot pivot,
+	                                                      Vector3 labelPos)
 	{
-		ImageButtonControl ibc = addImageSlicedButton(_panel, _name, _spriteName1, _spriteName1Selected, _width, _height);
+		ImageButtonControl ibc = addImageSlicedButton(gameObject, name, background, backgroundHover, sizeX, sizeY);
 		
 		GameObject goTemp = ibc.gameObject;
-		if (_text != null)
+		if (text != null)
 		{
-			UILabel label = addLabelLocalized(goTemp, "label", style, _text, _pivot);
+			UILabel label = addLabelLocalized(goTemp, "label", textStyle, text, pivot);
 			
-			label.transform.localPosition = offset;
+			label.transform.localPosition = labelPos;
 
 			ibc.label = label;
 		}
@@ -1004,29 +1043,29 @@ public class ScreenUtils
 		return ibc;
 	}
 
-	public static ImageButtonControl addImageSlicedButton(GameObject _panel, 
-	                                                      string _name, 
-	                                                      string _spriteName1, 
-	                                                      string _spriteName1Selected, 
-	                                                      int _width, 
-	                                                      int _height,
-	                                                      Style style, 
-	                                                      string _text,
-	                                                      bool localize,
-	                                                      UIWidget.Pivot _pivot,
-	                                                      Vector3 offset,
-	                                                      bool actionScale)
+	public static ImageButtonControl addImageSlicedButton(GameObject gameObject, 
+	                                                      string name, 
+	                                                      string background, 
+	                                                      string backgroundHover, 
+	                                                      int sizeX, 
+	                                                      int sizeY,
+	                                                      Style textStyle, 
+	                                                      string text,
+	                                                      bool center,
+	                                                      UIWidget.Pivot labelPivot,
+	                                                      Vector3 labelPos,
+	                                                      bool backgroundActive)
 	{
-		ImageButtonControl ibc = addImageSlicedButton(_panel, _name, _spriteName1, _spriteName1Selected, _width, _height, actionScale);
+		ImageButtonControl ibc = addImageSlicedButton(gameObject, name, background, backgroundHover, sizeX, sizeY, backgroundActive);
 		
 		GameObject goTemp = ibc.gameObject;
-		if (_text != null)
+		if (text != null)
 		{
-			UILabel label = localize? 
-							addLabelLocalized(goTemp, "label", style, _text, _pivot, 2) : 
-							addLabel(goTemp, "label", style, _text, _pivot, 2);
+			UILabel label = center? 
+							addLabelLocalized(goTemp, "label", textStyle, text, labelPivot, 2) : 
+							addLabel(goTemp, "label", textStyle, text, labelPivot, 2);
 			
-			label.transform.localPosition = offset;
+			label.transform.localPosition = labelPos;
 			
 			ibc.label = label;
 		}
@@ -1092,6 +1131,31 @@ public class ScreenUtils
 		return ibc;
 	}
 
+	public static ImageButtonControl addImageSlicedButton(GameObject _panel, string _name, string _spriteName1, string _spriteName1Selected,
+	                                                      int _width, int _height, Style style, string _text, UIWidget.Pivot _pivot)
+	{
+		return addImageSlicedButton(_panel, _name, _spriteName1, _spriteName1Selected, _width, _height, style, _text, _pivot, Vector3.zero);
+	}
+
+	public static ImageButtonControl addImageSlicedButton(GameObject _panel, string _name, string _spriteName1, string _spriteName1Selected,
+	                                                      int _width, int _height, Style style, string _text, UIWidget.Pivot _pivot, int _lineWidth)
+	{
+		return addImageSlicedButton(_panel, _name, _spriteName1, _spriteName1Selected, _width, _height, style, _text, _pivot, _lineWidth, Vector3.zero);
+	}
+
+	public static ImageButtonControl addImageSlicedButton(GameObject _panel, string _name, string _spriteName1, string _spriteName1Selected,
+	                                                      int _width, int _height, Style style, string _text, bool localize, UIWidget.Pivot _pivot)
+	{
+		return addImageSlicedButton(_panel, _name, _spriteName1, _spriteName1Selected, _width, _height, style, _text, localize, _pivot, Vector3.zero);
+	}
+
+	public static ImageButtonControl addImageSlicedButton(GameObject _panel, string _name, string _spriteName1, string _spriteName1Selected,
+	                                                      int _width, int _height, Style style, string _text, bool localize, int width,
+	                                                      UIWidget.Pivot _pivot = UIWidget.Pivot.Center, Vector3 offset = default(Vector3))
+	{
+		return addImageSlicedButton(_panel, _name, _spriteName1, _spriteName1Selected, _width, _height, style, _text, localize, width, _pivot, offset, false);
+	}
+
 	//BACKGROUND
 	public static UISprite addBackgroundFilled(GameObject _panel, string _name, string _spriteName, UIWidget.Pivot _pivot)
 	{
@@ -1126,21 +1190,46 @@ public class ScreenUtils
 	/**
 	 * Adds scrolleable panel
 	 */
-	public static ScrollView addScrollView(GameObject _parent,
-	                                    Transform target, 
-	                                    Vector4 anchorValues,
+	public static ScrollView addScrollView(GameObject left,
+	                                    Transform leftAlign, 
+	                                    Vector4 leftOffset,
 	                                    int depth,
-	                                    int cellW,
-	                                    int cellH,
-	                                    int maxPerLine,
+	                                    int gridWidth,
+	                                    int gridHeight,
+	                                    int columns,
 	                                    UIGrid.Arrangement arrangement,
 	                                    UIScrollView.Movement movement,
-	                                    string scrollBgSprite,
-	                                    string scrollFgSprite,
-	                                    UIProgressBar.FillDirection direction,
+	                                    string atlasName,
+	                                    string handleName,
+	                                    UIProgressBar.FillDirection fillDirection,
 	                                    UIAnchor.Side side)
 	{
-		return addScrollView (_parent, target, anchorValues, new Vector4(1, 0, 0, 1), depth, cellW, cellH, maxPerLine, arrangement, movement, scrollBgSprite, scrollFgSprite, direction, side);
+		return addScrollView (left, leftAlign, leftOffset, new Vector4(1, 0, 0, 1), depth, gridWidth, gridHeight, columns, arrangement, movement, atlasName, handleName, fillDirection, side);
+	}
+
+	public static ScrollView addScrollView(GameObject gameObject, Transform anchor, Vector4 offset, int cellWidth, int cellHeight, int maximumColumns,
+	                                       UIGrid.Arrangement alignment, UIScrollView.Movement movement, string background, string handler,
+	                                       UIProgressBar.FillDirection direction, UIAnchor.Side anchorSide)
+	{
+		return addScrollView(gameObject, anchor, offset, 1, cellWidth, cellHeight, maximumColumns, alignment, movement, background, handler, direction, anchorSide);
+	}
+
+	public static ScrollView addScrollView(GameObject _parent, Transform target, Vector4 anchorValues, Vector4 rel, int depth, int cellW, int cellH,
+	                                       int maxPerLine, UIGrid.Arrangement arrangement, UIScrollView.Movement movement)
+	{
+		return addScrollView(_parent, target, anchorValues, rel, depth, cellW, cellH, maxPerLine, arrangement, movement, null, null,
+		                     UIProgressBar.FillDirection.TopToBottom, UIAnchor.Side.Left);
+	}
+
+	public static ScrollView addScrollView(GameObject _parent, Transform target, Vector4 anchorValues)
+	{
+		return addScrollView(_parent, target, anchorValues, 1, 1, UITable.Direction.Down);
+	}
+
+	public static ScrollView addScrollView(GameObject _parent, Transform target, Vector4 anchorValues, int depth, int columns, UITable.Direction direction)
+	{
+		return addScrollView(_parent, target, anchorValues, depth, columns, direction, UIScrollView.Movement.Vertical, "a1_scroll", "a1_scroll-handler",
+		                     UIProgressBar.FillDirection.TopToBottom, UIAnchor.Side.Right);
 	}
 
 	public static ScrollView addScrollView(GameObject _parent,
@@ -1354,6 +1443,16 @@ public class ScreenUtils
 		return addMoney(_parent, style, moneyReal, moneyGame, 1, true);
 	}
 
+	public static UIAnchor addAnchor(GameObject parent, GameObject container)
+	{
+		return addAnchor(parent, container, Vector2.zero, UIAnchor.Side.TopLeft, true);
+	}
+
+	public static UIAnchor addAnchor(GameObject parent, GameObject container, Vector2 relativeOffset)
+	{
+		return addAnchor(parent, container, relativeOffset, UIAnchor.Side.Center, true);
+	}
+
 	public static void addAnchor(GameObject parent, 
 	                             GameObject container, 
 	                             Vector2 relativeOffset,
@@ -1504,6 +1603,11 @@ public class ScreenUtils
 		return goTemp;
 	}
 
+	public static UIPanel addPanel(GameObject _panel, string _name)
+	{
+		return addPanel(_panel, _name, 0);
+	}
+
 	public static UIPanel addPanel(GameObject _panel, string _name, int z)
 	{
 		UIPanel go = NGUITools.AddChild<UIPanel>(_panel);
@@ -1513,9 +1617,19 @@ public class ScreenUtils
 		return go;
 	}
 
-	public static UILabel addLabel(GameObject _panel, string _name, Style style, string _text, UIWidget.Pivot _pivot)
+	public static UILabel addLabel(GameObject _panel, string _name, Style style, string _text)
 	{
-		return addLabel(_panel, _name, style, _text, _pivot, 0, 0, 1);
+		return addLabel(_panel, _name, style, _text, UIWidget.Pivot.Center, 0, 0, 1);
+	}
+
+	public static UILabel addLabel(GameObject gameObject, string name, Style textStyle, string text, UIWidget.Pivot pivot)
+	{
+		return addLabel(gameObject, name, textStyle, text, pivot, 0, 0, 1);
+	}
+
+	public static UILabel addLabel(GameObject _panel, string _name, Style style, string _text, UIWidget.Pivot _pivot, int lineWidth, int depth)
+	{
+		return addLabel(_panel, _name, style, _text, _pivot, lineWidth, 0, depth);
 	}
 	
 	public static UILabel addLabel(GameObject _panel, string _name, Style style, string _text, UIWidget.Pivot _pivot, int depth)
@@ -1600,6 +1714,11 @@ public class ScreenUtils
 		return addLabelLocalized(_panel, _name, style, _text, _pivot, 0, 0, depth);
 	}
 
+	public static UILabel addLabelLocalized(GameObject _panel, string _name, Style style, string _text, UIWidget.Pivot _pivot, int lineWidth, int depth)
+	{
+		return addLabelLocalized(_panel, _name, style, _text, _pivot, lineWidth, 0, depth);
+	}
+
 	private static Regex r = new Regex("\\[(?:[0-9a-fA-F]{3}){1,2}\\]");
 	
 	public static UILabel addLabelLocalized(GameObject _panel, string _name, Style style, string _text, UIWidget.Pivot _pivot, int lineWidth, int lineCount, int depth)
@@ -1619,6 +1738,11 @@ public class ScreenUtils
 	public static void setPosition(GameObject _go, UIWidget.Pivot _pivot, Vector3 _position)
 	{
 		_go.transform.localPosition = getPivotPoint(_pivot) + _position;
+	}
+
+	public static Vector3 getPosition(UIWidget.Pivot _pivot)
+	{
+		return getPivotPoint(_pivot);
 	}
 
 	public static Vector3 getPosition(UIWidget.Pivot _pivot, Vector3 _position)

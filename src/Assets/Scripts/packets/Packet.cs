@@ -17,6 +17,9 @@ public abstract class Packet : SavedData {
 		packetId = UNKNOWN;
 	}
 
+	public override void setFromString(String str) {
+	}
+
 	public virtual string getPacketUID() {
 		return null;
 	}

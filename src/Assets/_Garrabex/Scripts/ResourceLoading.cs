@@ -4,7 +4,6 @@ using UnityEngine;
 using System.Collections.Generic;
 using System;
 using UnityEngine.SocialPlatforms;
-using Hv;
 
 public class ResourceLoading : EpicMightMonoBehaviour
 {

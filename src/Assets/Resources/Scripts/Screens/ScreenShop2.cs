@@ -128,7 +128,7 @@ public class ScreenShop2 : ScreenParent
                 list,
                 null,
                 (Int32)0,
-                tabState == TabMode.BUY ? ScreenCharacter2Thing.Mode.SHOP_BUY : ScreenCharacter2Thing.Mode.SHOP_SELL,
+                tabState == TabMode.BUY ? ScreenCharacter2Thing.Mode.BUY : ScreenCharacter2Thing.Mode.SELL,
                 false,
                 compassTypeIds);
             ScreenCharacter2Thing.Instance.show(ScreenManager.Instance);

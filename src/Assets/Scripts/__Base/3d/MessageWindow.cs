@@ -57,6 +57,8 @@ public class MessageWindow : EpicMightMonoBehaviour
 		onCancel = null;
 		buttonOk = this.FindChild<UIButton>("ButtonOk").gameObject;
 		buttonCancel = this.FindChild<UIButton>("ButtonCancel").gameObject;
+		EventDelegate.Add(buttonOk.GetComponent<UIButton>().onClick, onOkButtonClick);
+		EventDelegate.Add(buttonCancel.GetComponent<UIButton>().onClick, onCancelButtonClick);
 		messageLabel = EpicMightMonoBehaviour.find<UILabel>("MessageLabel");
 	}
 	public static void create(string message, string okCaption, string cancelCaption, EventDelegate.Callback onOkClick, EventDelegate.Callback onCancelClick)

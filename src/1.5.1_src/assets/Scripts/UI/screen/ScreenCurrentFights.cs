@@ -79,12 +79,12 @@ public class ScreenCurrentFights : ScreenParent
         Vector4 area;
         if (gSize == GSize.G480)
         {
-            gridWidth = ScaleUtils.scaledPosition(37f);
+            gridWidth = (int)ScaleUtils.scaledPosition(37f);
             area = ScaleUtils.scaledVector(new Vector4(-55f, 15f, 70f, -15f));
         }
         else
         {
-            gridWidth = ScaleUtils.scaledPosition(58f);
+            gridWidth = (int)ScaleUtils.scaledPosition(58f);
             area = ScaleUtils.scaledVector(new Vector4(-77f, 30f, 110f, -30f));
         }
 
@@ -143,17 +143,17 @@ public class ScreenCurrentFights : ScreenParent
 
         if (gSize == GSize.G480)
         {
-            buttonWidth = ScaleUtils.scaledPosition(110f);
-            buttonHeight = ScaleUtils.scaledPosition(43f);
-            posX = ScaleUtils.scaledPosition(171f);
-            posY = ScaleUtils.scaledPosition(46f);
+            buttonWidth = (int)ScaleUtils.scaledPosition(110f);
+            buttonHeight = (int)ScaleUtils.scaledPosition(43f);
+            posX = (int)ScaleUtils.scaledPosition(171f);
+            posY = (int)ScaleUtils.scaledPosition(46f);
         }
         else
         {
-            buttonWidth = ScaleUtils.scaledPosition(164f);
-            buttonHeight = ScaleUtils.scaledPosition(64f);
-            posX = ScaleUtils.scaledPosition(280f);
-            posY = ScaleUtils.scaledPosition(68f);
+            buttonWidth = (int)ScaleUtils.scaledPosition(164f);
+            buttonHeight = (int)ScaleUtils.scaledPosition(64f);
+            posX = (int)ScaleUtils.scaledPosition(280f);
+            posY = (int)ScaleUtils.scaledPosition(68f);
         }
 
         ImageButtonControl refreshButton = ScreenUtils.addImageSlicedButton(_parent, "item", "a1_button-scale", "a1_button-scale-selected", (int)buttonWidth, (int)buttonHeight, buttonStyle, "refresh", UIWidget.Pivot.Center);

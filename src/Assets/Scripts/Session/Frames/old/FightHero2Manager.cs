@@ -2,7 +2,6 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
-using Core;
 
 public class FightHeroManager : MonoBehaviour {
 	public static int DISTANCE_HALF = 1;

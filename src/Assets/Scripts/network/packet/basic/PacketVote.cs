@@ -3,7 +3,8 @@ public class PacketVote : Packet {
 		DISABLE = 0,
 		BAD = 1,
 		NONE = 2,
-		GOOD = 3
+		GOOD = 3,
+		SELF = 4
 	}
 	
 	public long userId;

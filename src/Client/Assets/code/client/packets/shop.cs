@@ -133,4 +133,7 @@ public class Shop
 	public static Shop.Tab usesTypeToTab(PacketThingType.UsesType usesType) {
 		return TABS_TABLE[usesType];
 	}
+	public static Shop.Tab usesTypeToTab(int usesType) {
+		return usesTypeToTab((PacketThingType.UsesType) usesType);
+	}
 }

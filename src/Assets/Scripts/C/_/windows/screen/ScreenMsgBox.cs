@@ -308,7 +308,7 @@ public class ScreenMsgBox : ScreenParent
 		AnchorsUtils.unified(widget, uipanel.transform, margin, pivots);
 
 		bool isSmall = false;
-		string msgText = FormatUtils.hyper(message);
+		string msgText = FormatUtils.hyper(this.message);
 		int mWidth = (int) (margin.x * 2 + labelMargin.x * 2);
 		int mHeight = (int) (margin.w * 2 + labelMargin.w * 2);
 

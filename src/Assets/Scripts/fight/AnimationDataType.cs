@@ -1,0 +1,8 @@
+public enum AnimationDataType {
+	EFFECTS,
+	STATE,
+	SHOW,
+	HIDE,
+	FINISH,
+	ANIMATION
+}
