@@ -184,6 +184,7 @@ public class ScreenParent : ScreenUtils
 		text.width *= Mathf.RoundToInt(LocationSizeSetup.Instance.pixelSize);
 		text.height *= Mathf.RoundToInt(LocationSizeSetup.Instance.pixelSize);
 
+		action();
 		ScreenManager.Instance.Invoke("applicationQuit", 0.5f);
 	}
 

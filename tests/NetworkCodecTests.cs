@@ -44,11 +44,11 @@ public class NetworkCodecTests {
 	[Fact]
 	public void batchStringIsReadIntoItsPackets() {
 		PacketBatch batch = new PacketBatch();
-		batch.packets = PacketCodec.encode(new PacketLocationEnter(8)) + PacketCodec.encode(new PacketFightLeave(1));
+		batch.packets = PacketCodec.encode(new PacketLocationNotify(8)) + PacketCodec.encode(new PacketFightLeave(1));
 		List<Packet> outer = new PacketCodec().read(PacketCodec.encode(batch) + "\"INITOK\"|{\"pa");
 		List<Packet> inner = new PacketCodec().read(Assert.IsType<PacketBatch>(Assert.Single(outer)).packets);
 		Assert.Equal(2, inner.Count);
-		Assert.Equal(8, Assert.IsType<PacketLocationEnter>(inner[0]).locationId);
+		Assert.Equal(8, Assert.IsType<PacketLocationNotify>(inner[0]).locationId);
 		Assert.Equal(1, Assert.IsType<PacketFightLeave>(inner[1]).mode);
 	}
 }

@@ -80,6 +80,7 @@ public static class Localization
 		get { load(); return mLanguage; }
 		set
 		{
+			mDict = null;
 			load();
 			int i = System.Array.IndexOf(mLanguages, value);
 			if (i < 0) { Debug.LogWarning("Localization: no language " + value); return; }

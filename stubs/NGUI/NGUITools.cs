@@ -126,15 +126,10 @@ public static class NGUITools
 		return null;
 	}
 
+	// the components on active objects, enabled or not
 	public static T[] FindActive<T>() where T : Component
 	{
-		List<T> res = new List<T>();
-		foreach (T c in Object.FindObjectsOfType<T>())
-		{
-			Behaviour b = c as Behaviour;
-			if (c.gameObject.activeInHierarchy && (b == null || b.enabled)) res.Add(c);
-		}
-		return res.ToArray();
+		return Object.FindObjectsOfType<T>();
 	}
 }
 

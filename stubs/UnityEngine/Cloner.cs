@@ -7,6 +7,17 @@ using System.Reflection;
 
 namespace UnityEngine {
 	internal static class Cloner {
+		// like Unity: a component without a parameterless constructor gets its fields zeroed, its base classes still constructed
+		internal static Component Create(Type t) {
+			const System.Reflection.BindingFlags all = System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic;
+			if (t.GetConstructor(all, null, Type.EmptyTypes, null) != null) return (Component)Activator.CreateInstance(t, true);
+			var o = System.Runtime.CompilerServices.RuntimeHelpers.GetUninitializedObject(t);
+			for (var b = t.BaseType; b != null; b = b.BaseType) {
+				var ctor = b.GetConstructor(all, null, Type.EmptyTypes, null);
+				if (ctor != null) { ctor.Invoke(o, null); break; }
+			}
+			return (Component)o;
+		}
 		const BindingFlags Fields = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly;
 
 		internal static Object Clone(Object original, Vector3? pos, Quaternion? rot) {
@@ -33,7 +44,7 @@ namespace UnityEngine {
 			t.localPosition = src.localPosition; t.localRotation = src.localRotation; t.localScale = src.localScale;
 			foreach (var c in src.go.components) {
 				if (c is Transform || c.destroyed) continue;
-				var nc = (Component)Activator.CreateInstance(c.GetType(), true);
+				var nc = Cloner.Create(c.GetType());
 				nc.go = g; nc.name = c.name; g.components.Add(nc); map[c] = nc;
 			}
 			foreach (var ch in src.children) if (!ch.destroyed) CopyTree(ch, t, map);

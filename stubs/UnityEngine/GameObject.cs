@@ -40,7 +40,7 @@ namespace UnityEngine {
 
 		public Component AddComponent(Type t) {
 			if (t == typeof(Transform)) return tr;
-			var c = (Component)Activator.CreateInstance(t, true);
+			var c = Cloner.Create(t);
 			c.go = this; components.Add(c);
 			Host.ComponentAdded(c);
 			return c;

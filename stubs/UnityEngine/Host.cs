@@ -136,7 +136,7 @@ namespace UnityEngine {
 			if (name == null) return null;
 			if (name.Contains('/')) {
 				var parts = name.TrimStart('/').Split('/', 2);
-				foreach (var r in Roots().Where(r => r.name == parts[0])) {
+				foreach (var r in (name.StartsWith("/") ? Roots() : Objects()).Where(r => r.name == parts[0])) {
 					var t = parts.Length > 1 ? r.transform.Find(parts[1]) : r.transform;
 					if (t != null && t.go.activeInHierarchy) return t.go;
 				}

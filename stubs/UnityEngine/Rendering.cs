@@ -225,7 +225,7 @@ namespace UnityEngine {
 
 	// ---- audio ----
 	public class AudioSource : Behaviour {
-		float started = float.NegativeInfinity; bool playing;
+		float started = float.NegativeInfinity, oneShotEnd = float.NegativeInfinity; bool playing;
 		public AudioClip clip { get; set; }
 		public float volume { get; set; } = 1;
 		public float pitch { get; set; } = 1;
@@ -234,14 +234,14 @@ namespace UnityEngine {
 		public bool playOnAwake { get; set; } = true;
 		public bool ignoreListenerVolume { get; set; }
 		public float time { get => playing ? Time.time - started : 0; set => started = Time.time - value; }
-		public bool isPlaying => playing && (loop || clip == null || Time.time - started < clip.length);
+		public bool isPlaying => playing && (loop || clip == null || Time.time - started < clip.length) || Time.time < oneShotEnd;
 		public void Play() { playing = true; started = Time.time; }
 		public void Play(ulong delay) => Play();
 		public void PlayDelayed(float delay) => Play();
 		public void Stop() => playing = false;
 		public void Pause() => playing = false;
-		public void PlayOneShot(AudioClip c) { }
-		public void PlayOneShot(AudioClip c, float volumeScale) { }
+		public void PlayOneShot(AudioClip c) => PlayOneShot(c, 1);
+		public void PlayOneShot(AudioClip c, float volumeScale) { if (c != null) oneShotEnd = Math.Max(oneShotEnd, Time.time + c.length); }
 	}
 
 	// ---- particles ----

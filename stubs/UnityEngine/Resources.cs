@@ -12,7 +12,7 @@ namespace UnityEngine {
 		public static Object Load(string path) => Load(path, typeof(Object));
 		public static T Load<T>(string path) where T : Object => Load(path, typeof(T)) as T;
 		public static Object Load(string path, Type type) {
-			string key = path + "|" + type.FullName;
+			string key = Host.DataPath + "|" + path + "|" + type.FullName;
 			if (cache.TryGetValue(key, out var hit) && hit) return hit;
 			var o = Read(path, type);
 			if (o != null) cache[key] = o;
@@ -61,7 +61,7 @@ namespace UnityEngine {
 		}
 	}
 
-	// Prefab descriptor: one line per GameObject, "path: Component, Component"; path "." is the root, else "child/grandchild".
+	// Prefab descriptor: one line per GameObject, "path: Component, Component(field=value ...)"; path "." is the root, else "child/grandchild".
 	internal static class Prefabs {
 		internal static GameObject Build(string name, IEnumerable<string> lines) {
 			var root = new GameObject(name, true);
@@ -78,13 +78,33 @@ namespace UnityEngine {
 					t = next;
 				}
 				if (colon < 0) continue;
-				foreach (var cn in line.Substring(colon + 1).Split(',', StringSplitOptions.RemoveEmptyEntries | StringSplitOptions.TrimEntries)) {
+				foreach (var entry in line.Substring(colon + 1).Split(',', StringSplitOptions.RemoveEmptyEntries | StringSplitOptions.TrimEntries)) {
+					int open = entry.IndexOf('(');
+					string cn = open < 0 ? entry : entry.Substring(0, open).Trim();
 					var ct = Host.FindType(cn);
-					if (ct == null) Debug.LogError("Prefab " + name + ": no component class " + cn);
-					else if (t.go.GetComponent(ct) == null || ct != typeof(Transform)) t.go.AddComponent(ct);
+					if (ct == null) { Debug.LogError("Prefab " + name + ": no component class " + cn); continue; }
+					var c = t.go.GetComponent(ct) != null && ct == typeof(Transform) ? t.go.GetComponent(ct) : t.go.AddComponent(ct);
+					if (open > 0) foreach (var kv in entry.Substring(open + 1).TrimEnd(')').Split(' ', StringSplitOptions.RemoveEmptyEntries)) SetValue(c, kv.Split('='));
 				}
 			}
 			return root;
+		}
+
+		// an inspector value written in the descriptor: Component(field=value ...); an art array is named a;b;c (blank placeholders)
+		static void SetValue(Component c, string[] kv) {
+			const System.Reflection.BindingFlags all = System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic;
+			var f = c.GetType().GetField(kv[0], all);
+			var p = f == null ? c.GetType().GetProperty(kv[0], all) : null;
+			var type = f?.FieldType ?? p?.PropertyType;
+			if (type == null) { Debug.LogError("Prefab: " + c.GetType().Name + " has no " + kv[0]); return; }
+			object v;
+			if (type.IsArray && Assets.IsArt(type.GetElementType())) {
+				var names = kv[1].Split(';');
+				var arr = Array.CreateInstance(type.GetElementType(), names.Length);
+				for (int i = 0; i < names.Length; i++) arr.SetValue(Assets.Make(type.GetElementType(), names[i]), i);
+				v = arr;
+			} else v = Convert.ChangeType(kv[1], type, System.Globalization.CultureInfo.InvariantCulture);
+			if (f != null) f.SetValue(c, v); else p.SetValue(c, v);
 		}
 	}
 

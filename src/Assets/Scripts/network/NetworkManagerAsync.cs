@@ -17,6 +17,7 @@ public class NetworkManagerAsync : MonoBehaviour {
 	private readonly List<Packet> queue = new List<Packet>();
 	private Socket socket;
 	private bool connected;
+	private bool justConnected;
 	private PacketCodec codec;
 	private PacketContext packetContext;
 	private bool blockProcessing;
@@ -43,10 +44,25 @@ public class NetworkManagerAsync : MonoBehaviour {
 	void Update() {
 		ReconnectType? lost;
 		Exception ex;
+		bool hello;
 		lock (sync) {
 			lost = lostType;
 			ex = lostException;
 			lostType = null;
+			hello = justConnected;
+			justConnected = false;
+		}
+		if (hello) {
+			blockProcessing = false;
+			send(new PacketHello(BUILDID.ToString()));
+			if (RevisionManager.Instance != null) {
+				RevisionManager.loadDiff(getPacketContext());
+				RevisionManager.startDiff();
+			}
+			Account account = AccountManager.getDefaultAccount();
+			if (account != null) {
+				send(new PacketStartLogin(account.Login, account.Password));
+			}
 		}
 		if (lost != null) {
 			reconnect(false, lost.Value, ex);
@@ -63,6 +79,9 @@ public class NetworkManagerAsync : MonoBehaviour {
 				queue.RemoveAt(0);
 			}
 			try {
+				if (RevisionManager.Instance != null) {
+					RevisionManager.handleDiff(packet);
+				}
 				packet.doJob(getPacketContext());
 			} catch (Exception e) {
 				Debug.LogException(e);
@@ -126,6 +145,7 @@ public class NetworkManagerAsync : MonoBehaviour {
 			socket = null;
 		}
 		connected = false;
+		justConnected = false;
 	}
 
 	private void lose(Socket lostSocket, ReconnectType type, Exception ex) {
@@ -151,11 +171,7 @@ public class NetworkManagerAsync : MonoBehaviour {
 				return;
 			}
 			connected = true;
-		}
-		send(new PacketHello(BUILDID.ToString()));
-		Account account = AccountManager.getDefaultAccount();
-		if (account != null) {
-			send(new PacketStartLogin(account.Login, account.Password));
+			justConnected = true;
 		}
 		receive(so);
 	}

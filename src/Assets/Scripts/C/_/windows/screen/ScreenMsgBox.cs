@@ -685,7 +685,7 @@ public class ScreenMsgBox : ScreenParent
 		Instance.setLeftButton(left, delegate()
 	    {
 	        Instance.hide();
-			bagAction();
+			if (bagAction != null) bagAction();
 		});
 		
 		string right = Localization.Get("no");

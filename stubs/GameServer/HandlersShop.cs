@@ -1,0 +1,107 @@
+// Stand-in for the game server's shop and character requests: buy, sell, repair, wear, own and other players' characters.
+using System.Collections.Generic;
+using System.Linq;
+
+public partial class Session {
+	// the hero's things, then info (its bag count needs the things), sent with the hub
+	private void sendCharacter(Hero h) {
+		List<PacketThing> all = world.thingsOf(h);
+		if (!cached) foreach (int t in all.Select(x => x.typeId).Distinct()) send(world.thingTypes[t]);
+		System.Func<PacketThingType.UsesType[], PacketThing[]> of = uses => all.Where(t => uses.Contains((PacketThingType.UsesType) world.thingTypes[t.typeId].usesType)).ToArray();
+		send(new PacketCharacterState { weapon = of(new[] { PacketThingType.UsesType.WEAPON }), shield = of(new[] { PacketThingType.UsesType.SHIELD }),
+			amulet = of(new[] { PacketThingType.UsesType.AMULET }), ring = of(new[] { PacketThingType.UsesType.RING }), helmet = of(new[] { PacketThingType.UsesType.HELMET }),
+			armour = of(new[] { PacketThingType.UsesType.ARMOUR }), gloves = of(new[] { PacketThingType.UsesType.GLOVES }), boots = of(new[] { PacketThingType.UsesType.BOOTS }),
+			pots = of(new[] { PacketThingType.UsesType.POT, PacketThingType.UsesType.SCROLL }),
+			quest = of(new[] { PacketThingType.UsesType.QUEST, PacketThingType.UsesType.MISC }), weared = world.wornOf(h).ToArray() });
+		send(new PacketCharacterInfo { level = h.level, capacity = world.bagCapacity, racename = h.race == 2 ? "Elf" : "Human", ratio = "0", reputation = "0",
+			experience = h.experience.ToString(), endurance = 10, enduranceMax = 10, enduranceTime = World.now(), tournament = "0", winbot = "0", winplayer = "0", age = "1",
+			bonus_attack = h.level, bonus_loss = h.level, bonus_block = 1, bonus_crit = 1, bonus_protection = 1, bonus_absorbent = 1, bonus_hitmax = h.healthMax });
+	}
+
+	private void onPacketThingBuy(PacketThingBuy p) {
+		if (account == null) return;
+		Hero h = account.hero;
+		PacketShop shop;
+		PacketThingType t;
+		int left;
+		bool limited = world.stock.TryGetValue((p.locationId, p.typeId), out left);
+		if (!world.shops.TryGetValue(p.locationId, out shop) || !shop.types.Contains(p.typeId) || !world.thingTypes.TryGetValue(p.typeId, out t)
+			|| limited && left <= 0 || t.level > h.level || world.thingsOf(h).Count >= world.bagCapacity
+			|| !world.pay(h, (int) (shop.factorPlatinaSell * t.cost[1]), (int) (shop.factorSell * t.cost[0]))) {
+			server.log("buy refused: " + p.typeId + " for " + h.name);
+			send(statusBar(h));
+			return;
+		}
+		PacketThing thing = world.giveThing(h, p.typeId);
+		if (p.wear) wear(h, thing);
+		send(new PacketThingAdd { thingId = thing.thingId, typeId = thing.typeId, wear = p.wear, creation = thing.creation });
+		send(statusBar(h));
+		if (limited && (world.stock[(p.locationId, p.typeId)] = left - 1) == 0) send(new PacketShopThingRemove { locationId = p.locationId, typeId = p.typeId });
+	}
+
+	// wearing a thing takes off the one worn in its place, as the client's CharacterState does (belt: 7 pots, 2 rings)
+	private void wear(Hero h, PacketThing thing) {
+		List<long> worn = world.wornOf(h);
+		int uses = world.thingTypes[thing.typeId].usesType;
+		int mask = (uses & 3072) != 0 ? 3072 : uses;
+		List<long> same = worn.Where(id => (world.thingTypes[world.findThing(h, id).typeId].usesType & mask) != 0).ToList();
+		int max = mask == 3072 ? 7 : mask == 8 ? 2 : 1;
+		if (same.Count >= max) worn.Remove(same[0]);
+		worn.Add(thing.thingId);
+	}
+
+	private void onPacketThingSell(PacketThingSell p) {
+		if (account == null) return;
+		Hero h = account.hero;
+		PacketShop shop;
+		PacketThing thing = world.findThing(h, p.thingId);
+		if (thing == null || !world.shops.TryGetValue(p.locationId, out shop)) {
+			server.log("sell refused: " + p.thingId);
+			return;
+		}
+		PacketThingType t = world.thingTypes[thing.typeId];
+		world.thingsOf(h).Remove(thing);
+		world.wornOf(h).Remove(thing.thingId);
+		h.moneyGame += (int) (shop.factorBuy * t.cost[0]);
+		h.moneyReal += (int) (shop.factorPlatinaBuy * t.cost[1]);
+		send(statusBar(h));
+	}
+
+	private void onPacketThingRepair(PacketThingRepair p) {
+		if (account == null) return;
+		Hero h = account.hero;
+		PacketThing thing = world.findThing(h, p.thingId);
+		if (thing == null) return;
+		int cost = world.repairCost(thing);
+		if (cost > h.moneyGame) {
+			server.log("repair refused: " + p.thingId);
+		} else {
+			h.moneyGame -= cost;
+			thing.durabilityCurrent = world.thingTypes[thing.typeId].durabilityMax;
+		}
+		send(statusBar(h));
+	}
+
+	// the client sends every worn thing's id; only the hero's own things are kept
+	private void onPacketThingsWeared(PacketThingsWeared p) {
+		if (account == null || p.weared == null) return;
+		Hero h = account.hero;
+		List<long> worn = world.wornOf(h);
+		worn.Clear();
+		worn.AddRange(p.weared.Where(id => world.findThing(h, id) != null).Distinct());
+	}
+
+	private void onPacketCharacterOtherRequest(PacketCharacterOtherRequest p) {
+		Hero o = world.hero(p.id);
+		if (o == null) return;
+		Dictionary<string, ColoredLabel> weared = new Dictionary<string, ColoredLabel>();
+		foreach (long id in world.wornOf(o)) {
+			PacketThingType t = world.thingTypes[world.findThing(o, id).typeId];
+			string slot = World.slotNames[(PacketThingType.UsesType) t.usesType];
+			while (weared.ContainsKey(slot)) slot += " ";
+			weared[slot] = new ColoredLabel { color = t.color, text = t.name };
+		}
+		send(new PacketCharacterOther { userId = o.id, name = o.name, race = o.race, level = o.level, ration = "0", reputation = "0", weared = weared,
+			fightMonsterW = 0, fightPlayerW = 0, clanName = "", clanStatus = "" });
+	}
+}

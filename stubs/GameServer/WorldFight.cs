@@ -1,0 +1,106 @@
+// Stand-in for the game server's fights: two sides of fighters (heroes, monsters, bots), their health, blows, shield, potions and endurance.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+
+public class Fighter {
+	public long id;
+	public string name;
+	public int race, level, imageId, health, healthMax, damage, shieldCount, hits;
+	public bool shield, potDrunk;
+	public Session session;
+	public Hero hero;
+	public Monster monster;
+	public readonly List<int> history = new List<int>(), usedCombos = new List<int>();
+	public bool alive { get { return health > 0; } }
+}
+
+public class Fight {
+	public long id;
+	public bool duel, open, over;
+	public int locationId;
+	public readonly List<Fighter> left = new List<Fighter>(), right = new List<Fighter>();
+	public List<Fighter> side(Fighter f) { return left.Contains(f) ? left : right; }
+	public List<Fighter> other(Fighter f) { return left.Contains(f) ? right : left; }
+	public Fighter opponent(Fighter f) { return other(f).FirstOrDefault(x => x.alive); }
+	public IEnumerable<Fighter> all { get { return left.Concat(right); } }
+}
+
+public partial class World {
+	public const int ENDURANCE_MAX = 10, ENDURANCE_SECONDS = 300;
+	public readonly List<Fight> fights = new List<Fight>();
+	// hero id -> endurance spent and when it was last full
+	public readonly Dictionary<long, int> enduranceSpent = new Dictionary<long, int>();
+	public readonly Random dice = new Random(7);
+	public int duelWaitMs = 1500;
+
+	private void seedFight() {
+		thingTypes[105].initValue = 3;
+		// a hunt already running in the swamp: Olaf against the troll, to watch or join
+		Hero olaf = find("olaf")?.hero;
+		Monster troll = monsters.FirstOrDefault(m => m.name == "Swamp troll");
+		if (olaf != null && troll != null) {
+			Fight f = newFight(troll.locationId, false, true);
+			f.left.Add(heroFighter(olaf, null));
+			f.right.Add(monsterFighter(troll));
+		}
+	}
+
+	public Fight newFight(int locationId, bool duel, bool open) {
+		Fight f = new Fight { id = nextId++, locationId = locationId, duel = duel, open = open };
+		fights.Add(f);
+		return f;
+	}
+
+	public Fighter heroFighter(Hero h, Session s) {
+		int bonus = thingsOf(h).Where(t => wornOf(h).Contains(t.thingId)).Sum(t => thingTypes[t.typeId].bonusAttack);
+		bool shield = thingsOf(h).Any(t => wornOf(h).Contains(t.thingId) && thingTypes[t.typeId].usesType == (int) PacketThingType.UsesType.SHIELD);
+		return new Fighter { id = h.id, name = h.name, race = h.race, level = h.level, imageId = h.characterId, health = Math.Max(h.health, 0), healthMax = h.healthMax,
+			damage = 3 + 2 * h.level + bonus, shieldCount = shield ? 5 : 2, session = s, hero = h };
+	}
+
+	public Fighter monsterFighter(Monster m) {
+		return new Fighter { id = m.id, name = m.name, race = 0, level = m.level, imageId = m.imageId, health = 20 + 15 * m.level, healthMax = 20 + 15 * m.level,
+			damage = 2 + 2 * m.level, monster = m };
+	}
+
+	public Fight fightOf(Hero h) {
+		return fights.FirstOrDefault(f => !f.over && f.all.Any(x => x.hero == h && x.alive));
+	}
+
+	public int endurance(Hero h) {
+		int spent;
+		enduranceSpent.TryGetValue(h.id, out spent);
+		return ENDURANCE_MAX - spent;
+	}
+
+	// a fight costs one endurance
+	public bool spendEndurance(Hero h) {
+		if (endurance(h) <= 0) return false;
+		enduranceSpent[h.id] = ENDURANCE_MAX - endurance(h) + 1;
+		return true;
+	}
+
+	// the belt: worn potions with uses left
+	public List<PacketThing> pots(Hero h) {
+		return thingsOf(h).Where(t => wornOf(h).Contains(t.thingId) && thingTypes[t.typeId].usesType == (int) PacketThingType.UsesType.POT && t.value > 0).ToList();
+	}
+
+	// a combo: the blows ending the history that make one of the hero's super blows not used yet in this fight; -1 if none
+	public int combo(Fighter f) {
+		if (f.hero == null) return -1;
+		List<List<int>> list = blows(f.hero);
+		for (int i = 0; i < list.Count; i++) {
+			List<int> c = list[i];
+			if (!f.usedCombos.Contains(i + 2) && f.history.Count >= c.Count && f.history.Skip(f.history.Count - c.Count).SequenceEqual(c)) return i;
+		}
+		return -1;
+	}
+
+	// a lost fight wears each worn thing down by one; worn-out things come off
+	public void wearDown(Hero h) {
+		foreach (PacketThing t in thingsOf(h).Where(t => wornOf(h).Contains(t.thingId)).ToList()) {
+			if (thingTypes[t.typeId].durabilityMax > 0 && t.durabilityCurrent > 0 && --t.durabilityCurrent == 0) wornOf(h).Remove(t.thingId);
+		}
+	}
+}

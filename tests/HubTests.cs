@@ -1,0 +1,249 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+// The location hub: moves, quests and compass, hunter list, help, daily bonus, server message boxes, status frame.
+public class HubTests {
+	static GameServer server;
+	static bool warm;
+
+	// a hero of its own for each test, logged in through the client up to the hub
+	static Hero enter(int level, int locationId, Action<Hero> setup = null, string screen = "ScreenLocation") {
+		if (server == null) {
+			server = new GameServer(0) { pingSeconds = 1 };
+			server.start();
+		}
+		TestClient.init(server.port);
+		if (NetworkManagerAsync.instance == null) {
+			Assert.True(TestClient.start(server.port, false));
+			until(() => current() != null, 30);
+		}
+		until(() => NetworkManagerAsync.instance != null, 30);
+		if (!warm) {
+			warm = true;
+			enter(3, 10);
+		}
+		UserAccount a;
+		lock (server.world) {
+			a = server.world.newAccount(1);
+			Hero h = a.hero;
+			h.level = level; h.experience = World.experienceFor(level); h.locationId = locationId; h.health = h.healthMax;
+			h.quests.Clear();
+			if (setup != null) setup(h);
+		}
+		ScreenMsgBox.hideCurrent();
+		ScreenMsgBox.Instance.clearFull();
+		AccountManager.removeAccounts();
+		AccountManager.saveAccount(new Account { Login = a.login, Password = a.password, Name = a.hero.name, Level = level, Race = 1 });
+		int logins = count(PacketType.START_LOGIN);
+		NetworkManagerAsync.instance.disconnect(true);
+		NetworkManagerAsync.instance.connectShedule();
+		until(() => count(PacketType.START_LOGIN) > logins, 20);
+		until(() => Application.loadedLevelName == "Location" && current() == screen && NetworkManagerAsync.instance.getQueryLength() == 0, 20);
+		Host.RunFor(0.5f);
+		settle();
+		return a.hero;
+	}
+
+	// the boxes of the resources' levels (not the hub's) are answered as a user would
+	static void settle() {
+		for (int i = 0; i < 3 && shows("resources_download_"); i++) {
+			bool start = shows("resources_download_start");
+			click("button");
+			if (start) until(() => Application.loadedLevelName == "Location" && current() != null && NetworkManagerAsync.instance.getQueryLength() == 0, 60);
+			Host.RunFor(0.5f);
+		}
+	}
+
+	static void until(Func<bool> cond, float seconds = 10) {
+		Assert.True(Host.RunUntil(cond, seconds), "timed out; " + Application.loadedLevelName + " " + current() + " q=" + NetworkManagerAsync.instance?.getQueryLength() + " got: " + string.Join(",", server.received) + "; screen:\n" + Commands.screen());
+	}
+
+	static int count(PacketType type) {
+		return server.received.Count(t => t == type);
+	}
+
+	static string current() {
+		ScreenParent s = ScreenManager.Instance == null ? null : ScreenManager.Instance.getCurrentScreen();
+		return s == null ? null : s.GetType().Name;
+	}
+
+	static bool shows(string text) {
+		return Commands.screen().Contains(text);
+	}
+
+	static void click(string name) {
+		GameObject go = Commands.find(name);
+		Assert.True(go != null, "no " + name + " on screen:\n" + Commands.screen());
+		Commands.click(go);
+		Host.RunFor(0.3f);
+	}
+
+	static void dump(string name) {
+		System.IO.File.WriteAllText("/tmp/hubdump/" + name + ".txt", Commands.screen());
+	}
+
+	static string label(string name) {
+		GameObject go = Commands.find(name);
+		return go == null ? null : go.GetComponent<UILabel>().text;
+	}
+
+	static Session session() {
+		return server.sessions.Last();
+	}
+
+	[Fact]
+	public void moveThroughArrowsAndAFlaggedPlace() {
+		Hero h = enter(4, 10, x => server.world.hub(x).done.Add(205));
+		click("Cemetery");
+		Assert.Equal(10, h.locationId);
+		click("Crossroads");
+		until(() => label("label-location-name") == "Crossroads" && shows("Old castle") && !ScreenParent.isLocked());
+		Assert.Equal(13, h.locationId);
+		Assert.False(shows("Swamp"));
+		int notifies = count(PacketType.LOCATION_NOTIFY);
+		click("Old castle");
+		until(() => label("label-location-name") == "Old castle" && !ScreenParent.isLocked());
+		Assert.Equal(notifies + 1, count(PacketType.LOCATION_NOTIFY));
+		Assert.Equal(14, h.locationId);
+		click("Crossroads");
+		until(() => label("label-location-name") == "Crossroads" && !ScreenParent.isLocked());
+		Assert.Equal(notifies + 2, count(PacketType.LOCATION_NOTIFY));
+	}
+
+	[Fact]
+	public void takeAWaitingQuestFollowItsCompassAndHandItIn() {
+		Hero h = enter(3, 10, x => { x.quests[203] = Quest.State.AVAILABLE; x.quests[204] = Quest.State.AVAILABLE; server.world.hub(x).done.Add(205); });
+		click("Quests");
+		until(() => current() == "ScreenQuestSelect" && shows("Night watch") && shows("Road to the crossroads"));
+		click("Night watch");
+		until(() => current() == "ScreenQuestInfo");
+		dump("questinfo");
+		click("a1_quest-yes");
+		until(() => current() == "ScreenLocation" && h.quests[204] == Quest.State.STARTED);
+		dump("queststarted");
+		until(() => h.quests[204] == Quest.State.ENDED, 8);
+		Assert.Contains(PacketType.QUEST_CHECK, server.received);
+		int money = h.moneyGame;
+		while (ScreenMsgBox.Instance.isShowed()) click("button");
+		click("Quests");
+		until(() => current() == "ScreenQuestSelect");
+		dump("questended");
+		click("Night watch");
+		until(() => current() == "ScreenQuestInfo");
+		click("a1_quest-yes");
+		until(() => !h.quests.ContainsKey(204) && UserState.Instance.MoneyGame == money + 50);
+		dump("questdone");
+	}
+
+	[Fact]
+	public void hunterListOpensTheBotAndAnEmptyPlaceSaysSo() {
+		enter(3, 10);
+		click("button-bottom-hunter");
+		until(() => current() == "ScreenHunterSelect" && shows("Rat") && shows("Wolf"));
+		dump("hunter");
+		click("Wolf");
+		until(() => current() == "ScreenHunterBot");
+		dump("hunterbot");
+		enter(1, 2);
+		click("button-bottom-hunter");
+		until(() => shows(Localization.Get("empty_hunter_list")));
+		Assert.Equal("ScreenLocation", current());
+	}
+
+	[Fact]
+	public void helpShowsATopicAndGoesBack() {
+		enter(3, 10);
+		click("help");
+		until(() => current() == "ScreenSupport" && shows(Localization.Get("Blows")));
+		click(Localization.Get("Quests"));
+		until(() => current() == "ScreenSupportItem" && shows(Localization.Get("support_quests")));
+		click("back");
+		until(() => current() == "ScreenSupport");
+	}
+
+	[Fact]
+	public void dailyBonusOfTheNextDayIsCredited() {
+		Hero h = enter(3, 10, x => { HubState s = server.world.hub(x); s.bonusDay = 2; s.bonusTaken = DateTime.UtcNow.AddDays(-1); }, "ScreenBonus");
+		until(() => current() == "ScreenBonus");
+		dump("bonus");
+		int money = h.moneyGame;
+		click("take_bonus");
+		until(() => current() == "ScreenLocation" && UserState.Instance.MoneyGame == money + 150);
+		Assert.Equal(3, server.world.hub(h).bonusDay);
+		Assert.Equal("2", label("label-money-silver"));
+		Assert.Equal("50", label("label-money-bronze"));
+	}
+
+	[Fact]
+	public void serverBoxesAnnouncementHealerAndNewLevel() {
+		Hero h = enter(3, 11, x => { server.world.announcement = "Servers restart at noon"; x.health = 20; x.experience = World.experienceFor(4) - 10; x.quests[204] = Quest.State.ENDED; server.world.hub(x).done.Add(205); });
+		until(() => shows("Servers restart at noon"));
+		click("Ok");
+		until(() => server.world.hub(h).announcementRead == "Servers restart at noon");
+		server.world.announcement = null;
+		click("Farmstead");
+		until(() => shows("The healer will treat your wounds"));
+		click("Heal");
+		until(() => h.health == h.healthMax && UserState.Instance.Health == h.healthMax && !ScreenParent.isLocked());
+		click("Quests");
+		click("Night watch");
+		until(() => current() == "ScreenQuestInfo");
+		click("a1_quest-yes");
+		until(() => shows("Reward for \"Night watch\" received"));
+		click("Ok");
+		until(() => shows("You have reached level 4!"));
+		click("Ok");
+		until(() => server.receivedPackets.OfType<PacketMsgBoxAction>().Any(p => p.msgBoxId == ScreenMsgBox.NEW_LEVEL_ID));
+		Assert.Equal("4", label("level"));
+	}
+
+	[Fact]
+	public void arrivalQuestOpensAtOnceAndStarts() {
+		Hero h = enter(3, 10);
+		click("Crossroads");
+		until(() => current() == "ScreenQuestInfo" && shows("Highwaymen block the road"));
+		click("a1_quest-yes");
+		until(() => h.quests[205] == Quest.State.STARTED && current() == "ScreenLocation");
+		until(() => shows("a1_compas-direction"));
+		dump("ambush");
+		click("button-bottom-hunter");
+		until(() => current() == "ScreenHunterSelect");
+		dump("ambushhunter");
+	}
+
+	[Fact]
+	public void statusFrameFollowsTheServer() {
+		Hero h = enter(3, 10);
+		Assert.Equal("3", label("level"));
+		lock (server.world) {
+			h.level = 5; h.health = 33; h.experience = 1100; h.moneyGame = 12345;
+			session().send(Session.statusBar(h));
+		}
+		until(() => label("level") == "5");
+		Assert.True(shows("\"33 / 90\""), Commands.screen());
+		Assert.Equal("1", label("label-money-gold"));
+		Assert.Equal("23", label("label-money-silver"));
+	}
+
+	[Fact]
+	public void rulesBonusDaysCompassWayAndLevels() {
+		World w = new World();
+		HubState s = new HubState { bonusDay = 7, bonusTaken = new DateTime(2026, 1, 1, 20, 0, 0) };
+		Assert.Equal(1, w.bonusDayFor(s, new DateTime(2026, 1, 2, 8, 0, 0)));
+		s.bonusDay = 3;
+		Assert.Equal(4, w.bonusDayFor(s, new DateTime(2026, 1, 2)));
+		Assert.Equal(0, w.bonusDayFor(s, new DateTime(2026, 1, 1, 23, 0, 0)));
+		Assert.Equal(1, w.bonusDayFor(s, new DateTime(2026, 1, 5)));
+		List<PacketCompassPointer> way = w.compass(205, Quest.State.STARTED);
+		Assert.Contains(way, p => p.loc == 11 && p.type == PacketCompassPointer.Type.LOCATION && p.id == 10);
+		Assert.Contains(way, p => p.loc == 10 && p.id == 13);
+		Assert.Contains(way, p => p.loc == 13 && p.type == PacketCompassPointer.Type.MOB);
+		Assert.Empty(w.compass(205, Quest.State.AVAILABLE));
+		Hero h = new Hero { level = 1 };
+		Assert.Equal(2, w.reward(h, 10, World.experienceFor(3)));
+		Assert.Equal(3, h.level);
+	}
+}

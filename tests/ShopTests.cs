@@ -1,0 +1,268 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+// Shop and character (800x480 layout): Ragnar buys, wears, sells and repairs through the client against the server stand-in.
+public class ShopTests {
+	internal static GameServer server;
+
+	// (re)login as Ragnar in the Farmstead; the hub brings the things the test has set on the server
+	internal static void boot() {
+		ragnar.locationId = 10;
+		TestClient.init(server.port);
+		if (NetworkManagerAsync.instance == null || AccountManager.Instance == null) {
+			Assert.True(TestClient.start(server.port, false, () => AccountManager.Instance != null && count(PacketType.HELLO) > 0, 60));
+			Host.RunFor(0.5f);
+		}
+		AccountManager.removeAccounts();
+		AccountManager.saveAccount(new Account { Login = "ragnar", Password = "secret", Name = "Ragnar", Level = 3, Race = 1 });
+		int logins = count(PacketType.START_LOGIN);
+		NetworkManagerAsync.instance.disconnect(true);
+		NetworkManagerAsync.instance.connectShedule();
+		until(() => count(PacketType.START_LOGIN) > logins, 20);
+		until(() => Application.loadedLevelName == "Location" && ScreenManager.Instance != null && NetworkManagerAsync.instance.getQueryLength() == 0, 30);
+		Host.RunFor(1);
+		for (int i = 0; i < 5 && (current() != "ScreenLocation" || ScreenMsgBox.Instance.isShowed()); i++) {
+			Host.PressKey(KeyCode.Escape);
+			Host.RunFor(0.5f);
+		}
+		Assert.True(current() == "ScreenLocation", Commands.screen());
+	}
+
+	internal static Hero ragnar {
+		get {
+			if (server == null) {
+				server = new GameServer(0) { pingSeconds = 1 };
+				server.start();
+			}
+			return server.world.find("ragnar").hero;
+		}
+	}
+
+	internal static void until(Func<bool> cond, float seconds = 10) {
+		Assert.True(Host.RunUntil(cond, seconds), "timed out; screen:\n" + Commands.screen());
+	}
+
+	internal static int count(PacketType type) {
+		return server == null ? 0 : server.received.Count(t => t == type);
+	}
+
+	internal static string current() {
+		ScreenParent s = ScreenManager.Instance == null ? null : ScreenManager.Instance.getCurrentScreen();
+		return s == null ? null : s.GetType().Name;
+	}
+
+	internal static void click(string name) {
+		GameObject go = Commands.find(name);
+		Assert.True(go != null, "no " + name + " on screen:\n" + Commands.screen());
+		Commands.click(go);
+		Host.RunFor(0.2f);
+	}
+
+	// answers the message box with yes and waits for the request it sends
+	internal static void yes(PacketType request) {
+		until(() => ScreenMsgBox.Instance.isShowed());
+		int n = count(request);
+		click(Localization.Get("yes"));
+		until(() => count(request) > n);
+		Host.RunFor(0.5f);
+	}
+
+	// the shop keeps its last tab (buy or sell) between visits
+	static void openShop(string buyOrSell) {
+		click("a1_button-social-shop");
+		until(() => current() == "ScreenShop2");
+		if (!Commands.find(buyOrSell).GetComponent<UIToggle>().value) click(buyOrSell);
+	}
+
+	static void openShopTab(string tab) {
+		openShop("tab-belt");
+		click(tab);
+		until(() => current() == "ScreenCharacter2Thing");
+	}
+
+	// a worn sword on the server (an earlier test may have sold it); the client learns it at the next boot
+	static void wornSword() {
+		List<long> worn = server.world.wornOf(ragnar);
+		if (!bag(101).Any(t => worn.Contains(t.thingId))) worn.Add(server.world.giveThing(ragnar, 101).thingId);
+	}
+
+	static List<PacketThing> bag(int typeId) {
+		return server.world.thingsOf(ragnar).Where(t => t.typeId == typeId).ToList();
+	}
+
+	[Fact]
+	public void openShopShowsTabsByThingTypeAndNoShopGreysTheButton() {
+		boot();
+		openShop("tab-belt");
+		Assert.Equal("a1_ch_slot-button2", Commands.find("Weapon").GetComponent<UISprite>().spriteName);
+		Assert.Equal("a1_ch_slot-button4", Commands.find("Legs").GetComponent<UISprite>().spriteName);
+		click("back");
+		click("Swamp");
+		until(() => Commands.find("label-location-name") != null && Commands.find("label-location-name").GetComponent<UILabel>().text == "Swamp");
+		Color grey = Commands.find("a1_button-social-shop/Sprite").GetComponent<UISprite>().color;
+		Assert.Equal(ScreenUtils.DISABLE_COLOR.r, grey.r);
+		click("a1_button-social-shop");
+		Assert.Equal("ScreenLocation", current());
+	}
+
+	[Fact]
+	public void buyPaysAndTheLastOneLeavesTheShop() {
+		boot();
+		int money = ragnar.moneyGame, helmets = bag(104).Count;
+		openShopTab("Helmets");
+		click(Localization.Get("Buy"));
+		yes(PacketType.THING_BUY);
+		Assert.Equal(helmets + 1, bag(104).Count);
+		Assert.Equal(money - 45, ragnar.moneyGame);
+		until(() => UserState.Instance.MoneyGame == ragnar.moneyGame && CharacterState.Instance.getThingAllByUsesType(PacketThingType.UsesType.HELMET).Count == helmets + 1);
+		Assert.Empty(ShopManager.Instance.getShop(10).get(Shop.Tab.HELMET));
+	}
+
+	[Fact]
+	public void notEnoughMoneyOffersTheBankAndAFullBagWarns() {
+		ragnar.moneyGame = 10;
+		boot();
+		int buys = count(PacketType.THING_BUY);
+		openShopTab("Weapon");
+		click(Localization.Get("Buy"));
+		until(() => Commands.screen().Contains(Localization.Get("not_enough_money_msg_text")));
+		click(Localization.Get("yes"));
+		until(() => current() != null && current().StartsWith("ScreenBank"));
+		ragnar.moneyGame = 500;
+		server.world.bagCapacity = server.world.thingsOf(ragnar).Count;
+		try {
+			boot();
+			openShopTab("Weapon");
+			click(Localization.Get("Buy"));
+			until(() => Commands.screen().Contains(Localization.Get("not_enough_space_msg_text")));
+			click(Localization.Get("yes"));
+			until(() => !ScreenMsgBox.Instance.isShowed() && current() == "ScreenCharacter2Thing");
+		} finally {
+			server.world.bagCapacity = 20;
+		}
+		Assert.Equal(buys, count(PacketType.THING_BUY));
+	}
+
+	[Fact]
+	public void buyAndWearPutsTheShieldOnTheModel() {
+		boot();
+		openShopTab("Shield");
+		click(Localization.Get("Buy_and_wear"));
+		yes(PacketType.THING_BUY);
+		PacketThing shield = bag(102).Last();
+		Assert.Contains(shield.thingId, server.world.wornOf(ragnar));
+		until(() => CharacterState.Instance.getWearedIds().Contains(shield.thingId));
+		Assert.Equal(4, CharacterState.Instance.getArmourState()[5]);
+	}
+
+	[Fact]
+	public void sellGivesTheThingBackForHalfThePrice() {
+		Hero h = ragnar;
+		server.world.giveThing(h, 101);
+		boot();
+		int money = ragnar.moneyGame, swords = bag(101).Count;
+		openShop("tab-info");
+		click("Weapon");
+		until(() => current() == "ScreenCharacter2Thing");
+		click(Localization.Get("Sell"));
+		yes(PacketType.THING_SELL);
+		long sold = server.receivedPackets.OfType<PacketThingSell>().Last().thingId;
+		Assert.Null(server.world.findThing(ragnar, sold));
+		Assert.Equal(swords - 1, bag(101).Count);
+		Assert.Equal(money + 20, ragnar.moneyGame);
+	}
+
+	[Fact]
+	public void repairChargesAndRestoresDurability() {
+		boot();
+		PacketThing armour = bag(103).First();
+		armour.durabilityCurrent = 12;
+		int money = ragnar.moneyGame;
+		boot();
+		click("a1_button-social-character");
+		until(() => current() == "ScreenCharacter2");
+		click("buttonRepair");
+		until(() => current() == "ScreenCharacter2Thing" && Commands.screen().Contains("12 / 20"));
+		click(Localization.Get("repair"));
+		yes(PacketType.THING_REPAIR);
+		Assert.Equal(20, armour.durabilityCurrent);
+		Assert.Equal(money - 12, ragnar.moneyGame);
+		Assert.Contains("20 / 20", Commands.screen());
+	}
+
+	[Fact]
+	public void wearAPotionInTheSecondBeltSlotAndTakeOffTheSword() {
+		boot();
+		PacketThing pot = server.world.giveThing(ragnar, 105);
+		wornSword();
+		boot();
+		click("a1_button-social-character");
+		until(() => current() == "ScreenCharacter2");
+		click("tab-belt");
+		GameObject second = Host.Roots().SelectMany(r => r.GetComponentsInChildren<Transform>()).Where(t => t.name == "gridInfo").ElementAt(1).gameObject;
+		Commands.click(second);
+		until(() => current() == "ScreenCharacter2Thing");
+		int n = count(PacketType.THINGS_WEARED);
+		click(Localization.Get("Wear"));
+		until(() => count(PacketType.THINGS_WEARED) > n);
+		Assert.Contains(pot.thingId, server.world.wornOf(ragnar));
+		Assert.Equal(2, server.world.wornOf(ragnar).Count(id => server.world.findThing(ragnar, id).typeId == 105));
+		Assert.Same(CharacterState.Instance.getThingByUsesTypeWearedArr(3072)[1], CharacterState.Instance.getThingAllByUsesType(PacketThingType.UsesType.BELT).First(t => t.thingId == pot.thingId));
+
+		click("back");
+		click("tab-inventory");
+		click("Short sword");
+		until(() => current() == "ScreenCharacter2Thing");
+		n = count(PacketType.THINGS_WEARED);
+		click(Localization.Get("Unwear"));
+		until(() => count(PacketType.THINGS_WEARED) > n);
+		Assert.DoesNotContain(server.world.wornOf(ragnar), id => server.world.findThing(ragnar, id).typeId == 101);
+	}
+
+	[Fact]
+	public void aThirdRingTakesOffTheFirst() {
+		ragnar.level = 4;
+		ragnar.moneyReal = 15;
+		try {
+			boot();
+			openShopTab("Amulets_and_Rings");
+			for (int i = 0; i < 3; i++) {
+				click(Localization.Get("Buy_and_wear"));
+				yes(PacketType.THING_BUY);
+				click(Localization.Get("ok"));
+			}
+			List<long> rings = bag(106).Select(t => t.thingId).ToList();
+			Assert.Equal(new[] { rings[1], rings[2] }, server.world.wornOf(ragnar).Where(rings.Contains));
+			until(() => CharacterState.Instance.getThingByUsesTypeWearedArr(8).All(t => t != null && t.thingId != rings[0]));
+			Assert.Equal(0, ragnar.moneyReal);
+		} finally {
+			ragnar.level = 3;
+		}
+	}
+
+	[Fact]
+	public void ownCharacterShowsInfoAndInventory() {
+		wornSword();
+		boot();
+		click("a1_button-social-character");
+		until(() => current() == "ScreenCharacter2");
+		Assert.Contains("Short sword", Commands.screen());
+		Assert.Contains(CharacterState.Instance.bagCount + " / " + server.world.bagCapacity, Commands.screen());
+		click("tab-info");
+		until(() => Commands.screen().Contains("Human"));
+	}
+
+	[Fact]
+	public void anotherPlayersCharacterAndOutfit() {
+		boot();
+		Hero freya = server.world.find("freya").hero;
+		ScreenUserCharacter.show(freya.id);
+		until(() => Commands.screen().Contains("Freya"));
+		Assert.Equal(freya.id, server.receivedPackets.OfType<PacketCharacterOtherRequest>().Last().id);
+		click("outfit");
+		until(() => current() == "ScreenUserInventory" && Commands.screen().Contains("Short sword"));
+	}
+}

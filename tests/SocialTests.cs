@@ -1,0 +1,365 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+// Chat, tavern, bans, mail, conversations, friends, ignore list, news and options: Ragnar plays through the client,
+// Freya (a second player of the same world) writes through a plain link to the server.
+public class SocialTests {
+	internal static GameServer server;
+
+	internal static void boot(string who = "ragnar") {
+		if (server == null) {
+			server = new GameServer(0) { pingSeconds = 1 };
+			server.start();
+		}
+		TestClient.init(server.port);
+		if (NetworkManagerAsync.instance == null || AccountManager.Instance == null) {
+			Assert.True(TestClient.start(server.port, false, () => AccountManager.Instance != null && count(PacketType.HELLO) > 0, 60));
+			Host.RunFor(0.5f);
+		}
+		ClanManager.recreate();
+		ScreenMail.Instance.clear();
+		ScreenContactBaseChat.Instance.clear();
+		AccountManager.removeAccounts();
+		AccountManager.saveAccount(new Account { Login = who, Password = "secret", Name = who, Level = 3, Race = 1 });
+		int logins = count(PacketType.START_LOGIN);
+		NetworkManagerAsync.instance.disconnect(true);
+		NetworkManagerAsync.instance.connectShedule();
+		until(() => count(PacketType.START_LOGIN) > logins, 20);
+		until(() => Application.loadedLevelName == "Location" && ScreenManager.Instance != null && NetworkManagerAsync.instance.getQueryLength() == 0, 30);
+		Host.RunFor(1);
+		for (int i = 0; i < 5 && (current() != "ScreenLocation" || ScreenMsgBox.Instance.isShowed()); i++) {
+			Host.PressKey(KeyCode.Escape);
+			Host.RunFor(0.5f);
+		}
+		Assert.True(current() == "ScreenLocation", Commands.screen());
+	}
+
+	internal static void until(Func<bool> cond, float seconds = 10) {
+		Assert.True(Host.RunUntil(cond, seconds), "timed out; got " + string.Join(" ", server.received) + "; screen:\n" + Commands.screen());
+	}
+
+	internal static int count(PacketType type) {
+		return server.received.Count(t => t == type);
+	}
+
+	internal static T last<T>() where T : Packet {
+		return server.receivedPackets.OfType<T>().LastOrDefault();
+	}
+
+	internal static string current() {
+		ScreenParent s = ScreenManager.Instance == null ? null : ScreenManager.Instance.getCurrentScreen();
+		return s == null ? null : s.GetType().Name;
+	}
+
+	internal static bool shows(string text) {
+		return Commands.screen().Contains(text);
+	}
+
+	internal static void click(string name) {
+		GameObject go = Commands.find(name);
+		Assert.True(go != null, "no " + name + " on screen:\n" + Commands.screen());
+		Commands.click(go);
+		Host.RunFor(0.2f);
+	}
+
+	// a list row by the start of its label
+	internal static void clickRow(string start) {
+		UILabel row = Host.Roots().SelectMany(r => r.GetComponentsInChildren<UILabel>()).FirstOrDefault(l => l.gameObject.activeInHierarchy && l.text.StartsWith(start));
+		Assert.True(row != null, "no row " + start + " on screen:\n" + Commands.screen());
+		Assert.StartsWith("clicked", Commands.run("click " + row.text));
+		Host.RunFor(0.2f);
+	}
+
+	internal static Hero hero(string login) {
+		return server.world.find(login).hero;
+	}
+
+	// a second player of the world on a plain link: logs in, sends requests, keeps what the server sends
+	internal class Player : IDisposable {
+		readonly System.Net.Sockets.TcpClient tcp;
+		readonly List<Packet> got = new List<Packet>();
+
+		public Player(string login) {
+			tcp = new System.Net.Sockets.TcpClient("127.0.0.1", server.port);
+			new System.Threading.Thread(read) { IsBackground = true }.Start();
+			send(new PacketHello("203"), new PacketStartLogin(login, "secret"));
+			wait<PacketInitOk>();
+		}
+
+		void read() {
+			PacketCodec codec = new PacketCodec();
+			byte[] buf = new byte[8192];
+			try {
+				int n;
+				while ((n = tcp.GetStream().Read(buf, 0, buf.Length)) > 0) {
+					foreach (Packet p in codec.read(buf, n)) lock (got) got.Add(p);
+				}
+			} catch (Exception) { }
+		}
+
+		public void send(params Packet[] packets) {
+			foreach (Packet p in packets) {
+				byte[] b = System.Text.Encoding.UTF8.GetBytes(PacketCodec.encode(p));
+				tcp.GetStream().Write(b, 0, b.Length);
+			}
+		}
+
+		public List<T> all<T>() where T : Packet {
+			lock (got) return got.OfType<T>().ToList();
+		}
+
+		// runs the client's frames until this player has received a matching packet
+		public T wait<T>(Func<T, bool> match = null) where T : Packet {
+			T found = null;
+			until(() => (found = all<T>().LastOrDefault(p => match == null || match(p))) != null);
+			return found;
+		}
+
+		public void Dispose() {
+			tcp.Close();
+		}
+	}
+
+	internal static bool waiting() {
+		return Commands.find("waitLabel") != null;
+	}
+
+	internal static int sent<T>(Func<T, bool> match) where T : Packet {
+		return server.receivedPackets.OfType<T>().Count(match);
+	}
+
+	[Fact]
+	public void chatShowsTabsSendsMessagesAndAnEmptyChat() {
+		boot();
+		using (Player freya = new Player("freya")) {
+			freya.send(new PacketChatStart(ScreenChat.COMMON_CHAT_ID));
+			click("button-bottom-chat");
+			until(() => shows("Hello, everyone!") && shows("Freya[4]"));
+			Assert.True(shows("moderators"), "Ragnar moderates: the moderators tab");
+			Commands.run("type Input Good morning");
+			until(() => shows("Good morning"));
+			Assert.Equal("Good morning", freya.wait<PacketChatMessage>(m => m.ownerId == hero("ragnar").id).message);
+			click("backyard");
+			until(() => sent<PacketChatStart>(c => c.chatId == ScreenChat.BACKYARD_CHAT_ID) > 0 && !shows("Hello, everyone!"));
+			until(() => !waiting());
+			freya.send(new PacketChatStart(ScreenChat.BACKYARD_CHAT_ID), new PacketChatMessage(ScreenChat.BACKYARD_CHAT_ID, "Quiet here"));
+			until(() => shows("Quiet here"));
+			int stops = count(PacketType.CHAT_STOP);
+			click("back");
+			until(() => current() == "ScreenLocation" && count(PacketType.CHAT_STOP) > stops);
+			freya.send(new PacketChatMessage(ScreenChat.BACKYARD_CHAT_ID, "Anyone?"));
+			Host.RunFor(0.5f);
+			Assert.Equal(-1, server.snapshot().First(x => x.account != null && x.account.login == "ragnar").chatId);
+		}
+	}
+
+	[Fact]
+	public void tavernListsThePlayersInTheChatAndOpensOne() {
+		boot();
+		using (Player freya = new Player("freya")) {
+			freya.send(new PacketChatStart(ScreenChat.COMMON_CHAT_ID));
+			click("button-bottom-chat");
+			until(() => shows("Hello, everyone!"));
+			click("tavern");
+			until(() => current() == "ScreenTavern" && shows("\"Freya\"") && shows("\"Ragnar\""));
+			Assert.Equal(ScreenChat.COMMON_CHAT_ID, last<PacketChatUserListRequest>().id);
+			click("Freya");
+			until(() => current() == "ScreenUserCharacter" && shows("add_friend"));
+			Assert.Equal(hero("freya").id, last<PacketCharacterOtherRequest>().id);
+		}
+	}
+
+	[Fact]
+	public void aModeratorBansTheWriterOfAMessage() {
+		boot();
+		using (Player olaf = new Player("olaf")) {
+			olaf.send(new PacketChatStart(ScreenChat.COMMON_CHAT_ID), new PacketChatMessage(ScreenChat.COMMON_CHAT_ID, "Buy cheap gold"));
+			click("button-bottom-chat");
+			until(() => shows("Buy cheap gold"));
+			click("[FFFFFF][FFFFFF]Buy cheap gold[-]");
+			until(() => current() == "ScreenBanSelect" && shows("Advertising"));
+			click("Advertising");
+			until(() => ScreenMsgBox.Instance.isShowed());
+			click(Localization.Get("Accept"));
+			until(() => current() == "ScreenChat" && shows("Olaf is banned: Advertising"));
+			PacketBanGive ban = last<PacketBanGive>();
+			Assert.Equal(3, ban.banId);
+			Assert.True(server.world.banned(hero("olaf").id));
+			olaf.send(new PacketChatMessage(ScreenChat.COMMON_CHAT_ID, "Still here"));
+			olaf.wait<PacketChatMessage>(m => m.system && m.message.Contains("banned from"));
+			Assert.False(shows("Still here"));
+			server.world.bannedUntil.Clear();
+		}
+	}
+
+	[Fact]
+	public void mailListShowsAllAndFriendsAndFollowsTheCounters() {
+		boot();
+		click("button-bottom-friends");
+		until(() => current() == "ScreenMail" && shows("Olaf   "));
+		Assert.True(last<PacketContactsRequest>().filterFriends);
+		Assert.False(shows("Freya   "));
+		click("Tab 1");
+		until(() => shows("Olaf   ") && !waiting());
+		Assert.False(last<PacketContactsRequest>().filterFriends);
+		int all = UserState.Instance.AllMessageCount;
+		using (Player freya = new Player("freya")) {
+			freya.send(new PacketMailSend(hero("ragnar").id, "Are you there?"));
+			until(() => UserState.Instance.AllMessageCount == all + 1);
+			until(() => current() == "ScreenMail" && shows("Freya   "));
+		}
+		click("back");
+		click("button-bottom-chat");
+		until(() => current() == "ScreenChat");
+		click("mail");
+		until(() => current() == "ScreenMail" && shows("Freya   "));
+	}
+
+	[Fact]
+	public void aConversationOpensSendsIsReadClearedAndRemoved() {
+		boot();
+		long freyaId = hero("freya").id;
+		using (Player freya = new Player("freya")) {
+			freya.send(new PacketMailSend(hero("ragnar").id, "Meet me at the well"));
+			click("button-bottom-friends");
+			click("Tab 1");
+			until(() => shows("Freya   "));
+			clickRow("Freya   ");
+			until(() => current() == "ScreenContactBaseChat" && shows("Meet me at the well"));
+			Assert.Equal(freyaId, last<PacketMailThreadOpen>().id);
+			Commands.run("type Input Coming soon");
+			until(() => shows("Coming soon"));
+			Assert.Equal("Coming soon", freya.wait<PacketMailThreadAdd>(a => a.mail.text == "Coming soon").mail.text);
+			click("back");
+			until(() => current() == "ScreenMail" && sent<PacketMailThreadRead>(r => r.id == freyaId) > 0);
+			until(() => server.world.thread(hero("ragnar").id, freyaId).unread == 0);
+			clickRow("Freya   ");
+			until(() => current() == "ScreenContactBaseChat" && shows("Coming soon"));
+			click("clearMsg");
+			until(() => sent<PacketMailThreadClear>(c => c.id == freyaId) > 0 && !shows("Coming soon"));
+			Assert.Empty(server.world.thread(hero("ragnar").id, freyaId).mail);
+			click("removeContact");
+			until(() => current() == "ScreenMail" && sent<PacketMailThreadRemove>(c => c.id == freyaId) > 0);
+			Assert.False(shows("Freya   "));
+			Assert.DoesNotContain(server.world.threads, t => t.owner == hero("ragnar").id && t.other == freyaId);
+		}
+	}
+
+	// Freya's character through the tavern, as a user finds her
+	internal static void openFreya(Player freya) {
+		freya.send(new PacketChatStart(ScreenChat.COMMON_CHAT_ID));
+		click("button-bottom-chat");
+		until(() => current() == "ScreenChat");
+		click("tavern");
+		until(() => current() == "ScreenTavern" && shows("\"Freya\""));
+		click("Freya");
+		until(() => current() == "ScreenUserCharacter" && shows("write_msg"));
+	}
+
+	[Fact]
+	public void friendsAreInvitedAcceptedAndRemoved() {
+		boot();
+		long ragnar = hero("ragnar").id, freyaId = hero("freya").id;
+		using (Player freya = new Player("freya")) {
+			openFreya(freya);
+			click("add_friend");
+			until(() => sent<PacketFriendRequest>(r => r.id == freyaId) > 0 && !shows("add_friend"));
+			Assert.Contains((ragnar, freyaId), server.world.friendInvites);
+			Assert.False(shows("remove_friend"));
+			freya.send(new PacketFriendRequest(ragnar));
+			freya.wait<PacketFriendAdd>(a => a.listUserId.Contains(ragnar));
+			until(() => UserState.Instance.isFriend(freyaId));
+			Assert.Contains(freyaId, server.world.friendsOf(ragnar));
+			click("back");
+			click("Freya");
+			until(() => current() == "ScreenUserCharacter" && shows("remove_friend"));
+			Assert.False(shows("toIgnoreList"), "no ignoring a friend");
+			click("remove_friend");
+			until(() => shows("add_friend") && sent<PacketFriendRemove>(r => r.userId == freyaId) > 0);
+			Assert.DoesNotContain(freyaId, server.world.friendsOf(ragnar));
+			freya.wait<PacketFriendRemove>(r => r.userId == ragnar);
+		}
+	}
+
+	[Fact]
+	public void writeMessageOpensTheConversationAndTellsWhenLettersAreNotTaken() {
+		boot();
+		long freyaId = hero("freya").id;
+		server.world.profile(freyaId)[2] = (int) UserState.MessageOption.FRIENDS;
+		using (Player freya = new Player("freya")) {
+			openFreya(freya);
+			click("write_msg");
+			until(() => current() == "ScreenContactBaseChat" && sent<PacketMailThreadOpen>(o => o.id == freyaId) > 0);
+			until(() => shows(FormatUtils.localizeFormat("ignore_msg", "Freya")));
+			int letters = server.world.thread(freyaId, hero("ragnar").id).mail.Count;
+			Commands.run("type Input Not delivered");
+			Host.RunFor(0.5f);
+			Assert.False(shows("Not delivered"));
+			Assert.Equal(letters, server.world.thread(freyaId, hero("ragnar").id).mail.Count);
+		}
+		server.world.profiles.Remove(freyaId);
+	}
+
+	[Fact]
+	public void ignoreListAddsListsOpensAndRemoves() {
+		boot();
+		long ragnar = hero("ragnar").id, freyaId = hero("freya").id;
+		using (Player freya = new Player("freya")) {
+			openFreya(freya);
+			click("toIgnoreList");
+			until(() => shows("fromIgnoreList") && server.world.ignoreList(ragnar).Contains(freyaId));
+			click("back");
+			click("back");
+			click("mail");
+			until(() => current() == "ScreenMail");
+			click("ignoreList");
+			until(() => current() == "ScreenIgnoreList" && shows("\"Freya\""));
+			click("Freya");
+			until(() => current() == "ScreenUserCharacter" && shows("fromIgnoreList"));
+			click("fromIgnoreList");
+			until(() => shows("toIgnoreList") && !server.world.ignoreList(ragnar).Contains(freyaId));
+			until(() => sent<PacketIgnoreListRemove>(r => r.userId == freyaId) > 0 && !UserState.Instance.isIgnored(freyaId));
+		}
+	}
+
+	[Fact]
+	public void newsAreShownAndReadOnLeaving() {
+		boot();
+		Assert.Equal(2, UserState.Instance.NewsMessageCount);
+		click("button-bottom-friends");
+		until(() => current() == "ScreenMail");
+		click("news");
+		until(() => current() == "ScreenNews" && shows("Welcome") && shows("A tournament starts soon."));
+		int reads = count(PacketType.NEWS_READ);
+		click("back");
+		until(() => current() == "ScreenMail" && count(PacketType.NEWS_READ) > reads);
+		Assert.Equal(0, UserState.Instance.NewsMessageCount);
+		Assert.Equal(0, server.world.mailCount(hero("ragnar").id).news);
+		server.world.newsRead.Clear();
+	}
+
+	[Fact]
+	public void optionsAreSentOnBackAndStoredByTheServer() {
+		boot();
+		long ragnar = hero("ragnar").id;
+		click("button-bottom-friends");
+		until(() => current() == "ScreenMail");
+		click("screenOptions");
+		until(() => current() == "ScreenOptions");
+		click("Checkbox-Friends");
+		click("Checkbox-None");
+		click("back");
+		until(() => current() == "ScreenMail" && sent<PacketProfileConf>(c => c.hunter == 1) > 0);
+		Assert.Equal(new[] { 1, 2, 0, 0 }, server.world.profile(ragnar));
+		until(() => UserState.Instance.FriendshipOptionFlag == UserState.FriendshipOption.NOBODY && NetworkManagerAsync.instance.getQueryLength() == 0);
+		using (Player freya = new Player("freya")) {
+			freya.send(new PacketFriendRequest(ragnar));
+			freya.wait<PacketFriendInviteRemove>(r => r.userId == ragnar);
+			Assert.DoesNotContain((hero("freya").id, ragnar), server.world.friendInvites);
+		}
+		server.world.profiles.Remove(ragnar);
+	}
+}
