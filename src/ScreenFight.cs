@@ -48,7 +48,7 @@ public class ScreenFight : ScreenParent
 		hideBackgroundBlackout();
 		_sm.pushScreen(this);
 		ScreenParent.screenUnlock();
-		if (fightControl == null)
+		if (fightControl == null || fightControl.panel == null)
 		{
 			fightControl = create(_sm);
 		}

@@ -2,6 +2,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 using static SocialTests;
+using static TestClient;
 
 // Clans: Ragnar plays through the client; the seeded clan "Wolves" (Olaf heads it, Freya is in it) lives on the same server.
 public class ClanTests {
@@ -59,17 +60,164 @@ public class ClanTests {
 		Assert.Equal(PacketClanUser.Status.HEAD, world.clans.First(c => c.name == "Ravens").status[h.id]);
 	}
 
-	[Fact]
-	public void explore() {
-		place(PacketClanUser.Status.HEAD);
+	static void openClan() {
 		click("button-bottom-clans");
-		until(() => current() == "ScreenClan");
-		System.IO.File.WriteAllText("/tmp/clan-list.txt", Commands.screen());
-		click("treasury");
-		System.IO.File.WriteAllText("/tmp/clan-treasury.txt", Commands.screen());
-		click("totem");
-		System.IO.File.WriteAllText("/tmp/clan-totem.txt", Commands.screen());
+		until(() => current() == "ScreenClan" && shows("Wolves"));
+	}
+
+	[Fact]
+	public void ownClanShowsItsTabs() {
+		place(PacketClanUser.Status.MEMBER);
+		openClan();
+		until(() => shows("1. Olaf[5]") && shows("2. Freya[4]") && shows("3. Ragnar[3]"));
+		Assert.False(shows("foreman [ ]"), "a member assigns no foremen");
 		click("property");
-		System.IO.File.WriteAllText("/tmp/clan-land.txt", Commands.screen());
+		until(() => shows("empty_clan_lands") || shows("revenue"));
+		click("treasury");
+		until(() => shows("add_to_treasury"));
+		Assert.Equal(wolves.purse, ClanManager.Instance.Purse);
+		click("totem");
+		until(() => shows("a1_clan-noactive") && shows("\"50\""));
+		Assert.False(shows("totem_format"), "only the head buys totems");
+	}
+
+	[Fact]
+	public void leaveTakesADayAndTheMemberComesBack() {
+		place(PacketClanUser.Status.MEMBER);
+		long id = hero("ragnar").id;
+		openClan();
+		click("leave_clan");
+		click(Localization.Get("yes"));
+		until(() => sent<PacketClanLeave>(l => !l.cancel) > 0 && wolves.leaving.ContainsKey(id));
+		until(() => ClanManager.Instance.Id == wolves.id && ClanManager.Instance.LeaveServerTimestamp != 0);
+		if (current() != "ScreenLocation") back();
+		click("button-bottom-clans");
+		until(() => current() == "ScreenClan" && ScreenMsgBox.Instance.isShowed());
+		click(Localization.Get("ok"));
+		click("reenter_clan");
+		until(() => sent<PacketClanLeave>(l => l.cancel) > 0 && !wolves.leaving.ContainsKey(id) && shows("leave_clan"));
+	}
+
+	[Fact]
+	public void theHeadAssignsAndUnassignsForemen() {
+		place(PacketClanUser.Status.HEAD);
+		long olaf = hero("olaf").id;
+		openClan();
+		click("foreman");
+		until(() => wolves.status[olaf] == PacketClanUser.Status.MASTER);
+		Assert.Equal((int) PacketClanAssign.AssignType.SET_MASTER, last<PacketClanAssign>().assignType);
+		until(() => ClanManager.Instance.Members.First(m => m.id == olaf).status == PacketClanUser.Status.MASTER);
+		click("foreman");
+		until(() => wolves.status[olaf] == PacketClanUser.Status.MEMBER);
+		Assert.Equal(olaf, last<PacketClanAssign>().userId);
+	}
+
+	[Fact]
+	public void treasuryTakesTheMembersGold() {
+		place(PacketClanUser.Status.MEMBER);
+		Hero h = hero("ragnar");
+		h.moneyGame = 30000;
+		ragnarSession().send(Session.statusBar(h));
+		until(() => UserState.Instance.MoneyGame == 30000);
+		int purse = wolves.purse;
+		openClan();
+		click("treasury");
+		click("add_to_treasury");
+		until(() => ScreenMsgBox.Instance.isShowed());
+		Commands.run("type Input 2");
+		click(Localization.Get("yes"));
+		until(() => wolves.purse == purse + 20000 && h.moneyGame == 10000);
+		until(() => UserState.Instance.MoneyGame == 10000 && ClanManager.Instance.Purse == purse + 20000);
+	}
+
+	[Fact]
+	public void theHeadBuysTotemsUpToTheTop() {
+		wolves.purse = 50000;
+		wolves.totem = 0;
+		place(PacketClanUser.Status.HEAD);
+		openClan();
+		click("totem");
+		click("totem_format");
+		click(Localization.Get("yes"));
+		until(() => shows(Localization.Get("not_enough_purse_msg_text")));
+		click(Localization.Get("ok"));
+		wolves.purse = 2000000;
+		place(PacketClanUser.Status.HEAD);
+		openClan();
+		click("totem");
+		for (int i = 1; i <= 3; i++) {
+			click("totem_format");
+			click(Localization.Get("yes"));
+			until(() => wolves.totem == i && ClanManager.Instance.TotemIndex == i - 1);
+		}
+		Assert.Equal(2000000 - 1300000, wolves.purse);
+		Assert.False(shows("totem_format"), "no totem above the top");
+		wolves.totem = 0;
+		wolves.ratio = 0;
+	}
+
+	static string newcomer() {
+		UserAccount a;
+		lock (world) a = world.newAccount(1);
+		a.password = "secret";
+		return a.login;
+	}
+
+	[Fact]
+	public void clanChatIsTheClansOwn() {
+		place(PacketClanUser.Status.MEMBER);
+		using (Player freya = new Player("freya"))
+		using (Player stranger = new Player(newcomer())) {
+			openClan();
+			click("Chat");
+			until(() => current() == "ScreenChat" && sent<PacketChatStart>(c => c.chatId == ScreenChat.CLAN_CHAT_ID) > 0);
+			until(() => shows("clan"));
+			freya.send(new PacketChatStart(ScreenChat.CLAN_CHAT_ID), new PacketChatMessage(ScreenChat.CLAN_CHAT_ID, "Wolves, gather"));
+			stranger.send(new PacketChatStart(ScreenChat.CLAN_CHAT_ID), new PacketChatMessage(ScreenChat.CLAN_CHAT_ID, "Let me in"));
+			until(() => shows("Wolves, gather"));
+			Commands.run("type Input On my way");
+			freya.wait<PacketChatMessage>(m => m.message == "On my way");
+			Assert.False(shows("Let me in"));
+			Assert.DoesNotContain(stranger.all<PacketChatMessage>(), m => m.message == "On my way" || m.message == "Wolves, gather");
+		}
+	}
+
+	[Fact]
+	public void robberyAmbushIsCancelledByThePlayerOrForWantOfVictims() {
+		place(PacketClanUser.Status.MEMBER);
+		openClan();
+		click("Robberies");
+		until(() => current() == "ScreenClanRobbery" && shows("to_ambush"));
+		click("to_ambush");
+		until(() => ScreenMsgBox.Instance.isShowed() && world.ambushing.Contains(hero("ragnar").id));
+		click(Localization.Get("Cancel"));
+		until(() => count(PacketType.CLAN_ROBBERY_CANCEL) > 0 && !world.ambushing.Contains(hero("ragnar").id));
+		until(() => !ScreenMsgBox.Instance.isShowed() && Commands.find("to_ambush") != null);
+		click("to_ambush");
+		until(() => shows(Localization.Get("ambush_no_victims_msg_text")), 10);
+	}
+
+	// the client's ScreenUserCharacter sends these (its buttons follow PacketCharacterOther's clan flags); here the head Olaf sends them
+	[Fact]
+	public void theHeadInvitesAFriendWhoSeesTheInvitationAndRemovesAMember() {
+		place(null);
+		long ragnar = hero("ragnar").id, freya = hero("freya").id;
+		using (Player olaf = new Player("olaf"))
+		using (Player freyaLink = new Player("freya")) {
+			olaf.send(new PacketClanInvite(ragnar, false));
+			until(() => ScreenMsgBox.Instance.isShowed() && shows("The clan Wolves invites you to join it."));
+			Assert.Contains(ragnar, wolves.invited);
+			olaf.send(new PacketClanInvite(ragnar, true));
+			until(() => !wolves.invited.Contains(ragnar));
+			olaf.send(new PacketClanInvite(freya, false));
+			Host.RunFor(0.3f);
+			Assert.DoesNotContain(freya, wolves.invited);
+			olaf.send(new PacketClanAssign(freya, PacketClanAssign.AssignType.REMOVE));
+			freyaLink.wait<PacketClan>(c => c.id == 0);
+			olaf.wait<PacketClanChange>(c => c.type == PacketClanChange.Type.REMOVE && c.userId == freya);
+			Assert.DoesNotContain(freya, wolves.members);
+		}
+		back();
+		world.join(wolves, freya);
 	}
 }

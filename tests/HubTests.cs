@@ -3,86 +3,24 @@ using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 using Xunit;
+using static TestClient;
 
 // The location hub: moves, quests and compass, hunter list, help, daily bonus, server message boxes, status frame.
 public class HubTests {
-	static GameServer server;
-	static bool warm;
-
 	// a hero of its own for each test, logged in through the client up to the hub
 	static Hero enter(int level, int locationId, Action<Hero> setup = null, string screen = "ScreenLocation") {
-		if (server == null) {
-			server = new GameServer(0) { pingSeconds = 1 };
-			server.start();
-		}
-		TestClient.init(server.port);
-		if (NetworkManagerAsync.instance == null) {
-			Assert.True(TestClient.start(server.port, false));
-			until(() => current() != null, 30);
-		}
-		until(() => NetworkManagerAsync.instance != null, 30);
-		if (!warm) {
-			warm = true;
-			enter(3, 10);
-		}
-		UserAccount a;
-		lock (server.world) {
-			a = server.world.newAccount(1);
-			Hero h = a.hero;
-			h.level = level; h.experience = World.experienceFor(level); h.locationId = locationId; h.health = h.healthMax;
-			h.quests.Clear();
-			if (setup != null) setup(h);
-		}
-		ScreenMsgBox.hideCurrent();
-		ScreenMsgBox.Instance.clearFull();
-		AccountManager.removeAccounts();
-		AccountManager.saveAccount(new Account { Login = a.login, Password = a.password, Name = a.hero.name, Level = level, Race = 1 });
-		int logins = count(PacketType.START_LOGIN);
-		NetworkManagerAsync.instance.disconnect(true);
-		NetworkManagerAsync.instance.connectShedule();
-		until(() => count(PacketType.START_LOGIN) > logins, 20);
+		Assert.True(TestClient.startOnce());
+		until(() => current() != null, 30);
+		UserAccount a = newHero(level, locationId, setup);
+		loginAs(a);
 		until(() => Application.loadedLevelName == "Location" && current() == screen && NetworkManagerAsync.instance.getQueryLength() == 0, 20);
 		Host.RunFor(0.5f);
 		settle();
 		return a.hero;
 	}
 
-	// the boxes of the resources' levels (not the hub's) are answered as a user would
-	static void settle() {
-		for (int i = 0; i < 3 && shows("resources_download_"); i++) {
-			bool start = shows("resources_download_start");
-			click("button");
-			if (start) until(() => Application.loadedLevelName == "Location" && current() != null && NetworkManagerAsync.instance.getQueryLength() == 0, 60);
-			Host.RunFor(0.5f);
-		}
-	}
-
-	static void until(Func<bool> cond, float seconds = 10) {
-		Assert.True(Host.RunUntil(cond, seconds), "timed out; " + Application.loadedLevelName + " " + current() + " q=" + NetworkManagerAsync.instance?.getQueryLength() + " got: " + string.Join(",", server.received) + "; screen:\n" + Commands.screen());
-	}
-
-	static int count(PacketType type) {
-		return server.received.Count(t => t == type);
-	}
-
-	static string current() {
-		ScreenParent s = ScreenManager.Instance == null ? null : ScreenManager.Instance.getCurrentScreen();
-		return s == null ? null : s.GetType().Name;
-	}
-
-	static bool shows(string text) {
-		return Commands.screen().Contains(text);
-	}
-
 	static void click(string name) {
-		GameObject go = Commands.find(name);
-		Assert.True(go != null, "no " + name + " on screen:\n" + Commands.screen());
-		Commands.click(go);
-		Host.RunFor(0.3f);
-	}
-
-	static void dump(string name) {
-		System.IO.File.WriteAllText("/tmp/hubdump/" + name + ".txt", Commands.screen());
+		TestClient.click(name, 0.3f);
 	}
 
 	static string label(string name) {
@@ -120,22 +58,33 @@ public class HubTests {
 		until(() => current() == "ScreenQuestSelect" && shows("Night watch") && shows("Road to the crossroads"));
 		click("Night watch");
 		until(() => current() == "ScreenQuestInfo");
-		dump("questinfo");
 		click("a1_quest-yes");
 		until(() => current() == "ScreenLocation" && h.quests[204] == Quest.State.STARTED);
-		dump("queststarted");
+		Assert.Contains("[81d071]1", label("questCount"));
 		until(() => h.quests[204] == Quest.State.ENDED, 8);
 		Assert.Contains(PacketType.QUEST_CHECK, server.received);
 		int money = h.moneyGame;
 		while (ScreenMsgBox.Instance.isShowed()) click("button");
 		click("Quests");
-		until(() => current() == "ScreenQuestSelect");
-		dump("questended");
+		until(() => current() == "ScreenQuestSelect" && shows("a1_quest_end") && compass("Night watch"));
 		click("Night watch");
 		until(() => current() == "ScreenQuestInfo");
 		click("a1_quest-yes");
 		until(() => !h.quests.ContainsKey(204) && UserState.Instance.MoneyGame == money + 50);
-		dump("questdone");
+		while (ScreenMsgBox.Instance.isShowed()) click("button");
+		click("Quests");
+		click("Road to the crossroads");
+		click("a1_quest-yes");
+		until(() => h.quests[203] == Quest.State.STARTED && current() == "ScreenLocation" && compass("Crossroads"));
+		Assert.False(compass("Swamp"));
+		click("Crossroads");
+		until(() => h.quests[203] == Quest.State.ENDED && label("label-location-name") == "Crossroads" && compass("Farmstead"));
+	}
+
+	// a compass arrow points at the button
+	static bool compass(string name) {
+		GameObject go = Commands.find(name);
+		return go != null && go.GetComponentsInChildren<UISprite>().Any(s => s.gameObject.activeInHierarchy && s.spriteName == "a1_compas-direction");
 	}
 
 	[Fact]
@@ -143,10 +92,8 @@ public class HubTests {
 		enter(3, 10);
 		click("button-bottom-hunter");
 		until(() => current() == "ScreenHunterSelect" && shows("Rat") && shows("Wolf"));
-		dump("hunter");
 		click("Wolf");
 		until(() => current() == "ScreenHunterBot");
-		dump("hunterbot");
 		enter(1, 2);
 		click("button-bottom-hunter");
 		until(() => shows(Localization.Get("empty_hunter_list")));
@@ -168,7 +115,6 @@ public class HubTests {
 	public void dailyBonusOfTheNextDayIsCredited() {
 		Hero h = enter(3, 10, x => { HubState s = server.world.hub(x); s.bonusDay = 2; s.bonusTaken = DateTime.UtcNow.AddDays(-1); }, "ScreenBonus");
 		until(() => current() == "ScreenBonus");
-		dump("bonus");
 		int money = h.moneyGame;
 		click("take_bonus");
 		until(() => current() == "ScreenLocation" && UserState.Instance.MoneyGame == money + 150);
@@ -179,12 +125,12 @@ public class HubTests {
 
 	[Fact]
 	public void serverBoxesAnnouncementHealerAndNewLevel() {
-		Hero h = enter(3, 11, x => { server.world.announcement = "Servers restart at noon"; x.health = 20; x.experience = World.experienceFor(4) - 10; x.quests[204] = Quest.State.ENDED; server.world.hub(x).done.Add(205); });
+		Hero h = enter(3, 10, x => { server.world.announcement = "Servers restart at noon"; x.health = 20; x.experience = World.experienceFor(4) - 10; x.quests[204] = Quest.State.ENDED; server.world.hub(x).done.Add(205); });
 		until(() => shows("Servers restart at noon"));
 		click("Ok");
 		until(() => server.world.hub(h).announcementRead == "Servers restart at noon");
 		server.world.announcement = null;
-		click("Farmstead");
+		click("Swamp");
 		until(() => shows("The healer will treat your wounds"));
 		click("Heal");
 		until(() => h.health == h.healthMax && UserState.Instance.Health == h.healthMax && !ScreenParent.isLocked());
@@ -208,10 +154,8 @@ public class HubTests {
 		click("a1_quest-yes");
 		until(() => h.quests[205] == Quest.State.STARTED && current() == "ScreenLocation");
 		until(() => shows("a1_compas-direction"));
-		dump("ambush");
 		click("button-bottom-hunter");
 		until(() => current() == "ScreenHunterSelect");
-		dump("ambushhunter");
 	}
 
 	[Fact]

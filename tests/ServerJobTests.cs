@@ -3,51 +3,18 @@ using System.IO;
 using System.Linq;
 using UnityEngine;
 using Xunit;
+using static TestClient;
 
 // The first jobs against the game server stand-in: connect, create a character, start again, revision cache.
 public class ServerJobTests {
-	static GameServer server;
-
-	// the client shared by the tests (TestClient), pointed at this class's server
+	// the client shared by the tests (TestClient), started afresh against this class's server
 	static void boot() {
-		if (server == null) {
-			server = new GameServer(0) { pingSeconds = 1 };
-			server.start();
-		}
-		TestClient.init(server.port);
-		if (NetworkManagerAsync.instance == null) {
-			Assert.True(TestClient.start(server.port, false));
-		}
+		Assert.True(TestClient.startOnce());
 		until(() => NetworkManagerAsync.instance != null && ScreenManager.Instance != null && ScreenManager.Instance.enabled, 30);
 	}
 
-	static void until(Func<bool> cond, float seconds = 15) {
-		Assert.True(Host.RunUntil(cond, seconds), "timed out; " + current() + " got: " + string.Join(",", server.received) + "; screen:\n" + Commands.screen());
-	}
-
-	static bool shows(string key) {
-		return Commands.screen().Contains(Localization.Get(key));
-	}
-
-	static int count(PacketType type) {
-		return server.received.Count(t => t == type);
-	}
-
-	// the client's link is dropped and made again, as after a restart
-	static void restart(Account saved) {
-		AccountManager.removeAccounts();
-		if (saved != null) AccountManager.saveAccount(saved);
-		ScreenMsgBox.hideCurrent();
-		ScreenMsgBox.Instance.clearFull();
-		int hellos = count(PacketType.HELLO);
-		NetworkManagerAsync.instance.disconnect(true);
-		NetworkManagerAsync.instance.connectShedule();
-		until(() => count(PacketType.HELLO) > hellos);
-	}
-
-	static string current() {
-		ScreenParent s = ScreenManager.Instance == null ? null : ScreenManager.Instance.getCurrentScreen();
-		return s == null ? null : s.GetType().Name;
+	static bool showsKey(string key) {
+		return shows(Localization.Get(key));
 	}
 
 	// the race arrows and the two start_game buttons
@@ -56,38 +23,24 @@ public class ServerJobTests {
 			&& Host.Roots().Sum(r => r.GetComponentsInChildren<UISprite>().Count(s => s.spriteName == "a1_arrow-1")) == 2;
 	}
 
-	// the hub after a start: the day's bonus, when the server offers it, is taken first
-	static void hub() {
-		until(() => Application.loadedLevelName == "Location" && (current() == "ScreenLocation" || current() == "ScreenBonus"));
-		if (current() == "ScreenBonus") click(Localization.Get("take_bonus"));
-		until(() => current() == "ScreenLocation");
-	}
-
 	static UISprite sprite(string name) {
 		UISprite found = Host.Roots().SelectMany(r => r.GetComponentsInChildren<UISprite>()).FirstOrDefault(s => s.spriteName == name);
 		Assert.True(found != null, "no sprite " + name + " on screen:\n" + Commands.screen());
 		return found;
 	}
 
-	static void click(string name) {
-		GameObject go = Commands.find(name);
-		Assert.True(go != null, "no " + name + " on screen:\n" + Commands.screen());
-		Commands.click(go);
-		Host.RunFor(0.2f);
-	}
-
 	[Fact]
 	public void connectShowsSelectAndReconnects() {
 		boot();
-		restart(null);
+		relogin(null);
 		until(selectShown);
 		Assert.Equal(server.world.defaultRace, ScreenStartSelect.defaultRace);
 		int before = count(PacketType.HELLO);
 		server.sendAll(new PacketReconnect());
 		until(() => count(PacketType.HELLO) > before);
-		Assert.False(shows("connect_error_reconnect"));
+		Assert.False(showsKey("connect_error_reconnect"));
 		server.dropAll();
-		until(() => shows("connect_error_reconnect"));
+		until(() => showsKey("connect_error_reconnect"));
 		int hellos = count(PacketType.HELLO);
 		click(Localization.Get("reconnect"));
 		until(() => count(PacketType.HELLO) > hellos);
@@ -96,12 +49,12 @@ public class ServerJobTests {
 	[Fact]
 	public void createCharacterEntersTheSchoolHub() {
 		boot();
-		restart(null);
+		relogin(null);
 		until(selectShown);
 		int accounts = server.world.accounts.Count;
 		string race = ScreenStartSelect.defaultRace == 1 ? "sheyvane" : "narmase";
 		Commands.click(sprite("a1_arrow-1").transform.parent.gameObject);
-		Assert.False(shows(race));
+		Assert.False(showsKey(race));
 		click(Localization.Get("start_game"));
 		hub();
 		Assert.Contains(PacketType.START_NEW, server.received);
@@ -109,18 +62,18 @@ public class ServerJobTests {
 		Assert.Equal(accounts + 1, server.world.accounts.Count);
 		Assert.Equal(account.login, AccountManager.getDefaultAccount().Login);
 		Assert.Equal(account.password, AccountManager.getDefaultAccount().Password);
-		until(() => shows("School yard") && shows("School arena"));
+		until(() => showsKey("School yard") && showsKey("School arena"));
 		Assert.Equal(1, UserState.Instance.Level);
 	}
 
 	[Fact]
 	public void savedAccountGoesStraightToTheHubAndAWrongPasswordIsRefused() {
 		boot();
-		restart(new Account { Login = "ragnar", Password = "secret", Name = "Ragnar", Level = 3, Race = 1 });
+		relogin(new Account { Login = "ragnar", Password = "secret", Name = "Ragnar", Level = 3, Race = 1 });
 		hub();
-		until(() => shows("Farmstead") && shows("Swamp") && shows("Cemetery"));
+		until(() => showsKey("Farmstead") && showsKey("Swamp") && showsKey("Cemetery"));
 		Assert.Equal("ragnar", ((PacketStartLogin) server.receivedPackets.Last(p => p is PacketStartLogin)).login);
-		restart(new Account { Login = "ragnar", Password = "wrong", Name = "Ragnar", Level = 3, Race = 1 });
+		relogin(new Account { Login = "ragnar", Password = "wrong", Name = "Ragnar", Level = 3, Race = 1 });
 		until(() => current() == "ScreenPersonageManage");
 	}
 
@@ -129,15 +82,15 @@ public class ServerJobTests {
 		boot();
 		Account ragnar = new Account { Login = "ragnar", Password = "secret", Name = "Ragnar", Level = 3, Race = 1 };
 		server.world.revision++;
-		restart(ragnar);
+		relogin(ragnar);
 		hub();
 		until(() => RevisionManager.isRevisionPresent());
 		LocationManager.Instance.getLocation(10).Name = "forgotten";
-		restart(ragnar);
+		relogin(ragnar);
 		hub();
 		Assert.Equal(server.world.revision, server.receivedPackets.OfType<PacketRevision>().Last().revision);
 		Assert.True(server.sessions.Last().cached);
-		until(() => shows("Farmstead"));
+		until(() => showsKey("Farmstead"));
 	}
 }
 

@@ -3,62 +3,36 @@ using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 using Xunit;
+using static TestClient;
 
 // Shop and character (800x480 layout): Ragnar buys, wears, sells and repairs through the client against the server stand-in.
 public class ShopTests {
-	internal static GameServer server;
-
 	// (re)login as Ragnar in the Farmstead; the hub brings the things the test has set on the server
+	// (the first test of a class starts the program afresh against the class's server)
 	internal static void boot() {
 		ragnar.locationId = 10;
-		TestClient.init(server.port);
-		if (NetworkManagerAsync.instance == null || AccountManager.Instance == null) {
-			Assert.True(TestClient.start(server.port, false, () => AccountManager.Instance != null && count(PacketType.HELLO) > 0, 60));
+		Assert.True(TestClient.startOnce(() => AccountManager.Instance != null && count(PacketType.HELLO) > 0));
+		int enters = count(PacketType.LOCATION_ENTER);
+		relogin(new Account { Login = "ragnar", Password = "secret", Name = "Ragnar", Level = 3, Race = 1 });
+		// boxes on screen are answered and the daily bonus left, as a user does (Escape could answer a box left over from
+		// an earlier start); a download of the level's resources runs to its end
+		System.Diagnostics.Stopwatch clock = System.Diagnostics.Stopwatch.StartNew();
+		while (!(Application.loadedLevelName == "Location" && current() == "ScreenLocation" && Commands.find("SystemPanel/msg") == null
+				&& NetworkManagerAsync.instance.getQueryLength() == 0 && !ScreenParent.isLocked() && !ScreenParent.darkInProgress() && count(PacketType.LOCATION_ENTER) > enters)) {
+			Assert.True(clock.Elapsed.TotalSeconds < 120, Commands.screen());
+			if (Application.loadedLevelName == "Location" && current() != null) {
+				GameObject box = Commands.find("SystemPanel/msg") == null ? null
+					: Commands.find("SystemPanel/buttonRight") ?? Commands.find("SystemPanel/buttonLeft") ?? Commands.find("SystemPanel/button");
+				if (box != null) Commands.click(box);
+				else if (current() != "ScreenLocation" && Commands.find("back") != null) Commands.click(Commands.find("back"));
+			}
 			Host.RunFor(0.5f);
 		}
-		AccountManager.removeAccounts();
-		AccountManager.saveAccount(new Account { Login = "ragnar", Password = "secret", Name = "Ragnar", Level = 3, Race = 1 });
-		int logins = count(PacketType.START_LOGIN);
-		NetworkManagerAsync.instance.disconnect(true);
-		NetworkManagerAsync.instance.connectShedule();
-		until(() => count(PacketType.START_LOGIN) > logins, 20);
-		until(() => Application.loadedLevelName == "Location" && ScreenManager.Instance != null && NetworkManagerAsync.instance.getQueryLength() == 0, 30);
-		Host.RunFor(1);
-		for (int i = 0; i < 5 && (current() != "ScreenLocation" || ScreenMsgBox.Instance.isShowed()); i++) {
-			Host.PressKey(KeyCode.Escape);
-			Host.RunFor(0.5f);
-		}
-		Assert.True(current() == "ScreenLocation", Commands.screen());
+		Host.RunFor(0.5f); // the answer to the hub's LOCATION_ENTER shows the hub again
 	}
 
 	internal static Hero ragnar {
-		get {
-			if (server == null) {
-				server = new GameServer(0) { pingSeconds = 1 };
-				server.start();
-			}
-			return server.world.find("ragnar").hero;
-		}
-	}
-
-	internal static void until(Func<bool> cond, float seconds = 10) {
-		Assert.True(Host.RunUntil(cond, seconds), "timed out; screen:\n" + Commands.screen());
-	}
-
-	internal static int count(PacketType type) {
-		return server == null ? 0 : server.received.Count(t => t == type);
-	}
-
-	internal static string current() {
-		ScreenParent s = ScreenManager.Instance == null ? null : ScreenManager.Instance.getCurrentScreen();
-		return s == null ? null : s.GetType().Name;
-	}
-
-	internal static void click(string name) {
-		GameObject go = Commands.find(name);
-		Assert.True(go != null, "no " + name + " on screen:\n" + Commands.screen());
-		Commands.click(go);
-		Host.RunFor(0.2f);
+		get { return server.world.find("ragnar").hero; }
 	}
 
 	// answers the message box with yes and waits for the request it sends
@@ -224,10 +198,12 @@ public class ShopTests {
 
 	[Fact]
 	public void aThirdRingTakesOffTheFirst() {
-		ragnar.level = 4;
+		// the ring is a level-4 thing; here it is made one of Ragnar's level on both sides (a new level would start a download)
 		ragnar.moneyReal = 15;
+		server.world.thingTypes[106].level = 3;
 		try {
 			boot();
+			ThingTypeManager.Instance.getType(106).level = 3;
 			openShopTab("Amulets_and_Rings");
 			for (int i = 0; i < 3; i++) {
 				click(Localization.Get("Buy_and_wear"));
@@ -239,7 +215,8 @@ public class ShopTests {
 			until(() => CharacterState.Instance.getThingByUsesTypeWearedArr(8).All(t => t != null && t.thingId != rings[0]));
 			Assert.Equal(0, ragnar.moneyReal);
 		} finally {
-			ragnar.level = 3;
+			server.world.thingTypes[106].level = 4;
+			ThingTypeManager.Instance.getType(106).level = 4;
 		}
 	}
 

@@ -3,31 +3,29 @@ using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 using Xunit;
+using static TestClient;
 
 // Chat, tavern, bans, mail, conversations, friends, ignore list, news and options: Ragnar plays through the client,
 // Freya (a second player of the same world) writes through a plain link to the server.
 public class SocialTests {
-	internal static GameServer server;
-
 	internal static void boot(string who = "ragnar") {
-		if (server == null) {
-			server = new GameServer(0) { pingSeconds = 1 };
-			server.start();
-		}
-		TestClient.init(server.port);
-		if (NetworkManagerAsync.instance == null || AccountManager.Instance == null) {
-			Assert.True(TestClient.start(server.port, false, () => AccountManager.Instance != null && count(PacketType.HELLO) > 0, 60));
-			Host.RunFor(0.5f);
+		Assert.True(TestClient.startOnce(() => AccountManager.Instance != null && count(PacketType.HELLO) > 0));
+		lock (server.world) {
+			World w = server.world;
+			long ragnar = w.find("ragnar").hero.id, olaf = w.find("olaf").hero.id;
+			w.ignores.Clear();
+			w.bannedUntil.Clear();
+			w.profiles.Clear();
+			w.newsRead.Clear();
+			w.friendInvites.Clear();
+			foreach (long f in w.friendsOf(ragnar)) w.friendsOf(f).Remove(ragnar);
+			w.friendsOf(ragnar).Clear();
+			w.befriend(ragnar, olaf);
 		}
 		ClanManager.recreate();
 		ScreenMail.Instance.clear();
 		ScreenContactBaseChat.Instance.clear();
-		AccountManager.removeAccounts();
-		AccountManager.saveAccount(new Account { Login = who, Password = "secret", Name = who, Level = 3, Race = 1 });
-		int logins = count(PacketType.START_LOGIN);
-		NetworkManagerAsync.instance.disconnect(true);
-		NetworkManagerAsync.instance.connectShedule();
-		until(() => count(PacketType.START_LOGIN) > logins, 20);
+		relogin(new Account { Login = who, Password = "secret", Name = who, Level = 3, Race = 1 });
 		until(() => Application.loadedLevelName == "Location" && ScreenManager.Instance != null && NetworkManagerAsync.instance.getQueryLength() == 0, 30);
 		Host.RunFor(1);
 		for (int i = 0; i < 5 && (current() != "ScreenLocation" || ScreenMsgBox.Instance.isShowed()); i++) {
@@ -35,34 +33,6 @@ public class SocialTests {
 			Host.RunFor(0.5f);
 		}
 		Assert.True(current() == "ScreenLocation", Commands.screen());
-	}
-
-	internal static void until(Func<bool> cond, float seconds = 10) {
-		Assert.True(Host.RunUntil(cond, seconds), "timed out; got " + string.Join(" ", server.received) + "; screen:\n" + Commands.screen());
-	}
-
-	internal static int count(PacketType type) {
-		return server.received.Count(t => t == type);
-	}
-
-	internal static T last<T>() where T : Packet {
-		return server.receivedPackets.OfType<T>().LastOrDefault();
-	}
-
-	internal static string current() {
-		ScreenParent s = ScreenManager.Instance == null ? null : ScreenManager.Instance.getCurrentScreen();
-		return s == null ? null : s.GetType().Name;
-	}
-
-	internal static bool shows(string text) {
-		return Commands.screen().Contains(text);
-	}
-
-	internal static void click(string name) {
-		GameObject go = Commands.find(name);
-		Assert.True(go != null, "no " + name + " on screen:\n" + Commands.screen());
-		Commands.click(go);
-		Host.RunFor(0.2f);
 	}
 
 	// a list row by the start of its label
@@ -127,10 +97,6 @@ public class SocialTests {
 		return Commands.find("waitLabel") != null;
 	}
 
-	internal static int sent<T>(Func<T, bool> match) where T : Packet {
-		return server.receivedPackets.OfType<T>().Count(match);
-	}
-
 	[Fact]
 	public void chatShowsTabsSendsMessagesAndAnEmptyChat() {
 		boot();
@@ -148,7 +114,7 @@ public class SocialTests {
 			freya.send(new PacketChatStart(ScreenChat.BACKYARD_CHAT_ID), new PacketChatMessage(ScreenChat.BACKYARD_CHAT_ID, "Quiet here"));
 			until(() => shows("Quiet here"));
 			int stops = count(PacketType.CHAT_STOP);
-			click("back");
+			back();
 			until(() => current() == "ScreenLocation" && count(PacketType.CHAT_STOP) > stops);
 			freya.send(new PacketChatMessage(ScreenChat.BACKYARD_CHAT_ID, "Anyone?"));
 			Host.RunFor(0.5f);
@@ -211,7 +177,7 @@ public class SocialTests {
 			until(() => UserState.Instance.AllMessageCount == all + 1);
 			until(() => current() == "ScreenMail" && shows("Freya   "));
 		}
-		click("back");
+		back();
 		click("button-bottom-chat");
 		until(() => current() == "ScreenChat");
 		click("mail");
@@ -233,7 +199,7 @@ public class SocialTests {
 			Commands.run("type Input Coming soon");
 			until(() => shows("Coming soon"));
 			Assert.Equal("Coming soon", freya.wait<PacketMailThreadAdd>(a => a.mail.text == "Coming soon").mail.text);
-			click("back");
+			back();
 			until(() => current() == "ScreenMail" && sent<PacketMailThreadRead>(r => r.id == freyaId) > 0);
 			until(() => server.world.thread(hero("ragnar").id, freyaId).unread == 0);
 			clickRow("Freya   ");
@@ -273,7 +239,7 @@ public class SocialTests {
 			freya.wait<PacketFriendAdd>(a => a.listUserId.Contains(ragnar));
 			until(() => UserState.Instance.isFriend(freyaId));
 			Assert.Contains(freyaId, server.world.friendsOf(ragnar));
-			click("back");
+			back();
 			click("Freya");
 			until(() => current() == "ScreenUserCharacter" && shows("remove_friend"));
 			Assert.False(shows("toIgnoreList"), "no ignoring a friend");
@@ -311,8 +277,8 @@ public class SocialTests {
 			openFreya(freya);
 			click("toIgnoreList");
 			until(() => shows("fromIgnoreList") && server.world.ignoreList(ragnar).Contains(freyaId));
-			click("back");
-			click("back");
+			back();
+			back();
 			click("mail");
 			until(() => current() == "ScreenMail");
 			click("ignoreList");
@@ -334,7 +300,7 @@ public class SocialTests {
 		click("news");
 		until(() => current() == "ScreenNews" && shows("Welcome") && shows("A tournament starts soon."));
 		int reads = count(PacketType.NEWS_READ);
-		click("back");
+		back();
 		until(() => current() == "ScreenMail" && count(PacketType.NEWS_READ) > reads);
 		Assert.Equal(0, UserState.Instance.NewsMessageCount);
 		Assert.Equal(0, server.world.mailCount(hero("ragnar").id).news);
@@ -351,7 +317,7 @@ public class SocialTests {
 		until(() => current() == "ScreenOptions");
 		click("Checkbox-Friends");
 		click("Checkbox-None");
-		click("back");
+		back();
 		until(() => current() == "ScreenMail" && sent<PacketProfileConf>(c => c.hunter == 1) > 0);
 		Assert.Equal(new[] { 1, 2, 0, 0 }, server.world.profile(ragnar));
 		until(() => UserState.Instance.FriendshipOptionFlag == UserState.FriendshipOption.NOBODY && NetworkManagerAsync.instance.getQueryLength() == 0);

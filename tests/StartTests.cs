@@ -1,13 +1,21 @@
+using System;
 using System.IO;
+using System.Linq;
 using System.Net;
 using System.Net.Sockets;
+using System.Reflection;
 using UnityEngine;
 using Xunit;
 
-// The client as the player runs it, in this process: one data folder and one resource server for all tests.
+// The client as the player runs it, in this process: one data folder and one resource server for all tests;
+// each test class gets a game server of its own and a fresh start of the client against it.
 public static class TestClient {
 	public static ResourceServer resources;
 	public static string data;
+	static GameServer classServer;
+	static Type serverOwner;
+	static int startedFor;
+	static GameServer startedOnce;
 
 	public static void init(int gamePort) {
 		if (Host.PersistentDataPath == null) {
@@ -22,15 +30,66 @@ public static class TestClient {
 		ConnectUrl.URL = new ConnectUrl("127.0.0.1", gamePort);
 	}
 
-	// a fresh start of the program (wipe: as on a new device), run until the Start scene or a timeout
-	public static bool start(int gamePort, bool wipe, System.Func<bool> until = null, float seconds = 60) {
+	// the running test class's game server: a new one (the seeded world) for the first test of each class
+	public static GameServer server {
+		get {
+			Type owner = new System.Diagnostics.StackTrace().GetFrames().Select(f => f.GetMethod()).Last(m => m != null && m.IsDefined(typeof(FactAttribute), false)).DeclaringType;
+			if (owner != serverOwner) {
+				if (classServer != null) classServer.stop();
+				classServer = new GameServer(0) { pingSeconds = 1 };
+				classServer.start();
+				serverOwner = owner;
+			}
+			return classServer;
+		}
+	}
+
+	// a fresh start of the program (wipe: as on a new device), run until the Start scene or a timeout;
+	// what a new process would not have is dropped: the old objects, the location frame, boxes, the player's state
+	public static bool start(int gamePort, bool wipe, Func<bool> until = null, float seconds = 60) {
 		init(gamePort);
 		Host.Reset();
+		ScreenParent.clean();
+		if (startedFor != 0) freshState();
+		startedFor = gamePort;
 		if (wipe) {
 			foreach (string f in Directory.GetFiles(data, "*", SearchOption.AllDirectories)) File.Delete(f);
 		}
 		Host.LoadScene("CheckResourcesOnStart");
 		return Host.RunUntil(until ?? (() => Application.loadedLevelName == "Start"), seconds);
+	}
+
+	// the player's state as a new process has it: what the program itself drops on a relogin, the hub's and the boxes'
+	// singletons made anew, the screens' shared statics cleared
+	static void freshState() {
+		new PacketRelogin().doJob(null);
+		renew(ScreenLocation.Instance);
+		renew(ScreenMsgBox.Instance);
+		unset(typeof(ScreenParent), "location", "locationId", "waitForDirectUnlock");
+		unset(typeof(ScreenManager), "messageBox");
+		((System.Collections.Generic.HashSet<int>) typeof(ScreenParent).GetField("notifyLocationIds", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null)).Clear();
+	}
+
+	static void unset(Type type, params string[] fields) {
+		foreach (string name in fields) {
+			FieldInfo f = type.GetField(name, BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Static);
+			f.SetValue(null, f.FieldType.IsValueType ? Activator.CreateInstance(f.FieldType) : null);
+		}
+	}
+
+	static void renew(object single) {
+		object fresh = Activator.CreateInstance(single.GetType(), true);
+		for (Type c = single.GetType(); c != typeof(object); c = c.BaseType) {
+			foreach (FieldInfo x in c.GetFields(BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance | BindingFlags.DeclaredOnly)) x.SetValue(single, x.GetValue(fresh));
+		}
+	}
+
+	// the client started afresh against the class's server, unless it already runs against it
+	public static bool startOnce(Func<bool> until = null, float seconds = 60) {
+		GameServer s = server;
+		if (startedOnce == s && startedFor == s.port && NetworkManagerAsync.instance != null && !Host.QuitRequested) return true;
+		startedOnce = s;
+		return start(s.port, false, until, seconds);
 	}
 
 	private static string sourceFile([System.Runtime.CompilerServices.CallerFilePath] string path = null) {
@@ -43,6 +102,93 @@ public static class TestClient {
 		int port = ((IPEndPoint) l.LocalEndpoint).Port;
 		l.Stop();
 		return port;
+	}
+
+	// ---- what a user does and sees, shared by the job tests ----
+
+	public static void until(Func<bool> cond, float seconds = 15) {
+		Assert.True(Host.RunUntil(cond, seconds), "timed out in " + Application.loadedLevelName + " " + current() + (Host.QuitRequested ? " (quit)" : "")
+			+ " q=" + NetworkManagerAsync.instance?.getQueryLength() + "; got " + string.Join(" ", server.received.Reverse().Take(30).Reverse()) + "; screen:\n" + Commands.screen());
+	}
+
+	public static string current() {
+		ScreenParent s = ScreenManager.Instance == null ? null : ScreenManager.Instance.getCurrentScreen();
+		return s == null ? null : s.GetType().Name;
+	}
+
+	public static bool shows(string text) {
+		return Commands.screen().Contains(text);
+	}
+
+	public static void click(string name, float then = 0.2f) {
+		GameObject go = Commands.find(name);
+		Assert.True(go != null, "no " + name + " on screen:\n" + Commands.screen());
+		Commands.click(go);
+		Host.RunFor(then);
+	}
+
+	// the device's back key
+	public static void back() {
+		Host.PressKey(KeyCode.Escape);
+		Host.RunFor(0.3f);
+	}
+
+	public static int count(PacketType type) {
+		return server.received.Count(t => t == type);
+	}
+
+	public static int sent<T>(Func<T, bool> match) where T : Packet {
+		return server.receivedPackets.OfType<T>().Count(match);
+	}
+
+	public static T last<T>() where T : Packet {
+		return server.receivedPackets.OfType<T>().LastOrDefault();
+	}
+
+	// a new account on the class's server: its hero of the level at the place, healthy, with no quests; `setup` changes more
+	public static UserAccount newHero(int level, int locationId, Action<Hero> setup = null) {
+		lock (server.world) {
+			UserAccount a = server.world.newAccount(1);
+			Hero h = a.hero;
+			h.level = level; h.experience = World.experienceFor(level); h.locationId = locationId; h.health = h.healthMax;
+			h.quests.Clear();
+			if (setup != null) setup(h);
+			return a;
+		}
+	}
+
+	// the link is dropped and made again with `saved` as the device's only account (none: the select screen), as after a restart
+	public static void relogin(Account saved, float seconds = 20) {
+		ScreenMsgBox.hideCurrent();
+		ScreenMsgBox.Instance.clearFull();
+		AccountManager.removeAccounts();
+		if (saved != null) AccountManager.saveAccount(saved);
+		PacketType request = saved == null ? PacketType.HELLO : PacketType.START_LOGIN;
+		int before = count(request);
+		NetworkManagerAsync.instance.disconnect(true);
+		NetworkManagerAsync.instance.connectShedule();
+		until(() => count(request) > before, seconds);
+	}
+
+	public static void loginAs(UserAccount a) {
+		relogin(new Account { Login = a.login, Password = a.password, Name = a.hero.name, Level = a.hero.level, Race = a.hero.race });
+	}
+
+	// the hub after a login: the day's bonus, when the server offers it, is taken first
+	public static void hub() {
+		until(() => Application.loadedLevelName == "Location" && (current() == "ScreenLocation" || current() == "ScreenBonus"), 30);
+		if (current() == "ScreenBonus") click("take_bonus");
+		until(() => current() == "ScreenLocation");
+	}
+
+	// the boxes offering the resources of a new level (not the hub's) are answered as a user would; a download runs to its end
+	public static void settle() {
+		for (int i = 0; i < 3 && shows("resources_download_"); i++) {
+			bool download = shows("resources_download_start");
+			click("button");
+			if (download) until(() => Application.loadedLevelName == "Location" && current() != null && NetworkManagerAsync.instance.getQueryLength() == 0, 60);
+			Host.RunFor(0.5f);
+		}
 	}
 }
 

@@ -16,6 +16,7 @@ public class PacketLandOwnList : Packet {
 		
 	public override void doJob(PacketContext context) {
 		if (list != null) {
+			ClanManager.Instance.Lands.Clear();
 			foreach (PacketLandOwn i in list) {
 				ClanManager.Instance.addLand(i);
 			}

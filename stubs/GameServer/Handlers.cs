@@ -131,6 +131,8 @@ public partial class Session {
 	}
 
 	private static PacketLocationName locationName(Place pl) {
-		return new PacketLocationName { locationId = pl.id, locationName = pl.name, imageName = pl.image, sceneId = pl.sceneId, minLevel = pl.minLevel };
+		return new PacketLocationName { locationId = pl.id, locationName = pl.name, imageName = pl.image, sceneId = pl.sceneId, minLevel = pl.minLevel,
+			capture = World.landAwards.ContainsKey(pl.id), awardHero = World.landAwards.ContainsKey(pl.id) ? World.landAwards[pl.id][0] : 0,
+			awardClan = World.landAwards.ContainsKey(pl.id) ? World.landAwards[pl.id][1] : 0 };
 	}
 }

@@ -3,6 +3,8 @@ using System.Collections.Generic;
 using System.Linq;
 
 public partial class Session {
+	private System.Threading.Timer ambushTimer;
+
 	private Clan myClan { get { return account == null ? null : world.clanOf(account.hero.id); } }
 
 	// the clan rules, and for a member the clan itself
@@ -20,6 +22,7 @@ public partial class Session {
 		send(new PacketClanTotem { types = world.totemTypes, ratio = world.totemRatio, totemCostGold = world.totemCost, totemFeeGold = world.totemFee });
 		send(clanPacket(c, account.hero.id));
 		send(new PacketClanUserList { list = clanUsers(c) });
+		send(landOwnList(c));
 	}
 
 	private PacketClan clanPacket(Clan c, long heroId) {
@@ -151,6 +154,29 @@ public partial class Session {
 		send(new PacketClanInfo { id = c.id, name = c.name, race = c.race, ratio = c.ratio, totem = c.totem, place = world.clans.IndexOf(c) + 1, list = clanUsers(c) });
 	}
 
+	// the clans' rating, best first; "own" starts at the page of the player's clan
+	private void onPacketClanListRequest(PacketClanListRequest p) {
+		List<Clan> top = world.clans.OrderByDescending(c => c.ratio).ThenBy(c => c.id).ToList();
+		int first = p.first, count = System.Math.Max(1, p.count);
+		if (p.own && myClan != null) first = top.IndexOf(myClan) / count * count;
+		send(new PacketTop { first = first, size = top.Count, list = top.Skip(first).Take(count)
+			.Select(c => new PacketRatingListItem { userId = c.id, name = c.name, race = c.race, value = c.ratio }).ToList() });
+	}
+
+	// what another player's character screen shows of clans: the clan, and for the viewer invite, cancel or remove
+	public void clanView(PacketCharacterOther o) {
+		Clan theirs = world.clanOf(o.userId), mine = myClan;
+		if (theirs != null) {
+			o.clanId = theirs.id;
+			o.clanName = theirs.name;
+			o.clanStatus = theirs.status[o.userId].ToString();
+		}
+		bool leader = mine != null && mine.status[account.hero.id] != PacketClanUser.Status.MEMBER;
+		o.canClanKick = mine != null && theirs == mine && mine.status[account.hero.id] == PacketClanUser.Status.HEAD && o.userId != account.hero.id;
+		o.cancelInvite = leader && mine.invited.Contains(o.userId);
+		o.invite = leader && theirs == null && !o.cancelInvite;
+	}
+
 	private void onPacketClanFightsRequest(PacketClanFightsRequest p) {
 		Clan c = myClan;
 		if (c == null) return;
@@ -163,7 +189,7 @@ public partial class Session {
 		if (myClan == null) return;
 		long id = account.hero.id;
 		world.ambushing.Add(id);
-		new System.Threading.Timer(_ => {
+		ambushTimer = new System.Threading.Timer(_ => {
 			lock (world) {
 				if (world.ambushing.Remove(id)) send(new PacketClanRobberyCancel { state = PacketClanRobberyCancel.State.NO_OPPONENTS });
 			}

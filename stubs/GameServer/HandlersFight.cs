@@ -32,7 +32,7 @@ public partial class Session {
 		enterFight(f, f.left);
 	}
 
-	private void enterFight(Fight f, List<Fighter> side) {
+	public void enterFight(Fight f, List<Fighter> side) {
 		Hero h = account.hero;
 		world.spendEndurance(h);
 		fighter = world.heroFighter(h, this);
@@ -84,7 +84,7 @@ public partial class Session {
 			damage /= 2;
 		}
 		hit(fighter, o, damage);
-		send(new PacketFightBlow { directionLeft = false, id = combo >= 0 ? 4 : p.blowId, historyId = fighter.history.Count - 1, health = fighter.health, healthMax = fighter.healthMax,
+		send(new PacketFightBlow { directionLeft = false, id = combo >= 0 ? 4 : p.blowId, historyId = System.Math.Max(0, fighter.history.Count - 1), health = fighter.health, healthMax = fighter.healthMax,
 			aimAction = o.alive ? aim : 8, aimShield = o.shield, aimHealth = o.health, aimHealthMax = o.healthMax });
 		send(new PacketFightEffects { left = false, effects = new List<PacketFightEffectData>(), hits = o.health, hitsMax = o.healthMax });
 		if (!o.alive) {
@@ -116,7 +116,7 @@ public partial class Session {
 		damage = System.Math.Min(damage, aim.health);
 		aim.health -= damage;
 		by.hits += damage;
-		if (aim.hero != null) aim.hero.health = aim.health;
+		if (aim.session != null) aim.hero.health = aim.health;
 	}
 
 	// the hero falls: things wear down; while the side fights on, the hero may only leave
@@ -172,6 +172,7 @@ public partial class Session {
 		send(new PacketFightResult { isFirstWinner = won, left = mine.Select(m => resultItem(m, m == x, won ? experience : 0)).ToList(),
 			right = theirs.Select(m => resultItem(m, false, 0)).ToList(), money = new[] { money % 100, money / 100 % 100, money / 10000, 0 },
 			trophies = new List<string>(), trophiesId = new List<int>(), endurance = world.endurance(h), enduranceMax = World.ENDURANCE_MAX, enduranceTime = World.now() });
+		tournamentFightOver(f, h, won);
 		int levels = world.reward(h, money, experience);
 		if (won) foreach (Fighter l in losers.Where(l => l.monster != null)) questsAfterKill(l.monster.id);
 		rewarded(levels);
@@ -230,6 +231,7 @@ public partial class Session {
 
 	// id 0: the fight the hero is in (the team list during a fight)
 	private void onPacketFightDetailingRequest(PacketFightDetailingRequest p) {
+		if (p.type == (int) PacketFightDetailingRequest.Type.LAND) { landFightDetails(p.id); return; }
 		Fight f = p.id == 0 ? myFight : world.fights.FirstOrDefault(x => x.id == p.id && !x.over);
 		if (f == null) return;
 		System.Func<List<Fighter>, List<PacketFightDetailingItem>> rows = s => s.Select(x => new PacketFightDetailingItem { name = x.name, race = x.race, hits = x.health }).ToList();

@@ -11,7 +11,7 @@ public partial class Session {
 		foreach (int id in world.notifyPlaces) send(new PacketLocationNotify(id));
 		foreach (KeyValuePair<int, Quest.State> q in h.quests.ToList()) {
 			if (q.Value == Quest.State.STARTED || q.Value == Quest.State.ENDED) send(new PacketCompassAll { questId = q.Key, items = world.compass(q.Key, q.Value) });
-			if (q.Value == Quest.State.STARTED && world.goals.TryGetValue(q.Key, out QuestGoal g) && g.kind == QuestGoal.Kind.WAIT) questTimer(q.Key, g);
+			if (q.Value == Quest.State.STARTED && world.goals.TryGetValue(q.Key, out QuestGoal g) && g.kind == QuestGoal.Kind.WAIT && !questTimer(q.Key, g)) setQuest(q.Key, Quest.State.ENDED);
 		}
 		if (world.announcement != null && s.announcementRead != world.announcement) {
 			send(new PacketMsgBox { id = ScreenMsgBox.INIT_MESSAGE_ID, text = world.announcement, buttonsIds = new[] { 1 }, buttonsLabels = new[] { "Ok" } });
@@ -150,6 +150,8 @@ public partial class Session {
 				send(statusBar(h));
 			}
 			send(new PacketUnlock());
+		} else if (p.msgBoxId == World.CLAN_INVITE_BOX) {
+			clanInviteAnswer(p.buttonId);
 		}
 	}
 }

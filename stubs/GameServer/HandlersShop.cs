@@ -101,7 +101,9 @@ public partial class Session {
 			while (weared.ContainsKey(slot)) slot += " ";
 			weared[slot] = new ColoredLabel { color = t.color, text = t.name };
 		}
-		send(new PacketCharacterOther { userId = o.id, name = o.name, race = o.race, level = o.level, ration = "0", reputation = "0", weared = weared,
-			fightMonsterW = 0, fightPlayerW = 0, clanName = "", clanStatus = "" });
+		PacketCharacterOther other = new PacketCharacterOther { userId = o.id, name = o.name, race = o.race, level = o.level, ration = "0", reputation = "0", weared = weared,
+			fightMonsterW = 0, fightPlayerW = 0, clanName = "", clanStatus = "" };
+		clanView(other);
+		send(other);
 	}
 }

@@ -71,6 +71,7 @@ public partial class World {
 		seedHub();
 		seedSocial();
 		seedFight();
+		seedTournament();
 	}
 
 	private void place(int id, string name, string image, int sceneId, int minLevel, bool school, params int[] transitions) {

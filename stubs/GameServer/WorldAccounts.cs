@@ -16,7 +16,7 @@ public partial class World {
 	public readonly Dictionary<string, string> emails = new Dictionary<string, string> { { "ragnar", "ragnar@example.org" } };
 	public readonly List<PinRequest> pins = new List<PinRequest>();
 	// login -> the highest resource level the account's client reported loaded (1: the installed bundles)
-	public readonly Dictionary<string, int> resourceLevels = new Dictionary<string, int> { { "ragnar", 1 } };
+	public readonly Dictionary<string, int> resourceLevels = new Dictionary<string, int> { { "ragnar", 3 } };
 	private readonly Random pinRandom = new Random();
 
 	public PinRequest issuePin(Session owner, string email, IEnumerable<string> logins) {

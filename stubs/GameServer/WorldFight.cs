@@ -18,6 +18,7 @@ public class Fighter {
 public class Fight {
 	public long id;
 	public bool duel, open, over;
+	public int tournamentId;
 	public int locationId;
 	public readonly List<Fighter> left = new List<Fighter>(), right = new List<Fighter>();
 	public List<Fighter> side(Fighter f) { return left.Contains(f) ? left : right; }

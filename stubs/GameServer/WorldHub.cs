@@ -32,11 +32,11 @@ public partial class World {
 	public string announcement;
 
 	private void seedHub() {
-		place(13, "Crossroads", "crossroads1", 2, 2, false, 10, 14);
-		place(14, "Old castle", "castle1", 3, 4, false, 13);
+		place(13, "Crossroads", "crossroads1", 16, 2, false, 10, 14);
+		place(14, "Old castle", "castle1", 19, 4, false, 13);
 		places[10].transitions = places[10].transitions.Concat(new[] { 13 }).ToArray();
 		notifyPlaces.Add(14);
-		healers[10] = 20;
+		healers[11] = 20;
 		monster("Highwayman", 2, 13, 13);
 		monster("Goblin", 3, 16, 13);
 		monster("Zombie", 6, 12, 12);

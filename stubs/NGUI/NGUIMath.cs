@@ -40,6 +40,7 @@ public static class NGUIMath
 			float x0 = r.x - r.z * 0.5f, x1 = r.x + r.z * 0.5f, y0 = r.y - r.w * 0.5f, y1 = r.y + r.w * 0.5f;
 			corners = new[] { target.TransformPoint(new Vector3(x0, y0)), target.TransformPoint(new Vector3(x1, y1)) };
 		}
+		else if (p != null) return ScreenRectIn(target, space);
 		else
 		{
 			Bounds b = boundsOf(null, target, true);

@@ -37,15 +37,25 @@ public static class Scenes
 		return p;
 	}
 
+	// the loading scenes' splash picture, which fades in (its art is a blank placeholder)
+	static void splash()
+	{
+		GameObject background = child(panel(null, "BackgroundPanel", 0).gameObject, "Background");
+		background.AddComponent<UITexture>();
+		background.AddComponent<Background>();
+	}
+
 	public static void checkResourcesOnStart()
 	{
 		new GameObject("Main").AddComponent<CheckResourcesLocal>().guiPrototype = resourcesGui();
+		splash();
 	}
 
 	public static void resourceLoading()
 	{
 		GameObject main = new GameObject("Main");
 		main.AddComponent<ResourceLoading>().guiPrototype = resourcesGui();
+		splash();
 		main.AddComponent<UISettings>();
 		main.AddComponent<Settings>();
 	}

@@ -66,7 +66,7 @@ public class ScreenFrame : ScreenUtils
 		}
 
 		// ------------------
-		if (locationFrameControl == null)
+		if (locationFrameControl == null || locationFrameControl.panelTop == null)
 		{
 			locationFrameControl = create(_sm);
 		}

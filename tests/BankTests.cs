@@ -1,0 +1,115 @@
+using System.Linq;
+using UnityEngine;
+using Xunit;
+using static TestClient;
+
+// The bank (800x480 layout), Ragnar logged in as in the shop tests: purchases are recorded and answered unpaid, platinum changes to gold.
+public class BankTests {
+	static World world { get { return server.world; } }
+
+	static void openBank() {
+		click("a1_button-social-bank");
+		until(() => current() == "ScreenBank");
+	}
+
+	static bool showsBox(string key) {
+		return ScreenMsgBox.Instance.isShowed() && Commands.screen().Contains(Localization.Get(key));
+	}
+
+	[Fact]
+	public void theFramesPlusOpensTheBankWithSmsGreyedAndNoPriceListsGiveTheSmsScreen() {
+		ShopTests.boot();
+		click("bank");
+		until(() => current() == "ScreenBank");
+		Assert.True(Commands.find("qiwi").GetComponent<Collider>().enabled);
+		Assert.False(Commands.find("sms").GetComponent<Collider>().enabled);
+		click("back");
+		UserState.Instance.IAPEnabled = false;
+		try {
+			click("a1_button-social-bank");
+			until(() => current() == "ScreenBankSMS" && Commands.screen().Contains(Localization.Get("sms_bank_not_available")));
+		} finally {
+			UserState.Instance.IAPEnabled = true;
+		}
+	}
+
+	[Fact]
+	public void qiwiAndMobileCommerceRefuseAWrongPhoneAndAreRecordedUnpaid() {
+		ShopTests.boot();
+		int real = ShopTests.ragnar.moneyReal, payments = world.payments.Count;
+		// the price buttons of both screens are named "qiwi"
+		foreach (string provider in new[] { "qiwi", "mc" }) {
+			openBank();
+			click(provider);
+			Commands.run("type Input 12345");
+			click("qiwi");
+			until(() => showsBox("wrong_phone_format_msg_text"));
+			click(Localization.Get("ok"));
+			Commands.run("type Input 9161234567");
+			click("qiwi");
+			ShopTests.yes(provider == "qiwi" ? PacketType.BANK_QIWI_PURCHASE : PacketType.BANK_A1MC_PURCHASE);
+			until(() => showsBox("not paid"));
+			click("OK");
+			click("back");
+			click("back");
+		}
+		Assert.Equal(new[] { "QIWI 9161234567 1", "MC 9161234567 1" }, world.payments.Skip(payments).Select(p => p.provider + " " + p.account + " " + p.priceId));
+		Assert.Equal(real, ShopTests.ragnar.moneyReal);
+		Assert.Equal(real, UserState.Instance.MoneyReal);
+	}
+
+	[Fact]
+	public void webMoneyShowsThePricesInThePursesCurrency() {
+		ShopTests.boot();
+		openBank();
+		click("webMoney");
+		Commands.run("type Input Z1234");
+		click("wm");
+		until(() => showsBox("wrong_web_money_format_msg_text"));
+		click(Localization.Get("ok"));
+		Commands.run("type Input Z123456789012");
+		click("wm");
+		until(() => current() == "ScreenBankWebMoneyChoose");
+		Assert.Single(Host.Roots().SelectMany(r => r.GetComponentsInChildren<Transform>()).Where(t => t.name == "web-money" && t.gameObject.activeInHierarchy));
+		click("web-money");
+		ShopTests.yes(PacketType.BANK_WM_PURCHASE);
+		until(() => showsBox("not paid"));
+		click("OK");
+		Payment p = world.payments.Last();
+		Assert.Equal("WebMoney Z123456789012 3", p.provider + " " + p.account + " " + p.priceId);
+	}
+
+	[Fact]
+	public void googlePlayEndsUnpaid() {
+		ShopTests.boot();
+		int real = ShopTests.ragnar.moneyReal, payments = world.payments.Count;
+		openBank();
+		click("googlePlay");
+		until(() => current() == "ScreenBankGooglePlay");
+		click("web-money");
+		until(() => ScreenMsgBox.Instance.isShowed());
+		click(Localization.Get("yes"));
+		Host.RunFor(0.5f);
+		Assert.Equal(payments, world.payments.Count);
+		Assert.Equal(real, UserState.Instance.MoneyReal);
+	}
+
+	[Fact]
+	public void platinumChangesToGoldAtTheServersRate() {
+		ShopTests.ragnar.moneyReal = 7;
+		ShopTests.boot();
+		int game = ShopTests.ragnar.moneyGame;
+		openBank();
+		click("platExchange");
+		until(() => current() == "ScreenBankPlatExchange");
+		GameObject[] products = Host.Roots().SelectMany(r => r.GetComponentsInChildren<Transform>()).Where(t => t.name == "product").Select(t => t.gameObject).ToArray();
+		Commands.click(products[2]);
+		until(() => showsBox("not_enough_exchange_money_msg_text"));
+		click(Localization.Get("no"));
+		Commands.click(products[1]);
+		ShopTests.yes(PacketType.BANK_PLAT_EXCHANGE);
+		Assert.Equal(2, ShopTests.ragnar.moneyReal);
+		Assert.Equal(game + 5 * world.exchangeRate, ShopTests.ragnar.moneyGame);
+		until(() => UserState.Instance.MoneyReal == 2 && UserState.Instance.MoneyGame == ShopTests.ragnar.moneyGame);
+	}
+}

@@ -1,0 +1,210 @@
+using System;
+using System.Linq;
+using UnityEngine;
+using Xunit;
+using static TestClient;
+
+// Fights: attack a monster, blows, shield and potions, the end and result, dead in a fight, duels, current fights, pause.
+public class FightTests {
+	// a hero of its own for each test, logged in through the client up to the hub
+	internal static Hero enter(int level, int locationId, Action<Hero> setup = null) {
+		Assert.True(TestClient.startOnce());
+		until(() => current() != null, 30);
+		UserAccount a = newHero(level, locationId, h => {
+			server.world.hub(h).bonusTaken = DateTime.UtcNow;
+			if (setup != null) setup(h);
+		});
+		loginAs(a);
+		until(() => Application.loadedLevelName == "Location" && current() == "ScreenLocation" && NetworkManagerAsync.instance.getQueryLength() == 0, 30);
+		Host.RunFor(0.5f);
+		settle();
+		return a.hero;
+	}
+
+	internal static void click(string name) {
+		TestClient.click(name, 0.3f);
+	}
+
+	static Fight fightOf(Hero h) {
+		lock (server.world) return server.world.fightOf(h);
+	}
+
+	static Fighter rival(Hero h) {
+		Fight f = fightOf(h);
+		return f.opponent(f.all.First(x => x.hero == h));
+	}
+
+	static FightControl control { get { return ScreenFight.Instance.fightControl; } }
+
+	// the fight is on screen and waits for the hero's move
+	static void ready() {
+		until(() => Application.loadedLevelName == "Fight" && control != null && FindFight() != null && FindFight().isActive, 30);
+	}
+
+	static FightStateManager FindFight() {
+		return UnityEngine.Object.FindObjectOfType<FightStateManager>();
+	}
+
+	static void blow(string button, Hero h) {
+		int blows = count(PacketType.FIGHT_ACTION);
+		click(button);
+		until(() => count(PacketType.FIGHT_ACTION) > blows);
+		until(() => fightOf(h) == null || FindFight() != null && FindFight().isActive || Commands.screen().Contains("buttonExit"), 20);
+	}
+
+	static void attack(string monster) {
+		click("button-bottom-hunter");
+		until(() => current() == "ScreenHunterSelect");
+		click(monster);
+		until(() => current() == "ScreenHunterBot");
+		click("yes");
+		ready();
+	}
+
+	// blows until the fight is over, then forward from the result to the hub
+	static void toTheEnd(Hero h) {
+		for (int i = 0; i < 30 && fightOf(h) != null; i++) blow(i % 3 == 0 ? "buttonAttackCenter" : i % 3 == 1 ? "buttonAttackBottom" : "buttonAttackTop", h);
+		until(() => Application.loadedLevelName == "Location" && current() == "ScreenFightResult", 30);
+		click("forward");
+		until(() => current() == "ScreenLocation");
+	}
+
+	[Fact]
+	public void attackAMonsterBeatItWithBlowsAndGoForward() {
+		Hero h = enter(3, 10);
+		int money = h.moneyGame, experience = h.experience;
+		attack("Rat");
+		Assert.Equal("Rat", control.labelNameRight.text);
+		Fighter rat = rival(h);
+		blow("buttonAttackTop", h);
+		until(() => control.progressBarRight.label.text == rat.health + " / " + rat.healthMax);
+		Assert.True(rat.health < rat.healthMax);
+		until(() => control.progressBarLeft.label.text == h.health + " / " + h.healthMax);
+		for (int i = 0; i < 10 && fightOf(h) != null; i++) blow(i % 3 == 0 ? "buttonAttackCenter" : i % 3 == 1 ? "buttonAttackBottom" : "buttonAttackTop", h);
+		until(() => Application.loadedLevelName == "Location" && current() == "ScreenFightResult", 30);
+		Assert.Contains("Rat", Commands.screen());
+		Assert.Equal(money + 20, h.moneyGame);
+		Assert.Equal(experience + 30, h.experience);
+		click("forward");
+		until(() => current() == "ScreenLocation" && count(PacketType.FIGHT_RESULT_OK) > 0);
+		Assert.Equal(h.health, UserState.Instance.Health);
+	}
+
+	[Fact]
+	public void theShieldTakesHalfAndAPotionHeals() {
+		Hero h = enter(3, 10);
+		attack("Wolf");
+		Fighter me = fightOf(h).all.First(x => x.hero == h);
+		click("shieldButton");
+		until(() => me.shield && control.shieldBtn.label.text == "2");
+		int health = me.health;
+		blow("buttonAttackTop", h);
+		Assert.Equal(health - rival(h).damage / 2, me.health);
+		until(() => control.shieldBtn.label.text == "1");
+		click("a2_teamlist");
+		until(() => current() == "ScreenActiveFight" && Commands.screen().Contains("Wolf") && Commands.screen().Contains(h.name));
+		click("back");
+		until(() => current() == "ScreenFight" && Commands.find("buttonAttackTop") != null);
+		click("buttonChat");
+		until(() => current() == "ScreenChat");
+		click("back");
+		until(() => current() == "ScreenFight" && Commands.find("buttonAttackTop") != null);
+		PacketThing pot = server.world.pots(h).Single();
+		int uses = pot.value;
+		click("a1_slot0");
+		until(() => pot.value == uses - 1 && control.beltControl[0].label.text == (uses - 1).ToString());
+		until(() => control.progressBarLeft.label.text == me.health + " / " + me.healthMax);
+		Assert.True(me.health > health - rival(h).damage / 2);
+		toTheEnd(h);
+	}
+
+	[Fact]
+	public void aLostFightWearsTheThingsDownAndTellsWhatBroke() {
+		Hero h = enter(3, 13, x => { x.health = 8; server.world.thingsOf(x).First(t => t.typeId == 103).durabilityCurrent = 1; server.world.hub(x).done.Add(205); });
+		PacketThing sword = server.world.thingsOf(h).First(t => t.typeId == 101), armour = server.world.thingsOf(h).First(t => t.typeId == 103);
+		int durability = sword.durabilityCurrent;
+		attack("Goblin");
+		blow("buttonAttackTop", h);
+		until(() => Application.loadedLevelName == "Location" && current() == "ScreenFightResult", 30);
+		Assert.Equal(0, h.health);
+		Assert.Equal(durability - 1, sword.durabilityCurrent);
+		Assert.Equal(durability - 1, CharacterState.Instance.getWornThings().First(t => t.thingId == sword.thingId).durabilityCurrent);
+		Assert.DoesNotContain(armour.thingId, server.world.wornOf(h));
+		click("forward");
+		until(() => current() == "ScreenLocation" && Commands.screen().Contains("first_defeat"));
+		click("ok");
+		until(() => Commands.screen().Contains("Leather armour"));
+	}
+
+	[Fact]
+	public void joinARunningHuntThenDieAndLeave() {
+		Hero h = enter(3, 10, x => x.health = 9);
+		click("button-bottom-hunter");
+		until(() => current() == "ScreenHunterSelect");
+		click("hunts");
+		until(() => current() == "ScreenCurrentFights" && Commands.screen().Contains("Swamp troll"));
+		click("[FFFFFF]Olaf [BBDD33]VS[-] Swamp troll");
+		until(() => current() == "ScreenActiveFight" && Commands.screen().Contains("Swamp troll"));
+		click("joinFight");
+		ready();
+		Assert.Equal("Swamp troll", control.labelNameRight.text);
+		blow("buttonAttackTop", h);
+		until(() => Commands.screen().Contains("buttonExit"));
+		click("buttonExit");
+		until(() => count(PacketType.FIGHT_LEAVE) > 0 && Application.loadedLevelName == "Location" && current() == "ScreenLocation", 30);
+		Assert.Null(fightOf(h));
+		Assert.NotNull(server.world.fights.FirstOrDefault(f => f.left.Any(x => x.name == "Olaf")));
+	}
+
+	[Fact]
+	public void joiningAFightThatEndedIsRefused() {
+		Hero h = enter(3, 10);
+		Fight f;
+		lock (server.world) {
+			f = server.world.newFight(10, false, true);
+			f.left.Add(server.world.heroFighter(server.world.find("freya").hero, null));
+			f.right.Add(server.world.monsterFighter(server.world.monsters.First(m => m.name == "Wolf")));
+		}
+		click("button-bottom-hunter");
+		until(() => current() == "ScreenHunterSelect");
+		click("hunts");
+		click("[FFFFFF]Freya [BBDD33]VS[-] Wolf");
+		until(() => current() == "ScreenActiveFight" && Commands.screen().Contains("Wolf"));
+		lock (server.world) {
+			f.over = true;
+			server.world.fights.Remove(f);
+		}
+		int joins = count(PacketType.FIGHT_JOIN);
+		click("joinFight");
+		until(() => count(PacketType.FIGHT_JOIN) > joins && !ScreenParent.isLocked());
+		Assert.Equal("ScreenActiveFight", current());
+		Assert.Null(fightOf(h));
+	}
+
+	[Fact]
+	public void aDuelFindsABotAfterAWaitAndCanBeCancelled() {
+		Hero h = enter(3, 10);
+		click("button-bottom-duels");
+		until(() => current() == "ScreenDuels");
+		server.world.duelWaitMs = 3000;
+		click("fightBegin");
+		until(() => current() == "ScreenWait");
+		click("back");
+		until(() => current() == "ScreenDuels" && count(PacketType.DUELS_CANCEL_REQUEST) > 0 && !ScreenParent.isLocked());
+		Host.RunFor(3.5f);
+		Assert.Null(fightOf(h));
+		server.world.duelWaitMs = 500;
+		click("fightBegin");
+		ready();
+		Fighter bot = rival(h);
+		Assert.NotNull(bot.hero);
+		Assert.Equal(bot.name, control.labelNameRight.text);
+		// a pause drops the opponent from the screen; resuming brings it back
+		GameObject managers = GameObject.Find("FightManagers");
+		managers.SendMessage("OnApplicationPause", true);
+		until(() => control.labelNameRight.text != bot.name);
+		managers.SendMessage("OnApplicationPause", false);
+		until(() => count(PacketType.FIGHT_APP_RESUME) > 0 && control.labelNameRight.text == bot.name, 20);
+		toTheEnd(h);
+	}
+}

@@ -1,0 +1,133 @@
+using System;
+using System.Linq;
+using UnityEngine;
+using Xunit;
+using static TestClient;
+
+// Lands: a capturable location's land screen of its phase, registration for its fights.
+public class LandsTests {
+	// a hero of level 5 in a clan of its own logs in at the location (then opens the land from the duels screen); the Wolves own the Swamp
+	static Hero login(int locationId, Action<Hero, Land> setup) {
+		UserAccount a = newHero(5, locationId, h => {
+			server.world.hub(h).bonusTaken = DateTime.UtcNow;
+			server.world.newClan("Bears" + h.id, h);
+			Land l = server.world.lands[locationId];
+			l.state = locationId == 11 ? PacketLand.State.QUALIFICATION_REG : PacketLand.State.INFO;
+			l.qualification.Clear(); l.attack.Clear(); l.defend.Clear();
+			l.attacker = 0; l.fightId = 0; l.phaseEnds = World.now() + World.LAND_PHASE_MS;
+			l.owner = locationId == 11 ? server.world.clans.First(c => c.name == "Wolves").id : 0;
+			if (setup != null) setup(h, l);
+		});
+		Assert.True(TestClient.start(server.port, false));
+		until(() => current() != null, 30);
+		loginAs(a);
+		until(() => Application.loadedLevelName == "Location" && current() == "ScreenLocation", 60);
+		Host.RunFor(0.5f);
+		settle();
+		until(() => Commands.find("button-bottom-duels") != null);
+		return a.hero;
+	}
+
+	static Hero openLand(int locationId, Action<Hero, Land> setup = null) {
+		Hero h = login(locationId, setup);
+		click("button-bottom-duels");
+		until(() => current() == "ScreenDuels");
+		click("land");
+		return h;
+	}
+
+	[Fact]
+	public void landWithoutAnOwnerShowsItsInfo() {
+		openLand(12);
+		until(() => current() == "ScreenLand");
+		Assert.Contains(server.receivedPackets, p => p is PacketLandRequest r && r.id == 12);
+		Assert.Contains("Cemetery", Commands.screen());
+	}
+
+	[Fact]
+	public void registerAndUnregisterForTheQualification() {
+		Hero h = openLand(11);
+		until(() => current() == "ScreenLandRegistration");
+		Assert.Contains("Wolves", Commands.screen());
+		click("Registration");
+		until(() => current() == "ScreenLandRegistration" && Commands.screen().Contains(h.name));
+		lock (server.world) Assert.Contains(h.id, server.world.lands[11].qualification);
+		click("Unregistration");
+		until(() => current() == "ScreenLandRegistration" && Commands.find("Registration") != null);
+		Assert.DoesNotContain(h.name, Commands.screen());
+		lock (server.world) Assert.DoesNotContain(h.id, server.world.lands[11].qualification);
+	}
+
+	// in the capture registration the attacking clan's hero joins its side of the fight
+	[Fact]
+	public void attackersRegisterForTheCapture() {
+		Hero h = openLand(11, (hero, l) => { l.state = PacketLand.State.CAPTURE_REG; l.attacker = server.world.clanOf(hero.id).id; });
+		until(() => current() == "ScreenLandFightRegistration");
+		Assert.Contains("Wolves", Commands.screen());
+		click("Registration");
+		until(() => current() == "ScreenLandFightRegistration" && Commands.screen().Contains(h.name));
+		lock (server.world) Assert.Equal(new[] { h.id }, server.world.lands[11].attack);
+	}
+
+	// the time of the registration is over: the registered heroes' qualification fight is on, its screen asks for the fight's details
+	[Fact]
+	public void qualificationFightShowsItsFighters() {
+		Hero h = openLand(11, (hero, l) => { l.qualification.Add(hero.id); l.phaseEnds = World.now(); });
+		until(() => current() == "ScreenLandQualificationFight");
+		until(() => Commands.screen().Contains(h.name));
+		PacketFightDetailingRequest r = (PacketFightDetailingRequest) server.receivedPackets.Last(p => p is PacketFightDetailingRequest);
+		lock (server.world) Assert.Equal(server.world.lands[11].fightId, r.id);
+		Assert.Equal((int) PacketFightDetailingRequest.Type.LAND, r.type);
+	}
+
+	[Fact]
+	public void captureFightShowsBothClans() {
+		Hero h = openLand(11, (hero, l) => {
+			l.state = PacketLand.State.CAPTURE_REG; l.attacker = server.world.clanOf(hero.id).id;
+			l.attack.Add(hero.id); l.defend.Add(server.world.find("olaf").hero.id); l.phaseEnds = World.now();
+		});
+		until(() => current() == "ScreenLandCaptureFight");
+		until(() => Commands.screen().Contains(h.name) && Commands.screen().Contains("Olaf"));
+	}
+
+	// the clan's land tab lists the land it attacks; a new login brings the list again, not twice
+	[Fact]
+	public void clanShowsTheLandItAttacksOnce() {
+		login(11, (hero, l) => { l.state = PacketLand.State.CAPTURE_WAIT; l.attacker = server.world.clanOf(hero.id).id; });
+		click("button-bottom-clans");
+		until(() => current() == "ScreenClan");
+		click("property");
+		until(() => Commands.screen().Contains("Swamp"));
+		Assert.Single(ClanManager.Instance.Lands);
+		Assert.Equal(PacketLandOwn.State.TRY_CAPTURE, ClanManager.Instance.Lands[0].state);
+		int lists = server.received.Count(t => t == PacketType.HELLO);
+		NetworkManagerAsync.instance.disconnect(true);
+		NetworkManagerAsync.instance.connectShedule();
+		until(() => server.received.Count(t => t == PacketType.HELLO) > lists && current() == "ScreenLocation", 30);
+		Host.RunFor(1);
+		Assert.Single(ClanManager.Instance.Lands);
+	}
+
+	// the server's phases: a registration nobody joined ends; else qualification, capture wait and registration, and the larger side takes the land
+	[Fact]
+	public void landPhasesMoveOnWithTime() {
+		World w = new World();
+		Land l = w.lands[11];
+		long olaf = w.find("olaf").hero.id;
+		l.phaseEnds = World.now();
+		Assert.Equal(PacketLand.State.INFO, w.land(11).state);
+		l.state = PacketLand.State.QUALIFICATION_REG;
+		l.qualification.Add(olaf);
+		PacketLand.State[] next = { PacketLand.State.QUALIFICATION, PacketLand.State.CAPTURE_WAIT, PacketLand.State.CAPTURE_REG, PacketLand.State.CAPTURE };
+		foreach (PacketLand.State state in next) {
+			l.phaseEnds = World.now();
+			Assert.Equal(state, w.land(11).state);
+			if (state == PacketLand.State.CAPTURE_REG) l.attack.Add(olaf);
+		}
+		Assert.Equal(w.clanOf(olaf).id, l.attacker);
+		l.phaseEnds = World.now();
+		Assert.Equal(PacketLand.State.INFO, w.land(11).state);
+		Assert.Equal(w.clanOf(olaf).id, l.owner);
+		Assert.True(l.phaseEnds > World.now());
+	}
+}
