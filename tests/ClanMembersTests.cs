@@ -3,13 +3,10 @@ using UnityEngine;
 using Xunit;
 using static SocialTests;
 using static TestClient;
+using static ClanTests;
 
 // Clan members through another player's character: removing, inviting and joining, and other clans' screens.
 public class ClanMembersTests {
-	static World world { get { return server.world; } }
-
-	static Clan wolves { get { return world.clans.First(c => c.name == "Wolves"); } }
-
 	// Ragnar out of every clan; with a status, in the Wolves (a head takes Olaf's place)
 	static void place(PacketClanUser.Status? status) {
 		boot();

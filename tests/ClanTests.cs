@@ -6,9 +6,9 @@ using static TestClient;
 
 // Clans: Ragnar plays through the client; the seeded clan "Wolves" (Olaf heads it, Freya is in it) lives on the same server.
 public class ClanTests {
-	static World world { get { return server.world; } }
+	internal static World world { get { return server.world; } }
 
-	static Clan wolves { get { return world.clans.First(c => c.name == "Wolves"); } }
+	internal static Clan wolves { get { return world.clans.First(c => c.name == "Wolves"); } }
 
 	// Ragnar in no clan, or in the Wolves with a rank
 	static void place(PacketClanUser.Status? status) {
