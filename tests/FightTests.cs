@@ -46,8 +46,12 @@ public class FightTests {
 	}
 
 	static void blow(string button, Hero h) {
+		strike(() => click(button), h);
+	}
+
+	static void strike(Action act, Hero h) {
 		int blows = count(PacketType.FIGHT_ACTION);
-		click(button);
+		act();
 		until(() => count(PacketType.FIGHT_ACTION) > blows);
 		until(() => fightOf(h) == null || FindFight() != null && FindFight().isActive || Commands.screen().Contains("buttonExit"), 20);
 	}
@@ -88,6 +92,29 @@ public class FightTests {
 		click("forward");
 		until(() => current() == "ScreenLocation" && count(PacketType.FIGHT_RESULT_OK) > 0);
 		Assert.Equal(h.health, UserState.Instance.Health);
+	}
+
+	static void swipe(float x0, float y0, float x1, float y1) {
+		Host.Drag(new Vector3(x0, y0, 0), new Vector3(x1, y1, 0), 6);
+		Host.RunFor(0.5f);
+	}
+
+	// a swipe to the right of a third of the screen's height strikes by its slope; a shorter one or one to the left does not
+	[Fact]
+	public void aLongSwipeToTheRightStrikesByItsSlope() {
+		Hero h = enter(3, 10);
+		attack("Rat");
+		int blows = count(PacketType.FIGHT_ACTION);
+		swipe(100, 240, 250, 240);
+		swipe(600, 240, 100, 240);
+		Assert.Equal(blows, count(PacketType.FIGHT_ACTION));
+		strike(() => swipe(100, 240, 600, 250), h);
+		Assert.Equal(2, last<PacketFightAction>().blowId);
+		strike(() => swipe(100, 100, 500, 300), h);
+		Assert.Equal(1, last<PacketFightAction>().blowId);
+		strike(() => swipe(100, 300, 500, 100), h);
+		Assert.Equal(3, last<PacketFightAction>().blowId);
+		toTheEnd(h);
 	}
 
 	[Fact]

@@ -22,6 +22,9 @@ namespace UnityEngine {
 		static readonly Dictionary<string, Action> scenes = new Dictionary<string, Action>();
 		static readonly HashSet<KeyCode> pendingKeys = new HashSet<KeyCode>();
 		internal static readonly HashSet<KeyCode> keysThisFrame = new HashSet<KeyCode>();
+		static readonly Queue<Vector3?> pointer = new Queue<Vector3?>();
+		internal static bool mouseHeld;
+		internal static Vector3 mousePosition;
 		static List<MonoBehaviour> deferredAwake; // set while a scene builder runs
 		internal static string pendingScene;
 		internal static AsyncOperation pendingOp;
@@ -41,6 +44,11 @@ namespace UnityEngine {
 		internal static string SceneName(int index) => index >= 0 && index < sceneNames.Count ? sceneNames[index] : null;
 		public static List<GameObject> Roots() => objects.Where(g => !g.destroyed && g.transform.parent == null).ToList();
 		public static void PressKey(KeyCode key) => pendingKeys.Add(key);
+		// a finger (mouse button 0) held at `from` and drawn to `to` over `frames` frames, then lifted; pixels from the bottom left
+		public static void Drag(Vector3 from, Vector3 to, int frames) {
+			for (int i = 0; i <= frames; i++) pointer.Enqueue(Vector3.Lerp(from, to, (float)i / frames));
+			pointer.Enqueue(null);
+		}
 
 		public static void LoadScene(string name) {
 			pendingScene = null;
@@ -67,6 +75,7 @@ namespace UnityEngine {
 			Time.time += Time.deltaTime;
 			Time.frameCount++;
 			keysThisFrame.Clear(); keysThisFrame.UnionWith(pendingKeys); pendingKeys.Clear();
+			if (pointer.Count > 0) { var p = pointer.Dequeue(); mouseHeld = p.HasValue; if (p.HasValue) mousePosition = p.Value; }
 			if (pendingScene != null) LoadScene(pendingScene);
 
 			foreach (var mb in behaviours.ToList())
@@ -77,6 +86,8 @@ namespace UnityEngine {
 			RunInvokes();
 			foreach (var mb in behaviours.ToList())
 				if (mb.started && !mb.destroyed && mb.isActiveAndEnabled) Messages.Send(mb, "LateUpdate");
+			foreach (var mb in behaviours.ToList())
+				if (mb.started && !mb.destroyed && mb.isActiveAndEnabled) Messages.Send(mb, "OnGUI");
 			PumpCoroutines(true);
 			var due = doomed.Where(d => d.due <= Time.time).ToList();
 			doomed.RemoveAll(d => d.due <= Time.time);
@@ -121,7 +132,7 @@ namespace UnityEngine {
 
 		public static void Reset() {
 			foreach (var g in Roots()) DestroyNow(g);
-			coroutines.Clear(); invokes.Clear(); doomed.Clear(); pendingKeys.Clear(); keysThisFrame.Clear();
+			coroutines.Clear(); invokes.Clear(); doomed.Clear(); pendingKeys.Clear(); keysThisFrame.Clear(); pointer.Clear(); mouseHeld = false;
 			pendingScene = null; pendingOp = null; loading = false; QuitRequested = false; deferredAwake = null;
 			Application.loadedLevelName = ""; Application.loadedLevel = -1;
 			Time.timeScale = 1;

@@ -88,14 +88,14 @@ namespace UnityEngine {
 		public static bool GetKeyUp(KeyCode k) => false;
 		public static bool GetKeyDown(string k) => Enum.TryParse<KeyCode>(k, true, out var c) && GetKeyDown(c);
 		public static bool GetKey(string k) => Enum.TryParse<KeyCode>(k, true, out var c) && GetKey(c);
-		public static bool GetMouseButton(int b) => false;
+		public static bool GetMouseButton(int b) => b == 0 && Host.mouseHeld;
 		public static bool GetMouseButtonDown(int b) => false;
 		public static bool GetMouseButtonUp(int b) => false;
 		public static bool GetButtonDown(string b) => false;
 		public static float GetAxis(string a) => 0;
 		public static bool anyKey => Host.keysThisFrame.Count > 0;
 		public static bool anyKeyDown => Host.keysThisFrame.Count > 0;
-		public static Vector3 mousePosition => Vector3.zero;
+		public static Vector3 mousePosition => Host.mousePosition;
 		public static Vector2 mouseScrollDelta => Vector2.zero;
 		public static int touchCount => 0;
 		public static Touch[] touches => new Touch[0];

@@ -1,4 +1,4 @@
-// Stand-in for the player's touch screen: typed commands (screen, click, type, key, wait, quit) on the running game.
+// Stand-in for the player's touch screen: typed commands (screen, click, type, key, swipe, wait, quit) on the running game.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -51,6 +51,13 @@ public static class Commands
 			Host.PressKey(KeyCode.Escape);
 			Host.RunFor(0.1f);
 			return "pressed escape";
+		case "swipe": {
+			float[] xy = arg.Split(' ', StringSplitOptions.RemoveEmptyEntries).Select(v => float.Parse(v, CultureInfo.InvariantCulture)).ToArray();
+			if (xy.Length != 4) return "swipe <x0> <y0> <x1> <y1>";
+			Host.Drag(new Vector3(xy[0], xy[1], 0), new Vector3(xy[2], xy[3], 0), 6);
+			Host.RunFor(0.5f);
+			return "swiped";
+		}
 		case "wait":
 			Host.RunFor(float.Parse(arg, CultureInfo.InvariantCulture));
 			return "";
@@ -58,7 +65,7 @@ public static class Commands
 			Application.Quit();
 			return "bye";
 		default:
-			return "unknown command: " + cmd + " (screen, click <name>, type <name> <text>, key escape, wait <s>, quit)";
+			return "unknown command: " + cmd + " (screen, click <name>, type <name> <text>, key escape, swipe <x0> <y0> <x1> <y1>, wait <s>, quit)";
 		}
 	}
 
