@@ -2,168 +2,114 @@
 using System.Collections.Generic;
 using UnityEngine;
 
+// A button's widget takes the pressed colour while pressed, the disabled colour when it is enabled while off, else its default colour.
 public class UIButtonColor : MonoBehaviour
 {
-	public enum State { Normal, Hover, Pressed, Disabled }
+	public enum State { Normal }
 
-	public GameObject tweenTarget;
-	public Color hover = new Color(0.88f, 1f, 0.5f, 1f);
-	public Color pressed = new Color(0.7f, 0.7f, 0.7f, 1f);
-	public Color disabledColor = Color.grey;
-	protected Color mDefaultColor = Color.white;
-	protected State mState = State.Normal;
-	protected bool mHovered;
+	public Color hover, pressed, disabledColor, defaultColor;
+	public State state;
 
-	public Color defaultColor { get { return mDefaultColor; } set { mDefaultColor = value; } }
-	public State state { get { return mState; } set { SetState(value); } }
-	public virtual bool isEnabled { get { return enabled; } set { enabled = value; } }
+	public virtual bool isEnabled { get { return enabled; } }
 
-	protected virtual void Awake() { if (tweenTarget == null) tweenTarget = gameObject; }
+	// the widget's own colour is the default one
+	void Awake() { ResetDefaultColor(); }
 
-	public void ResetDefaultColor()
-	{
-		UIWidget w = target();
-		if (w != null) mDefaultColor = w.color;
-	}
+	public void ResetDefaultColor() { UIWidget w = GetComponent<UIWidget>(); if (w != null) defaultColor = w.color; }
 
-	protected UIWidget target() { return tweenTarget != null ? tweenTarget.GetComponent<UIWidget>() : null; }
+	void tint(Color c) { UIWidget w = GetComponent<UIWidget>(); if (w != null) w.color = c; }
 
-	public virtual void SetState(State s)
-	{
-		mState = s;
-		UIWidget w = target();
-		if (w == null) return;
-		w.color = s == State.Hover ? hover : s == State.Pressed ? pressed : s == State.Disabled ? disabledColor : mDefaultColor;
-	}
-
-	protected virtual void OnEnable() { SetState(isEnabled ? State.Normal : State.Disabled); }
-	protected virtual void OnHover(bool isOver) { mHovered = isOver; if (isEnabled) SetState(isOver ? State.Hover : State.Normal); }
-	protected virtual void OnPress(bool isPressed) { if (isEnabled) SetState(isPressed ? State.Pressed : mHovered ? State.Hover : State.Normal); }
+	protected virtual void OnEnable() { if (!isEnabled) tint(disabledColor); }
+	protected virtual void OnPress(bool isPressed) { if (isEnabled) tint(isPressed ? pressed : defaultColor); }
 }
 
 public class UIButton : UIButtonColor
 {
-	public static UIButton current;
 	public List<EventDelegate> onClick = new List<EventDelegate>();
-	public string normalSprite, hoverSprite, pressedSprite, disabledSprite;
+	public string normalSprite, hoverSprite, pressedSprite;
 
+	// a button whose collider is off takes no clicks
 	public override bool isEnabled
 	{
 		get
 		{
-			if (!enabled) return false;
 			Collider c = GetComponent<Collider>();
-			return c == null || c.enabled;
-		}
-		set
-		{
-			Collider c = GetComponent<Collider>();
-			if (c != null) c.enabled = value; else enabled = value;
-			SetState(value ? State.Normal : State.Disabled);
+			return enabled && (c == null || c.enabled);
 		}
 	}
 
-	public override void SetState(State s)
+	protected override void OnPress(bool isPressed)
 	{
-		base.SetState(s);
-		UISprite sp = tweenTarget != null ? tweenTarget.GetComponent<UISprite>() : null;
-		if (sp == null) return;
-		string name = s == State.Hover ? hoverSprite : s == State.Pressed ? pressedSprite : s == State.Disabled ? disabledSprite : normalSprite;
-		if (string.IsNullOrEmpty(name)) name = normalSprite;
-		if (!string.IsNullOrEmpty(name)) sp.spriteName = name;
+		base.OnPress(isPressed);
+		UISprite sp = GetComponent<UISprite>();
+		string name = isPressed && !string.IsNullOrEmpty(pressedSprite) ? pressedSprite : normalSprite;
+		if (sp != null && isEnabled && !string.IsNullOrEmpty(name)) sp.spriteName = name;
 	}
 
-	protected virtual void OnClick()
-	{
-		if (current != null || !isEnabled) return;
-		current = this;
-		try { EventDelegate.Execute(onClick); }
-		finally { current = null; }
-	}
+	protected virtual void OnClick() { if (isEnabled) EventDelegate.Execute(onClick); }
 }
 
+// Shows the pressed sprite on its target while pressed, else the normal one.
 public class UIImageButton : MonoBehaviour
 {
 	public UISprite target;
-	public string normalSprite, hoverSprite, pressedSprite, disabledSprite;
-
-	public bool isEnabled
-	{
-		get { Collider c = GetComponent<Collider>(); return enabled && (c == null || c.enabled); }
-		set { Collider c = GetComponent<Collider>(); if (c != null) c.enabled = value; else enabled = value; show(value ? normalSprite : disabledSprite); }
-	}
+	public string normalSprite, hoverSprite, pressedSprite;
 
 	void show(string sprite) { if (target != null && !string.IsNullOrEmpty(sprite)) target.spriteName = sprite; }
-	void OnEnable() { show(isEnabled ? normalSprite : disabledSprite); }
-	void OnHover(bool isOver) { if (isEnabled) show(isOver ? hoverSprite : normalSprite); }
-	void OnPress(bool isPressed) { if (isEnabled) show(isPressed ? pressedSprite : normalSprite); }
+	void OnEnable() { show(normalSprite); }
+	void OnPress(bool isPressed) { if (enabled) show(isPressed ? pressedSprite : normalSprite); }
 }
 
+// Scales its target (itself unless set) by `pressed` while pressed; unset scales leave it as it is.
 public class UIButtonScale : MonoBehaviour
 {
 	public Transform tweenTarget;
-	public Vector3 hover = new Vector3(1.1f, 1.1f, 1.1f);
-	public Vector3 pressed = new Vector3(1.05f, 1.05f, 1.05f);
-	public float duration = 0.2f;
-	Vector3 mScale;
-	bool mStarted, mHovered;
+	public Vector3 hover = Vector3.one, pressed = Vector3.one;
+	Vector3? normal;
 
-	void Start()
-	{
-		if (mStarted) return;
-		mStarted = true;
-		if (tweenTarget == null) tweenTarget = transform;
-		mScale = tweenTarget.localScale;
-	}
-
-	void OnDisable() { if (mStarted && tweenTarget != null) tweenTarget.localScale = mScale; }
-	void OnHover(bool isOver) { if (enabled) { Start(); mHovered = isOver; tweenTarget.localScale = isOver ? Vector3.Scale(mScale, hover) : mScale; } }
 	void OnPress(bool isPressed)
 	{
 		if (!enabled) return;
-		Start();
-		tweenTarget.localScale = isPressed ? Vector3.Scale(mScale, pressed) : mHovered ? Vector3.Scale(mScale, hover) : mScale;
+		Transform t = tweenTarget != null ? tweenTarget : transform;
+		if (normal == null) normal = t.localScale;
+		t.localScale = isPressed ? Vector3.Scale(normal.Value, pressed) : normal.Value;
 	}
 }
 
+// A checkbox, or with a group number one of a set where one is on. Its first state is applied, and announced through
+// onChange, when it starts; each change after that is announced too, with `current` set to the toggle.
 public class UIToggle : MonoBehaviour
 {
 	public static UIToggle current;
-	static readonly List<UIToggle> list = new List<UIToggle>();
+	static readonly List<UIToggle> enabledToggles = new List<UIToggle>();
 
 	public int group;
 	public UIWidget activeSprite;
 	public bool startsActive;
 	public List<EventDelegate> onChange = new List<EventDelegate>();
-	bool mIsActive = true, mStarted;
+	bool on, started;
 
 	public bool value
 	{
-		get { return mStarted ? mIsActive : startsActive; }
-		set { if (!mStarted) startsActive = value; else if (group == 0 || value || !mIsActive) Set(value); }
+		get { return started ? on : startsActive; }
+		set
+		{
+			if (!started) startsActive = value;
+			else if (value != on && (value || group == 0)) apply(value);
+		}
 	}
 
-	void OnEnable() { list.Add(this); }
-	void OnDisable() { list.Remove(this); }
-
-	void Start()
-	{
-		if (mStarted) return;
-		mIsActive = !startsActive;
-		mStarted = true;
-		Set(startsActive);
-	}
-
+	void OnEnable() { enabledToggles.Add(this); }
+	void OnDisable() { enabledToggles.Remove(this); }
+	void Start() { started = true; apply(startsActive); }
 	void OnClick() { if (enabled) value = !value; }
 
-	void Set(bool state)
+	void apply(bool state)
 	{
-		if (!mStarted) { startsActive = state; return; }
-		if (mIsActive == state) return;
 		if (state && group != 0)
-			foreach (UIToggle t in list.ToArray())
-				if (t != this && t.group == group && t.mStarted && t.mIsActive) t.Set(false);
-		mIsActive = state;
+			foreach (UIToggle t in enabledToggles.ToArray())
+				if (t != this && t.group == group && t.started && t.on) t.apply(false);
+		on = state;
 		if (activeSprite != null) activeSprite.alpha = state ? 1f : 0f;
 		UIToggle prev = current;
 		current = this;
@@ -174,34 +120,28 @@ public class UIToggle : MonoBehaviour
 
 public class UIProgressBar : MonoBehaviour
 {
-	public enum FillDirection { LeftToRight, RightToLeft, BottomToTop, TopToBottom }
+	public enum FillDirection { LeftToRight, RightToLeft, TopToBottom }
 
-	public static UIProgressBar current;
 	public UIWidget foregroundWidget;
 	public UIWidget backgroundWidget;
-	public FillDirection fillDirection = FillDirection.LeftToRight;
+	public FillDirection fillDirection;
 	public List<EventDelegate> onChange = new List<EventDelegate>();
-	protected float mValue = 1f;
+	float mValue = 1f;
 
+	// a value between 0 and 1; a change runs onChange
 	public float value
 	{
 		get { return mValue; }
 		set
 		{
 			float v = Mathf.Clamp01(value);
-			if (Mathf.Approximately(v, mValue)) { mValue = v; return; }
+			if (v == mValue) return;
 			mValue = v;
-			UIProgressBar prev = current;
-			current = this;
-			try { EventDelegate.Execute(onChange); }
-			finally { current = prev; }
+			EventDelegate.Execute(onChange);
 		}
 	}
 }
 
 public class UISlider : UIProgressBar { }
 
-public class UIScrollBar : UIProgressBar
-{
-	public float barSize = 1f;
-}
+public class UIScrollBar : UIProgressBar { }

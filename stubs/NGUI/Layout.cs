@@ -5,33 +5,25 @@ using UnityEngine;
 public class UIGrid : MonoBehaviour
 {
 	public enum Arrangement { Horizontal, Vertical }
-	public enum Sorting { None, Alphabetic }
-	public delegate void OnReposition();
 
-	public Arrangement arrangement = Arrangement.Horizontal;
-	public Sorting sorting = Sorting.None;
-	public UIWidget.Pivot pivot = UIWidget.Pivot.TopLeft;
-	public float cellWidth = 200f, cellHeight = 200f;
+	public Arrangement arrangement;
+	public UIWidget.Pivot pivot;
+	public float cellWidth, cellHeight;
 	public int maxPerLine;
 	public bool keepWithinPanel;
-	public OnReposition onReposition;
 
-	public List<Transform> GetChildList()
+	// the active children, in order
+	internal static List<Transform> activeChildren(Transform t)
 	{
 		List<Transform> res = new List<Transform>();
-		Transform t = transform;
 		for (int i = 0; i < t.childCount; i++)
-		{
-			Transform c = t.GetChild(i);
-			if (c.gameObject.activeSelf) res.Add(c);
-		}
-		if (sorting == Sorting.Alphabetic) res.Sort((a, b) => string.CompareOrdinal(a.name, b.name));
+			if (t.GetChild(i).gameObject.activeSelf) res.Add(t.GetChild(i));
 		return res;
 	}
 
 	public Transform GetChild(int index)
 	{
-		List<Transform> list = GetChildList();
+		List<Transform> list = activeChildren(transform);
 		return index >= 0 && index < list.Count ? list[index] : null;
 	}
 
@@ -39,7 +31,7 @@ public class UIGrid : MonoBehaviour
 
 	public virtual void Reposition()
 	{
-		List<Transform> list = GetChildList();
+		List<Transform> list = activeChildren(transform);
 		int n = list.Count, along = maxPerLine > 0 ? Mathf.Min(maxPerLine, n) : n, across = n == 0 ? 0 : (n + along - 1) / along;
 		int cols = arrangement == Arrangement.Horizontal ? along : across, rows = arrangement == Arrangement.Horizontal ? across : along;
 		int pv = (int)pivot;
@@ -53,41 +45,26 @@ public class UIGrid : MonoBehaviour
 				: new Vector3(b * cellWidth - fx, -a * cellHeight - fy, p.z);
 		}
 		if (keepWithinPanel) { UIScrollView sv = NGUITools.FindInParents<UIScrollView>(gameObject); if (sv != null) sv.UpdateScrollbars(true); }
-		if (onReposition != null) onReposition();
 	}
 }
 
 public class UITable : MonoBehaviour
 {
-	public enum Direction { Down, Up }
-	public enum Sorting { None, Alphabetic }
+	public enum Direction { Down }
 	public delegate void OnReposition();
 
 	public int columns;
-	public Direction direction = Direction.Down;
-	public Sorting sorting = Sorting.None;
-	public Vector2 padding = Vector2.zero;
+	public Direction direction;
+	public Vector2 padding;
 	public bool keepWithinPanel;
 	public OnReposition onReposition;
 
-	public List<Transform> GetChildList()
-	{
-		List<Transform> res = new List<Transform>();
-		for (int i = 0; i < transform.childCount; i++)
-		{
-			Transform c = transform.GetChild(i);
-			if (c.gameObject.activeSelf) res.Add(c);
-		}
-		if (sorting == Sorting.Alphabetic) res.Sort((a, b) => string.CompareOrdinal(a.name, b.name));
-		return res;
-	}
-
 	void Start() { Reposition(); }
 
-	// Cells are as wide as the widest child of their column and as high as the highest of their row.
+	// Rows go down; cells are as wide as the widest child of their column and as high as the highest of their row.
 	public virtual void Reposition()
 	{
-		List<Transform> list = GetChildList();
+		List<Transform> list = UIGrid.activeChildren(transform);
 		int cols = columns > 0 ? columns : Mathf.Max(1, list.Count);
 		int rows = (list.Count + cols - 1) / cols;
 		Bounds[] bs = new Bounds[list.Count];
@@ -107,7 +84,7 @@ public class UITable : MonoBehaviour
 				int i = r * cols + c;
 				Vector3 p = list[i].localPosition;
 				float px = x + padding.x - bs[i].min.x;
-				float py = direction == Direction.Down ? -(y + padding.y) - bs[i].max.y : y + padding.y - bs[i].min.y;
+				float py = -(y + padding.y) - bs[i].max.y;
 				list[i].localPosition = new Vector3(px, py, p.z);
 				x += colW[c] + padding.x * 2f;
 			}
@@ -120,29 +97,29 @@ public class UITable : MonoBehaviour
 
 public class UIScrollView : MonoBehaviour
 {
-	public enum Movement { Horizontal, Vertical, Unrestricted, Custom }
-	public enum DragEffect { None, Momentum, MomentumAndSpring }
+	public enum Movement { Horizontal, Vertical }
+	public enum DragEffect { Momentum }
 	public delegate void OnDragNotification();
 
-	public Movement movement = Movement.Horizontal;
-	public DragEffect dragEffect = DragEffect.MomentumAndSpring;
-	public float momentumAmount = 35f;
-	public float scrollWheelFactor = 0.25f;
+	public Movement movement;
+	public DragEffect dragEffect;
+	public float momentumAmount;
+	public float scrollWheelFactor;
 	public bool disableDragIfFits;
 	public UIProgressBar verticalScrollBar;
-	public UIWidget.Pivot contentPivot = UIWidget.Pivot.TopLeft;
+	public UIWidget.Pivot contentPivot;
 	public OnDragNotification onDragFinished;
 	public OnDragNotification onDrag;
-	public Vector3 currentMomentum = Vector3.zero;
 
 	protected UIPanel mPanel;
-	protected bool mPressed, mDragStarted, mIgnoreCallbacks;
+	protected bool mPressed, mIgnoreCallbacks;
 
 	public UIPanel panel { get { if (mPanel == null) mPanel = GetComponent<UIPanel>(); return mPanel; } }
-	public bool isDragging { get { return mPressed && mDragStarted; } }
+	// nothing drags a scroll view here: no OnDrag is ever sent
+	public bool isDragging { get { return false; } }
 	public virtual Bounds bounds { get { return NGUIMath.CalculateRelativeWidgetBounds(transform, transform); } }
-	public bool canMoveHorizontally { get { return movement == Movement.Horizontal || movement == Movement.Unrestricted; } }
-	public bool canMoveVertically { get { return movement == Movement.Vertical || movement == Movement.Unrestricted; } }
+	public bool canMoveHorizontally { get { return movement == Movement.Horizontal; } }
+	public bool canMoveVertically { get { return movement == Movement.Vertical; } }
 
 	Vector4 clip { get { return panel != null ? panel.finalClipRegion : new Vector4(0, 0, Screen.width, Screen.height); } }
 
@@ -201,7 +178,6 @@ public class UIScrollView : MonoBehaviour
 
 	public virtual void ResetPosition()
 	{
-		currentMomentum = Vector3.zero;
 		int p = (int)contentPivot;
 		SetDragAmount((p % 3) * 0.5f, (p / 3) * 0.5f, true);
 	}
@@ -217,8 +193,6 @@ public class UIScrollView : MonoBehaviour
 			{
 				float extra = b.size.y - c.w;
 				verticalScrollBar.value = extra > 0f ? (b.max.y - (c.y + c.w * 0.5f)) / extra : 0f;
-				UIScrollBar sb = verticalScrollBar as UIScrollBar;
-				if (sb != null) sb.barSize = b.size.y > 0f ? Mathf.Clamp01(c.w / b.size.y) : 1f;
 			}
 		}
 		finally { mIgnoreCallbacks = false; }
@@ -238,31 +212,12 @@ public class UIScrollView : MonoBehaviour
 	{
 		if (pressed)
 		{
-			if (!shouldMove) return;
-			mPressed = true;
-			mDragStarted = false;
-			currentMomentum = Vector3.zero;
+			mPressed = shouldMove;
 			return;
 		}
 		if (!mPressed) return;
 		mPressed = false;
 		if (panel != null && panel.clipping != UIDrawCall.Clipping.None) RestrictWithinBounds(false);
-		if (mDragStarted)
-		{
-			mDragStarted = false;
-			if (onDragFinished != null) onDragFinished();
-		}
-	}
-
-	// Moves the content by a drag of delta (screen pixels) while pressed.
-	public virtual void Drag(Vector2 delta)
-	{
-		if (!mPressed || !shouldMove) return;
-		mDragStarted = true;
-		Vector3 d = new Vector3(canMoveHorizontally ? delta.x : 0f, canMoveVertically ? delta.y : 0f, 0f);
-		currentMomentum = d;
-		MoveRelative(d);
-		if (onDrag != null) onDrag();
 	}
 }
 
@@ -272,19 +227,12 @@ public class UIDragScrollView : MonoBehaviour
 
 	void Start() { if (scrollView == null) scrollView = NGUITools.FindInParents<UIScrollView>(gameObject); }
 	void OnPress(bool pressed) { if (scrollView != null && enabled && gameObject.activeInHierarchy) scrollView.Press(pressed); }
-	void OnDrag(Vector2 delta) { if (scrollView != null && enabled && gameObject.activeInHierarchy) scrollView.Drag(delta); }
 }
 
 public class UICenterOnChild : MonoBehaviour
 {
-	public delegate void OnFinished();
-
-	public OnFinished onFinished;
 	public int childIndex;
 	protected UIScrollView mScrollView;
-	protected GameObject mCenteredObject;
-
-	public GameObject centeredObject { get { return mCenteredObject; } }
 
 	protected virtual void Start() { Recenter(); }
 	protected virtual void OnEnable() { if (mScrollView != null) Recenter(); }
@@ -332,9 +280,7 @@ public class UICenterOnChild : MonoBehaviour
 		if (!mScrollView.canMoveVertically) offset.y = 0f;
 		offset.z = 0f;
 		mScrollView.MoveRelative(-offset);
-		mCenteredObject = target.gameObject;
 		for (int i = 0; i < transform.childCount; i++) if (transform.GetChild(i) == target) childIndex = i;
-		if (onFinished != null) onFinished();
 	}
 }
 
@@ -345,6 +291,4 @@ public class UICenterOnClick : MonoBehaviour
 		UICenterOnChild center = NGUITools.FindInParents<UICenterOnChild>(gameObject);
 		if (center != null && center.enabled) center.CenterOn(transform);
 	}
-
-	public void onClick() { OnClick(); }
 }

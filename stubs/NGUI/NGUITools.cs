@@ -5,23 +5,18 @@ using UnityEngine;
 
 public static class NGUITools
 {
-	public static float soundVolume = 1f;
 	static AudioSource mSource;
 
-	public static AudioSource PlaySound(AudioClip clip) { return PlaySound(clip, 1f, 1f); }
-	public static AudioSource PlaySound(AudioClip clip, float volume) { return PlaySound(clip, volume, 1f); }
-
+	// one kept source plays every UI sound
 	public static AudioSource PlaySound(AudioClip clip, float volume, float pitch)
 	{
-		volume *= soundVolume;
-		if (clip == null || volume <= 0.01f) return null;
+		if (clip == null) return null;
 		if (mSource == null)
 		{
 			GameObject go = new GameObject("NGUI Sound");
 			Object.DontDestroyOnLoad(go);
 			mSource = go.AddComponent<AudioSource>();
 		}
-		mSource.pitch = pitch;
 		mSource.PlayOneShot(clip, volume);
 		return mSource;
 	}
@@ -101,10 +96,7 @@ public static class NGUITools
 		Object.Destroy(obj);
 	}
 
-	public static void DestroyImmediate(Object obj) { if (obj != null) Object.DestroyImmediate(obj); }
-
-	public static void SetActive(GameObject go, bool state) { SetActive(go, state, true); }
-	public static void SetActive(GameObject go, bool state, bool compatibilityMode) { if (go != null) go.SetActive(state); }
+	public static void SetActive(GameObject go, bool state) { if (go != null) go.SetActive(state); }
 	public static void SetActiveSelf(GameObject go, bool state) { if (go != null && go.activeSelf != state) go.SetActive(state); }
 
 	public static void SetLayer(GameObject go, int layer)
@@ -135,19 +127,20 @@ public static class NGUITools
 
 public static class NGUIText
 {
-	public enum SymbolStyle { None, Normal, Colored }
-	public enum Alignment { Automatic, Left, Center, Right, Justified }
+	public enum SymbolStyle { Colored }
+	public enum Alignment { Left }
 
-	public static int fontSize = 16;
-	public static float fontScale = 1f;
-	public static int regionWidth = 1000000, regionHeight = 1000000;
+	// the text settings src gives before Update and WrapText
+	public static int fontSize;
+	public static float fontScale;
+	public static int regionWidth, regionHeight;
 	public static bool encoding;
 	public static Font dynamicFont;
 	public static float spacingX;
-	public static SymbolStyle symbolStyle = SymbolStyle.Normal;
+	public static SymbolStyle symbolStyle;
 	public static int maxLines;
-	public static Alignment alignment = Alignment.Left;
-	static float glyphWidth = 8f, lineHeight = 16f;
+	public static Alignment alignment;
+	static float glyphWidth, lineHeight;
 
 	public static void Update()
 	{
@@ -182,11 +175,9 @@ public static class NGUIText
 		return fits;
 	}
 
-	public static string EncodeColor(Color c)
-	{
-		Color32 c32 = c;
-		return c32.r.ToString("X2") + c32.g.ToString("X2") + c32.b.ToString("X2");
-	}
+	public static string EncodeColor(Color c) { return hex2(c.r) + hex2(c.g) + hex2(c.b); }
+
+	static string hex2(float f) { return Mathf.RoundToInt(Mathf.Clamp01(f) * 255f).ToString("X2"); }
 
 	static int hex(char ch)
 	{

@@ -10,11 +10,9 @@ public class UICamera : MonoBehaviour
 		public bool touchBegan = true;
 	}
 
-	public LayerMask eventReceiverMask = -1;
+	public LayerMask eventReceiverMask;
 
 	public static GameObject hoveredObject;
-	public static MouseOrTouch currentTouch;
-	public static int currentTouchID = -1;
 	static GameObject mSelected;
 
 	public static GameObject selectedObject
@@ -53,17 +51,11 @@ public static class UIClick
 	public static bool click(GameObject go)
 	{
 		if (go == null || !go.activeInHierarchy) return false;
-		UICamera.currentTouchID = -1;
-		UICamera.currentTouch = new UICamera.MouseOrTouch { current = go, pressed = go, last = go, touchBegan = false };
-		try
-		{
-			UICamera.hoveredObject = go;
-			UICamera.Notify(go, "OnPress", true);
-			UICamera.selectedObject = go;
-			UICamera.Notify(go, "OnPress", false);
-			UICamera.Notify(go, "OnClick", null);
-		}
-		finally { UICamera.currentTouch = null; }
+		UICamera.hoveredObject = go;
+		UICamera.Notify(go, "OnPress", true);
+		UICamera.selectedObject = go;
+		UICamera.Notify(go, "OnPress", false);
+		UICamera.Notify(go, "OnClick", null);
 		return true;
 	}
 }

@@ -10,8 +10,6 @@ public abstract class UIRect : MonoBehaviour
 		public Transform target;
 		public float relative;
 		public int absolute;
-		public UIRect rect;
-		public AnchorPoint() { }
 		public AnchorPoint(float relative) { this.relative = relative; }
 		public void Set(float relative, float absolute) { this.relative = relative; this.absolute = Mathf.RoundToInt(absolute); }
 	}
@@ -25,11 +23,8 @@ public abstract class UIRect : MonoBehaviour
 
 	public bool isAnchored { get { return leftAnchor.target || rightAnchor.target || bottomAnchor.target || topAnchor.target; } }
 
-	public virtual void ResetAnchors()
-	{
-		foreach (AnchorPoint a in new[] { leftAnchor, rightAnchor, bottomAnchor, topAnchor })
-			a.rect = a.target != null ? a.target.GetComponent<UIRect>() : null;
-	}
+	// anchors are read afresh from their targets on each update: nothing to reset
+	public void ResetAnchors() { }
 
 	// Current rect (xMin, yMin, xMax, yMax) of this element in its parent's space.
 	protected abstract Vector4 localRect();
@@ -129,7 +124,7 @@ public class UIWidget : UIRect
 
 public abstract class UIBasicSprite : UIWidget
 {
-	public enum Type { Simple, Sliced, Tiled, Filled, Advanced }
+	public enum Type { Simple, Sliced, Tiled, Filled }
 	public Type type = Type.Simple;
 }
 
@@ -137,7 +132,7 @@ public abstract class UIBasicSprite : UIWidget
 public class UISpriteData
 {
 	public string name;
-	public int x, y, width = 32, height = 32;
+	public int width = 32, height = 32;
 	public int borderLeft, borderRight, borderTop, borderBottom;
 }
 
@@ -201,8 +196,8 @@ public class UITexture : UIBasicSprite
 
 public class UILabel : UIWidget
 {
-	public enum Effect { None, Shadow, Outline }
-	public enum Overflow { ShrinkContent, ClampContent, ResizeFreely, ResizeHeight }
+	public enum Effect { None, Outline }
+	public enum Overflow { ClampContent, ResizeFreely, ResizeHeight }
 
 	public UIFont bitmapFont;
 	public Font trueTypeFont;
@@ -212,7 +207,7 @@ public class UILabel : UIWidget
 	public int spacingX;
 	public bool supportEncoding = true;
 	int mFontSize = 16, mMaxLines;
-	Overflow mOverflow = Overflow.ShrinkContent;
+	Overflow mOverflow;
 	string mText = "";
 
 	public string text { get { return mText; } set { mText = value ?? ""; MarkAsChanged(); } }
@@ -255,13 +250,13 @@ public class UILabel : UIWidget
 
 public class UIDrawCall
 {
-	public enum Clipping { None, TextureMask, SoftClip, ConstrainButDontClip }
+	public enum Clipping { None, SoftClip }
 }
 
 public class UIPanel : UIRect
 {
 	public UIDrawCall.Clipping clipping = UIDrawCall.Clipping.None;
-	public Vector2 clipSoftness = new Vector2(4f, 4f);
+	public Vector2 clipSoftness;
 	public Vector4 baseClipRegion = new Vector4(0f, 0f, 300f, 400f);
 	public Vector2 clipOffset;
 	public int depth;
@@ -279,13 +274,12 @@ public class UIPanel : UIRect
 	}
 
 	public float width { get { return finalClipRegion.z; } }
-	public float height { get { return finalClipRegion.w; } }
 
 	public void Refresh() { }
 
 	public bool IsVisible(Vector3 worldPos)
 	{
-		if (clipping == UIDrawCall.Clipping.None || clipping == UIDrawCall.Clipping.ConstrainButDontClip) return true;
+		if (clipping == UIDrawCall.Clipping.None) return true;
 		Vector3 p = transform.InverseTransformPoint(worldPos);
 		Vector4 r = finalClipRegion;
 		return Mathf.Abs(p.x - r.x) <= r.z * 0.5f && Mathf.Abs(p.y - r.y) <= r.w * 0.5f;
@@ -368,8 +362,6 @@ public class UISpriteAnimation : MonoBehaviour
 	UISprite mSprite;
 	float mDelta;
 	int mIndex;
-
-	public bool isPlaying { get { return enabled; } }
 
 	void Update()
 	{

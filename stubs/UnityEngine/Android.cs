@@ -3,12 +3,9 @@ using System;
 
 namespace UnityEngine {
 	public class AndroidJavaObject : IDisposable {
-		public AndroidJavaObject(string className, params object[] args) => throw new NotSupportedException("Android only");
 		internal AndroidJavaObject() { }
 		public T Call<T>(string method, params object[] args) => throw new NotSupportedException("Android only");
-		public void Call(string method, params object[] args) => throw new NotSupportedException("Android only");
 		public T CallStatic<T>(string method, params object[] args) => throw new NotSupportedException("Android only");
-		public void CallStatic(string method, params object[] args) => throw new NotSupportedException("Android only");
 		public T Get<T>(string field) => throw new NotSupportedException("Android only");
 		public T GetStatic<T>(string field) => throw new NotSupportedException("Android only");
 		public void Dispose() { }
@@ -18,6 +15,5 @@ namespace UnityEngine {
 	}
 	public static class AndroidJNI {
 		public static int AttachCurrentThread() => throw new NotSupportedException("Android only");
-		public static int DetachCurrentThread() => throw new NotSupportedException("Android only");
 	}
 }

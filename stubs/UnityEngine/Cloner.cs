@@ -21,7 +21,7 @@ namespace UnityEngine {
 		const BindingFlags Fields = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly;
 
 		internal static Object Clone(Object original, Vector3? pos, Quaternion? rot) {
-			if (original == null) throw new ArgumentException("The Object you want to instantiate is null.");
+			if (original == null) throw new ArgumentException("Instantiate: nothing to copy");
 			var go = original as GameObject ?? (original as Component)?.gameObject;
 			if (go == null) return original.CloneAsset();
 			var map = new Dictionary<object, object>(ReferenceEqualityComparer.Instance);
@@ -35,7 +35,7 @@ namespace UnityEngine {
 		}
 
 		static GameObject CopyTree(Transform src, Transform parent, Dictionary<object, object> map) {
-			var g = new GameObject(src.go.name, true) { layer = src.go.layer, tag = src.go.tag, isStatic = src.go.isStatic };
+			var g = new GameObject(src.go.name, true) { layer = src.go.layer };
 			if (!src.go.activeSelf) g.SetActive(false);
 			map[src.go] = g;
 			var t = g.transform;

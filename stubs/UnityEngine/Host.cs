@@ -41,7 +41,6 @@ namespace UnityEngine {
 		}
 
 		public static void RegisterScene(string name, Action build) { if (!scenes.ContainsKey(name)) sceneNames.Add(name); scenes[name] = build; }
-		internal static string SceneName(int index) => index >= 0 && index < sceneNames.Count ? sceneNames[index] : null;
 		public static List<GameObject> Roots() => objects.Where(g => !g.destroyed && g.transform.parent == null).ToList();
 		public static void PressKey(KeyCode key) => pendingKeys.Add(key);
 		// a finger (mouse button 0) held at `from` and drawn to `to` over `frames` frames, then lifted; pixels from the bottom left
@@ -52,7 +51,7 @@ namespace UnityEngine {
 
 		public static void LoadScene(string name) {
 			pendingScene = null;
-			if (!scenes.TryGetValue(name, out var build)) { if (pendingOp != null) { pendingOp.done = true; pendingOp = null; } Debug.LogError("Level '" + name + "' (-1) couldn't be loaded because it has not been added to the build settings."); return; }
+			if (!scenes.TryGetValue(name, out var build)) { if (pendingOp != null) { pendingOp.done = true; pendingOp = null; } Debug.LogError("LoadLevel: the player builds no scene named " + name); return; }
 			loading = true;
 			foreach (var g in Roots()) if (!g.keep) DestroyNow(g);
 			Application.loadedLevelName = name;
@@ -62,16 +61,15 @@ namespace UnityEngine {
 			var late = deferredAwake; deferredAwake = null;
 			foreach (var mb in late) Wake(mb);
 			loading = false;
-			Time.levelStart = Time.time;
 			foreach (var mb in behaviours.ToList()) if (!mb.destroyed && mb.awoken && mb.go.activeInHierarchy) Messages.Send(mb, "OnLevelWasLoaded", Application.loadedLevel);
 			if (pendingOp != null) { pendingOp.done = true; pendingOp = null; }
 		}
 
 		public static void Step() {
 			double now = clock.Elapsed.TotalSeconds;
-			Time.unscaledDeltaTime = (float)Math.Min(now - lastFrame, 0.333);
+			float dt = (float)Math.Min(now - lastFrame, 0.333);
 			lastFrame = now;
-			Time.deltaTime = Time.unscaledDeltaTime * Time.timeScale;
+			Time.deltaTime = dt * Time.timeScale;
 			Time.time += Time.deltaTime;
 			Time.frameCount++;
 			keysThisFrame.Clear(); keysThisFrame.UnionWith(pendingKeys); pendingKeys.Clear();
@@ -100,7 +98,7 @@ namespace UnityEngine {
 				if (inv.owner.destroyed) { invokes.Remove(inv); continue; }
 				if (inv.due > Time.time || !invokes.Contains(inv)) continue;
 				if (inv.repeat > 0) inv.due += inv.repeat; else invokes.Remove(inv);
-				if (!Messages.Send(inv.owner, inv.method)) Debug.LogError("Trying to Invoke method: " + inv.owner.GetType().Name + "." + inv.method + " couldn't be called.");
+				if (!Messages.Send(inv.owner, inv.method)) Debug.LogError("Invoke: " + inv.owner.GetType().Name + " has no method " + inv.method);
 			}
 		}
 
@@ -221,7 +219,7 @@ namespace UnityEngine {
 				foreach (var x in all) { x.destroyed = true; objects.Remove(x); }
 				g.transform.Unlink();
 			} else if (o is Component c) {
-				if (c is Transform) { Debug.LogError("Destroying the transform component is not allowed."); return; }
+				if (c is Transform) { Debug.LogError("Destroy: a Transform goes only with its GameObject (" + c.name + ")"); return; }
 				if (c is MonoBehaviour mb && mb.onEnabled) { mb.onEnabled = false; Messages.Send(mb, "OnDisable"); }
 				Kill(c);
 				c.go.components.Remove(c);

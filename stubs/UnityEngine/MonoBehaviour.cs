@@ -13,7 +13,6 @@ namespace UnityEngine {
 		internal bool done;
 		public bool isDone => done;
 		public float progress => done ? 1 : 0;
-		public int priority { get; set; }
 		public bool allowSceneActivation { get; set; } = true;
 	}
 
@@ -47,29 +46,25 @@ namespace UnityEngine {
 
 	public class MonoBehaviour : Behaviour {
 		internal bool awoken, started, onEnabled;
-		public bool useGUILayout { get; set; } = true;
-		public static void print(object message) => Debug.Log(message);
 
 		internal void RefreshEnabled() {
 			bool want = enabled && go != null && go.activeInHierarchy && !destroyed;
 			if (want == onEnabled || !awoken) return;
 			onEnabled = want;
-			Messages.Call(this, want ? "OnEnable" : "OnDisable");
+			Messages.Send(this, want ? "OnEnable" : "OnDisable");
 		}
 
 		public Coroutine StartCoroutine(IEnumerator routine) => Start(routine, null);
-		public Coroutine StartCoroutine(string methodName) => StartCoroutine(methodName, null);
-		public Coroutine StartCoroutine(string methodName, object value) {
-			var m = Messages.Find(GetType(), methodName, value != null);
-			if (m == null) { Debug.LogError("Coroutine '" + methodName + "' couldn't be started!"); return null; }
-			var r = m.Invoke(this, m.GetParameters().Length == 1 ? new[] { value } : null) as IEnumerator;
+		public Coroutine StartCoroutine(string methodName) {
+			var m = Messages.Find(GetType(), methodName);
+			if (m == null) { Debug.LogError("StartCoroutine: " + GetType().Name + " has no method " + methodName); return null; }
+			var r = m.Invoke(this, m.GetParameters().Length == 1 ? new object[] { null } : null) as IEnumerator;
 			return r == null ? null : Start(r, methodName);
 		}
-		public Coroutine StartCoroutine_Auto(IEnumerator routine) => StartCoroutine(routine);
 		Coroutine Start(IEnumerator routine, string methodName) {
 			if (routine == null) return null;
 			if (go == null || !go.activeInHierarchy) {
-				Debug.LogError("Coroutine couldn't be started because the the game object '" + name + "' is inactive!");
+				Debug.LogError("StartCoroutine: " + name + " is inactive");
 				return null;
 			}
 			var c = new Coroutine { owner = this, routine = routine, methodName = methodName };
@@ -78,17 +73,13 @@ namespace UnityEngine {
 			return c;
 		}
 		public void StopCoroutine(string methodName) { foreach (var c in Host.coroutines) if (c.owner == (object)this && c.methodName == methodName) c.done = true; }
-		public void StopCoroutine(IEnumerator routine) { foreach (var c in Host.coroutines) if (c.owner == (object)this && c.routine == routine) c.done = true; }
-		public void StopCoroutine(Coroutine routine) { if (routine != null && routine.owner == (object)this) routine.done = true; }
 		public void StopAllCoroutines() { foreach (var c in Host.coroutines) if (c.owner == (object)this) c.done = true; }
 
 		public void Invoke(string methodName, float time) => Host.invokes.Add(new Host.Invocation { owner = this, method = methodName, due = Time.time + time, repeat = -1 });
 		public void InvokeRepeating(string methodName, float time, float repeatRate) =>
 			Host.invokes.Add(new Host.Invocation { owner = this, method = methodName, due = Time.time + time, repeat = Math.Max(repeatRate, 0.001f) });
 		public void CancelInvoke() => Host.invokes.RemoveAll(i => i.owner == (object)this);
-		public void CancelInvoke(string methodName) => Host.invokes.RemoveAll(i => i.owner == (object)this && i.method == methodName);
 		public bool IsInvoking() => Host.invokes.Any(i => i.owner == (object)this);
-		public bool IsInvoking(string methodName) => Host.invokes.Any(i => i.owner == (object)this && i.method == methodName);
 	}
 
 	// Finds and calls methods by name on any access level, as Unity does for its messages.
@@ -117,7 +108,6 @@ namespace UnityEngine {
 			if (r is IEnumerator it && !target.destroyed) target.StartCoroutine(it);
 			return true;
 		}
-		internal static bool Call(MonoBehaviour target, string name, object arg = null) => Send(target, name, arg);
 
 		// A custom YieldInstruction waits while keepWaiting is true, or until isDone/IsDone is true.
 		internal static Func<bool> WaitCondition(object y) {

@@ -10,7 +10,6 @@ namespace UnityEngine {
 		internal bool destroyed;
 		string objName;
 		public virtual string name { get => objName ?? ""; set => objName = value; }
-		public int GetInstanceID() => id;
 
 		static bool IsNull(Object o) => ReferenceEquals(o, null) || o.destroyed;
 		public static bool operator ==(Object a, Object b) => IsNull(a) ? IsNull(b) : !IsNull(b) && ReferenceEquals(a, b);
@@ -20,8 +19,7 @@ namespace UnityEngine {
 		public override int GetHashCode() => id;
 		public override string ToString() => name + " (" + GetType().FullName + ")";
 
-		public static void Destroy(Object obj) => Destroy(obj, 0);
-		public static void Destroy(Object obj, float t) { if (!IsNull(obj)) Host.QueueDestroy(obj, t); }
+		public static void Destroy(Object obj) { if (!IsNull(obj)) Host.QueueDestroy(obj, 0); }
 		public static void DestroyImmediate(Object obj) => Host.DestroyNow(obj);
 		public static void DestroyImmediate(Object obj, bool allowAssets) => Host.DestroyNow(obj);
 		public static void DontDestroyOnLoad(Object obj) {
@@ -45,39 +43,18 @@ namespace UnityEngine {
 		public GameObject gameObject => go;
 		public Transform transform => go?.transform;
 		public override string name { get => go?.name; set { if (go != null) go.name = value; } }
-		public string tag { get => go.tag; set => go.tag = value; }
-		public bool CompareTag(string t) => go.tag == t;
 
 		public Component GetComponent(Type t) => go.GetComponent(t);
 		public T GetComponent<T>() => go.GetComponent<T>();
-		public Component GetComponent(string t) => go.GetComponent(t);
-		public Component GetComponentInChildren(Type t) => go.GetComponentInChildren(t);
 		public T GetComponentInChildren<T>() => go.GetComponentInChildren<T>();
-		public T GetComponentInParent<T>() => go.GetComponentInParent<T>();
-		public Component[] GetComponents(Type t) => go.GetComponents(t);
-		public T[] GetComponents<T>() => go.GetComponents<T>();
-		public T[] GetComponentsInChildren<T>() => go.GetComponentsInChildren<T>();
 		public T[] GetComponentsInChildren<T>(bool includeInactive) => go.GetComponentsInChildren<T>(includeInactive);
-		public Component[] GetComponentsInChildren(Type t) => go.GetComponentsInChildren(t);
-		public Component[] GetComponentsInChildren(Type t, bool includeInactive) => go.GetComponentsInChildren(t, includeInactive);
-		public void SendMessage(string m) => go.SendMessage(m);
-		public void SendMessage(string m, object v) => go.SendMessage(m, v);
-		public void SendMessage(string m, object v, SendMessageOptions o) => go.SendMessage(m, v, o);
-		public void SendMessage(string m, SendMessageOptions o) => go.SendMessage(m, o);
-		public void SendMessageUpwards(string m, object v = null, SendMessageOptions o = SendMessageOptions.RequireReceiver) => go.SendMessageUpwards(m, v, o);
-		public void BroadcastMessage(string m) => go.BroadcastMessage(m);
-		public void BroadcastMessage(string m, object v) => go.BroadcastMessage(m, v);
-		public void BroadcastMessage(string m, object v, SendMessageOptions o) => go.BroadcastMessage(m, v, o);
-		public void BroadcastMessage(string m, SendMessageOptions o) => go.BroadcastMessage(m, o);
 
 		public Animation animation => go.GetComponent<Animation>();
 		public AudioSource audio => go.GetComponent<AudioSource>();
 		public Renderer renderer => go.GetComponent<Renderer>();
 		public Collider collider => go.GetComponent<Collider>();
-		public Camera camera => go.GetComponent<Camera>();
 		public ParticleSystem particleSystem => go.GetComponent<ParticleSystem>();
 		public ParticleEmitter particleEmitter => go.GetComponent<ParticleEmitter>();
-		public GUIText guiText => go.GetComponent<GUIText>();
 	}
 
 	public class Behaviour : Component {

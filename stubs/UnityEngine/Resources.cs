@@ -7,7 +7,7 @@ using System.Linq;
 namespace UnityEngine {
 	public static class Resources {
 		static readonly Dictionary<string, Object> cache = new Dictionary<string, Object>();
-		static readonly string[] textExts = { ".txt", ".bytes", ".csv", ".ini", ".tbl", ".xml", ".json", ".html", ".htm", ".yaml" };
+		static readonly string[] textExts = { ".txt", ".bytes", ".csv", ".ini", ".tbl" };
 
 		public static Object Load(string path) => Load(path, typeof(Object));
 		public static T Load<T>(string path) where T : Object => Load(path, typeof(T)) as T;
@@ -18,9 +18,7 @@ namespace UnityEngine {
 			if (o != null) cache[key] = o;
 			return o;
 		}
-		public static T[] LoadAll<T>(string path) where T : Object => new T[0];
 		public static AsyncOperation UnloadUnusedAssets() => new AsyncOperation { done = true };
-		public static void UnloadAsset(Object o) { }
 
 		static Object Read(string path, Type type) {
 			string dir = Path.Combine(Host.DataPath, "Resources", Path.GetDirectoryName(path) ?? "");
@@ -40,7 +38,7 @@ namespace UnityEngine {
 
 	// Blank placeholders for art, which is not available here.
 	internal static class Assets {
-		static readonly Type[] art = { typeof(Texture2D), typeof(Texture), typeof(Material), typeof(Shader), typeof(Font), typeof(AudioClip), typeof(Sprite), typeof(AnimationClip) };
+		static readonly Type[] art = { typeof(Texture2D), typeof(Texture), typeof(Material), typeof(Shader), typeof(Font), typeof(AudioClip), typeof(AnimationClip) };
 		internal static bool IsArt(Type t) => art.Contains(t);
 		internal static Type ArtType(string word) => art.FirstOrDefault(t => t.Name == word);
 		internal static Object Make(Type t, string name) {
@@ -110,7 +108,6 @@ namespace UnityEngine {
 
 	public class AssetBundleRequest : AsyncOperation {
 		public Object asset { get; internal set; }
-		public Object[] allAssets => asset == null ? new Object[0] : new[] { asset };
 	}
 
 	// A placeholder bundle: a text file of [AssetName] sections, each prefab descriptor lines or one art type word.
@@ -128,10 +125,6 @@ namespace UnityEngine {
 			}
 			return b;
 		}
-		public static AssetBundle CreateFromMemoryImmediate(byte[] data) {
-			var tmp = Path.GetTempFileName(); File.WriteAllBytes(tmp, data);
-			try { return CreateFromFile(tmp); } finally { File.Delete(tmp); }
-		}
 
 		Object Get(string name) {
 			if (loaded.TryGetValue(name, out var o) && o) return o;
@@ -141,11 +134,8 @@ namespace UnityEngine {
 			o = art != null ? Assets.Make(art, s.name) : Prefabs.Build(s.name, s.lines);
 			return loaded[name] = o;
 		}
-		public Object mainAsset => sections.Count > 0 ? Get(sections[0].name) : null;
-		public bool Contains(string name) => sections.Any(x => string.Equals(x.name, name, StringComparison.OrdinalIgnoreCase));
 		public Object Load(string name) => Get(name);
 		public Object Load(string name, Type type) { var o = Get(name); return o != null && type.IsInstanceOfType(o) ? o : null; }
-		public T Load<T>(string name) where T : Object => Load(name, typeof(T)) as T;
 		public AssetBundleRequest LoadAsync(string name, Type type) => new AssetBundleRequest { asset = Load(name, type), done = true };
 		public Object[] LoadAll() => sections.Select(s => Get(s.name)).Where(o => o != null).ToArray();
 		public Object[] LoadAll(Type type) => LoadAll().Where(type.IsInstanceOfType).ToArray();

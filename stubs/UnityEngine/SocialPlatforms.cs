@@ -1,4 +1,4 @@
 // Stand-in for UnityEngine.SocialPlatforms (src only imports the namespace).
 namespace UnityEngine.SocialPlatforms {
-	public interface ILocalUser { bool authenticated { get; } }
+	public interface ILocalUser { }
 }

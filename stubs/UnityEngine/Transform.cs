@@ -14,7 +14,6 @@ namespace UnityEngine {
 		public Vector3 localPosition { get => lpos; set => lpos = value; }
 		public Quaternion localRotation { get => lrot; set => lrot = value; }
 		public Vector3 localScale { get => lscale; set => lscale = value; }
-		public Vector3 localEulerAngles { get => lrot.eulerAngles; set => lrot = Quaternion.Euler(value); }
 
 		public Vector3 position {
 			get => parentT == null ? lpos : parentT.TransformPoint(lpos);
@@ -24,11 +23,7 @@ namespace UnityEngine {
 			get => parentT == null ? lrot : parentT.rotation * lrot;
 			set => lrot = parentT == null ? value : Quaternion.Inverse(parentT.rotation) * value;
 		}
-		public Vector3 eulerAngles { get => rotation.eulerAngles; set => rotation = Quaternion.Euler(value); }
 		public Vector3 lossyScale => parentT == null ? lscale : Vector3.Scale(parentT.lossyScale, lscale);
-		public Vector3 forward => rotation * Vector3.forward;
-		public Vector3 up => rotation * Vector3.up;
-		public Vector3 right => rotation * Vector3.right;
 
 		public Vector3 TransformPoint(Vector3 p) {
 			var x = lpos + lrot * Vector3.Scale(lscale, p);
@@ -38,18 +33,11 @@ namespace UnityEngine {
 			var y = parentT == null ? w : parentT.InverseTransformPoint(w);
 			return Vector3.Scale(Inv(lscale), Quaternion.Inverse(lrot) * (y - lpos));
 		}
-		public Vector3 TransformDirection(Vector3 d) => rotation * d;
-		public Vector3 InverseTransformDirection(Vector3 d) => Quaternion.Inverse(rotation) * d;
-		public Vector3 TransformVector(Vector3 v) => TransformPoint(v) - TransformPoint(Vector3.zero);
-		public Vector3 InverseTransformVector(Vector3 v) => InverseTransformPoint(v) - InverseTransformPoint(Vector3.zero);
 		static Vector3 Inv(Vector3 s) => new Vector3(s.x == 0 ? 0 : 1 / s.x, s.y == 0 ? 0 : 1 / s.y, s.z == 0 ? 0 : 1 / s.z);
-		public Matrix4x4 localToWorldMatrix => Matrix4x4.TRS(position, rotation, lossyScale);
 
-		public void Translate(Vector3 d) => position += TransformDirection(d);
 		public void Rotate(float x, float y, float z) => lrot = lrot * Quaternion.Euler(x, y, z);
 
 		public Transform parent { get => parentT; set => SetParent(value, true); }
-		public void SetParent(Transform p) => SetParent(p, true);
 		public void SetParent(Transform p, bool worldPositionStays) {
 			if (p == parentT) return;
 			for (var x = p; x != null; x = x.parentT) if (x == this) return;
@@ -69,12 +57,6 @@ namespace UnityEngine {
 		public Transform root { get { var x = this; while (x.parentT != null) x = x.parentT; return x; } }
 		public int childCount => children.Count;
 		public Transform GetChild(int i) => children[i];
-		public int GetSiblingIndex() => parentT == null ? 0 : parentT.children.IndexOf(this);
-		public void SetSiblingIndex(int i) { if (parentT == null) return; var l = parentT.children; l.Remove(this); l.Insert(Math.Clamp(i, 0, l.Count), this); }
-		public void SetAsFirstSibling() => SetSiblingIndex(0);
-		public void SetAsLastSibling() => SetSiblingIndex(int.MaxValue);
-		public bool IsChildOf(Transform p) { for (var x = this; x != null; x = x.parentT) if (x == p) return true; return false; }
-		public void DetachChildren() { foreach (var c in children.ToList()) c.parent = null; }
 
 		// Finds a descendant by name or by path "a/b" (each part a direct child); inactive ones included.
 		public Transform Find(string path) {
