@@ -7,7 +7,7 @@ public class ScreenRegistrationAfterTraining : ScreenParent {
 	
 	private Style inputStyle;
 	private Style buttonStyle;
-	private UILabel labelName;
+	private UIInput inputName;
 	private static string inputText = null;
 
 	public  ScreenRegistrationAfterTraining() : base() {
@@ -51,9 +51,9 @@ public class ScreenRegistrationAfterTraining : ScreenParent {
 		input.sprite.width = w;
 		input.sprite.height = h;
 		input.gameObject.transform.localPosition = new Vector3(0, offsetY);
-		labelName = input.label;
+		inputName = input.input;
 		if (inputText != null) {
-			input.label.text = inputText;
+			input.input.value = inputText;
 		}
 		int startOffsetY;
 		if (gSize == GSize.G480) {
@@ -75,11 +75,11 @@ public class ScreenRegistrationAfterTraining : ScreenParent {
 	}
 	
 	private void collectAndSend () {
-		inputText = labelName.text;
+		inputText = inputName.value;
 		NetworkManagerAsync.instance.sendStartNewReg (inputText, AccountManager.Instance.getEmail ());
 	}
 
 	private void sendRegistration(string text) {
-		labelName.text = text;
+		inputName.value = text;
 	}
 }

@@ -86,11 +86,17 @@ public class AccountsTests {
 	}
 
 	[Fact]
-	public void registrationAfterTrainingNamesTheHeroAndATakenNameIsRefused() {
+	public void registrationAfterTrainingNamesTheHeroAndAnEmptyOrTakenNameIsRefused() {
 		UserAccount a = novice("Pupil" + Guid.NewGuid().ToString("N").Substring(0, 6));
 		start(a);
 		click("Registration");
 		until(() => current() == "ScreenRegistrationAfterTraining");
+		click("start_game");
+		until(() => current() == "ScreenPersonageManage");
+		Assert.Equal("", server.receivedPackets.OfType<PacketStartNewRegistration>().Last().name);
+		click(a.hero.name);
+		hub();
+		click("Registration");
 		type("Input", "ragnar");
 		click("start_game");
 		until(() => current() == "ScreenPersonageManage");
