@@ -78,7 +78,7 @@ public class ClanTests {
 		Assert.Equal(wolves.purse, ClanManager.Instance.Purse);
 		click("totem");
 		until(() => shows("a1_clan-noactive") && shows("\"50\""));
-		Assert.False(shows("totem_format"), "only the head buys totems");
+		Assert.False(shows(FormatUtils.localizeFormat("totem_format", wolves.totem + 1)), "only the head buys totems");
 	}
 
 	[Fact]
@@ -137,7 +137,7 @@ public class ClanTests {
 		place(PacketClanUser.Status.HEAD);
 		openClan();
 		click("totem");
-		click("totem_format");
+		click(FormatUtils.localizeFormat("totem_format", 1));
 		click(Localization.Get("yes"));
 		until(() => shows(Localization.Get("not_enough_purse_msg_text")));
 		click(Localization.Get("ok"));
@@ -146,12 +146,12 @@ public class ClanTests {
 		openClan();
 		click("totem");
 		for (int i = 1; i <= 3; i++) {
-			click("totem_format");
+			click(FormatUtils.localizeFormat("totem_format", i));
 			click(Localization.Get("yes"));
 			until(() => wolves.totem == i && ClanManager.Instance.TotemIndex == i - 1);
 		}
 		Assert.Equal(2000000 - 1300000, wolves.purse);
-		Assert.False(shows("totem_format"), "no totem above the top");
+		Assert.False(shows(FormatUtils.localizeFormat("totem_format", 4)), "no totem above the top");
 		wolves.totem = 0;
 		wolves.ratio = 0;
 	}

@@ -88,6 +88,8 @@ public class ShopTests {
 		int money = ragnar.moneyGame, helmets = bag(104).Count;
 		openShopTab("Helmets");
 		click(Localization.Get("Buy"));
+		until(() => ScreenMsgBox.Instance.isShowed());
+		Assert.Matches("msg \".*Iron helmet.*" + FormatUtils.formatMoney(45), Commands.screen());
 		yes(PacketType.THING_BUY);
 		Assert.Equal(helmets + 1, bag(104).Count);
 		Assert.Equal(money - 45, ragnar.moneyGame);
