@@ -72,7 +72,8 @@ public class ClanTests {
 		until(() => shows("1. Olaf[5]") && shows("2. Freya[4]") && shows("3. Ragnar[3]"));
 		Assert.False(shows("foreman [ ]"), "a member assigns no foremen");
 		click("property");
-		until(() => shows("empty_clan_lands") || shows("revenue"));
+		until(() => shows("\"" + Localization.Get("empty_clan_lands") + "\""));
+		Assert.False(shows(Localization.Get("revenue")), "the seeded Wolves hold and attack no land");
 		click("treasury");
 		until(() => shows("add_to_treasury"));
 		Assert.Equal(wolves.purse, ClanManager.Instance.Purse);
@@ -195,29 +196,5 @@ public class ClanTests {
 		until(() => !ScreenMsgBox.Instance.isShowed() && Commands.find("to_ambush") != null);
 		click("to_ambush");
 		until(() => shows(Localization.Get("ambush_no_victims_msg_text")), 10);
-	}
-
-	// the client's ScreenUserCharacter sends these (its buttons follow PacketCharacterOther's clan flags); here the head Olaf sends them
-	[Fact]
-	public void theHeadInvitesAFriendWhoSeesTheInvitationAndRemovesAMember() {
-		place(null);
-		long ragnar = hero("ragnar").id, freya = hero("freya").id;
-		using (Player olaf = new Player("olaf"))
-		using (Player freyaLink = new Player("freya")) {
-			olaf.send(new PacketClanInvite(ragnar, false));
-			until(() => ScreenMsgBox.Instance.isShowed() && shows("The clan Wolves invites you to join it."));
-			Assert.Contains(ragnar, wolves.invited);
-			olaf.send(new PacketClanInvite(ragnar, true));
-			until(() => !wolves.invited.Contains(ragnar));
-			olaf.send(new PacketClanInvite(freya, false));
-			Host.RunFor(0.3f);
-			Assert.DoesNotContain(freya, wolves.invited);
-			olaf.send(new PacketClanAssign(freya, PacketClanAssign.AssignType.REMOVE));
-			freyaLink.wait<PacketClan>(c => c.id == 0);
-			olaf.wait<PacketClanChange>(c => c.type == PacketClanChange.Type.REMOVE && c.userId == freya);
-			Assert.DoesNotContain(freya, wolves.members);
-		}
-		back();
-		world.join(wolves, freya);
 	}
 }

@@ -1,5 +1,4 @@
 using System;
-using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 using Xunit;
@@ -106,21 +105,27 @@ public class HubTests {
 		click("help");
 		until(() => current() == "ScreenSupport" && shows(Localization.Get("Blows")));
 		click(Localization.Get("Quests"));
-		until(() => current() == "ScreenSupportItem" && shows(Localization.Get("support_quests")));
+		string text = Localization.Get(ScreenSupport.contents[Array.IndexOf(ScreenSupport.titles, "Quests")]).hyper("f2ce3d");
+		until(() => current() == "ScreenSupportItem" && shows("item \"" + Localization.Get("Quests") + "\"") && shows("item \"" + text + "\""));
 		click("back");
 		until(() => current() == "ScreenSupport");
 	}
 
+	// after the week's last day the next day's bonus is the first day's; a second login the same day gets none
 	[Fact]
-	public void dailyBonusOfTheNextDayIsCredited() {
-		Hero h = enter(3, 10, x => { HubState s = server.world.hub(x); s.bonusDay = 2; s.bonusTaken = DateTime.UtcNow.AddDays(-1); }, "ScreenBonus");
+	public void dailyBonusOfTheNextDayIsCreditedOnceADay() {
+		Hero h = enter(3, 10, x => { HubState s = server.world.hub(x); s.bonusDay = 7; s.bonusTaken = DateTime.UtcNow.AddDays(-1); }, "ScreenBonus");
 		until(() => current() == "ScreenBonus");
 		int money = h.moneyGame;
 		click("take_bonus");
-		until(() => current() == "ScreenLocation" && UserState.Instance.MoneyGame == money + 150);
-		Assert.Equal(3, server.world.hub(h).bonusDay);
-		Assert.Equal("2", label("label-money-silver"));
+		until(() => current() == "ScreenLocation" && UserState.Instance.MoneyGame == money + 50);
+		Assert.Equal(1, server.world.hub(h).bonusDay);
+		Assert.Equal("1", label("label-money-silver"));
 		Assert.Equal("50", label("label-money-bronze"));
+		loginAs(server.world.accounts.First(a => a.hero == h));
+		until(() => current() == "ScreenLocation" && NetworkManagerAsync.instance.getQueryLength() == 0);
+		Host.RunFor(1);
+		Assert.Equal("ScreenLocation", current());
 	}
 
 	[Fact]
@@ -146,8 +151,9 @@ public class HubTests {
 		Assert.Equal("4", label("level"));
 	}
 
+	// the compass points at the goal there, and from further off at the next place on the way
 	[Fact]
-	public void arrivalQuestOpensAtOnceAndStarts() {
+	public void arrivalQuestOpensAtOnceAndItsCompassShowsTheWay() {
 		Hero h = enter(3, 10);
 		click("Crossroads");
 		until(() => current() == "ScreenQuestInfo" && shows("Highwaymen block the road"));
@@ -156,6 +162,11 @@ public class HubTests {
 		until(() => shows("a1_compas-direction"));
 		click("button-bottom-hunter");
 		until(() => current() == "ScreenHunterSelect");
+		click("back");
+		click("Farmstead");
+		until(() => label("label-location-name") == "Farmstead" && compass("Crossroads"));
+		click("Swamp");
+		until(() => label("label-location-name") == "Swamp" && compass("Farmstead"));
 	}
 
 	[Fact]
@@ -172,22 +183,4 @@ public class HubTests {
 		Assert.Equal("23", label("label-money-silver"));
 	}
 
-	[Fact]
-	public void rulesBonusDaysCompassWayAndLevels() {
-		World w = new World();
-		HubState s = new HubState { bonusDay = 7, bonusTaken = new DateTime(2026, 1, 1, 20, 0, 0) };
-		Assert.Equal(1, w.bonusDayFor(s, new DateTime(2026, 1, 2, 8, 0, 0)));
-		s.bonusDay = 3;
-		Assert.Equal(4, w.bonusDayFor(s, new DateTime(2026, 1, 2)));
-		Assert.Equal(0, w.bonusDayFor(s, new DateTime(2026, 1, 1, 23, 0, 0)));
-		Assert.Equal(1, w.bonusDayFor(s, new DateTime(2026, 1, 5)));
-		List<PacketCompassPointer> way = w.compass(205, Quest.State.STARTED);
-		Assert.Contains(way, p => p.loc == 11 && p.type == PacketCompassPointer.Type.LOCATION && p.id == 10);
-		Assert.Contains(way, p => p.loc == 10 && p.id == 13);
-		Assert.Contains(way, p => p.loc == 13 && p.type == PacketCompassPointer.Type.MOB);
-		Assert.Empty(w.compass(205, Quest.State.AVAILABLE));
-		Hero h = new Hero { level = 1 };
-		Assert.Equal(2, w.reward(h, 10, World.experienceFor(3)));
-		Assert.Equal(3, h.level);
-	}
 }

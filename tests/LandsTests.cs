@@ -36,12 +36,29 @@ public class LandsTests {
 		return h;
 	}
 
+	// the time of the land's phase is over: the user opens the land again
+	static void phaseOver(int locationId, string screen) {
+		lock (server.world) server.world.lands[locationId].phaseEnds = World.now();
+		back();
+		click("land");
+		until(() => current() == screen);
+	}
+
+	static string clanOf(Hero h) {
+		lock (server.world) return server.world.clanOf(h.id).name;
+	}
+
+	// the info shows the world's awards and capture day; when its time is over the qualification registration opens
 	[Fact]
 	public void landWithoutAnOwnerShowsItsInfo() {
 		openLand(12);
 		until(() => current() == "ScreenLand");
 		Assert.Contains(server.receivedPackets, p => p is PacketLandRequest r && r.id == 12);
-		Assert.Contains("Cemetery", Commands.screen());
+		string[] info = { "Cemetery", FormatUtils.localizeFormat("land_award", FormatUtils.formatMoney(0, World.landAwards[12][0])),
+			FormatUtils.localizeFormat("land_clan_award", FormatUtils.formatMoney(0, World.landAwards[12][1])), FormatUtils.formatCaptureDay(server.world.lands[12].day) };
+		until(() => info.All(t => Commands.screen().Contains("item \"" + t + "\"")));
+		Assert.DoesNotContain(Localization.Get("Owner"), Commands.screen());
+		phaseOver(12, "ScreenLandRegistration");
 	}
 
 	[Fact]
@@ -56,9 +73,11 @@ public class LandsTests {
 		until(() => current() == "ScreenLandRegistration" && Commands.find("Registration") != null);
 		Assert.DoesNotContain(h.name, Commands.screen());
 		lock (server.world) Assert.DoesNotContain(h.id, server.world.lands[11].qualification);
+		phaseOver(11, "ScreenLand");
+		until(() => Commands.screen().Contains(Localization.Get("Owner")) && Commands.find("Wolves") != null);
 	}
 
-	// in the capture registration the attacking clan's hero joins its side of the fight
+	// in the capture registration the attacking clan's hero joins its side of the fight; the larger side takes the land
 	[Fact]
 	public void attackersRegisterForTheCapture() {
 		Hero h = openLand(11, (hero, l) => { l.state = PacketLand.State.CAPTURE_REG; l.attacker = server.world.clanOf(hero.id).id; });
@@ -67,9 +86,13 @@ public class LandsTests {
 		click("Registration");
 		until(() => current() == "ScreenLandFightRegistration" && Commands.screen().Contains(h.name));
 		lock (server.world) Assert.Equal(new[] { h.id }, server.world.lands[11].attack);
+		phaseOver(11, "ScreenLandCaptureFight");
+		phaseOver(11, "ScreenLand");
+		until(() => Commands.screen().Contains(Localization.Get("Owner")) && Commands.find(clanOf(h)) != null);
 	}
 
-	// the time of the registration is over: the registered heroes' qualification fight is on, its screen asks for the fight's details
+	// the time of the registration is over: the registered heroes' qualification fight is on, its screen asks for the fight's details;
+	// then the clan of its hero waits to attack, and the capture registration opens
 	[Fact]
 	public void qualificationFightShowsItsFighters() {
 		Hero h = openLand(11, (hero, l) => { l.qualification.Add(hero.id); l.phaseEnds = World.now(); });
@@ -78,6 +101,9 @@ public class LandsTests {
 		PacketFightDetailingRequest r = (PacketFightDetailingRequest) server.receivedPackets.Last(p => p is PacketFightDetailingRequest);
 		lock (server.world) Assert.Equal(server.world.lands[11].fightId, r.id);
 		Assert.Equal((int) PacketFightDetailingRequest.Type.LAND, r.type);
+		phaseOver(11, "ScreenLandFight");
+		until(() => Commands.find(clanOf(h)) != null);
+		phaseOver(11, "ScreenLandFightRegistration");
 	}
 
 	[Fact]
@@ -97,7 +123,7 @@ public class LandsTests {
 		click("button-bottom-clans");
 		until(() => current() == "ScreenClan");
 		click("property");
-		until(() => Commands.screen().Contains("Swamp"));
+		until(() => Commands.screen().Contains("Swamp") && Commands.screen().Contains("\"" + FormatUtils.formatMoney(0, World.landAwards[11][1]) + "\""));
 		Assert.Single(ClanManager.Instance.Lands);
 		Assert.Equal(PacketLandOwn.State.TRY_CAPTURE, ClanManager.Instance.Lands[0].state);
 		int lists = server.received.Count(t => t == PacketType.HELLO);
@@ -108,26 +134,4 @@ public class LandsTests {
 		Assert.Single(ClanManager.Instance.Lands);
 	}
 
-	// the server's phases: a registration nobody joined ends; else qualification, capture wait and registration, and the larger side takes the land
-	[Fact]
-	public void landPhasesMoveOnWithTime() {
-		World w = new World();
-		Land l = w.lands[11];
-		long olaf = w.find("olaf").hero.id;
-		l.phaseEnds = World.now();
-		Assert.Equal(PacketLand.State.INFO, w.land(11).state);
-		l.state = PacketLand.State.QUALIFICATION_REG;
-		l.qualification.Add(olaf);
-		PacketLand.State[] next = { PacketLand.State.QUALIFICATION, PacketLand.State.CAPTURE_WAIT, PacketLand.State.CAPTURE_REG, PacketLand.State.CAPTURE };
-		foreach (PacketLand.State state in next) {
-			l.phaseEnds = World.now();
-			Assert.Equal(state, w.land(11).state);
-			if (state == PacketLand.State.CAPTURE_REG) l.attack.Add(olaf);
-		}
-		Assert.Equal(w.clanOf(olaf).id, l.attacker);
-		l.phaseEnds = World.now();
-		Assert.Equal(PacketLand.State.INFO, w.land(11).state);
-		Assert.Equal(w.clanOf(olaf).id, l.owner);
-		Assert.True(l.phaseEnds > World.now());
-	}
 }

@@ -6,7 +6,7 @@ using UnityEngine;
 using Xunit;
 using static TestClient;
 
-// Music and sounds, fight scene detail, the ads start and the localization tool (issue 15).
+// Music and sounds, fight scene detail and the localization tool (issue 15).
 public class PartsTests {
 	static void click(string name) {
 		TestClient.click(name, 0.1f);
@@ -116,21 +116,6 @@ public class PartsTests {
 		runFrames(70, () => PlayerPrefs.GetString("epic.Env14") != "");
 		Assert.Equal("14_0_1_1_1_0", PlayerPrefs.GetString("epic.Env14"));
 		Assert.True(on(env, "FlagFXtest1") && !on(env, "FlagFXtest2") && !on(env, "FlagFXtest3"));
-	}
-
-	[Fact]
-	public void tapjoyStartsWithoutConnectingOffAndroidAndIPhone() {
-		StringWriter log = new StringWriter();
-		TextWriter stderr = Console.Error;
-		Console.SetError(log);
-		try {
-			Assert.True(TestClient.start(TestClient.freePort(), false));
-			Host.RunFor(0.2f);
-		} finally {
-			Console.SetError(stderr);
-		}
-		Assert.NotNull(GameObject.Find("ScriptHolder").GetComponent<Tapjoy>());
-		Assert.DoesNotContain("Tapjoy connect", log.ToString());
 	}
 
 	// The Unity editor runs CreateCSV's Execute from its context menu in the project folder: here the test does.

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Net;
@@ -188,6 +189,52 @@ public static class TestClient {
 			click("button");
 			if (download) until(() => Application.loadedLevelName == "Location" && current() != null && NetworkManagerAsync.instance.getQueryLength() == 0, 60);
 			Host.RunFor(0.5f);
+		}
+	}
+
+	// a second player of the world on a plain link: logs in, sends requests, keeps what the server sends
+	internal class Player : IDisposable {
+		readonly System.Net.Sockets.TcpClient tcp;
+		readonly List<Packet> got = new List<Packet>();
+
+		public Player(string login) {
+			tcp = new System.Net.Sockets.TcpClient("127.0.0.1", server.port);
+			new System.Threading.Thread(read) { IsBackground = true }.Start();
+			send(new PacketHello("203"), new PacketStartLogin(login, "secret"));
+			wait<PacketInitOk>();
+		}
+
+		void read() {
+			PacketCodec codec = new PacketCodec();
+			byte[] buf = new byte[8192];
+			try {
+				int n;
+				while ((n = tcp.GetStream().Read(buf, 0, buf.Length)) > 0) {
+					foreach (Packet p in codec.read(buf, n)) lock (got) got.Add(p);
+				}
+			} catch (Exception) { }
+		}
+
+		public void send(params Packet[] packets) {
+			foreach (Packet p in packets) {
+				byte[] b = System.Text.Encoding.UTF8.GetBytes(PacketCodec.encode(p));
+				tcp.GetStream().Write(b, 0, b.Length);
+			}
+		}
+
+		public List<T> all<T>() where T : Packet {
+			lock (got) return got.OfType<T>().ToList();
+		}
+
+		// runs the client's frames until this player has received a matching packet
+		public T wait<T>(Func<T, bool> match = null) where T : Packet {
+			T found = null;
+			until(() => (found = all<T>().LastOrDefault(p => match == null || match(p))) != null);
+			return found;
+		}
+
+		public void Dispose() {
+			tcp.Close();
 		}
 	}
 }

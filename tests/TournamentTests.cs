@@ -81,51 +81,22 @@ public class TournamentTests {
 		until(() => current() == "ScreenLocation");
 	}
 
+	// the glory wall counts the world's tournament wins
 	[Fact]
-	public void theRatingShowsTheTopAndItsTabs() {
-		enter(3, 10);
+	public void theRatingShowsTheTopItsFiltersAndTheGloryWall() {
+		Hero h = enter(3, 10);
 		click("button-bottom-raiting");
 		until(() => current() == "ScreenTop" && Commands.screen().Contains("Olaf"));
 		click("MyLevel");
 		until(() => !Commands.screen().Contains("Olaf") && !Commands.screen().Contains("Freya"));
 		Assert.Contains("Ragnar", Commands.screen());
-	}
-
-	// the rules of the tops, read off the wire
-	[Fact]
-	public void theTopsFilterByLevelAndOnlineAndTheGloryWallCountsTournamentWins() {
-		GameServer g = new GameServer(0);
-		g.start();
-		try {
-			using (System.Net.Sockets.TcpClient tcp = new System.Net.Sockets.TcpClient("127.0.0.1", g.port)) {
-				PacketCodec codec = new PacketCodec();
-				Func<PacketTopRequest, PacketTop> top = r => {
-					byte[] b = System.Text.Encoding.UTF8.GetBytes(PacketCodec.encode(r));
-					tcp.GetStream().Write(b, 0, b.Length);
-					byte[] buf = new byte[65536];
-					tcp.ReceiveTimeout = 5000;
-					while (true) {
-						int n = tcp.GetStream().Read(buf, 0, buf.Length);
-						PacketTop t = codec.read(buf, n).OfType<PacketTop>().FirstOrDefault();
-						if (t != null) return t;
-					}
-				};
-				byte[] hello = System.Text.Encoding.UTF8.GetBytes(PacketCodec.encode(new PacketHello("203")) + PacketCodec.encode(new PacketStartLogin("ragnar", "secret")));
-				tcp.GetStream().Write(hello, 0, hello.Length);
-				PacketTop all = top(new PacketTopRequest(0, false, 0, 2, false));
-				Assert.Equal(g.world.accounts.Count, all.size);
-				Assert.Equal(2, all.list.Count);
-				Assert.True(all.list[0].value >= all.list[1].value);
-				PacketTop level3 = top(new PacketTopRequest(3, false, 0, 50, false));
-				Assert.All(level3.list, r => Assert.Equal(3, g.world.hero(r.userId).level));
-				Assert.Contains(level3.list, r => r.name == "Ragnar");
-				PacketTop online = top(new PacketTopRequest(0, true, 0, 50, false));
-				Assert.Equal(new[] { "Ragnar" }, online.list.Select(r => r.name));
-				PacketTop glory = top(new PacketTopRequest(0, false, 0, 50, true));
-				Assert.Equal(new[] { "Olaf 5", "Freya 3" }, glory.list.Select(r => r.name + " " + r.value));
-			}
-		} finally {
-			g.stop();
-		}
+		click("show_only_online");
+		until(() => Commands.screen().Contains("\"1. " + h.name + "   ") && !Commands.screen().Contains("Ragnar"));
+		back();
+		click("button-bottom-duels");
+		click(Localization.Get("tournament"));
+		click("gloryWall");
+		Func<string, int> glory = login => server.world.glory[server.world.find(login).hero.id];
+		until(() => current() == "ScreenTop" && Commands.screen().Contains("\"1. Olaf   " + glory("olaf") + "\"") && Commands.screen().Contains("\"2. Freya   " + glory("freya") + "\""));
 	}
 }
