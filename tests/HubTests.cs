@@ -37,12 +37,12 @@ public class HubTests {
 		click("Cemetery");
 		Assert.Equal(10, h.locationId);
 		click("Crossroads");
-		until(() => label("label-location-name") == "Crossroads" && shows("Old castle") && !ScreenParent.isLocked());
+		until(() => label("label-location-name") == "Crossroads" && shows("Old castle") && !ScreenParent.isLocked() && !ScreenParent.darkInProgress());
 		Assert.Equal(13, h.locationId);
 		Assert.False(shows("Swamp"));
 		int notifies = count(PacketType.LOCATION_NOTIFY);
 		click("Old castle");
-		until(() => label("label-location-name") == "Old castle" && !ScreenParent.isLocked());
+		until(() => label("label-location-name") == "Old castle" && !ScreenParent.isLocked() && !ScreenParent.darkInProgress());
 		Assert.Equal(notifies + 1, count(PacketType.LOCATION_NOTIFY));
 		Assert.Equal(14, h.locationId);
 		click("Crossroads");
@@ -159,14 +159,15 @@ public class HubTests {
 		until(() => current() == "ScreenQuestInfo" && shows("Highwaymen block the road"));
 		click("a1_quest-yes");
 		until(() => h.quests[205] == Quest.State.STARTED && current() == "ScreenLocation");
-		until(() => shows("a1_compas-direction"));
+		until(() => shows("a1_compas-direction") && shows("Quest taken: "));
+		click("Ok");
 		click("button-bottom-hunter");
 		until(() => current() == "ScreenHunterSelect");
 		click("back");
 		click("Farmstead");
-		until(() => label("label-location-name") == "Farmstead" && compass("Crossroads"));
+		until(() => label("label-location-name") == "Farmstead" && compass("Crossroads") && !ScreenParent.darkInProgress());
 		click("Swamp");
-		until(() => label("label-location-name") == "Swamp" && compass("Farmstead"));
+		until(() => label("label-location-name") == "Swamp" && compass("Farmstead") && !ScreenParent.darkInProgress());
 	}
 
 	[Fact]
