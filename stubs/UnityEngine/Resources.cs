@@ -90,7 +90,8 @@ namespace UnityEngine {
 			return root;
 		}
 
-		// an inspector value written in the descriptor: Component(field=value ...); an art array is named a;b;c (blank placeholders)
+		// an inspector value written in the descriptor: Component(field=value ...); an art array is named a;b;c (blank placeholders),
+		// a GameObject by its path from the component's object (written above it)
 		static void SetValue(Component c, string[] kv) {
 			const System.Reflection.BindingFlags all = System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic;
 			var f = c.GetType().GetField(kv[0], all);
@@ -103,7 +104,8 @@ namespace UnityEngine {
 				var arr = Array.CreateInstance(type.GetElementType(), names.Length);
 				for (int i = 0; i < names.Length; i++) arr.SetValue(Assets.Make(type.GetElementType(), names[i]), i);
 				v = arr;
-			} else v = Convert.ChangeType(kv[1], type, System.Globalization.CultureInfo.InvariantCulture);
+			} else if (type == typeof(GameObject)) v = c.transform.Find(kv[1]).gameObject;
+			else v = Convert.ChangeType(kv[1], type, System.Globalization.CultureInfo.InvariantCulture);
 			if (f != null) f.SetValue(c, v); else p.SetValue(c, v);
 		}
 	}
