@@ -96,20 +96,19 @@ public class BankTests {
 
 	[Fact]
 	public void platinumChangesToGoldAtTheServersRate() {
-		ShopTests.ragnar.moneyReal = 7;
 		ShopTests.boot();
-		int game = ShopTests.ragnar.moneyGame;
+		int game = ShopTests.ragnar.moneyGame, real = ShopTests.ragnar.moneyReal;
 		openBank();
 		click("platExchange");
 		until(() => current() == "ScreenBankPlatExchange");
 		GameObject[] products = Host.Roots().SelectMany(r => r.GetComponentsInChildren<Transform>()).Where(t => t.name == "product").Select(t => t.gameObject).ToArray();
-		Commands.click(products[2]);
+		Commands.click(products[3]);
 		until(() => showsBox("not_enough_exchange_money_msg_text"));
 		click(Localization.Get("no"));
 		Commands.click(products[1]);
 		ShopTests.yes(PacketType.BANK_PLAT_EXCHANGE);
-		Assert.Equal(2, ShopTests.ragnar.moneyReal);
+		Assert.Equal(real - 5, ShopTests.ragnar.moneyReal);
 		Assert.Equal(game + 5 * world.exchangeRate, ShopTests.ragnar.moneyGame);
-		until(() => UserState.Instance.MoneyReal == 2 && UserState.Instance.MoneyGame == ShopTests.ragnar.moneyGame);
+		until(() => UserState.Instance.MoneyReal == real - 5 && UserState.Instance.MoneyGame == ShopTests.ragnar.moneyGame);
 	}
 }

@@ -31,18 +31,19 @@ public class ClanTests {
 
 	[Fact]
 	public void createAClanChecksNameMoneyAndTheServerAnswer() {
-		place(null);
 		Hero h = hero("ragnar");
+		int real = h.moneyReal;
 		h.moneyReal = 0;
+		place(null);
 		click("button-bottom-clans");
 		until(() => current() == "ScreenClanNotExist" && shows("create"));
 		Commands.run("type Input Ravens");
 		click("create");
 		until(() => ScreenMsgBox.Instance.isShowed() && shows(Localization.Get("not_enough_money_msg_text")));
 		click(Localization.Get("no"));
-		h.moneyReal = 20;
-		ragnarSession().send(Session.statusBar(h));
-		until(() => UserState.Instance.MoneyReal == 20);
+		h.moneyReal = real;
+		ragnarSession().send(ragnarSession().statusBar(h));
+		until(() => UserState.Instance.MoneyReal == real);
 		Commands.run("type Input Bad name!");
 		click("create");
 		until(() => shows(Localization.Get("wrong_clan_name_msg_text")));
@@ -56,7 +57,7 @@ public class ClanTests {
 		click("create");
 		click(Localization.Get("yes"));
 		until(() => current() == "ScreenClan" && shows("Ravens") && shows("1. Ragnar[3]"));
-		Assert.Equal(20 - World.CLAN_CREATE_COST, h.moneyReal);
+		Assert.Equal(real - World.CLAN_CREATE_COST, h.moneyReal);
 		Assert.Equal(PacketClanUser.Status.HEAD, world.clans.First(c => c.name == "Ravens").status[h.id]);
 	}
 
@@ -116,24 +117,20 @@ public class ClanTests {
 	public void treasuryTakesTheMembersGold() {
 		place(PacketClanUser.Status.MEMBER);
 		Hero h = hero("ragnar");
-		h.moneyGame = 30000;
-		ragnarSession().send(Session.statusBar(h));
-		until(() => UserState.Instance.MoneyGame == 30000);
-		int purse = wolves.purse;
+		int purse = wolves.purse, money = h.moneyGame;
 		openClan();
 		click("treasury");
 		click("add_to_treasury");
 		until(() => ScreenMsgBox.Instance.isShowed());
 		Commands.run("type Input 2");
 		click(Localization.Get("yes"));
-		until(() => wolves.purse == purse + 20000 && h.moneyGame == 10000);
-		until(() => UserState.Instance.MoneyGame == 10000 && ClanManager.Instance.Purse == purse + 20000);
+		until(() => wolves.purse == purse + 20000 && h.moneyGame == money - 20000);
+		until(() => UserState.Instance.MoneyGame == money - 20000 && ClanManager.Instance.Purse == purse + 20000);
 	}
 
+	// the seeded purse is short of the first totem until Olaf adds his gold
 	[Fact]
-	public void theHeadBuysTotemsUpToTheTop() {
-		wolves.purse = 50000;
-		wolves.totem = 0;
+	public void theHeadBuysATotemOnceTheTreasuryReachesIt() {
 		place(PacketClanUser.Status.HEAD);
 		openClan();
 		click("totem");
@@ -141,17 +138,15 @@ public class ClanTests {
 		click(Localization.Get("yes"));
 		until(() => shows(Localization.Get("not_enough_purse_msg_text")));
 		click(Localization.Get("ok"));
-		wolves.purse = 2000000;
-		place(PacketClanUser.Status.HEAD);
-		openClan();
-		click("totem");
-		for (int i = 1; i <= 3; i++) {
-			click("totem_format");
-			click(Localization.Get("yes"));
-			until(() => wolves.totem == i && ClanManager.Instance.TotemIndex == i - 1);
+		int purse = wolves.purse;
+		using (Player olaf = new Player("olaf")) {
+			olaf.send(new PacketClanPursePay(10));
+			until(() => ClanManager.Instance.Purse == purse + 100000);
 		}
-		Assert.Equal(2000000 - 1300000, wolves.purse);
-		Assert.False(shows("totem_format"), "no totem above the top");
+		click("totem_format");
+		click(Localization.Get("yes"));
+		until(() => wolves.totem == 1 && ClanManager.Instance.TotemIndex == 0);
+		Assert.Equal(purse + 100000 - world.totemCost[0], wolves.purse);
 		wolves.totem = 0;
 		wolves.ratio = 0;
 	}

@@ -37,7 +37,7 @@ public class FightTests {
 	static FightControl control { get { return ScreenFight.Instance.fightControl; } }
 
 	// the fight is on screen and waits for the hero's move
-	static void ready() {
+	internal static void ready() {
 		until(() => Application.loadedLevelName == "Fight" && control != null && FindFight() != null && FindFight().isActive, 30);
 	}
 
@@ -67,10 +67,14 @@ public class FightTests {
 
 	// blows until the fight is over, then forward from the result to the hub
 	static void toTheEnd(Hero h) {
-		for (int i = 0; i < 30 && fightOf(h) != null; i++) blow(i % 3 == 0 ? "buttonAttackCenter" : i % 3 == 1 ? "buttonAttackBottom" : "buttonAttackTop", h);
-		until(() => Application.loadedLevelName == "Location" && current() == "ScreenFightResult", 30);
+		toTheResult(h);
 		click("forward");
 		until(() => current() == "ScreenLocation");
+	}
+
+	internal static void toTheResult(Hero h) {
+		for (int i = 0; i < 30 && fightOf(h) != null; i++) blow(i % 3 == 0 ? "buttonAttackCenter" : i % 3 == 1 ? "buttonAttackBottom" : "buttonAttackTop", h);
+		until(() => Application.loadedLevelName == "Location" && current() == "ScreenFightResult", 30);
 	}
 
 	[Fact]
@@ -233,5 +237,44 @@ public class FightTests {
 		managers.SendMessage("OnApplicationPause", false);
 		until(() => count(PacketType.FIGHT_APP_RESUME) > 0 && control.labelNameRight.text == bot.name, 20);
 		toTheEnd(h);
+	}
+
+	// the client keeps a hero without endurance from fights; the world gives a point back every ENDURANCE_SECONDS
+	[Fact]
+	public void noEnduranceNoFightUntilTimeGivesItBack() {
+		Hero h = enter(3, 10, x => { while (server.world.spendEndurance(x)) { } });
+		click("a1_button-social-character");
+		click("tab-info");
+		until(() => shows("\"0/" + World.ENDURANCE_MAX + "\""));
+		click("back");
+		int attacks = count(PacketType.ATTACK_MONSTER);
+		click("button-bottom-hunter");
+		click("Rat");
+		click("yes");
+		until(() => shows(Localization.Get("not_enough_endurance_msg_text")));
+		Assert.Equal(attacks, count(PacketType.ATTACK_MONSTER));
+		server.world.enduranceLeft[h.id] = (0, World.now() - 2000L * World.ENDURANCE_SECONDS);
+		Assert.Equal(2, server.world.endurance(h));
+	}
+
+	// the duel's rival wears its sword in the fight; a like on the result counts on the rival's card
+	[Fact]
+	public void aLikeAfterADuelCountsOnTheRivalsCard() {
+		Hero h = enter(3, 10);
+		server.world.duelWaitMs = 500;
+		click("button-bottom-duels");
+		click("fightBegin");
+		ready();
+		Hero bot = rival(h).hero;
+		until(() => GameObject.Find("heroRight")?.GetComponent<Armament>().getArm()?.name == "1_sword");
+		toTheResult(h);
+		int likes = server.world.votesFor(bot, PacketVote.Vote.GOOD);
+		click("a1_like");
+		until(() => server.world.votesFor(bot, PacketVote.Vote.GOOD) == likes + 1);
+		click("forward");
+		until(() => current() == "ScreenLocation");
+		ScreenUserCharacter.show(bot.id);
+		until(() => shows("[00FF00]" + server.world.votesFor(bot, PacketVote.Vote.GOOD) + "[-] / [ff5e5e]" + server.world.votesFor(bot, PacketVote.Vote.BAD) + "[-]"));
+		back();
 	}
 }

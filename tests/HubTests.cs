@@ -164,7 +164,7 @@ public class HubTests {
 		Assert.Equal("3", label("level"));
 		lock (server.world) {
 			h.level = 5; h.health = 33; h.experience = 1100; h.moneyGame = 12345;
-			session().send(Session.statusBar(h));
+			session().send(session().statusBar(h));
 		}
 		until(() => label("level") == "5");
 		Assert.True(shows("\"33 / 90\""), Commands.screen());

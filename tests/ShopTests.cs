@@ -97,7 +97,9 @@ public class ShopTests {
 
 	[Fact]
 	public void notEnoughMoneyOffersTheBankAndAFullBagWarns() {
+		int game = ragnar.moneyGame, real = ragnar.moneyReal;
 		ragnar.moneyGame = 10;
+		ragnar.moneyReal = 0;
 		boot();
 		int buys = count(PacketType.THING_BUY);
 		openShopTab("Weapon");
@@ -105,7 +107,8 @@ public class ShopTests {
 		until(() => Commands.screen().Contains(Localization.Get("not_enough_money_msg_text")));
 		click(Localization.Get("yes"));
 		until(() => current() != null && current().StartsWith("ScreenBank"));
-		ragnar.moneyGame = 500;
+		ragnar.moneyGame = game;
+		ragnar.moneyReal = real;
 		server.world.bagCapacity = server.world.thingsOf(ragnar).Count;
 		try {
 			boot();
@@ -152,18 +155,16 @@ public class ShopTests {
 	[Fact]
 	public void repairChargesAndRestoresDurability() {
 		boot();
-		PacketThing armour = bag(103).First();
-		armour.durabilityCurrent = 12;
-		int money = ragnar.moneyGame;
-		boot();
+		PacketThing helmet = bag(104).First();
+		int money = ragnar.moneyGame, cost = server.world.repairCost(helmet);
 		click("a1_button-social-character");
 		until(() => current() == "ScreenCharacter2");
 		click("buttonRepair");
-		until(() => current() == "ScreenCharacter2Thing" && Commands.screen().Contains("12 / 20"));
+		until(() => current() == "ScreenCharacter2Thing" && Commands.screen().Contains("\"1 / 20\""));
 		click(Localization.Get("repair"));
 		yes(PacketType.THING_REPAIR);
-		Assert.Equal(20, armour.durabilityCurrent);
-		Assert.Equal(money - 12, ragnar.moneyGame);
+		Assert.Equal(20, helmet.durabilityCurrent);
+		Assert.Equal(money - cost, ragnar.moneyGame);
 		Assert.Contains("20 / 20", Commands.screen());
 	}
 
@@ -198,26 +199,18 @@ public class ShopTests {
 
 	[Fact]
 	public void aThirdRingTakesOffTheFirst() {
-		// the ring is a level-4 thing; here it is made one of Ragnar's level on both sides (a new level would start a download)
-		ragnar.moneyReal = 15;
-		server.world.thingTypes[106].level = 3;
-		try {
-			boot();
-			ThingTypeManager.Instance.getType(106).level = 3;
-			openShopTab("Amulets_and_Rings");
-			for (int i = 0; i < 3; i++) {
-				click(Localization.Get("Buy_and_wear"));
-				yes(PacketType.THING_BUY);
-				click(Localization.Get("ok"));
-			}
-			List<long> rings = bag(106).Select(t => t.thingId).ToList();
-			Assert.Equal(new[] { rings[1], rings[2] }, server.world.wornOf(ragnar).Where(rings.Contains));
-			until(() => CharacterState.Instance.getThingByUsesTypeWearedArr(8).All(t => t != null && t.thingId != rings[0]));
-			Assert.Equal(0, ragnar.moneyReal);
-		} finally {
-			server.world.thingTypes[106].level = 4;
-			ThingTypeManager.Instance.getType(106).level = 4;
+		boot();
+		int real = ragnar.moneyReal;
+		openShopTab("Amulets_and_Rings");
+		for (int i = 0; i < 3; i++) {
+			click(Localization.Get("Buy_and_wear"));
+			yes(PacketType.THING_BUY);
+			click(Localization.Get("ok"));
 		}
+		List<long> rings = bag(106).Select(t => t.thingId).ToList();
+		Assert.Equal(new[] { rings[1], rings[2] }, server.world.wornOf(ragnar).Where(rings.Contains));
+		until(() => CharacterState.Instance.getThingByUsesTypeWearedArr(8).All(t => t != null && t.thingId != rings[0]));
+		Assert.Equal(real - 15, ragnar.moneyReal);
 	}
 
 	[Fact]

@@ -7,28 +7,47 @@ using static TestClient;
 
 // Tournaments (register, unregister, the wait screens, the start) and the rating tops (level, online, glory wall).
 public class TournamentTests {
-	// the village survival as the world seeds it: not started, Olaf alone registered
-	static void freshSurvival(Hero h) {
-		Tournament t = server.world.tournaments[0];
+	// tournament i as the world seeds it (not started; Olaf waits in the survival, Freya at the wall), or with nobody in it
+	static void seeded(int i, bool empty = false) {
+		Tournament t = server.world.tournaments[i];
 		t.started = false;
-		t.players.RemoveAll(x => x.name != "Olaf");
+		t.players.Clear();
+		if (!empty) t.players.Add(server.world.find(i == 0 ? "olaf" : "freya").hero);
 	}
 
-	[Fact]
-	public void registerPaysTheFeeAndUnregisterGivesItBack() {
-		Hero h = enter(3, 10, freshSurvival);
-		int money = h.moneyGame;
+	static void openRegistration(string kind, string name) {
 		click("button-bottom-duels");
 		until(() => current() == "ScreenDuels");
 		click(Localization.Get("tournament"));
 		until(() => current() == "ScreenTournament");
-		click(Localization.Get("survival"));
-		until(() => current() == "ScreenTournamentRegistration" && Commands.screen().Contains("Village survival"));
+		click(Localization.Get(kind));
+		until(() => current() == "ScreenTournamentRegistration" && Commands.screen().Contains(name));
+	}
+
+	// the one player the tournament waits for registers: it starts, the player fights its seeded player to the result
+	static void registerAndFightTheSeeded(Hero h, string rival) {
+		click(Localization.Get("register"));
+		ready();
+		until(() => ScreenFight.Instance.fightControl.labelNameRight.text == rival);
+		toTheResult(h);
+		until(() => UserState.Instance.Tournament == null);
+		click("forward");
+		until(() => current() == "ScreenLocation");
+	}
+
+	[Fact]
+	public void registerPaysTheFeeDuelsShowTheTournamentAndUnregisterGivesItBack() {
+		Hero h = enter(3, 10, x => seeded(0, true));
+		int money = h.moneyGame;
+		openRegistration("survival", "Village survival");
 		click(Localization.Get("register"));
 		until(() => current() == "ScreenTournamentSurvival" && UserState.Instance.Tournament != null);
 		Assert.Equal(money - 50, h.moneyGame);
 		Assert.Contains(h, server.world.tournaments[0].players);
-		until(() => Commands.screen().Contains(h.name) && Commands.screen().Contains("Olaf"));
+		click("back");
+		until(() => current() == "ScreenLocation");
+		click("button-bottom-duels");
+		until(() => current() == "ScreenTournamentSurvival" && Commands.screen().Contains(h.name) && count(PacketType.TOURNAMENT_REGISTER) > 1);
 		click(Localization.Get("unregister"));
 		until(() => UserState.Instance.Tournament == null && !server.world.tournaments[0].players.Contains(h));
 		Assert.Equal(money, h.moneyGame);
@@ -36,11 +55,8 @@ public class TournamentTests {
 
 	[Fact]
 	public void aFeeTooHighIsRefusedByTheClient() {
-		Hero h = enter(3, 10, x => x.moneyReal = 0);
-		click("button-bottom-duels");
-		click(Localization.Get("tournament"));
-		click(Localization.Get("faceOff"));
-		until(() => current() == "ScreenTournamentRegistration" && Commands.screen().Contains("Wall to wall"));
+		Hero h = enter(3, 10, x => { x.moneyReal = 0; seeded(1); });
+		openRegistration("faceOff", "Wall to wall");
 		int registers = count(PacketType.TOURNAMENT_REGISTER);
 		click(Localization.Get("register"));
 		until(() => Commands.screen().Contains(Localization.Get("not_enough_money_msg_text")));
@@ -48,37 +64,24 @@ public class TournamentTests {
 	}
 
 	[Fact]
-	public void whileRegisteredDuelsShowTheTournamentAndItStartsWhenFull() {
-		Hero h = enter(3, 10, freshSurvival);
-		click("button-bottom-duels");
-		click(Localization.Get("tournament"));
-		click(Localization.Get("survival"));
-		until(() => current() == "ScreenTournamentRegistration" && Commands.screen().Contains("Village survival"));
-		click(Localization.Get("register"));
-		until(() => current() == "ScreenTournamentSurvival" && UserState.Instance.Tournament != null);
-		click("back");
-		until(() => current() == "ScreenLocation");
-		click("button-bottom-duels");
-		until(() => current() == "ScreenTournamentSurvival" && Commands.screen().Contains(h.name) && count(PacketType.TOURNAMENT_REGISTER) > 1);
-		Hero bot;
-		lock (server.world) {
-			bot = server.world.newAccount(1).hero;
-			bot.name = "Bjorn"; bot.level = 3; bot.health = bot.healthMax;
-			server.world.tournaments[0].players.Add(bot);
-		}
-		click(Localization.Get("refresh"));
-		until(() => Application.loadedLevelName == "Fight" && ScreenFight.Instance.fightControl != null && ScreenFight.Instance.fightControl.labelNameRight.text != "", 30);
+	public void theSurvivalStartsWhenTheLastPlayerRegisters() {
+		Hero h = enter(3, 10, x => seeded(0));
+		openRegistration("survival", "Village survival");
+		registerAndFightTheSeeded(h, "Olaf");
 		Assert.True(server.world.tournaments[0].started);
-		Assert.Contains(ScreenFight.Instance.fightControl.labelNameRight.text, new[] { "Olaf", "Bjorn" });
-		for (int i = 0; i < 30 && server.world.fightOf(h) != null; i++) {
-			int blows = count(PacketType.FIGHT_ACTION);
-			Host.RunUntil(() => UnityEngine.Object.FindObjectOfType<FightStateManager>().isActive, 20);
-			click("buttonAttackTop");
-			until(() => count(PacketType.FIGHT_ACTION) > blows);
-		}
-		until(() => current() == "ScreenFightResult" && UserState.Instance.Tournament == null, 30);
-		click("forward");
-		until(() => current() == "ScreenLocation");
+	}
+
+	// Ragnar pays the wall's platinum fee and meets Freya from the other wall
+	[Fact]
+	public void wallToWallStartsWhenTheOtherWallIsMet() {
+		seeded(1);
+		ShopTests.boot();
+		Hero h = ShopTests.ragnar;
+		int real = h.moneyReal;
+		openRegistration("faceOff", "Wall to wall");
+		registerAndFightTheSeeded(h, "Freya");
+		Assert.Equal(real - 1, h.moneyReal);
+		Assert.True(server.world.tournaments[1].started);
 	}
 
 	[Fact]

@@ -77,7 +77,7 @@ public partial class Session {
 	private void enterHub() {
 		Hero h = account.hero;
 		namesSent.Clear();
-		send(new PacketInitConf { id = h.id, name = h.name, race = h.race, characterId = h.characterId, serverTime = World.now() });
+		send(new PacketInitConf { id = h.id, name = h.name, race = h.race, characterId = h.characterId, serverTime = World.now(), enduranceTimeout = World.ENDURANCE_SECONDS });
 		send(statusBar(h));
 		send(new PacketSuperBlowsList { blows = world.blows(h) });
 		sendPlace(h.locationId);
@@ -124,10 +124,11 @@ public partial class Session {
 		send(new PacketLocationLoaded { locationId = locationId });
 	}
 
-	public static PacketStatusBar statusBar(Hero h) {
+	public PacketStatusBar statusBar(Hero h) {
 		return new PacketStatusBar { level = h.level, health = h.health, healthMax = h.healthMax, experience = h.experience,
 			experienceStart = World.experienceFor(h.level), experienceMax = World.experienceFor(h.level + 1),
-			moneyGame = h.moneyGame, moneyReal = h.moneyReal, reputation = "0", rank = "1", glory = "0", ratio = "0" };
+			moneyGame = h.moneyGame, moneyReal = h.moneyReal, reputation = world.reputation(h), rank = world.rank(h).ToString(),
+			glory = world.glory.GetValueOrDefault(h.id).ToString(), ratio = world.ratio(h) };
 	}
 
 	private static PacketLocationName locationName(Place pl) {

@@ -55,8 +55,8 @@ public partial class Session {
 		sendState();
 	}
 
-	private static PacketFightHeroData heroData(Fighter f, bool left) {
-		return new PacketFightHeroData { id = f.imageId, name = f.name, health = f.health, healthMax = f.healthMax, level = f.level, left = left, shield = f.shield, armour = new int[6] };
+	private PacketFightHeroData heroData(Fighter f, bool left) {
+		return new PacketFightHeroData { id = f.imageId, name = f.name, health = f.health, healthMax = f.healthMax, level = f.level, left = left, shield = f.shield, armour = world.armour(f.hero) };
 	}
 
 	private int potHeal(PacketThing t) {
@@ -160,6 +160,7 @@ public partial class Session {
 	private void finish(Fight f, List<Fighter> winners) {
 		f.over = true;
 		world.fights.Remove(f);
+		world.record(f, winners);
 		List<Fighter> losers = winners == f.left ? f.right : f.left;
 		foreach (Fighter x in f.all.Where(x => x.session != null && x.hero != null).ToList()) x.session.result(f, x, winners.Contains(x), losers);
 	}
@@ -171,7 +172,7 @@ public partial class Session {
 		send(new PacketFightFinish { winner = won });
 		send(new PacketFightResult { isFirstWinner = won, left = mine.Select(m => resultItem(m, m == x, won ? experience : 0)).ToList(),
 			right = theirs.Select(m => resultItem(m, false, 0)).ToList(), money = new[] { money % 100, money / 100 % 100, money / 10000, 0 },
-			trophies = new List<string>(), trophiesId = new List<int>(), endurance = world.endurance(h), enduranceMax = World.ENDURANCE_MAX, enduranceTime = World.now() });
+			trophies = new List<string>(), trophiesId = new List<int>(), endurance = world.endurance(h), enduranceMax = World.ENDURANCE_MAX, enduranceTime = world.enduranceTime(h) });
 		tournamentFightOver(f, h, won);
 		int levels = world.reward(h, money, experience);
 		if (won) foreach (Fighter l in losers.Where(l => l.monster != null)) questsAfterKill(l.monster.id);
@@ -179,20 +180,24 @@ public partial class Session {
 		fighter = null;
 	}
 
-	private static PacketFightResultItem resultItem(Fighter f, bool self, int experience) {
+	private PacketFightResultItem resultItem(Fighter f, bool self, int experience) {
 		return new PacketFightResultItem { userId = f.id, name = f.name, race = f.race, profitHits = f.hits, experience = experience,
-			vote = self ? PacketVote.Vote.SELF : f.hero == null ? PacketVote.Vote.DISABLE : PacketVote.Vote.NONE, leaved = !f.alive && f.hero != null };
+			vote = self ? PacketVote.Vote.SELF : f.hero == null ? PacketVote.Vote.DISABLE : world.votes.GetValueOrDefault((account.hero.id, f.id), PacketVote.Vote.NONE),
+			leaved = !f.alive && f.hero != null };
 	}
 
+	// a like or dislike for another hero (NONE takes it back); it counts in the hero's votes and reputation
 	private void onPacketVote(PacketVote p) {
-		server.log(account?.hero.name + " votes " + (PacketVote.Vote) p.vote + " for " + p.userId);
+		if (account == null || world.hero(p.userId) == null || p.userId == account.hero.id) return;
+		world.votes[(account.hero.id, p.userId)] = (PacketVote.Vote) p.vote;
+		server.log(account.hero.name + " votes " + (PacketVote.Vote) p.vote + " for " + p.userId);
 	}
 
 	private void onPacketFightResultOk(PacketFightResultOk p) {
 		if (account != null) send(statusBar(account.hero));
 	}
 
-	// duels: after a short wait the world's nearest-level hero not fighting comes as a bot
+	// duels: after a short wait the world's nearest-level hero not fighting nor online comes as a bot
 	private void onPacketDuelsStartPublic(PacketDuelsStartPublic p) { duel(true); }
 
 	private void onPacketDuelsStartPrivate(PacketDuelsStartPrivate p) { duel(false); }
@@ -205,7 +210,7 @@ public partial class Session {
 				if (duelTimer == null || account == null) return;
 				duelTimer = null;
 				Hero h = account.hero;
-				Hero bot = world.accounts.Select(a => a.hero).Where(b => b != h && world.fightOf(b) == null).OrderBy(b => System.Math.Abs(b.level - h.level)).FirstOrDefault();
+				Hero bot = world.accounts.Select(a => a.hero).Where(b => b != h && world.fightOf(b) == null && !online(b.id).Any()).OrderBy(b => System.Math.Abs(b.level - h.level)).FirstOrDefault();
 				if (bot == null) return;
 				Fight f = world.newFight(h.locationId, true, open);
 				Fighter b = world.heroFighter(bot, null);

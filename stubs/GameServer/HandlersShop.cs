@@ -13,8 +13,9 @@ public partial class Session {
 			armour = of(new[] { PacketThingType.UsesType.ARMOUR }), gloves = of(new[] { PacketThingType.UsesType.GLOVES }), boots = of(new[] { PacketThingType.UsesType.BOOTS }),
 			pots = of(new[] { PacketThingType.UsesType.POT, PacketThingType.UsesType.SCROLL }),
 			quest = of(new[] { PacketThingType.UsesType.QUEST, PacketThingType.UsesType.MISC }), weared = world.wornOf(h).ToArray() });
-		send(new PacketCharacterInfo { level = h.level, capacity = world.bagCapacity, racename = h.race == 2 ? "Elf" : "Human", ratio = "0", reputation = "0",
-			experience = h.experience.ToString(), endurance = 10, enduranceMax = 10, enduranceTime = World.now(), tournament = "0", winbot = "0", winplayer = "0", age = "1",
+		send(new PacketCharacterInfo { level = h.level, capacity = world.bagCapacity, racename = h.race == 2 ? "Elf" : "Human", ratio = world.ratio(h),
+			reputation = world.reputation(h), experience = h.experience.ToString(), endurance = world.endurance(h), enduranceMax = World.ENDURANCE_MAX, enduranceTime = world.enduranceTime(h),
+			tournament = world.glory.GetValueOrDefault(h.id).ToString(), winbot = h.fights[0].ToString(), winplayer = h.fights[2].ToString(), age = "1",
 			bonus_attack = h.level, bonus_loss = h.level, bonus_block = 1, bonus_crit = 1, bonus_protection = 1, bonus_absorbent = 1, bonus_hitmax = h.healthMax });
 	}
 
@@ -101,8 +102,9 @@ public partial class Session {
 			while (weared.ContainsKey(slot)) slot += " ";
 			weared[slot] = new ColoredLabel { color = t.color, text = t.name };
 		}
-		PacketCharacterOther other = new PacketCharacterOther { userId = o.id, name = o.name, race = o.race, level = o.level, ration = "0", reputation = "0", weared = weared,
-			fightMonsterW = 0, fightPlayerW = 0, clanName = "", clanStatus = "" };
+		PacketCharacterOther other = new PacketCharacterOther { userId = o.id, name = o.name, race = o.race, level = o.level, ration = world.ratio(o), reputation = world.reputation(o),
+			weared = weared, voitesP = world.votesFor(o, PacketVote.Vote.GOOD), voitesM = world.votesFor(o, PacketVote.Vote.BAD), fightMonsterW = o.fights[0], fightMonsterF = o.fights[1],
+			fightPlayerW = o.fights[2], fightPlayerF = o.fights[3], clanName = "", clanStatus = "" };
 		clanView(other);
 		send(other);
 	}

@@ -8,6 +8,8 @@ public class Hero {
 	public string name;
 	public int characterId, race, level = 1, experience, health, moneyGame = 100, moneyReal, locationId;
 	public Dictionary<int, Quest.State> quests = new Dictionary<int, Quest.State>();
+	// fights won and lost: against monsters, then against players
+	public readonly int[] fights = new int[4];
 	public int healthMax { get { return 40 + 10 * level; } }
 }
 
@@ -54,7 +56,7 @@ public partial class World {
 		thing(103, "Leather armour", PacketThingType.UsesType.ARMOUR, 2, 60, 0, 0);
 		thing(104, "Iron helmet", PacketThingType.UsesType.HELMET, 3, 45, 0, 0);
 		thing(105, "Health potion", PacketThingType.UsesType.POT, 1, 10, 0, 0);
-		thing(106, "Copper ring", PacketThingType.UsesType.RING, 4, 0, 5, 0);
+		thing(106, "Copper ring", PacketThingType.UsesType.RING, 3, 0, 5, 0);
 		thingTypes[101].geometry = 1; thingTypes[102].geometry = 4;
 		shops[10] = new PacketShop { shopId = 10, factorBuy = 0.5f, factorSell = 1f, factorPlatinaBuy = 0.5f, factorPlatinaSell = 1f, types = new List<int> { 101, 102, 103, 104, 105, 106 } };
 		quest(201, "First steps", "Beat the training dummy", 1);
@@ -65,8 +67,10 @@ public partial class World {
 		monster("Swamp troll", 4, 16, 11);
 		UserAccount a = newAccount(1);
 		a.login = "ragnar"; a.password = "secret";
-		a.hero.name = "Ragnar"; a.hero.level = 3; a.hero.experience = 250; a.hero.moneyGame = 500; a.hero.locationId = 10;
+		a.hero.name = "Ragnar"; a.hero.level = 3; a.hero.experience = 350; a.hero.moneyGame = 30000; a.hero.moneyReal = 20; a.hero.locationId = 10;
 		a.hero.health = a.hero.healthMax;
+		// a helmet worn down to its last fight
+		wearNew(a.hero, giveThing(a.hero, 104)).durabilityCurrent = 1;
 		a.hero.quests[202] = Quest.State.AVAILABLE;
 		seedHub();
 		seedSocial();

@@ -13,7 +13,7 @@ public class PinRequest {
 
 public partial class World {
 	public const int PIN_ATTEMPTS = 3, PIN_WRONG_BOX = 61, RESOURCES_BONUS = 100;
-	public readonly Dictionary<string, string> emails = new Dictionary<string, string> { { "ragnar", "ragnar@example.org" } };
+	public readonly Dictionary<string, string> emails = new Dictionary<string, string> { { "ragnar", "ragnar@example.org" }, { "olaf", "olaf@example.org" }, { "freya", "freya@example.org" } };
 	public readonly List<PinRequest> pins = new List<PinRequest>();
 	// login -> the highest resource level the account's client reported loaded (1: the installed bundles)
 	public readonly Dictionary<string, int> resourceLevels = new Dictionary<string, int> { { "ragnar", 3 } };

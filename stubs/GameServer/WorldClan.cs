@@ -21,7 +21,7 @@ public partial class World {
 	public readonly HashSet<long> ambushing = new HashSet<long>();
 	private int nextClanId = 1;
 
-	// the clan "Wolves": Olaf heads it, Freya is in it
+	// the clan "Wolves": Olaf heads it with gold for the treasury, Freya is in it
 	private void seedClan() {
 		thing(301, "Totem of the wolf", PacketThingType.UsesType.MISC, 1, 0, 0, 1);
 		thing(302, "Totem of the bear", PacketThingType.UsesType.MISC, 1, 0, 0, 2);
@@ -29,6 +29,7 @@ public partial class World {
 		Clan wolves = newClan("Wolves", find("olaf").hero);
 		join(wolves, find("freya").hero.id);
 		wolves.purse = 50000;
+		find("olaf").hero.moneyGame = 100000;
 	}
 
 	public Clan newClan(string name, Hero head) {

@@ -30,8 +30,10 @@ public class Fight {
 public partial class World {
 	public const int ENDURANCE_MAX = 10, ENDURANCE_SECONDS = 300;
 	public readonly List<Fight> fights = new List<Fight>();
-	// hero id -> endurance spent and when it was last full
-	public readonly Dictionary<long, int> enduranceSpent = new Dictionary<long, int>();
+	// hero id -> endurance left after the last fight and when; one point comes back every ENDURANCE_SECONDS
+	public readonly Dictionary<long, (int left, long at)> enduranceLeft = new Dictionary<long, (int, long)>();
+	// (voter, hero) -> the voter's last vote after a fight with the hero
+	public readonly Dictionary<(long voter, long hero), PacketVote.Vote> votes = new Dictionary<(long, long), PacketVote.Vote>();
 	public readonly Random dice = new Random(7);
 	public int duelWaitMs = 1500;
 
@@ -70,16 +72,57 @@ public partial class World {
 	}
 
 	public int endurance(Hero h) {
-		int spent;
-		enduranceSpent.TryGetValue(h.id, out spent);
-		return ENDURANCE_MAX - spent;
+		(int left, long at) e;
+		return enduranceLeft.TryGetValue(h.id, out e) ? (int) Math.Min(ENDURANCE_MAX, e.left + (now() - e.at) / (ENDURANCE_SECONDS * 1000L)) : ENDURANCE_MAX;
+	}
+
+	public long enduranceTime(Hero h) {
+		(int left, long at) e;
+		return enduranceLeft.TryGetValue(h.id, out e) ? e.at : now();
 	}
 
 	// a fight costs one endurance
 	public bool spendEndurance(Hero h) {
 		if (endurance(h) <= 0) return false;
-		enduranceSpent[h.id] = ENDURANCE_MAX - endurance(h) + 1;
+		enduranceLeft[h.id] = (endurance(h) - 1, now());
 		return true;
+	}
+
+	// a fight over: each hero's win or loss, against monsters or players
+	public void record(Fight f, List<Fighter> winners) {
+		foreach (Fighter x in f.all.Where(x => x.hero != null)) x.hero.fights[(f.other(x).Any(o => o.hero != null) ? 2 : 0) + (winners.Contains(x) ? 0 : 1)]++;
+	}
+
+	public int votesFor(Hero h, PacketVote.Vote v) {
+		return votes.Count(x => x.Key.hero == h.id && x.Value == v);
+	}
+
+	public string reputation(Hero h) {
+		return (votesFor(h, PacketVote.Vote.GOOD) - votesFor(h, PacketVote.Vote.BAD)).ToString();
+	}
+
+	// wins of all fights, in per cent
+	public string ratio(Hero h) {
+		int won = h.fights[0] + h.fights[2], all = h.fights.Sum();
+		return (all == 0 ? 0 : 100 * won / all).ToString();
+	}
+
+	// the place in the experience rating
+	public int rank(Hero h) {
+		return 1 + accounts.Count(a => a.hero.experience > h.experience || a.hero.experience == h.experience && a.hero.id < h.id);
+	}
+
+	// what the model wears: helmet, gloves, armour, boots, weapon, shield (the things' geometry)
+	public int[] armour(Hero h) {
+		PacketThingType.UsesType[] places = { PacketThingType.UsesType.HELMET, PacketThingType.UsesType.GLOVES, PacketThingType.UsesType.ARMOUR,
+			PacketThingType.UsesType.BOOTS, PacketThingType.UsesType.WEAPON, PacketThingType.UsesType.SHIELD };
+		int[] a = new int[6];
+		if (h != null) foreach (long id in wornOf(h)) {
+			PacketThingType t = thingTypes[findThing(h, id).typeId];
+			int i = Array.IndexOf(places, (PacketThingType.UsesType) t.usesType);
+			if (i >= 0) a[i] = t.geometry;
+		}
+		return a;
 	}
 
 	// the belt: worn potions with uses left

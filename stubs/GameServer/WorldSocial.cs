@@ -45,7 +45,7 @@ public partial class World {
 	private Hero seedHero(string login, string name, int level, int race) {
 		UserAccount a = newAccount(race == 2 ? 5 : 1);
 		a.login = login; a.password = "secret";
-		a.hero.name = name; a.hero.level = level; a.hero.locationId = 10; a.hero.health = a.hero.healthMax;
+		a.hero.name = name; a.hero.level = level; a.hero.experience = experienceFor(level) + 100; a.hero.locationId = 10; a.hero.health = a.hero.healthMax;
 		return a.hero;
 	}
 

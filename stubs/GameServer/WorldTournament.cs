@@ -16,8 +16,9 @@ public partial class World {
 	public readonly Dictionary<long, int> glory = new Dictionary<long, int>();
 
 	private void seedTournament() {
-		tournament(1, "Village survival", false, 50, 0, 3, 1, 5);
-		tournament(2, "Wall to wall", true, 0, 1, 4, 3, 10);
+		// Olaf and Freya wait in the first two: one more player fills either
+		tournament(1, "Village survival", false, 50, 0, 2, 1, 5);
+		tournament(2, "Wall to wall", true, 0, 1, 2, 3, 10);
 		tournament(3, "Veterans' survival", false, 200, 0, 8, 6, 15);
 		Hero freya = find("freya")?.hero, olaf = find("olaf")?.hero;
 		if (freya != null) { glory[freya.id] = 3; tournaments[1].players.Add(freya); }
