@@ -257,15 +257,18 @@ public class FightTests {
 		Assert.Equal(2, server.world.endurance(h));
 	}
 
-	// the duel's rival wears its sword in the fight; a like on the result counts on the rival's card
+	// the duel's rival is no player online (Freya, of the hero's level, is) and wears its sword in the fight; a like on the result counts on its card
 	[Fact]
 	public void aLikeAfterADuelCountsOnTheRivalsCard() {
-		Hero h = enter(3, 10);
+		Hero h = enter(4, 10), bot;
 		server.world.duelWaitMs = 500;
-		click("button-bottom-duels");
-		click("fightBegin");
-		ready();
-		Hero bot = rival(h).hero;
+		using (new SocialTests.Player("freya")) {
+			click("button-bottom-duels");
+			click("fightBegin");
+			ready();
+			bot = rival(h).hero;
+		}
+		Assert.NotEqual("Freya", bot.name);
 		until(() => GameObject.Find("heroRight")?.GetComponent<Armament>().getArm()?.name == "1_sword");
 		toTheResult(h);
 		int likes = server.world.votesFor(bot, PacketVote.Vote.GOOD);
