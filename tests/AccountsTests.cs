@@ -78,7 +78,7 @@ public class AccountsTests {
 		click("Sigrid");
 		until(() => count<PacketLogin>() > logins);
 		hub();
-		until(() => UserState.Instance.Name == "Sigrid");
+		until(() => UserState.Instance.Name == "Sigrid" && TestClient.shows("[F2CE3D]1[-]"));
 		exitDialog("diff_personage");
 		click("new_personage");
 		until(() => current() == "ScreenStartSelect");
@@ -220,15 +220,19 @@ public class AccountsTests {
 		Host.Reset();
 	}
 
-	[Fact]
-	public void resourcesUpdateDownloadsTheNextLevelAndTheServerConfirms() {
-		UserAccount a = novice("Ragna");
-		a.hero.level = 2;
+	static void withoutLevel2() {
 		TestClient.init(server.port);
 		foreach (string line in File.ReadAllLines(Path.Combine(Application.dataPath, "Resources", "AssetBundlesTable.txt")).Where(l => l.StartsWith("2;"))) {
 			string name = line.Split(';')[1];
 			File.Delete(AssetBundleManager.getFullAssetBundleName(name, AssetBundleManager.isHvAsset(name)));
 		}
+	}
+
+	[Fact]
+	public void resourcesUpdateDownloadsTheNextLevelAndTheServerConfirms() {
+		UserAccount a = novice("Ragna");
+		a.hero.level = 2;
+		withoutLevel2();
 		start(a);
 		until(() => shows("resources_download_start_1") || shows("resources_download_start_N"));
 		long money = a.hero.moneyGame;
@@ -242,6 +246,20 @@ public class AccountsTests {
 		Assert.Equal(money + World.RESOURCES_BONUS, a.hero.moneyGame);
 		click("UI Root (2D)/Camera/PanelMsgBox/SystemPanel/button");
 		until(() => !ScreenMsgBox.Instance.isShowed());
+		Host.Reset();
+	}
+
+	// Ragnar's account loaded his level's bundles elsewhere: a new device is offered them, with no bonus
+	[Fact]
+	public void aNewDeviceIsOfferedTheBundlesOfTheHerosLevel() {
+		UserAccount a = server.world.find("ragnar");
+		long money = a.hero.moneyGame;
+		withoutLevel2();
+		start(a);
+		until(() => shows("resources_download_start_N"));
+		click("UI Root (2D)/Camera/PanelMsgBox/SystemPanel/button");
+		until(() => Application.loadedLevelName == "Location" && shows("resources_download_stop_N"), 60);
+		Assert.Equal(money, a.hero.moneyGame);
 		Host.Reset();
 	}
 }

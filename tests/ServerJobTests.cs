@@ -34,6 +34,7 @@ public class ServerJobTests {
 		boot();
 		relogin(null);
 		until(selectShown);
+		Assert.Null(GameObject.Find("UI Root 2D Resources"));
 		Assert.Equal(server.world.defaultRace, ScreenStartSelect.defaultRace);
 		int before = count(PacketType.HELLO);
 		server.sendAll(new PacketReconnect());
@@ -104,6 +105,7 @@ public class ServerWireTests : IDisposable {
 	public ServerWireTests() {
 		server.start();
 		tcp = new System.Net.Sockets.TcpClient("127.0.0.1", server.port);
+		readUntil(p => p is PacketInitOk);
 	}
 
 	public void Dispose() {

@@ -28,6 +28,7 @@ public class SocialTests {
 		relogin(new Account { Login = who, Password = "secret", Name = who, Level = 3, Race = 1 });
 		until(() => Application.loadedLevelName == "Location" && ScreenManager.Instance != null && NetworkManagerAsync.instance.getQueryLength() == 0, 30);
 		Host.RunFor(1);
+		settle();
 		for (int i = 0; i < 5 && (current() != "ScreenLocation" || ScreenMsgBox.Instance.isShowed()); i++) {
 			Host.PressKey(KeyCode.Escape);
 			Host.RunFor(0.5f);
@@ -56,7 +57,7 @@ public class SocialTests {
 			tcp = new System.Net.Sockets.TcpClient("127.0.0.1", server.port);
 			new System.Threading.Thread(read) { IsBackground = true }.Start();
 			send(new PacketHello("203"), new PacketStartLogin(login, "secret"));
-			wait<PacketInitOk>();
+			wait<PacketInitOk>(p => p.path == "Location");
 		}
 
 		void read() {
@@ -150,7 +151,9 @@ public class SocialTests {
 			click("Advertising");
 			until(() => ScreenMsgBox.Instance.isShowed());
 			click(Localization.Get("Accept"));
-			until(() => current() == "ScreenChat" && shows("Olaf is banned: Advertising"));
+			until(() => current() == "ScreenChat" && shows("Olaf is banned: Advertising") && shows("Hello, everyone!"));
+			Host.RunFor(0.5f);
+			Assert.Single(Commands.screen().Split('\n'), l => l.Contains("Olaf is banned"));
 			PacketBanGive ban = last<PacketBanGive>();
 			Assert.Equal(3, ban.banId);
 			Assert.True(server.world.banned(hero("olaf").id));
@@ -326,6 +329,14 @@ public class SocialTests {
 			freya.wait<PacketFriendInviteRemove>(r => r.userId == ragnar);
 			Assert.DoesNotContain((hero("freya").id, ragnar), server.world.friendInvites);
 		}
+		relogin(new Account { Login = "ragnar", Password = "secret", Name = "Ragnar", Level = 3, Race = 1 });
+		hub();
+		click("button-bottom-friends");
+		click("screenOptions");
+		until(() => current() == "ScreenOptions" && shows("Checkbox-Friends [x]"));
+		back();
+		until(() => current() == "ScreenMail");
+		Assert.Equal(new[] { 1, 2, 0, 0 }, server.world.profile(ragnar));
 		server.world.profiles.Remove(ragnar);
 	}
 }

@@ -94,6 +94,7 @@ public partial class Session {
 
 	public void run() {
 		server.log("client connected");
+		send(new PacketInitOk { path = "Init" });
 		int pings = 0;
 		System.Threading.Timer ping = new System.Threading.Timer(_ => send(new PacketPing(++pings)), null, 0, server.pingSeconds * 1000);
 		PacketCodec codec = new PacketCodec();

@@ -65,7 +65,7 @@ public partial class Session {
 		account = a;
 		if (relogin) send(new PacketRelogin());
 		send(loginPacket(a, false));
-		enterHub();
+		enterHub(relogin);
 	}
 
 	private PacketLogin loginPacket(UserAccount a, bool init) {
@@ -74,10 +74,12 @@ public partial class Session {
 	}
 
 	// The hub's order (shared/GAPS.md): conf, status, blows, names, transitions, monsters, shop, quests, show, "Location".
-	private void enterHub() {
+	// After a relogin the client's recreated state has lost its quests.
+	private void enterHub(bool relogin = false) {
 		Hero h = account.hero;
 		namesSent.Clear();
-		send(new PacketInitConf { id = h.id, name = h.name, race = h.race, characterId = h.characterId, serverTime = World.now() });
+		send(new PacketInitConf { id = h.id, name = h.name, race = h.race, characterId = h.characterId, serverTime = World.now(),
+			resourcesLevel = world.resourceLevel(account.login) });
 		send(statusBar(h));
 		send(new PacketSuperBlowsList { blows = world.blows(h) });
 		sendPlace(h.locationId);
@@ -89,7 +91,7 @@ public partial class Session {
 			}
 		}
 		foreach (KeyValuePair<int, Quest.State> q in h.quests) {
-			if (!cached) send(world.quests[q.Key]);
+			if (!cached || relogin) send(world.quests[q.Key]);
 			send(new PacketQuestState { questId = q.Key, state = q.Value, lastAccess = World.now() });
 		}
 		sendCharacter(h);

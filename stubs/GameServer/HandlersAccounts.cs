@@ -13,10 +13,10 @@ public partial class Session {
 		else send(new PacketEmailPinState { state = PacketEmailPinState.State.NO_PIN, email = account == null ? null : world.emailOf(account.login) });
 	}
 
-	// the account's part of entering the hub: the PIN state; a hero above the resources its client loaded gets the profile, whose arrival makes the client check them
+	// the account's part of entering the hub: the PIN state and the stored options, whose arrival makes the client check its bundles for the hero's level
 	private void accountHub() {
 		sendPinState();
-		if (account.hero.level > world.resourceLevel(account.login)) send(profileConf());
+		send(profileConf());
 	}
 
 	// a school hero takes its name and leaves the school for the first town

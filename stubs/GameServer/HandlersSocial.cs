@@ -54,9 +54,9 @@ public partial class Session {
 		broadcast(room(p.chatId), world.chat(room(p.chatId), p.chatId, myHero, p.message.Trim()));
 	}
 
-	private void broadcast(int room, PacketChatMessage m) {
+	private void broadcast(int room, PacketChatMessage m, Session except = null) {
 		foreach (Session s in server.snapshot()) {
-			if (s.account != null && s.chatRoom == room && !world.ignoreList(s.account.hero.id).Contains(m.ownerId)) s.send(m);
+			if (s != except && s.account != null && s.chatRoom == room && !world.ignoreList(s.account.hero.id).Contains(m.ownerId)) s.send(m);
 		}
 	}
 
@@ -67,7 +67,7 @@ public partial class Session {
 		send(new PacketChatUserList { chatId = p.id, items = items });
 	}
 
-	// a moderator bans the writer of a message for an hour; the chat is told
+	// a moderator bans the writer of a message for an hour; the chat is told (the moderator's own chat reloads its history, which holds the notice)
 	private void onPacketBanGive(PacketBanGive p) {
 		if (account == null || !world.moderators.Contains(myHero.id)) return;
 		int key = room(p.chatId);
@@ -79,7 +79,7 @@ public partial class Session {
 		PacketChatMessage notice = new PacketChatMessage { id = 0, chatId = p.chatId, time = World.now(), system = true, color = 0xFF5E5E,
 			message = m.owner + " is banned: " + ban.name };
 		world.history(key).Add(notice);
-		broadcast(key, notice);
+		broadcast(key, notice, this);
 	}
 
 	private void onPacketContactsRequest(PacketContactsRequest p) {
