@@ -197,6 +197,26 @@ public class ClanTests {
 		until(() => shows(Localization.Get("ambush_no_victims_msg_text")), 10);
 	}
 
+	// Freya sees the running fights of the Wolves; where Olaf lies in ambush her hub shows the battle icon
+	[Fact]
+	public void robberiesListTheClansFightsAndTheHubShowsItsAmbush() {
+		boot("freya");
+		openClan();
+		click("Robberies");
+		until(() => current() == "ScreenClanRobbery" && shows("Olaf [BBDD33]VS[-] Swamp troll"));
+		back();
+		back();
+		click("Swamp");
+		until(() => shows("label-location-name \"Swamp\""));
+		Assert.Null(Commands.find("battle"));
+		using (Player olaf = new Player("olaf")) {
+			olaf.send(new PacketClanRobberyStart());
+			until(() => world.ambushing.Contains(hero("olaf").id));
+			click("Farmstead");
+			until(() => Commands.find("battle") != null);
+		}
+	}
+
 	// the client's ScreenUserCharacter sends these (its buttons follow PacketCharacterOther's clan flags); here the head Olaf sends them
 	[Fact]
 	public void theHeadInvitesAFriendWhoSeesTheInvitationAndRemovesAMember() {

@@ -2,6 +2,7 @@
 using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
+using System.Linq;
 using System.Net;
 using System.Net.Sockets;
 using System.Text;
@@ -43,6 +44,26 @@ public class GameServer {
 
 	public void sendAll(Packet packet) {
 		foreach (Session s in snapshot()) s.send(packet);
+	}
+
+	// the console's `land next`: every land's phase ends now
+	public void landNext() {
+		lock (world) {
+			foreach (Land l in world.lands.Values) {
+				l.phaseEnds = World.now();
+				world.land(l.loc);
+			}
+			landsMoved();
+		}
+	}
+
+	// the online members of the clans whose lands moved on get their clan's lands again
+	public void landsMoved() {
+		while (world.landClans.Count > 0) {
+			Clan c = world.clan(world.landClans.First());
+			world.landClans.Remove(world.landClans.First());
+			if (c != null) foreach (Session s in snapshot()) if (s.account != null && c.members.Contains(s.account.hero.id)) s.send(s.landOwnList(c));
+		}
 	}
 
 	public List<Session> snapshot() {
@@ -106,7 +127,10 @@ public partial class Session {
 					server.received.Enqueue(GameServer.typeOf(p));
 					server.receivedPackets.Enqueue(p);
 					server.log("<- " + GameServer.typeOf(p));
-					lock (world) handle(p);
+					lock (world) {
+						handle(p);
+						server.landsMoved();
+					}
 				}
 			}
 		} catch (Exception ex) {

@@ -5,6 +5,8 @@ using System.Threading;
 
 public partial class Session {
 	private readonly HashSet<int> namesSent = new HashSet<int>();
+	// the places this client was told its clan lies in ambush at
+	private readonly HashSet<int> robberyShown = new HashSet<int>();
 	private bool helloPending;
 	private System.Threading.Timer helloTimer;
 
@@ -103,11 +105,13 @@ public partial class Session {
 		socialHub();
 	}
 
-	// What the client needs to show a location: its and its neighbours' names, its transitions and monsters.
+	// What the client needs to show a location: its and its neighbours' names (again where the clan's ambush came or went), its transitions and monsters.
 	private void sendPlace(int locationId) {
 		Place pl = world.places[locationId];
 		foreach (int id in new[] { locationId }.Concat(pl.transitions)) {
-			if (!cached && namesSent.Add(id)) send(locationName(world.places[id]));
+			bool robbery = robberyAt(id);
+			if (!cached && namesSent.Add(id) || robbery != robberyShown.Contains(id)) send(locationName(world.places[id], robbery));
+			if (robbery) robberyShown.Add(id); else robberyShown.Remove(id);
 		}
 		send(new PacketLocationTransitions { locationId = locationId, transitions = pl.transitions.ToList() });
 		send(new PacketHunterMonsterList { locationId = locationId, items = world.monsters.Where(m => m.locationId == locationId)
@@ -132,8 +136,8 @@ public partial class Session {
 			moneyGame = h.moneyGame, moneyReal = h.moneyReal, reputation = "0", rank = "1", glory = "0", ratio = "0" };
 	}
 
-	private static PacketLocationName locationName(Place pl) {
-		return new PacketLocationName { locationId = pl.id, locationName = pl.name, imageName = pl.image, sceneId = pl.sceneId, minLevel = pl.minLevel,
+	private static PacketLocationName locationName(Place pl, bool robbery = false) {
+		return new PacketLocationName { locationId = pl.id, locationName = pl.name, imageName = pl.image, sceneId = pl.sceneId, minLevel = pl.minLevel, robbery = robbery,
 			capture = World.landAwards.ContainsKey(pl.id), awardHero = World.landAwards.ContainsKey(pl.id) ? World.landAwards[pl.id][0] : 0,
 			awardClan = World.landAwards.ContainsKey(pl.id) ? World.landAwards[pl.id][1] : 0 };
 	}

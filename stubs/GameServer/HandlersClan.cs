@@ -181,7 +181,14 @@ public partial class Session {
 		Clan c = myClan;
 		if (c == null) return;
 		send(new PacketClanUserList { list = clanUsers(c) });
-		send(new PacketClanFights { list = new List<PacketFightListItem>(), robbery = !world.ambushing.Contains(account.hero.id) });
+		send(new PacketClanFights { list = world.fights.Where(f => !f.over && f.left.Count > 0 && f.right.Count > 0 && f.all.Any(x => x.hero != null && c.members.Contains(x.hero.id)))
+			.Select(fightItem).ToList(), robbery = !world.ambushing.Contains(account.hero.id) });
+	}
+
+	// a place where a member of the hero's clan lies in ambush
+	private bool robberyAt(int locationId) {
+		Clan c = myClan;
+		return c != null && world.ambushing.Any(id => c.members.Contains(id) && world.hero(id).locationId == locationId);
 	}
 
 	// an ambush waits for a victim; with nobody coming the server calls it off

@@ -225,8 +225,12 @@ public partial class Session {
 
 	// current fights: the running hunts or duels anyone may watch
 	private void onPacketFightListRequest(PacketFightListRequest p) {
-		send(new PacketFightList { duel = p.duel, items = world.fights.Where(f => !f.over && f.duel == p.duel && f.left.Count > 0 && f.right.Count > 0).Select(f => new PacketFightListItem {
-			fightId = f.id, raceLeft = f.left[0].race, heroLeftName = f.left[0].name, color = f.open ? "FFFFFF" : "F2CE3D", raceRight = f.right[0].race, heroRightName = f.right[0].name }).ToList() });
+		send(new PacketFightList { duel = p.duel, items = world.fights.Where(f => !f.over && f.duel == p.duel && f.left.Count > 0 && f.right.Count > 0).Select(fightItem).ToList() });
+	}
+
+	private static PacketFightListItem fightItem(Fight f) {
+		return new PacketFightListItem { fightId = f.id, raceLeft = f.left[0].race, heroLeftName = f.left[0].name, color = f.open ? "FFFFFF" : "F2CE3D",
+			raceRight = f.right[0].race, heroRightName = f.right[0].name };
 	}
 
 	// id 0: the fight the hero is in (the team list during a fight)

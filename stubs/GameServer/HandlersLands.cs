@@ -60,7 +60,7 @@ public partial class Session {
 	}
 
 	// the clan's lands: owned (under attack or not) and the one it tries to capture
-	private PacketLandOwnList landOwnList(Clan c) {
+	public PacketLandOwnList landOwnList(Clan c) {
 		return new PacketLandOwnList { list = world.lands.Keys.Select(loc => world.land(loc)).Where(l => l.owner == c.id || l.attacker == c.id).Select(l => {
 			bool owner = l.owner == c.id;
 			Clan other = world.clan(owner ? l.attacker : l.owner);

@@ -15,12 +15,13 @@ public static class ServerMain {
 		GameServer server = new GameServer(port) { verbose = !quiet };
 		server.start();
 		new ResourceServer(http, bundlesFolder()).start();
-		Console.Error.WriteLine("[server] resources on 127.0.0.1:" + http + "; commands: reconnect, drop, quit");
+		Console.Error.WriteLine("[server] resources on 127.0.0.1:" + http + "; commands: reconnect, drop, land next, quit");
 		string line;
 		while ((line = Console.ReadLine()) != null) {
 			line = line.Trim();
 			if (line == "reconnect") server.sendAll(new PacketReconnect());
 			else if (line == "drop") server.dropAll();
+			else if (line == "land next") server.landNext();
 			else if (line == "quit") return;
 		}
 		Thread.Sleep(Timeout.Infinite);

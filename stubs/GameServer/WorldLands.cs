@@ -16,6 +16,8 @@ public partial class World {
 		[11] = new Land { loc = 11, day = 3, state = PacketLand.State.QUALIFICATION_REG, phaseEnds = now() + LAND_PHASE_MS },
 		[12] = new Land { loc = 12, day = 5, state = PacketLand.State.INFO, phaseEnds = now() + LAND_PHASE_MS },
 	};
+	// the clans whose lands moved on, to be told (GameServer.landsMoved)
+	public readonly HashSet<int> landClans = new HashSet<int>();
 	// the capturable locations' awards (bronze): hero, clan
 	public static readonly Dictionary<int, int[]> landAwards = new Dictionary<int, int[]> { [11] = new[] { 500, 5000 }, [12] = new[] { 800, 8000 } };
 
@@ -25,6 +27,7 @@ public partial class World {
 		if (!lands.TryGetValue(loc, out l)) return null;
 		while (l.phaseEnds <= now()) {
 			l.phaseEnds += LAND_PHASE_MS;
+			landClans.UnionWith(new[] { l.owner, l.attacker });
 			switch (l.state) {
 				case PacketLand.State.INFO: l.state = PacketLand.State.QUALIFICATION_REG; break;
 				case PacketLand.State.QUALIFICATION_REG:
@@ -46,6 +49,7 @@ public partial class World {
 					l.attack.Clear(); l.defend.Clear();
 					break;
 			}
+			landClans.Add(l.attacker);
 		}
 		return l;
 	}
