@@ -17,11 +17,11 @@ public class ShopTests {
 		// boxes on screen are answered and the daily bonus left, as a user does (Escape could answer a box left over from
 		// an earlier start); a download of the level's resources runs to its end
 		System.Diagnostics.Stopwatch clock = System.Diagnostics.Stopwatch.StartNew();
-		while (!(Application.loadedLevelName == "Location" && current() == "ScreenLocation" && Commands.find("SystemPanel/msg") == null
+		while (!(Application.loadedLevelName == "Location" && current() == "ScreenLocation" && Commands.find("PanelMsgBox/SystemPanel") == null
 				&& NetworkManagerAsync.instance.getQueryLength() == 0 && !ScreenParent.isLocked() && !ScreenParent.darkInProgress() && count(PacketType.LOCATION_ENTER) > enters)) {
 			Assert.True(clock.Elapsed.TotalSeconds < 120, Commands.screen());
 			if (Application.loadedLevelName == "Location" && current() != null) {
-				GameObject box = Commands.find("SystemPanel/msg") == null ? null
+				GameObject box = Commands.find("PanelMsgBox/SystemPanel") == null ? null
 					: Commands.find("SystemPanel/buttonRight") ?? Commands.find("SystemPanel/buttonLeft") ?? Commands.find("SystemPanel/button");
 				if (box != null) Commands.click(box);
 				else if (current() != "ScreenLocation" && Commands.find("back") != null) Commands.click(Commands.find("back"));
