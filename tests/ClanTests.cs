@@ -192,4 +192,24 @@ public class ClanTests {
 		click("to_ambush");
 		until(() => shows(Localization.Get("ambush_no_victims_msg_text")), 10);
 	}
+
+	// Freya sees the running fights of the Wolves; where Olaf lies in ambush her hub shows the battle icon
+	[Fact]
+	public void robberiesListTheClansFightsAndTheHubShowsItsAmbush() {
+		boot("freya");
+		openClan();
+		click("Robberies");
+		until(() => current() == "ScreenClanRobbery" && shows("Olaf [BBDD33]VS[-] Swamp troll"));
+		back();
+		back();
+		click("Swamp");
+		until(() => shows("label-location-name \"Swamp\""));
+		Assert.Null(Commands.find("battle"));
+		using (Player olaf = new Player("olaf")) {
+			olaf.send(new PacketClanRobberyStart());
+			until(() => world.ambushing.Contains(hero("olaf").id));
+			click("Farmstead");
+			until(() => Commands.find("battle") != null);
+		}
+	}
 }

@@ -33,6 +33,7 @@ public class ServerJobTests {
 		boot();
 		relogin(null);
 		until(selectShown);
+		Assert.Null(GameObject.Find("UI Root 2D Resources"));
 		Assert.Equal(server.world.defaultRace, ScreenStartSelect.defaultRace);
 		int before = count(PacketType.HELLO);
 		server.sendAll(new PacketReconnect());

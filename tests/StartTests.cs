@@ -201,7 +201,7 @@ public static class TestClient {
 			tcp = new System.Net.Sockets.TcpClient("127.0.0.1", server.port);
 			new System.Threading.Thread(read) { IsBackground = true }.Start();
 			send(new PacketHello("203"), new PacketStartLogin(login, "secret"));
-			wait<PacketInitOk>();
+			wait<PacketInitOk>(p => p.path == "Location");
 		}
 
 		void read() {

@@ -5,6 +5,8 @@ using System.Threading;
 
 public partial class Session {
 	private readonly HashSet<int> namesSent = new HashSet<int>();
+	// the places this client was told its clan lies in ambush at
+	private readonly HashSet<int> robberyShown = new HashSet<int>();
 	private bool helloPending;
 	private System.Threading.Timer helloTimer;
 
@@ -65,7 +67,7 @@ public partial class Session {
 		account = a;
 		if (relogin) send(new PacketRelogin());
 		send(loginPacket(a, false));
-		enterHub();
+		enterHub(relogin);
 	}
 
 	private PacketLogin loginPacket(UserAccount a, bool init) {
@@ -74,10 +76,12 @@ public partial class Session {
 	}
 
 	// The hub's order (shared/GAPS.md): conf, status, blows, names, transitions, monsters, shop, quests, show, "Location".
-	private void enterHub() {
+	// After a relogin the client's recreated state has lost its quests.
+	private void enterHub(bool relogin = false) {
 		Hero h = account.hero;
 		namesSent.Clear();
-		send(new PacketInitConf { id = h.id, name = h.name, race = h.race, characterId = h.characterId, serverTime = World.now(), enduranceTimeout = World.ENDURANCE_SECONDS });
+		send(new PacketInitConf { id = h.id, name = h.name, race = h.race, characterId = h.characterId, serverTime = World.now(),
+			enduranceTimeout = World.ENDURANCE_SECONDS, resourcesLevel = world.resourceLevel(account.login) });
 		send(statusBar(h));
 		send(new PacketSuperBlowsList { blows = world.blows(h) });
 		sendPlace(h.locationId);
@@ -89,7 +93,7 @@ public partial class Session {
 			}
 		}
 		foreach (KeyValuePair<int, Quest.State> q in h.quests) {
-			if (!cached) send(world.quests[q.Key]);
+			if (!cached || relogin) send(world.quests[q.Key]);
 			send(new PacketQuestState { questId = q.Key, state = q.Value, lastAccess = World.now() });
 		}
 		sendCharacter(h);
@@ -101,11 +105,13 @@ public partial class Session {
 		socialHub();
 	}
 
-	// What the client needs to show a location: its and its neighbours' names, its transitions and monsters.
+	// What the client needs to show a location: its and its neighbours' names (again where the clan's ambush came or went), its transitions and monsters.
 	private void sendPlace(int locationId) {
 		Place pl = world.places[locationId];
 		foreach (int id in new[] { locationId }.Concat(pl.transitions)) {
-			if (!cached && namesSent.Add(id)) send(locationName(world.places[id]));
+			bool robbery = robberyAt(id);
+			if (!cached && namesSent.Add(id) || robbery != robberyShown.Contains(id)) send(locationName(world.places[id], robbery));
+			if (robbery) robberyShown.Add(id); else robberyShown.Remove(id);
 		}
 		send(new PacketLocationTransitions { locationId = locationId, transitions = pl.transitions.ToList() });
 		send(new PacketHunterMonsterList { locationId = locationId, items = world.monsters.Where(m => m.locationId == locationId)
@@ -131,8 +137,8 @@ public partial class Session {
 			glory = world.glory.GetValueOrDefault(h.id).ToString(), ratio = world.ratio(h) };
 	}
 
-	private static PacketLocationName locationName(Place pl) {
-		return new PacketLocationName { locationId = pl.id, locationName = pl.name, imageName = pl.image, sceneId = pl.sceneId, minLevel = pl.minLevel,
+	private static PacketLocationName locationName(Place pl, bool robbery = false) {
+		return new PacketLocationName { locationId = pl.id, locationName = pl.name, imageName = pl.image, sceneId = pl.sceneId, minLevel = pl.minLevel, robbery = robbery,
 			capture = World.landAwards.ContainsKey(pl.id), awardHero = World.landAwards.ContainsKey(pl.id) ? World.landAwards[pl.id][0] : 0,
 			awardClan = World.landAwards.ContainsKey(pl.id) ? World.landAwards[pl.id][1] : 0 };
 	}
