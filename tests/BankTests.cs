@@ -17,20 +17,40 @@ public class BankTests {
 	}
 
 	[Fact]
-	public void theFramesPlusOpensTheBankWithSmsGreyedAndNoPriceListsGiveTheSmsScreen() {
+	public void withoutTelephonyTheFramesPlusOpensTheBankWithSmsGreyedAndNoPriceListsGiveTheSmsScreen() {
 		ShopTests.boot();
-		click("bank");
-		until(() => current() == "ScreenBank");
-		Assert.True(Commands.find("qiwi").GetComponent<Collider>().enabled);
-		Assert.False(Commands.find("sms").GetComponent<Collider>().enabled);
-		click("back");
-		UserState.Instance.IAPEnabled = false;
+		HardwareWrapper.telephony = false;
 		try {
+			click("bank");
+			until(() => current() == "ScreenBank");
+			Assert.True(Commands.find("qiwi").GetComponent<Collider>().enabled);
+			Assert.False(Commands.find("sms").GetComponent<Collider>().enabled);
+			click("back");
+			UserState.Instance.IAPEnabled = false;
 			click("a1_button-social-bank");
 			until(() => current() == "ScreenBankSMS" && Commands.screen().Contains(Localization.Get("sms_bank_not_available")));
 		} finally {
 			UserState.Instance.IAPEnabled = true;
+			HardwareWrapper.telephony = true;
 		}
+	}
+
+	// the phone sends no SMS here: the box says sent, nothing is recorded or credited
+	[Fact]
+	public void smsTakesACountryThenAPriceAndNothingIsPaid() {
+		ShopTests.boot();
+		int real = ShopTests.ragnar.moneyReal, payments = world.payments.Count;
+		openBank();
+		click("sms");
+		until(() => current() == "ScreenBankSMSChooseCountry");
+		click("Ukraine");
+		until(() => current() == "ScreenBankSMS");
+		click("sms");
+		until(() => ScreenMsgBox.Instance.isShowed());
+		click(Localization.Get("yes"));
+		until(() => showsBox("sms_sent_msg_text"));
+		Assert.Equal(payments, world.payments.Count);
+		Assert.Equal(real, UserState.Instance.MoneyReal);
 	}
 
 	[Fact]

@@ -70,7 +70,7 @@ public class ClanTests {
 		place(PacketClanUser.Status.MEMBER);
 		openClan();
 		until(() => shows("1. Olaf[5]") && shows("2. Freya[4]") && shows("3. Ragnar[3]"));
-		Assert.False(shows("foreman [ ]"), "a member assigns no foremen");
+		Assert.False(shows("foreman [ ]") || shows("foreman#1 [ ]"), "a member assigns no foremen");
 		click("property");
 		until(() => shows("empty_clan_lands") || shows("revenue"));
 		click("treasury");

@@ -80,7 +80,9 @@ public class FightTests {
 		attack("Rat");
 		Assert.Equal("Rat", control.labelNameRight.text);
 		Fighter rat = rival(h);
-		blow("buttonAttackTop", h);
+		// a hit jolts the fight camera and splashes blood
+		Transform camera = GameObject.Find("Main Camera").transform;
+		strike(() => { click("buttonAttackTop"); until(() => camera.localPosition != Vector3.zero && GameObject.Find("Blood(Clone)") != null); }, h);
 		until(() => control.progressBarRight.label.text == rat.health + " / " + rat.healthMax);
 		Assert.True(rat.health < rat.healthMax);
 		until(() => control.progressBarLeft.label.text == h.health + " / " + h.healthMax);
@@ -227,10 +229,9 @@ public class FightTests {
 		Assert.NotNull(bot.hero);
 		Assert.Equal(bot.name, control.labelNameRight.text);
 		// a pause drops the opponent from the screen; resuming brings it back
-		GameObject managers = GameObject.Find("FightManagers");
-		managers.SendMessage("OnApplicationPause", true);
-		until(() => control.labelNameRight.text != bot.name);
-		managers.SendMessage("OnApplicationPause", false);
+		Commands.run("pause");
+		Assert.True(control.labelNameRight.text != bot.name && shows("opponentWait"));
+		Commands.run("resume");
 		until(() => count(PacketType.FIGHT_APP_RESUME) > 0 && control.labelNameRight.text == bot.name, 20);
 		toTheEnd(h);
 	}

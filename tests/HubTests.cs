@@ -35,8 +35,7 @@ public class HubTests {
 	[Fact]
 	public void moveThroughArrowsAndAFlaggedPlace() {
 		Hero h = enter(4, 10, x => server.world.hub(x).done.Add(205));
-		click("Cemetery");
-		Assert.Equal(10, h.locationId);
+		Assert.False(Commands.click(Commands.find("Cemetery")), "a locked arrow's collider is off");
 		click("Crossroads");
 		until(() => label("label-location-name") == "Crossroads" && shows("Old castle") && !ScreenParent.isLocked());
 		Assert.Equal(13, h.locationId);
@@ -77,6 +76,7 @@ public class HubTests {
 		click("a1_quest-yes");
 		until(() => h.quests[203] == Quest.State.STARTED && current() == "ScreenLocation" && compass("Crossroads"));
 		Assert.False(compass("Swamp"));
+		click("Ok");
 		click("Crossroads");
 		until(() => h.quests[203] == Quest.State.ENDED && label("label-location-name") == "Crossroads" && compass("Farmstead"));
 	}
@@ -154,6 +154,7 @@ public class HubTests {
 		click("a1_quest-yes");
 		until(() => h.quests[205] == Quest.State.STARTED && current() == "ScreenLocation");
 		until(() => shows("a1_compas-direction"));
+		click("Ok");
 		click("button-bottom-hunter");
 		until(() => current() == "ScreenHunterSelect");
 	}

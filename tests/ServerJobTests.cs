@@ -23,12 +23,6 @@ public class ServerJobTests {
 			&& Host.Roots().Sum(r => r.GetComponentsInChildren<UISprite>().Count(s => s.spriteName == "a1_arrow-1")) == 2;
 	}
 
-	static UISprite sprite(string name) {
-		UISprite found = Host.Roots().SelectMany(r => r.GetComponentsInChildren<UISprite>()).FirstOrDefault(s => s.spriteName == name);
-		Assert.True(found != null, "no sprite " + name + " on screen:\n" + Commands.screen());
-		return found;
-	}
-
 	[Fact]
 	public void connectShowsSelectAndReconnects() {
 		boot();
@@ -53,11 +47,12 @@ public class ServerJobTests {
 		until(selectShown);
 		int accounts = server.world.accounts.Count;
 		string race = ScreenStartSelect.defaultRace == 1 ? "sheyvane" : "narmase";
-		Commands.click(sprite("a1_arrow-1").transform.parent.gameObject);
+		// the race arrows and the woman's start_game share the man's name "item": the screen numbers them
+		click("item#3");
 		Assert.False(showsKey(race));
-		click(Localization.Get("start_game"));
+		click("item#2");
 		hub();
-		Assert.Contains(PacketType.START_NEW, server.received);
+		Assert.Equal(ScreenStartSelect.defaultRace == 1 ? 6 : 1, last<PacketStartNew>().characterId);
 		UserAccount account = server.world.accounts.Last();
 		Assert.Equal(accounts + 1, server.world.accounts.Count);
 		Assert.Equal(account.login, AccountManager.getDefaultAccount().Login);

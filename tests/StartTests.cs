@@ -120,9 +120,10 @@ public static class TestClient {
 		return Commands.screen().Contains(text);
 	}
 
+	// as a user, once the click reaches it (no lock or fade over it)
 	public static void click(string name, float then = 0.2f) {
-		GameObject go = Commands.find(name);
-		Assert.True(go != null, "no " + name + " on screen:\n" + Commands.screen());
+		GameObject go = null;
+		until(() => (go = Commands.find(name)) != null && UIClick.reaches(go, UIClick.cover()), 30);
 		Commands.click(go);
 		Host.RunFor(then);
 	}
@@ -159,8 +160,9 @@ public static class TestClient {
 
 	// the link is dropped and made again with `saved` as the device's only account (none: the select screen), as after a restart
 	public static void relogin(Account saved, float seconds = 20) {
-		ScreenMsgBox.hideCurrent();
 		ScreenMsgBox.Instance.clearFull();
+		ScreenMsgBox.Instance.hide(ScreenManager.Instance);
+		ScreenManager.Instance.popMsgBox();
 		AccountManager.removeAccounts();
 		if (saved != null) AccountManager.saveAccount(saved);
 		PacketType request = saved == null ? PacketType.HELLO : PacketType.START_LOGIN;

@@ -35,12 +35,13 @@ public partial class Session {
 		enterHub();
 	}
 
-	// binding the device's accounts to an e-mail: the PIN goes out, the accounts come back once it is confirmed
+	// binding the device's accounts to an e-mail: the PIN goes out, the accounts come back once it is confirmed;
+	// the empty list comes before the PIN state, which takes the client from its PIN screen to the verify screen unlocked
 	private void onPacketLoginList(PacketLoginList p) {
 		IEnumerable<string> logins = (p.items ?? new List<PacketLogin>()).Where(i => world.find(i.login) != null && world.find(i.login).password == i.password).Select(i => i.login);
 		world.issuePin(this, p.email, logins);
-		sendPinState();
 		send(new PacketLoginList { email = p.email, items = new List<PacketLogin>() });
+		sendPinState();
 	}
 
 	// a PIN for this e-mail: for the playing account and those bound with it, or (no account) to get the e-mail's accounts

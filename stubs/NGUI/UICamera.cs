@@ -47,12 +47,37 @@ public class UICamera : MonoBehaviour
 	}
 }
 
-// A user's tap on go, as NGUI delivers it: OnPress(true), selection, OnPress(false), OnClick.
+// A user's tap on go, as NGUI delivers it: OnPress(true), selection, OnPress(false), OnClick. None reaches an inactive object,
+// a disabled collider, or a panel beneath a full-screen collider (the screen lock, a fade) of a panel drawn above it.
 public static class UIClick
 {
+	// the depth of the outermost panel holding t (none: int.MinValue)
+	static int depth(Transform t)
+	{
+		int d = int.MinValue;
+		for (; t != null; t = t.parent) if (t.GetComponent<UIPanel>() != null) d = t.GetComponent<UIPanel>().depth;
+		return d;
+	}
+
+	// the depth of the topmost full-screen collider's outermost panel: what lies in panels beneath it gets no click
+	public static int cover()
+	{
+		int d = int.MinValue;
+		foreach (BoxCollider b in Object.FindObjectsOfType<BoxCollider>())
+			if (b.enabled && b.size.x >= Screen.width && b.size.y >= Screen.height) d = Mathf.Max(d, depth(b.transform));
+		return d;
+	}
+
+	public static bool reaches(GameObject go, int cover)
+	{
+		Collider c = go == null ? null : go.GetComponent<Collider>();
+		int d = go == null ? 0 : depth(go.transform);
+		return go != null && go.activeInHierarchy && (c == null || c.enabled) && (d == int.MinValue || d >= cover);
+	}
+
 	public static bool click(GameObject go)
 	{
-		if (go == null || !go.activeInHierarchy) return false;
+		if (!reaches(go, cover())) return false;
 		UICamera.currentTouchID = -1;
 		UICamera.currentTouch = new UICamera.MouseOrTouch { current = go, pressed = go, last = go, touchBegan = false };
 		try

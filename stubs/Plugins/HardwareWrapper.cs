@@ -1,4 +1,4 @@
-// Stand-in for the device and analytics plug-in (phone, e-mail, SMS, Google Analytics): no device here, so it answers "none" and logs.
+// Stand-in for the device and analytics plug-in (phone, e-mail, SMS, Google Analytics): a phone with no number, e-mail or network; it logs.
 using UnityEngine;
 
 public class HardwareWrapper {
@@ -10,10 +10,14 @@ public class HardwareWrapper {
 
 	public string getEmail() { return ""; }
 
-	public bool isTelephonyAvailable() { return false; }
+	// a phone (the player's --telephony no makes it a device without one)
+	public static bool telephony = true;
 
+	public bool isTelephonyAvailable() { return telephony; }
+
+	// no phone network here: the SMS is not sent, so nothing is paid
 	public void sendSms(string number, string text) {
-		Debug.Log("SMS not sent (no telephony): " + number + " " + text);
+		Debug.Log("SMS \"" + text + "\" to " + number + " not sent: no phone network");
 	}
 
 	public static void sendGAEvent(string category, string action, string label) {

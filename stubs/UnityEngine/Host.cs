@@ -29,6 +29,7 @@ namespace UnityEngine {
 		internal static string pendingScene;
 		internal static AsyncOperation pendingOp;
 		internal static bool loading;
+		static bool paused;
 		static readonly Stopwatch clock = Stopwatch.StartNew();
 		static double lastFrame;
 		internal static float RealTime => (float)clock.Elapsed.TotalSeconds;
@@ -63,11 +64,20 @@ namespace UnityEngine {
 			foreach (var mb in late) Wake(mb);
 			loading = false;
 			Time.levelStart = Time.time;
-			foreach (var mb in behaviours.ToList()) if (!mb.destroyed && mb.awoken && mb.go.activeInHierarchy) Messages.Send(mb, "OnLevelWasLoaded", Application.loadedLevel);
+			SendAll("OnLevelWasLoaded", Application.loadedLevel);
 			if (pendingOp != null) { pendingOp.done = true; pendingOp = null; }
+		}
+		static void SendAll(string message, object arg) {
+			foreach (var mb in behaviours.ToList()) if (!mb.destroyed && mb.awoken && mb.go.activeInHierarchy) Messages.Send(mb, message, arg);
+		}
+		// the application sent to the background (the home key, a call) and brought back: every live script hears it, no frame runs between
+		public static void Pause(bool pause) {
+			paused = pause;
+			SendAll("OnApplicationPause", pause);
 		}
 
 		public static void Step() {
+			if (paused) return;
 			double now = clock.Elapsed.TotalSeconds;
 			Time.unscaledDeltaTime = (float)Math.Min(now - lastFrame, 0.333);
 			lastFrame = now;
@@ -133,7 +143,7 @@ namespace UnityEngine {
 		public static void Reset() {
 			foreach (var g in Roots()) DestroyNow(g);
 			coroutines.Clear(); invokes.Clear(); doomed.Clear(); pendingKeys.Clear(); keysThisFrame.Clear(); pointer.Clear(); mouseHeld = false;
-			pendingScene = null; pendingOp = null; loading = false; QuitRequested = false; deferredAwake = null;
+			pendingScene = null; pendingOp = null; loading = false; QuitRequested = false; deferredAwake = null; paused = false;
 			Application.loadedLevelName = ""; Application.loadedLevel = -1;
 			Time.timeScale = 1;
 		}

@@ -1,4 +1,4 @@
-// Stand-in for the player's touch screen: typed commands (screen, click, type, key, swipe, wait, quit) on the running game.
+// Stand-in for the player's touch screen: typed commands (screen, click, type, key, swipe, pause, resume, wait, quit) on the running game.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -24,7 +24,7 @@ public static class Commands
 			GameObject go = find(arg);
 			if (go == null) return "not found: " + arg;
 			string clicked = path(go);
-			click(go);
+			if (!click(go)) return "not clickable: " + clicked;
 			Host.RunFor(0.1f);
 			return "clicked " + clicked;
 		}
@@ -58,6 +58,11 @@ public static class Commands
 			Host.RunFor(0.5f);
 			return "swiped";
 		}
+		case "pause":
+		case "resume":
+			Host.Pause(cmd == "pause");
+			Host.RunFor(0.1f);
+			return cmd + "d";
 		case "wait":
 			Host.RunFor(float.Parse(arg, CultureInfo.InvariantCulture));
 			return "";
@@ -65,14 +70,14 @@ public static class Commands
 			Application.Quit();
 			return "bye";
 		default:
-			return "unknown command: " + cmd + " (screen, click <name>, type <name> <text>, key escape, swipe <x0> <y0> <x1> <y1>, wait <s>, quit)";
+			return "unknown command: " + cmd + " (screen, click <name>, type <name> <text>, key escape, swipe <x0> <y0> <x1> <y1>, pause, resume, wait <s>, quit)";
 		}
 	}
 
-	// the NGUI stand-in's tap: OnPress(true), OnPress(false), OnClick
-	public static void click(GameObject go)
+	// the NGUI stand-in's tap: OnPress(true), OnPress(false), OnClick; false where no click reaches go
+	public static bool click(GameObject go)
 	{
-		UIClick.click(go);
+		return UIClick.click(go);
 	}
 
 	static IEnumerable<GameObject> active()
@@ -96,17 +101,20 @@ public static class Commands
 		return p;
 	}
 
-	// an active GameObject by name, by the end of its path, or by its (or its child's) label text; clickable ones first
+	// an active GameObject by name, by the end of its path, or by its (or its child's) label text; clickable ones first;
+	// "name#n" is the n-th clickable one of that name in screen order
 	public static GameObject find(string name)
 	{
 		List<GameObject> all = active().ToList();
+		int hash = name.LastIndexOf('#'), n, cover = UIClick.cover();
+		if (hash > 0 && int.TryParse(name.Substring(hash + 1), out n)) return all.Where(g => g.name == name.Substring(0, hash) && clickable(g, cover)).ElementAtOrDefault(n - 1);
 		Func<GameObject, bool>[] tests = {
 			g => g.name == name || path(g) == name || path(g).EndsWith("/" + name),
 			g => label(g) == name || g.transform.childCount > 0 && Enumerable.Range(0, g.transform.childCount).Any(i => label(g.transform.GetChild(i).gameObject) == name),
 		};
 		foreach (Func<GameObject, bool> test in tests) {
 			List<GameObject> found = all.Where(test).ToList();
-			if (found.Count > 0) return found.FirstOrDefault(clickable) ?? found[0];
+			if (found.Count > 0) return found.FirstOrDefault(g => clickable(g, cover)) ?? found[0];
 		}
 		return null;
 	}
@@ -117,9 +125,10 @@ public static class Commands
 		return l != null && l.enabled ? l.text : null;
 	}
 
-	// a click does something: a button or listener with handlers, a toggle, or a project component taking OnClick/OnPress
-	public static bool clickable(GameObject go)
+	// a click reaches go (UIClick.cover() given) and does something: a button or listener with handlers, a toggle, or a project component taking OnClick/OnPress
+	static bool clickable(GameObject go, int cover)
 	{
+		if (!UIClick.reaches(go, cover)) return false;
 		foreach (Component c in go.GetComponents<Component>()) {
 			if (c is UIButton b) { if (b.onClick != null && b.onClick.Count > 0) return true; }
 			else if (c is UIEventListener l) { if (l.onClick != null || l.onPress != null) return true; }
@@ -135,20 +144,23 @@ public static class Commands
 	public static string screen()
 	{
 		StringBuilder sb = new StringBuilder();
-		foreach (GameObject root in Host.Roots()) screen(root.transform, 0, sb);
+		int cover = UIClick.cover();
+		List<GameObject> clicks = active().Where(g => clickable(g, cover)).ToList();
+		foreach (GameObject root in Host.Roots()) screen(root.transform, 0, sb, clicks);
 		return sb.ToString().TrimEnd('\n');
 	}
 
-	static void screen(Transform t, int depth, StringBuilder sb)
+	static void screen(Transform t, int depth, StringBuilder sb, List<GameObject> clicks)
 	{
 		GameObject go = t.gameObject;
 		if (!go.activeInHierarchy) return;
-		string line = describe(go);
+		string line = describe(go, clicks);
 		if (line != null) sb.Append(new string(' ', depth * 2)).Append(line).Append('\n');
-		for (int i = 0; i < t.childCount; i++) screen(t.GetChild(i), line != null ? depth + 1 : depth, sb);
+		for (int i = 0; i < t.childCount; i++) screen(t.GetChild(i), line != null ? depth + 1 : depth, sb, clicks);
 	}
 
-	static string describe(GameObject go)
+	// a clickable object sharing its name with others is shown as name#n, what `click` takes
+	static string describe(GameObject go, List<GameObject> clicks)
 	{
 		StringBuilder sb = new StringBuilder();
 		bool shown = false;
@@ -165,7 +177,8 @@ public static class Commands
 		if (toggle != null) { shown = true; sb.Append(toggle.value ? " [x]" : " [ ]"); }
 		UIProgressBar bar = go.GetComponent<UIProgressBar>();
 		if (bar != null) { shown = true; sb.Append(" ").Append(Mathf.RoundToInt(bar.value * 100)).Append('%'); }
-		if (clickable(go)) { shown = true; sb.Append(" *"); }
-		return shown ? go.name + sb : null;
+		List<GameObject> same = clicks.Where(g => g.name == go.name).ToList();
+		if (clicks.Contains(go)) { shown = true; sb.Append(" *"); }
+		return shown ? go.name + (same.Count > 1 && same.Contains(go) ? "#" + (same.IndexOf(go) + 1) : "") + sb : null;
 	}
 }

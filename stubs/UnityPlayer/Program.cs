@@ -18,8 +18,9 @@ public static class Program
 			case "--width": Host.ScreenWidth = int.Parse(args[i + 1]); break;
 			case "--height": Host.ScreenHeight = int.Parse(args[i + 1]); break;
 			case "--script": script = args[i + 1]; break;
+			case "--telephony": HardwareWrapper.telephony = args[i + 1] != "no"; break;
 			default:
-				Console.Error.WriteLine("usage: UnityPlayer [--server host:port] [--resources host:port/path] [--data folder] [--width w --height h] [--script file]");
+				Console.Error.WriteLine("usage: UnityPlayer [--server host:port] [--resources host:port/path] [--data folder] [--width w --height h] [--script file] [--telephony no]");
 				return 2;
 			}
 		}

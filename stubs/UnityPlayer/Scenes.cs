@@ -58,6 +58,7 @@ public static class Scenes
 		splash();
 		main.AddComponent<UISettings>();
 		main.AddComponent<Settings>();
+		panels(null);
 	}
 
 	// the scripts kept across scenes (NetworkManagerAsync keeps their GameObject) and the scene's UI root
@@ -87,15 +88,24 @@ public static class Scenes
 		GameObject camera = child(root, "Camera");
 		camera.AddComponent<Camera>();
 		camera.AddComponent<UICamera>();
-		panel(camera, "PanelBackground", 0);
-		panel(camera, "Panel", 1);
-		panel(camera, "PanelMsgBox", 2);
+		panels(camera);
+	}
+
+	// ScreenManager looks them up on each level it sees loaded, ResourceLoading too (a resources update loads it while it lives)
+	static void panels(GameObject parent)
+	{
+		panel(parent, "PanelBackground", 0);
+		panel(parent, "Panel", 1);
+		panel(parent, "PanelMsgBox", 2);
 	}
 
 	public static void fight()
 	{
 		uiRoot();
 		panel(GameObject.Find("UI Root (2D)/Camera"), "fightPanel", 3);
+		GameObject camera = new GameObject("Main Camera");
+		camera.AddComponent<Camera>();
+		camera.AddComponent<CameraAnimation>();
 		GameObject managers = new GameObject("FightManagers");
 		managers.AddComponent<FightSetup>();
 		managers.AddComponent<FightHeroManager>();
