@@ -132,7 +132,7 @@ public class LandsTests {
 		back();
 		click("button-bottom-clans");
 		click("property");
-		until(() => current() == "ScreenClan" && Commands.screen().Contains("Swamp") && Commands.screen().Contains("attack_to"));
+		until(() => current() == "ScreenClan" && Commands.screen().Contains("Swamp") && Commands.screen().Contains(FormatUtils.localizeFormat("attack_to", "Wolves")));
 	}
 
 	// the clan's land tab lists the land it attacks; a new login brings the list again, not twice

@@ -94,7 +94,7 @@ public class TournamentTests {
 		until(() => !Commands.screen().Contains("Olaf") && !Commands.screen().Contains("Freya"));
 		Assert.Contains("Ragnar", Commands.screen());
 		click("show_only_online");
-		until(() => Commands.screen().Contains("\"1. " + h.name + "   ") && !Commands.screen().Contains("Ragnar"));
+		until(() => Commands.screen().Contains("\"1. " + h.name + "   ") && !Commands.screen().Contains("Ragnar") && !ScreenParent.isLocked());
 		back();
 		click("button-bottom-duels");
 		click(Localization.Get("tournament"));
