@@ -220,7 +220,9 @@ public class ShopTests {
 		wornSword();
 		boot();
 		click("a1_button-social-character");
-		until(() => current() == "ScreenCharacter2" && Commands.screen().Contains("Short sword"));
+		until(() => current() == "ScreenCharacter2");
+		click("tab-inventory");
+		until(() => Commands.screen().Contains("Short sword"));
 		Assert.Contains(CharacterState.Instance.bagCount + " / " + server.world.bagCapacity, Commands.screen());
 		click("tab-info");
 		until(() => Commands.screen().Contains("Human"));
