@@ -36,9 +36,9 @@ public class LandsTests {
 		return h;
 	}
 
-	// the time of the land's phase is over: the user opens the land again
-	static void phaseOver(int locationId, string screen) {
-		lock (server.world) server.world.lands[locationId].phaseEnds = World.now();
+	// the lands' phases end (the console's `land next`): the user opens the land again
+	static void phaseOver(string screen) {
+		server.landNext();
 		back();
 		click("land");
 		until(() => current() == screen);
@@ -58,7 +58,7 @@ public class LandsTests {
 			FormatUtils.localizeFormat("land_clan_award", FormatUtils.formatMoney(0, World.landAwards[12][1])), FormatUtils.formatCaptureDay(server.world.lands[12].day) };
 		until(() => info.All(t => Commands.screen().Contains("item \"" + t + "\"")));
 		Assert.DoesNotContain(Localization.Get("Owner"), Commands.screen());
-		phaseOver(12, "ScreenLandRegistration");
+		phaseOver("ScreenLandRegistration");
 	}
 
 	[Fact]
@@ -73,7 +73,7 @@ public class LandsTests {
 		until(() => current() == "ScreenLandRegistration" && Commands.find("Registration") != null);
 		Assert.DoesNotContain(h.name, Commands.screen());
 		lock (server.world) Assert.DoesNotContain(h.id, server.world.lands[11].qualification);
-		phaseOver(11, "ScreenLand");
+		phaseOver("ScreenLand");
 		until(() => Commands.screen().Contains(Localization.Get("Owner")) && Commands.find("Wolves") != null);
 	}
 
@@ -86,8 +86,8 @@ public class LandsTests {
 		click("Registration");
 		until(() => current() == "ScreenLandFightRegistration" && Commands.screen().Contains(h.name));
 		lock (server.world) Assert.Equal(new[] { h.id }, server.world.lands[11].attack);
-		phaseOver(11, "ScreenLandCaptureFight");
-		phaseOver(11, "ScreenLand");
+		phaseOver("ScreenLandCaptureFight");
+		phaseOver("ScreenLand");
 		until(() => Commands.screen().Contains(Localization.Get("Owner")) && Commands.find(clanOf(h)) != null);
 	}
 
@@ -101,9 +101,9 @@ public class LandsTests {
 		PacketFightDetailingRequest r = (PacketFightDetailingRequest) server.receivedPackets.Last(p => p is PacketFightDetailingRequest);
 		lock (server.world) Assert.Equal(server.world.lands[11].fightId, r.id);
 		Assert.Equal((int) PacketFightDetailingRequest.Type.LAND, r.type);
-		phaseOver(11, "ScreenLandFight");
+		phaseOver("ScreenLandFight");
 		until(() => Commands.find(clanOf(h)) != null);
-		phaseOver(11, "ScreenLandFightRegistration");
+		phaseOver("ScreenLandFightRegistration");
 	}
 
 	[Fact]
