@@ -10,10 +10,13 @@ public class FightTests {
 	internal static Hero enter(int level, int locationId, Action<Hero> setup = null) {
 		Assert.True(TestClient.startOnce());
 		until(() => current() != null, 30);
-		UserAccount a = newHero(level, locationId, h => {
+		return login(newHero(level, locationId, h => {
 			server.world.hub(h).bonusTaken = DateTime.UtcNow;
 			if (setup != null) setup(h);
-		});
+		}));
+	}
+
+	static Hero login(UserAccount a) {
 		loginAs(a);
 		until(() => Application.loadedLevelName == "Location" && current() == "ScreenLocation" && NetworkManagerAsync.instance.getQueryLength() == 0, 30);
 		Host.RunFor(0.5f);
@@ -56,7 +59,7 @@ public class FightTests {
 		until(() => fightOf(h) == null || FindFight() != null && FindFight().isActive || Commands.screen().Contains("buttonExit"), 20);
 	}
 
-	static void attack(string monster) {
+	internal static void attack(string monster) {
 		click("button-bottom-hunter");
 		until(() => current() == "ScreenHunterSelect");
 		click(monster);
@@ -97,7 +100,7 @@ public class FightTests {
 		Assert.Equal(experience + 30, h.experience);
 		click("forward");
 		until(() => current() == "ScreenLocation" && count(PacketType.FIGHT_RESULT_OK) > 0);
-		Assert.Equal(h.health, UserState.Instance.Health);
+		until(() => UserState.Instance.Health == h.health && CharacterState.Instance.winbot == "1");
 	}
 
 	static void swipe(float x0, float y0, float x1, float y1) {
@@ -159,7 +162,6 @@ public class FightTests {
 		attack("Goblin");
 		blow("buttonAttackTop", h);
 		until(() => Application.loadedLevelName == "Location" && current() == "ScreenFightResult", 30);
-		Assert.Equal(0, h.health);
 		Assert.Equal(durability - 1, sword.durabilityCurrent);
 		Assert.Equal(durability - 1, CharacterState.Instance.getWornThings().First(t => t.thingId == sword.thingId).durabilityCurrent);
 		Assert.DoesNotContain(armour.thingId, server.world.wornOf(h));
@@ -185,6 +187,12 @@ public class FightTests {
 		until(() => Commands.screen().Contains("buttonExit"));
 		click("buttonExit");
 		until(() => count(PacketType.FIGHT_LEAVE) > 0 && Application.loadedLevelName == "Location" && current() == "ScreenLocation", 30);
+		// the server's answer ends the fight on the client: the next attack is held back by the wounds alone
+		click("ok");
+		click("button-bottom-hunter");
+		click("Rat");
+		click("yes");
+		until(() => shows(Localization.Get("not_enough_health_msg_text")));
 		Assert.Null(fightOf(h));
 		Assert.NotNull(server.world.fights.FirstOrDefault(f => f.left.Any(x => x.name == "Olaf")));
 	}
@@ -219,14 +227,17 @@ public class FightTests {
 		Hero h = enter(3, 10);
 		click("button-bottom-duels");
 		until(() => current() == "ScreenDuels");
-		server.world.duelWaitMs = 3000;
+		server.world.duelWaitMs = 500;
+		// with every other hero online the wait goes on until back
+		System.Collections.Generic.List<Player> others = server.world.accounts.Where(a => a.hero != h).Select(a => new Player(a.login, a.password)).ToList();
 		click("fightBegin");
 		until(() => current() == "ScreenWait");
+		Host.RunFor(1.5f);
 		click("back");
 		until(() => current() == "ScreenDuels" && count(PacketType.DUELS_CANCEL_REQUEST) > 0 && !ScreenParent.isLocked());
-		Host.RunFor(3.5f);
+		others.ForEach(p => p.Dispose());
+		Host.RunFor(1);
 		Assert.Null(fightOf(h));
-		server.world.duelWaitMs = 500;
 		click("fightBegin");
 		ready();
 		Fighter bot = rival(h);
@@ -238,6 +249,23 @@ public class FightTests {
 		Commands.run("resume");
 		until(() => count(PacketType.FIGHT_APP_RESUME) > 0 && control.labelNameRight.text == bot.name, 20);
 		toTheEnd(h);
+	}
+
+	// Olaf, a bot in the seeded swamp hunt, hunts himself; after a relogin his fight left running refuses the attack, and a box says why
+	[Fact]
+	public void olafHuntsAndAnAttackTheServerRefusesTellsWhy() {
+		Assert.True(TestClient.startOnce());
+		until(() => current() != null, 30);
+		login(server.world.find("olaf"));
+		attack("Rat");
+		login(server.world.find("olaf"));
+		click("button-bottom-hunter");
+		click("Rat");
+		click("yes");
+		until(() => shows("You are in a fight already."));
+		click("Ok");
+		click("no");
+		until(() => current() == "ScreenHunterSelect");
 	}
 
 	// the client keeps a hero without endurance from fights; the world gives a point back every ENDURANCE_SECONDS

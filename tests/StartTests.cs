@@ -199,10 +199,10 @@ public static class TestClient {
 		readonly System.Net.Sockets.TcpClient tcp;
 		readonly List<Packet> got = new List<Packet>();
 
-		public Player(string login) {
+		public Player(string login, string password = "secret") {
 			tcp = new System.Net.Sockets.TcpClient("127.0.0.1", server.port);
 			new System.Threading.Thread(read) { IsBackground = true }.Start();
-			send(new PacketHello("203"), new PacketStartLogin(login, "secret"));
+			send(new PacketHello("203"), new PacketStartLogin(login, password));
 			wait<PacketInitOk>(p => p.path == "Location");
 		}
 

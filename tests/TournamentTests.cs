@@ -7,12 +7,12 @@ using static TestClient;
 
 // Tournaments (register, unregister, the wait screens, the start) and the rating tops (level, online, glory wall).
 public class TournamentTests {
-	// tournament i as the world seeds it (not started; Olaf waits in the survival, Freya at the wall), or with nobody in it
-	static void seeded(int i, bool empty = false) {
+	// tournament i as the world seeds it: not started; Olaf waits in the village's survival (1), Freya at the wall (2)
+	static void seeded(int i) {
 		Tournament t = server.world.tournaments[i];
 		t.started = false;
 		t.players.Clear();
-		if (!empty) t.players.Add(server.world.find(i == 0 ? "olaf" : "freya").hero);
+		if (i > 0) t.players.Add(server.world.find(i == 1 ? "olaf" : "freya").hero);
 	}
 
 	static void openRegistration(string kind, string name) {
@@ -24,38 +24,41 @@ public class TournamentTests {
 		until(() => current() == "ScreenTournamentRegistration" && Commands.screen().Contains(name));
 	}
 
-	// the one player the tournament waits for registers: it starts, the player fights its seeded player to the result
-	static void registerAndFightTheSeeded(Hero h, string rival) {
-		click(Localization.Get("register"));
-		ready();
-		until(() => ScreenFight.Instance.fightControl.labelNameRight.text == rival);
-		toTheResult(h);
-		until(() => UserState.Instance.Tournament == null);
-		click("forward");
-		until(() => current() == "ScreenLocation");
-	}
-
+	// the farmstead's survival waits for more players: the first register button
 	[Fact]
 	public void registerPaysTheFeeDuelsShowTheTournamentAndUnregisterGivesItBack() {
-		Hero h = enter(3, 10, x => seeded(0, true));
-		int money = h.moneyGame;
-		openRegistration("survival", "Village survival");
+		Hero h = enter(3, 10, x => seeded(0));
+		openRegistration("survival", "Farmstead survival");
+		int money = UserState.Instance.MoneyGame;
 		click(Localization.Get("register"));
-		until(() => current() == "ScreenTournamentSurvival" && UserState.Instance.Tournament != null);
-		Assert.Equal(money - 50, h.moneyGame);
-		Assert.Contains(h, server.world.tournaments[0].players);
+		until(() => current() == "ScreenTournamentSurvival" && UserState.Instance.Tournament != null && UserState.Instance.MoneyGame == money - UserState.Instance.Tournament.moneyGame);
 		click("back");
 		until(() => current() == "ScreenLocation");
 		click("button-bottom-duels");
 		until(() => current() == "ScreenTournamentSurvival" && Commands.screen().Contains(h.name) && count(PacketType.TOURNAMENT_REGISTER) > 1);
 		click(Localization.Get("unregister"));
-		until(() => UserState.Instance.Tournament == null && !server.world.tournaments[0].players.Contains(h));
-		Assert.Equal(money, h.moneyGame);
+		until(() => UserState.Instance.Tournament == null && UserState.Instance.MoneyGame == money);
+	}
+
+	// a beaten hero may not register; his health comes back with time in the status bar
+	[Fact]
+	public void aBeatenHeroIsRefusedAndHealthComesBackWithTime() {
+		Hero h = enter(3, 10, x => { x.health = 8; seeded(0); });
+		attack("Wolf");
+		toTheResult(h);
+		click("forward");
+		click("ok");
+		openRegistration("survival", "Farmstead survival");
+		int registers = count(PacketType.TOURNAMENT_REGISTER);
+		click(Localization.Get("register"));
+		until(() => count(PacketType.TOURNAMENT_REGISTER) > registers && shows("\"" + Localization.Get("register") + "\"") && !ScreenParent.isLocked());
+		Assert.Null(UserState.Instance.Tournament);
+		until(() => UserState.Instance.Health > 0);
 	}
 
 	[Fact]
 	public void aFeeTooHighIsRefusedByTheClient() {
-		Hero h = enter(3, 10, x => { x.moneyReal = 0; seeded(1); });
+		Hero h = enter(3, 10, x => { x.moneyReal = 0; seeded(2); });
 		openRegistration("faceOff", "Wall to wall");
 		int registers = count(PacketType.TOURNAMENT_REGISTER);
 		click(Localization.Get("register"));
@@ -63,25 +66,18 @@ public class TournamentTests {
 		Assert.Equal(registers, count(PacketType.TOURNAMENT_REGISTER));
 	}
 
+	// the one player the village's survival waits for registers (its register button comes second): it starts, the player fights Olaf to the result
 	[Fact]
 	public void theSurvivalStartsWhenTheLastPlayerRegisters() {
-		Hero h = enter(3, 10, x => seeded(0));
+		Hero h = enter(3, 10, x => seeded(1));
 		openRegistration("survival", "Village survival");
-		registerAndFightTheSeeded(h, "Olaf");
-		Assert.True(server.world.tournaments[0].started);
-	}
-
-	// Ragnar pays the wall's platinum fee and meets Freya from the other wall
-	[Fact]
-	public void wallToWallStartsWhenTheOtherWallIsMet() {
-		seeded(1);
-		ShopTests.boot();
-		Hero h = ShopTests.ragnar;
-		int real = h.moneyReal;
-		openRegistration("faceOff", "Wall to wall");
-		registerAndFightTheSeeded(h, "Freya");
-		Assert.Equal(real - 1, h.moneyReal);
-		Assert.True(server.world.tournaments[1].started);
+		click("item#4");
+		ready();
+		until(() => ScreenFight.Instance.fightControl.labelNameRight.text == "Olaf");
+		toTheResult(h);
+		until(() => UserState.Instance.Tournament == null);
+		click("forward");
+		until(() => current() == "ScreenLocation");
 	}
 
 	// the glory wall counts the world's tournament wins

@@ -117,7 +117,7 @@ public partial class Session {
 		server.log("client connected");
 		send(new PacketInitOk { path = "Init" });
 		int pings = 0;
-		System.Threading.Timer ping = new System.Threading.Timer(_ => send(new PacketPing(++pings)), null, 0, server.pingSeconds * 1000);
+		System.Threading.Timer ping = new System.Threading.Timer(_ => { send(new PacketPing(++pings)); healthBack(); }, null, 0, server.pingSeconds * 1000);
 		PacketCodec codec = new PacketCodec();
 		byte[] buf = new byte[8192];
 		try {

@@ -131,7 +131,7 @@ public partial class Session {
 	}
 
 	public PacketStatusBar statusBar(Hero h) {
-		return new PacketStatusBar { level = h.level, health = h.health, healthMax = h.healthMax, experience = h.experience,
+		return new PacketStatusBar { level = h.level, health = world.health(h), healthMax = h.healthMax, experience = h.experience,
 			experienceStart = World.experienceFor(h.level), experienceMax = World.experienceFor(h.level + 1),
 			moneyGame = h.moneyGame, moneyReal = h.moneyReal, reputation = world.reputation(h), rank = world.rank(h).ToString(),
 			glory = world.glory.GetValueOrDefault(h.id).ToString(), ratio = world.ratio(h) };

@@ -9,22 +9,25 @@ public partial class Session {
 
 	private Fight myFight { get { return fighter != null && fighter.alive ? world.fights.FirstOrDefault(f => !f.over && f.all.Contains(fighter)) : null; } }
 
-	// the checks the client makes before a fight, made again here
-	private bool canFight(Hero h) {
-		if (world.fightOf(h) != null || h.health <= 5 || world.endurance(h) <= 0) {
+	// the checks the client makes before a fight, made again here: why the hero may not fight, or null
+	private string refusal(Hero h) {
+		string why = world.fightOf(h) != null ? "You are in a fight already." : world.health(h) <= 5 ? "Your wounds are too grave to fight." : world.endurance(h) <= 0 ? "You have no endurance left." : null;
+		if (why != null) {
 			server.log("fight refused for " + h.name);
 			send(statusBar(h));
-			return false;
 		}
-		return true;
+		return why;
 	}
+
+	private bool canFight(Hero h) { return refusal(h) == null; }
 
 	private void onPacketAttackMonster(PacketAttackMonster p) {
 		if (account == null) return;
 		Hero h = account.hero;
 		Monster m = world.monsters.FirstOrDefault(x => x.id == p.monsterId && x.locationId == p.locationId);
-		if (m == null || h.locationId != p.locationId || !canFight(h)) {
-			send(new PacketFightJoinError());
+		string why = m == null || h.locationId != p.locationId ? "The monster is not here." : refusal(h);
+		if (why != null) {
+			send(new PacketMsgBox { text = why, buttonsIds = new[] { 1 }, buttonsLabels = new[] { "Ok" } });
 			return;
 		}
 		Fight f = world.newFight(p.locationId, false, true);
@@ -36,6 +39,7 @@ public partial class Session {
 		Hero h = account.hero;
 		world.spendEndurance(h);
 		fighter = world.heroFighter(h, this);
+		world.healing.Remove(h.id);
 		side.Add(fighter);
 		server.log(h.name + " enters fight " + f.id);
 		sendFightStart(f);
@@ -127,12 +131,16 @@ public partial class Session {
 		else finish(f, f.other(fighter));
 	}
 
+	// the client's InFight ends only with this answer
 	private void onPacketFightLeave(PacketFightLeave p) {
 		Fight f = fighter == null ? null : world.fights.FirstOrDefault(x => !x.over && x.all.Contains(fighter));
-		if (f == null) return;
-		f.side(fighter).Remove(fighter);
-		server.log(fighter.name + " leaves fight " + f.id);
-		fighter = null;
+		if (f != null) {
+			f.side(fighter).Remove(fighter);
+			server.log(fighter.name + " leaves fight " + f.id);
+			world.healing[fighter.hero.id] = World.now();
+			fighter = null;
+		}
+		send(new PacketFightLeave(p.mode));
 	}
 
 	private void onPacketFightActionShield(PacketFightActionShield p) {
@@ -174,6 +182,7 @@ public partial class Session {
 			right = theirs.Select(m => resultItem(m, false, 0)).ToList(), money = new[] { money % 100, money / 100 % 100, money / 10000, 0 },
 			trophies = new List<string>(), trophiesId = new List<int>(), endurance = world.endurance(h), enduranceMax = World.ENDURANCE_MAX, enduranceTime = world.enduranceTime(h) });
 		tournamentFightOver(f, h, won);
+		world.healing[h.id] = World.now();
 		int levels = world.reward(h, money, experience);
 		if (won) foreach (Fighter l in losers.Where(l => l.monster != null)) questsAfterKill(l.monster.id);
 		rewarded(levels);
@@ -191,13 +200,23 @@ public partial class Session {
 		if (account == null || world.hero(p.userId) == null || p.userId == account.hero.id) return;
 		world.votes[(account.hero.id, p.userId)] = (PacketVote.Vote) p.vote;
 		server.log(account.hero.name + " votes " + (PacketVote.Vote) p.vote + " for " + p.userId);
+		foreach (Session s in online(p.userId)) s.send(characterInfo(s.account));
+	}
+
+	// health that came back with time goes to the status bar at the next ping
+	private void healthBack() {
+		lock (world) {
+			if (account == null) return;
+			int was = account.hero.health;
+			if (world.health(account.hero) != was) send(statusBar(account.hero));
+		}
 	}
 
 	private void onPacketFightResultOk(PacketFightResultOk p) {
 		if (account != null) send(statusBar(account.hero));
 	}
 
-	// duels: after a short wait the world's nearest-level hero not fighting nor online comes as a bot
+	// duels: after a short wait the world's nearest-level hero not fighting nor online comes as a bot; without one the wait goes on
 	private void onPacketDuelsStartPublic(PacketDuelsStartPublic p) { duel(true); }
 
 	private void onPacketDuelsStartPrivate(PacketDuelsStartPrivate p) { duel(false); }
@@ -208,17 +227,18 @@ public partial class Session {
 		duelTimer = new System.Threading.Timer(_ => {
 			lock (world) {
 				if (duelTimer == null || account == null) return;
-				duelTimer = null;
 				Hero h = account.hero;
 				Hero bot = world.accounts.Select(a => a.hero).Where(b => b != h && world.fightOf(b) == null && !online(b.id).Any()).OrderBy(b => System.Math.Abs(b.level - h.level)).FirstOrDefault();
 				if (bot == null) return;
+				duelTimer.Dispose();
+				duelTimer = null;
 				Fight f = world.newFight(h.locationId, true, open);
 				Fighter b = world.heroFighter(bot, null);
 				b.health = b.healthMax;
 				f.right.Add(b);
 				enterFight(f, f.left);
 			}
-		}, null, world.duelWaitMs, Timeout.Infinite);
+		}, null, world.duelWaitMs, world.duelWaitMs);
 	}
 
 	private void onPacketDuelsCancelRequest(PacketDuelsCancelRequest p) {

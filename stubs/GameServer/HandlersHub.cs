@@ -122,6 +122,7 @@ public partial class Session {
 	private void rewarded(int levels) {
 		Hero h = account.hero;
 		send(statusBar(h));
+		send(characterInfo(account));
 		if (levels > 0) {
 			send(new PacketSuperBlowsList { blows = world.blows(h) });
 			send(new PacketMsgBox { id = ScreenMsgBox.NEW_LEVEL_ID, text = "You have reached level " + h.level + "!", buttonsIds = new[] { 1 }, buttonsLabels = new[] { "Ok" } });

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 
 public partial class Session {
-	// the hero's things, then info (its bag count needs the things), sent with the hub
+	// the hero's things, then the card (its bag count needs the things), sent with the hub
 	private void sendCharacter(Hero h) {
 		List<PacketThing> all = world.thingsOf(h);
 		if (!cached) foreach (int t in all.Select(x => x.typeId).Distinct()) send(world.thingTypes[t]);
@@ -13,10 +13,18 @@ public partial class Session {
 			armour = of(new[] { PacketThingType.UsesType.ARMOUR }), gloves = of(new[] { PacketThingType.UsesType.GLOVES }), boots = of(new[] { PacketThingType.UsesType.BOOTS }),
 			pots = of(new[] { PacketThingType.UsesType.POT, PacketThingType.UsesType.SCROLL }),
 			quest = of(new[] { PacketThingType.UsesType.QUEST, PacketThingType.UsesType.MISC }), weared = world.wornOf(h).ToArray() });
-		send(new PacketCharacterInfo { level = h.level, capacity = world.bagCapacity, racename = h.race == 2 ? "Elf" : "Human", ratio = world.ratio(h),
+		send(characterInfo(account));
+	}
+
+	// the card, sent again when it changes: the account's age in days, the fights lost; the blow's damage, the shield's charges and health as the hero's fights have them
+	// (the client adds the worn things' own bonuses; the world has no accuracy, stunning, dodge or armour of the hero's own)
+	private PacketCharacterInfo characterInfo(UserAccount a) {
+		Hero h = a.hero;
+		Fighter f = world.heroFighter(h, null);
+		return new PacketCharacterInfo { level = h.level, capacity = world.bagCapacity, racename = h.race == 2 ? "Elf" : "Human", ratio = world.ratio(h),
 			reputation = world.reputation(h), experience = h.experience.ToString(), endurance = world.endurance(h), enduranceMax = World.ENDURANCE_MAX, enduranceTime = world.enduranceTime(h),
-			tournament = world.glory.GetValueOrDefault(h.id).ToString(), winbot = h.fights[0].ToString(), winplayer = h.fights[2].ToString(), age = "1",
-			bonus_attack = h.level, bonus_loss = h.level, bonus_block = 1, bonus_crit = 1, bonus_protection = 1, bonus_absorbent = 1, bonus_hitmax = h.healthMax });
+			tournament = world.glory.GetValueOrDefault(h.id).ToString(), winbot = h.fights[0].ToString(), winplayer = h.fights[2].ToString(), age = ((World.now() - a.created) / 86400000L).ToString(),
+			bonus_loss = f.damage, bonus_block = f.shieldCount, bonus_hitmax = f.healthMax, failCounter = h.fights[1] + h.fights[3] };
 	}
 
 	private void onPacketThingBuy(PacketThingBuy p) {
@@ -90,6 +98,7 @@ public partial class Session {
 		List<long> worn = world.wornOf(h);
 		worn.Clear();
 		worn.AddRange(p.weared.Where(id => world.findThing(h, id) != null).Distinct());
+		send(characterInfo(account));
 	}
 
 	private void onPacketCharacterOtherRequest(PacketCharacterOtherRequest p) {

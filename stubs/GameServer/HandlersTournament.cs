@@ -17,7 +17,7 @@ public partial class Session {
 		Tournament t = p.getState ? world.tournamentOf(h) : world.tournaments.FirstOrDefault(x => x.id == p.id && !x.started);
 		if (!p.getState && t != null) {
 			bool isIn = t.players.Contains(h);
-			if (p.state && !isIn && world.tournamentOf(h) == null && h.level >= t.levelStart && h.level <= t.levelStop && t.players.Count < t.capacity && world.pay(h, t.moneyReal, t.moneyGame)) {
+			if (p.state && !isIn && world.tournamentOf(h) == null && h.level >= t.levelStart && h.level <= t.levelStop && t.players.Count < t.capacity && canFight(h) && world.pay(h, t.moneyReal, t.moneyGame)) {
 				t.players.Add(h);
 			} else if (!p.state && isIn) {
 				t.players.Remove(h);
@@ -31,7 +31,7 @@ public partial class Session {
 		if (registered) startIfFull(t);
 	}
 
-	// a full tournament starts: each player online fights a bot player (of the other wall in wall to wall)
+	// a full tournament starts: each player online who can fight fights a bot player (of the other wall in wall to wall)
 	private void startIfFull(Tournament t) {
 		if (t.started || t.players.Count < t.capacity) return;
 		t.started = true;
@@ -40,7 +40,7 @@ public partial class Session {
 		foreach (Session s in online) {
 			Hero h = s.account.hero;
 			Hero bot = t.players.FirstOrDefault(b => b != h && online.All(o => o.account.hero != b) && (!t.wallToWall || b.race != h.race)) ?? t.players.FirstOrDefault(b => b != h && online.All(o => o.account.hero != b));
-			if (bot == null) continue;
+			if (bot == null || !s.canFight(h)) continue;
 			Fight f = world.newFight(h.locationId, true, false);
 			f.tournamentId = t.id;
 			Fighter b = world.heroFighter(bot, null);

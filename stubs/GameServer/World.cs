@@ -16,7 +16,7 @@ public class Hero {
 public class UserAccount {
 	public string login, password;
 	public Hero hero;
-	public long lastLogin;
+	public long lastLogin, created = World.now();
 }
 
 public class Place {

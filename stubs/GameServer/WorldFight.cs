@@ -28,10 +28,12 @@ public class Fight {
 }
 
 public partial class World {
-	public const int ENDURANCE_MAX = 10, ENDURANCE_SECONDS = 300;
+	public const int ENDURANCE_MAX = 10, ENDURANCE_SECONDS = 300, HEALTH_SECONDS = 5;
 	public readonly List<Fight> fights = new List<Fight>();
 	// hero id -> endurance left after the last fight and when; one point comes back every ENDURANCE_SECONDS
 	public readonly Dictionary<long, (int left, long at)> enduranceLeft = new Dictionary<long, (int, long)>();
+	// hero id -> since when the health lost in the last fight comes back, one point every HEALTH_SECONDS until full
+	public readonly Dictionary<long, long> healing = new Dictionary<long, long>();
 	// (voter, hero) -> the voter's last vote after a fight with the hero
 	public readonly Dictionary<(long voter, long hero), PacketVote.Vote> votes = new Dictionary<(long, long), PacketVote.Vote>();
 	public readonly Random dice = new Random(7);
@@ -58,7 +60,7 @@ public partial class World {
 	public Fighter heroFighter(Hero h, Session s) {
 		int bonus = thingsOf(h).Where(t => wornOf(h).Contains(t.thingId)).Sum(t => thingTypes[t.typeId].bonusAttack);
 		bool shield = thingsOf(h).Any(t => wornOf(h).Contains(t.thingId) && thingTypes[t.typeId].usesType == (int) PacketThingType.UsesType.SHIELD);
-		return new Fighter { id = h.id, name = h.name, race = h.race, level = h.level, imageId = h.characterId, health = Math.Max(h.health, 0), healthMax = h.healthMax,
+		return new Fighter { id = h.id, name = h.name, race = h.race, level = h.level, imageId = h.characterId, health = Math.Max(health(h), 0), healthMax = h.healthMax,
 			damage = 3 + 2 * h.level + bonus, shieldCount = shield ? 5 : 2, session = s, hero = h };
 	}
 
@@ -67,8 +69,9 @@ public partial class World {
 			damage = 2 + 2 * m.level, monster = m };
 	}
 
+	// the fight the hero's own session is in (not one where the world has him as a bot)
 	public Fight fightOf(Hero h) {
-		return fights.FirstOrDefault(f => !f.over && f.all.Any(x => x.hero == h && x.alive));
+		return fights.FirstOrDefault(f => !f.over && f.all.Any(x => x.hero == h && x.session != null && x.alive));
 	}
 
 	public int endurance(Hero h) {
@@ -79,6 +82,18 @@ public partial class World {
 	public long enduranceTime(Hero h) {
 		(int left, long at) e;
 		return enduranceLeft.TryGetValue(h.id, out e) ? e.at : now();
+	}
+
+	// the hero's health with what came back since the last fight
+	public int health(Hero h) {
+		long at;
+		if (healing.TryGetValue(h.id, out at)) {
+			long points = (now() - at) / (HEALTH_SECONDS * 1000L);
+			h.health = (int) Math.Min(h.healthMax, h.health + points);
+			healing[h.id] = at + points * HEALTH_SECONDS * 1000L;
+			if (h.health >= h.healthMax) healing.Remove(h.id);
+		}
+		return h.health;
 	}
 
 	// a fight costs one endurance

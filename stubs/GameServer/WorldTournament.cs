@@ -16,13 +16,14 @@ public partial class World {
 	public readonly Dictionary<long, int> glory = new Dictionary<long, int>();
 
 	private void seedTournament() {
-		// Olaf and Freya wait in the first two: one more player fills either
+		// the farmstead's waits for more players; Olaf and Freya wait in the next two: one more player fills either
+		tournament(4, "Farmstead survival", false, 30, 0, 4, 1, 10);
 		tournament(1, "Village survival", false, 50, 0, 2, 1, 5);
 		tournament(2, "Wall to wall", true, 0, 1, 2, 3, 10);
 		tournament(3, "Veterans' survival", false, 200, 0, 8, 6, 15);
 		Hero freya = find("freya")?.hero, olaf = find("olaf")?.hero;
-		if (freya != null) { glory[freya.id] = 3; tournaments[1].players.Add(freya); }
-		if (olaf != null) { glory[olaf.id] = 5; tournaments[0].players.Add(olaf); }
+		if (freya != null) { glory[freya.id] = 3; tournaments[2].players.Add(freya); }
+		if (olaf != null) { glory[olaf.id] = 5; tournaments[1].players.Add(olaf); }
 	}
 
 	private void tournament(int id, string name, bool wallToWall, int moneyGame, int moneyReal, int capacity, int levelStart, int levelStop) {
