@@ -117,7 +117,7 @@ public class UIScrollView : MonoBehaviour
 	public UIPanel panel { get { if (mPanel == null) mPanel = GetComponent<UIPanel>(); return mPanel; } }
 	// nothing drags a scroll view here: no OnDrag is ever sent
 	public bool isDragging { get { return false; } }
-	public virtual Bounds bounds { get { return NGUIMath.CalculateRelativeWidgetBounds(transform, transform); } }
+	public virtual Bounds bounds { get { return NGUIMath.CalculateRelativeWidgetBounds(transform); } }
 	public bool canMoveHorizontally { get { return movement == Movement.Horizontal; } }
 	public bool canMoveVertically { get { return movement == Movement.Vertical; } }
 

@@ -24,7 +24,6 @@ public static class NGUIMath
 	}
 
 	public static Bounds CalculateRelativeWidgetBounds(Transform trans) { return boundsOf(trans, trans, false); }
-	public static Bounds CalculateRelativeWidgetBounds(Transform relativeTo, Transform content) { return boundsOf(relativeTo, content, false); }
 	public static Bounds CalculateAbsoluteWidgetBounds(Transform trans) { return boundsOf(null, trans, true); }
 
 	// Rect (xMin, yMin, xMax, yMax) that target covers, expressed in space (null = world).

@@ -57,7 +57,6 @@ namespace UnityEngine {
 
 		public void SendMessage(string m) => SendMessage(m, null, SendMessageOptions.RequireReceiver);
 		public void SendMessage(string m, SendMessageOptions o) => SendMessage(m, null, o);
-		public void SendMessage(string m, object v) => SendMessage(m, v, SendMessageOptions.RequireReceiver);
 		public void SendMessage(string m, object v, SendMessageOptions o) {
 			bool got = false;
 			foreach (var c in components.OfType<MonoBehaviour>().ToList()) got |= Messages.Send(c, m, v);

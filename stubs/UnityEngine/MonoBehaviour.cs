@@ -109,12 +109,10 @@ namespace UnityEngine {
 			return true;
 		}
 
-		// A custom YieldInstruction waits while keepWaiting is true, or until isDone/IsDone is true.
+		// A custom YieldInstruction waits until isDone/IsDone is true.
 		internal static Func<bool> WaitCondition(object y) {
 			var t = y.GetType();
-			var p = t.GetProperty("keepWaiting", BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
-			if (p != null && p.PropertyType == typeof(bool)) return () => !(bool)p.GetValue(y);
-			p = t.GetProperty("isDone", BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic)
+			var p = t.GetProperty("isDone", BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic)
 				?? t.GetProperty("IsDone", BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
 			if (p != null && p.PropertyType == typeof(bool)) return () => (bool)p.GetValue(y);
 			return null;
