@@ -24,7 +24,7 @@ public static class Commands
 			GameObject go = find(arg);
 			if (go == null) return "not found: " + arg;
 			string clicked = path(go);
-			if (!click(go)) return "not clickable: " + clicked;
+			if (!clickable(go, UIClick.cover()) || !click(go)) return "not clickable: " + clicked;
 			Host.RunFor(0.1f);
 			return "clicked " + clicked;
 		}
@@ -125,15 +125,17 @@ public static class Commands
 		return l != null && l.enabled ? l.text : null;
 	}
 
-	// a click reaches go (UIClick.cover() given) and does something: a button or listener with handlers, a toggle, or a project component taking OnClick/OnPress
+	// a click reaches go (UIClick.cover() given) and does something: a button or listener with handlers, an enabled simple button, a toggle, or another project component
+	// taking OnClick/OnPress, a click's sound aside
 	static bool clickable(GameObject go, int cover)
 	{
 		if (!UIClick.reaches(go, cover)) return false;
 		foreach (Component c in go.GetComponents<Component>()) {
 			if (c is UIButton b) { if (b.onClick != null && b.onClick.Count > 0) return true; }
-			else if (c is UIEventListener l) { if (l.onClick != null || l.onPress != null) return true; }
+			else if (c is UISimpleButton s) { if (s.isEnabled) return true; }
+			else if (c is UIEventListener l) { if (l.onClick != null) return true; }
 			else if (c is UIToggle) return true;
-			else if (c is MonoBehaviour && c.GetType().Assembly != typeof(UIWidget).Assembly && c.GetType().Assembly != typeof(GameObject).Assembly
+			else if (c is MonoBehaviour && !(c is UICustomPlaySound) && c.GetType().Assembly != typeof(UIWidget).Assembly && c.GetType().Assembly != typeof(GameObject).Assembly
 				&& (c.GetType().GetMethod("OnClick", BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic) != null
 				|| c.GetType().GetMethod("OnPress", BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic) != null)) return true;
 		}
