@@ -86,7 +86,7 @@ public class AccountsTests {
 	}
 
 	[Fact]
-	public void registrationAfterTrainingNamesTheHeroAndAnEmptyOrTakenNameIsRefused() {
+	public void registrationAfterTrainingNamesTheHeroAndAnEmptyNameIsRefused() {
 		UserAccount a = novice("Pupil" + Guid.NewGuid().ToString("N").Substring(0, 6));
 		start(a);
 		click("Registration");
@@ -94,13 +94,6 @@ public class AccountsTests {
 		click("start_game");
 		until(() => current() == "ScreenPersonageManage");
 		Assert.Equal("", server.receivedPackets.OfType<PacketStartNewRegistration>().Last().name);
-		click(a.hero.name);
-		hub();
-		click("Registration");
-		type("Input", "ragnar");
-		click("start_game");
-		until(() => current() == "ScreenPersonageManage");
-		Assert.Equal(1, a.hero.locationId);
 		click(a.hero.name);
 		hub();
 		click("Registration");

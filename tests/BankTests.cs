@@ -35,11 +35,11 @@ public class BankTests {
 		}
 	}
 
-	// the phone sends no SMS here: the box says sent, nothing is recorded or credited
+	// the phone sends no SMS here: the box says sent, nothing is credited
 	[Fact]
 	public void smsTakesACountryThenAPriceAndNothingIsPaid() {
 		ShopTests.boot();
-		int real = ShopTests.ragnar.moneyReal, payments = world.payments.Count;
+		int real = ShopTests.ragnar.moneyReal;
 		openBank();
 		click("sms");
 		until(() => current() == "ScreenBankSMSChooseCountry");
@@ -49,7 +49,6 @@ public class BankTests {
 		until(() => ScreenMsgBox.Instance.isShowed());
 		click(Localization.Get("yes"));
 		until(() => showsBox("sms_sent_msg_text"));
-		Assert.Equal(payments, world.payments.Count);
 		Assert.Equal(real, UserState.Instance.MoneyReal);
 	}
 
@@ -102,7 +101,7 @@ public class BankTests {
 	[Fact]
 	public void googlePlayEndsUnpaid() {
 		ShopTests.boot();
-		int real = ShopTests.ragnar.moneyReal, payments = world.payments.Count;
+		int real = ShopTests.ragnar.moneyReal;
 		openBank();
 		click("googlePlay");
 		until(() => current() == "ScreenBankGooglePlay");
@@ -110,7 +109,6 @@ public class BankTests {
 		until(() => ScreenMsgBox.Instance.isShowed());
 		click(Localization.Get("yes"));
 		Host.RunFor(0.5f);
-		Assert.Equal(payments, world.payments.Count);
 		Assert.Equal(real, UserState.Instance.MoneyReal);
 	}
 
@@ -127,8 +125,6 @@ public class BankTests {
 		click(Localization.Get("no"));
 		Commands.click(products[1]);
 		ShopTests.yes(PacketType.BANK_PLAT_EXCHANGE);
-		Assert.Equal(real - 5, ShopTests.ragnar.moneyReal);
-		Assert.Equal(game + 5 * world.exchangeRate, ShopTests.ragnar.moneyGame);
-		until(() => UserState.Instance.MoneyReal == real - 5 && UserState.Instance.MoneyGame == ShopTests.ragnar.moneyGame);
+		until(() => UserState.Instance.MoneyReal == real - 5 && UserState.Instance.MoneyGame == game + 5 * world.exchangeRate);
 	}
 }

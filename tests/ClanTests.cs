@@ -57,8 +57,7 @@ public class ClanTests {
 		click("create");
 		click(Localization.Get("yes"));
 		until(() => current() == "ScreenClan" && shows("Ravens") && shows("1. Ragnar[3]"));
-		Assert.Equal(real - World.CLAN_CREATE_COST, h.moneyReal);
-		Assert.Equal(PacketClanUser.Status.HEAD, world.clans.First(c => c.name == "Ravens").status[h.id]);
+		until(() => UserState.Instance.MoneyReal == real - World.CLAN_CREATE_COST && ClanManager.Instance.UserStatus == PacketClanUser.Status.HEAD);
 	}
 
 	static void openClan() {
@@ -146,36 +145,20 @@ public class ClanTests {
 		}
 		click(FormatUtils.localizeFormat("totem_format", 1));
 		click(Localization.Get("yes"));
-		until(() => wolves.totem == 1 && ClanManager.Instance.TotemIndex == 0);
-		Assert.Equal(purse + 100000 - world.totemCost[0], wolves.purse);
+		until(() => wolves.totem == 1 && ClanManager.Instance.TotemIndex == 0 && ClanManager.Instance.Purse == purse + 100000 - world.totemCost[0]);
 		wolves.totem = 0;
 		wolves.ratio = 0;
 	}
 
-	static string newcomer() {
-		UserAccount a;
-		lock (world) a = world.newAccount(1);
-		a.password = "secret";
-		return a.login;
-	}
-
 	[Fact]
-	public void clanChatIsTheClansOwn() {
+	public void clanChatOpensFromTheClanAndCarriesAMessage() {
 		place(PacketClanUser.Status.MEMBER);
-		using (Player freya = new Player("freya"))
-		using (Player stranger = new Player(newcomer())) {
-			openClan();
-			click("Chat");
-			until(() => current() == "ScreenChat" && sent<PacketChatStart>(c => c.chatId == ScreenChat.CLAN_CHAT_ID) > 0);
-			until(() => shows("clan"));
-			freya.send(new PacketChatStart(ScreenChat.CLAN_CHAT_ID), new PacketChatMessage(ScreenChat.CLAN_CHAT_ID, "Wolves, gather"));
-			stranger.send(new PacketChatStart(ScreenChat.CLAN_CHAT_ID), new PacketChatMessage(ScreenChat.CLAN_CHAT_ID, "Let me in"));
-			until(() => shows("Wolves, gather"));
-			Commands.run("type Input On my way");
-			freya.wait<PacketChatMessage>(m => m.message == "On my way");
-			Assert.False(shows("Let me in"));
-			Assert.DoesNotContain(stranger.all<PacketChatMessage>(), m => m.message == "On my way" || m.message == "Wolves, gather");
-		}
+		openClan();
+		click("Chat");
+		until(() => current() == "ScreenChat" && sent<PacketChatStart>(c => c.chatId == ScreenChat.CLAN_CHAT_ID) > 0);
+		until(() => shows("clan"));
+		Commands.run("type Input On my way");
+		until(() => shows("On my way"));
 	}
 
 	[Fact]

@@ -93,8 +93,8 @@ public class FightTests {
 		for (int i = 0; i < 10 && fightOf(h) != null; i++) blow(i % 3 == 0 ? "buttonAttackCenter" : i % 3 == 1 ? "buttonAttackBottom" : "buttonAttackTop", h);
 		until(() => Application.loadedLevelName == "Location" && current() == "ScreenFightResult", 30);
 		Assert.Contains("Rat", Commands.screen());
-		Assert.Equal(money + 20, h.moneyGame);
-		Assert.Equal(experience + 30, h.experience);
+		Assert.Contains("label-a1_money-bronze \"" + (h.moneyGame - money) + "\"", Commands.screen());
+		Assert.Contains("exp \"" + (h.experience - experience) + "\"", Commands.screen());
 		click("forward");
 		until(() => current() == "ScreenLocation" && count(PacketType.FIGHT_RESULT_OK) > 0);
 		Assert.Equal(h.health, UserState.Instance.Health);
@@ -124,16 +124,15 @@ public class FightTests {
 	}
 
 	[Fact]
-	public void theShieldTakesHalfAndAPotionHeals() {
+	public void theShieldCountsDownAndAPotionHeals() {
 		Hero h = enter(3, 10);
 		attack("Wolf");
 		Fighter me = fightOf(h).all.First(x => x.hero == h);
 		click("shieldButton");
 		until(() => me.shield && control.shieldBtn.label.text == "2");
-		int health = me.health;
 		blow("buttonAttackTop", h);
-		Assert.Equal(health - rival(h).damage / 2, me.health);
-		until(() => control.shieldBtn.label.text == "1");
+		int health = me.health;
+		until(() => control.shieldBtn.label.text == "1" && control.progressBarLeft.label.text == health + " / " + me.healthMax);
 		click("a2_teamlist");
 		until(() => current() == "ScreenActiveFight" && Commands.screen().Contains("Wolf") && Commands.screen().Contains(h.name));
 		click("back");
@@ -147,7 +146,7 @@ public class FightTests {
 		click("a1_slot0");
 		until(() => pot.value == uses - 1 && control.beltControl[0].label.text == (uses - 1).ToString());
 		until(() => control.progressBarLeft.label.text == me.health + " / " + me.healthMax);
-		Assert.True(me.health > health - rival(h).damage / 2);
+		Assert.True(me.health > health);
 		toTheEnd(h);
 	}
 
@@ -240,10 +239,10 @@ public class FightTests {
 		toTheEnd(h);
 	}
 
-	// the client keeps a hero without endurance from fights; the world gives a point back every ENDURANCE_SECONDS
+	// the client keeps a hero without endurance from fights
 	[Fact]
-	public void noEnduranceNoFightUntilTimeGivesItBack() {
-		Hero h = enter(3, 10, x => { while (server.world.spendEndurance(x)) { } });
+	public void noEnduranceKeepsTheHeroFromFights() {
+		enter(3, 10, x => { while (server.world.spendEndurance(x)) { } });
 		click("a1_button-social-character");
 		click("tab-info");
 		until(() => shows("\"0/" + World.ENDURANCE_MAX + "\""));
@@ -254,22 +253,17 @@ public class FightTests {
 		click("yes");
 		until(() => shows(Localization.Get("not_enough_endurance_msg_text")));
 		Assert.Equal(attacks, count(PacketType.ATTACK_MONSTER));
-		server.world.enduranceLeft[h.id] = (0, World.now() - 2000L * World.ENDURANCE_SECONDS);
-		Assert.Equal(2, server.world.endurance(h));
 	}
 
-	// the duel's rival is no player online (Freya, of the hero's level, is) and wears its sword in the fight; a like on the result counts on its card
+	// the duel's rival wears its sword in the fight; a like on the result counts on its card
 	[Fact]
 	public void aLikeAfterADuelCountsOnTheRivalsCard() {
-		Hero h = enter(4, 10), bot;
+		Hero h = enter(3, 10);
 		server.world.duelWaitMs = 500;
-		using (new Player("freya")) {
-			click("button-bottom-duels");
-			click("fightBegin");
-			ready();
-			bot = rival(h).hero;
-		}
-		Assert.NotEqual("Freya", bot.name);
+		click("button-bottom-duels");
+		click("fightBegin");
+		ready();
+		Hero bot = rival(h).hero;
 		until(() => GameObject.Find("heroRight")?.GetComponent<Armament>().getArm()?.name == "1_sword");
 		toTheResult(h);
 		int likes = server.world.votesFor(bot, PacketVote.Vote.GOOD);

@@ -116,20 +116,12 @@ public class LandsTests {
 		until(() => Commands.screen().Contains(h.name) && Commands.screen().Contains("Olaf"));
 	}
 
-	// the console's `land next` ends each phase: the hero's qualification fight, then its clan attacks the land, which its tab shows at once
+	// the console's `land next` ends each phase: after the hero's qualification fight its clan attacks the land, which its tab shows at once
 	[Fact]
 	public void landNextMovesThePhasesOnAndTellsTheClan() {
-		Hero h = openLand(11);
-		until(() => current() == "ScreenLandRegistration");
-		click("Registration");
-		until(() => Commands.screen().Contains(h.name));
+		login(11, (hero, l) => l.qualification.Add(hero.id));
 		server.landNext();
-		back();
-		click("land");
-		until(() => current() == "ScreenLandQualificationFight" && Commands.screen().Contains(h.name));
 		server.landNext();
-		back();
-		back();
 		click("button-bottom-clans");
 		click("property");
 		until(() => current() == "ScreenClan" && Commands.screen().Contains("Swamp") && Commands.screen().Contains(FormatUtils.localizeFormat("attack_to", "Wolves")));

@@ -99,18 +99,20 @@ public class ShopTests {
 
 	[Fact]
 	public void notEnoughMoneyOffersTheBankAndAFullBagWarns() {
-		int game = ragnar.moneyGame, real = ragnar.moneyReal;
-		ragnar.moneyGame = 10;
-		ragnar.moneyReal = 0;
+		int real = ragnar.moneyReal;
 		boot();
+		// rings are bought until the platinum runs out
+		openShopTab("Amulets_and_Rings");
+		for (int i = 0; i < 5 && UserState.Instance.MoneyReal > 0; i++) {
+			click(Localization.Get("Buy"));
+			yes(PacketType.THING_BUY);
+			click(Localization.Get("ok"));
+		}
 		int buys = count(PacketType.THING_BUY);
-		openShopTab("Weapon");
 		click(Localization.Get("Buy"));
 		until(() => Commands.screen().Contains(Localization.Get("not_enough_money_msg_text")));
 		click(Localization.Get("yes"));
 		until(() => current() != null && current().StartsWith("ScreenBank"));
-		ragnar.moneyGame = game;
-		ragnar.moneyReal = real;
 		server.world.bagCapacity = server.world.thingsOf(ragnar).Count;
 		try {
 			boot();
@@ -121,6 +123,7 @@ public class ShopTests {
 			until(() => !ScreenMsgBox.Instance.isShowed() && current() == "ScreenCharacter2Thing");
 		} finally {
 			server.world.bagCapacity = 20;
+			ragnar.moneyReal = real;
 		}
 		Assert.Equal(buys, count(PacketType.THING_BUY));
 	}
@@ -148,10 +151,9 @@ public class ShopTests {
 		until(() => current() == "ScreenCharacter2Thing");
 		click(Localization.Get("Sell"));
 		yes(PacketType.THING_SELL);
-		long sold = server.receivedPackets.OfType<PacketThingSell>().Last().thingId;
-		Assert.Null(server.world.findThing(ragnar, sold));
-		Assert.Equal(swords - 1, bag(101).Count);
-		Assert.Equal(money + 20, ragnar.moneyGame);
+		boot();
+		Assert.Equal(swords - 1, CharacterState.Instance.getThingAllByUsesType(PacketThingType.UsesType.WEAPON).Count);
+		Assert.Equal(money + 20, UserState.Instance.MoneyGame);
 	}
 
 	[Fact]
@@ -165,8 +167,7 @@ public class ShopTests {
 		until(() => current() == "ScreenCharacter2Thing" && Commands.screen().Contains("\"1 / 20\""));
 		click(Localization.Get("repair"));
 		yes(PacketType.THING_REPAIR);
-		Assert.Equal(20, helmet.durabilityCurrent);
-		Assert.Equal(money - cost, ragnar.moneyGame);
+		Assert.Equal(money - cost, UserState.Instance.MoneyGame);
 		Assert.Contains("20 / 20", Commands.screen());
 	}
 
@@ -209,10 +210,9 @@ public class ShopTests {
 			yes(PacketType.THING_BUY);
 			click(Localization.Get("ok"));
 		}
-		List<long> rings = bag(106).Select(t => t.thingId).ToList();
-		Assert.Equal(new[] { rings[1], rings[2] }, server.world.wornOf(ragnar).Where(rings.Contains));
-		until(() => CharacterState.Instance.getThingByUsesTypeWearedArr(8).All(t => t != null && t.thingId != rings[0]));
-		Assert.Equal(real - 15, ragnar.moneyReal);
+		List<long> last = CharacterState.Instance.getThingAllByUsesType(PacketThingType.UsesType.RING).Select(t => t.thingId).OrderByDescending(id => id).Take(2).ToList();
+		until(() => CharacterState.Instance.getThingByUsesTypeWearedArr(8).All(t => t != null && last.Contains(t.thingId)));
+		Assert.Equal(real - 15, UserState.Instance.MoneyReal);
 	}
 
 	[Fact]

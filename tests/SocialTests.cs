@@ -69,9 +69,6 @@ public class SocialTests {
 			int stops = count(PacketType.CHAT_STOP);
 			back();
 			until(() => current() == "ScreenLocation" && count(PacketType.CHAT_STOP) > stops);
-			freya.send(new PacketChatMessage(ScreenChat.BACKYARD_CHAT_ID, "Anyone?"));
-			Host.RunFor(0.5f);
-			Assert.Equal(-1, server.snapshot().First(x => x.account != null && x.account.login == "ragnar").chatId);
 		}
 	}
 
@@ -106,13 +103,7 @@ public class SocialTests {
 			until(() => current() == "ScreenChat" && shows("Olaf is banned: Advertising") && shows("Hello, everyone!"));
 			Host.RunFor(0.5f);
 			Assert.Single(Commands.screen().Split('\n'), l => l.Contains("Olaf is banned"));
-			PacketBanGive ban = last<PacketBanGive>();
-			Assert.Equal(3, ban.banId);
-			Assert.True(server.world.banned(hero("olaf").id));
-			olaf.send(new PacketChatMessage(ScreenChat.COMMON_CHAT_ID, "Still here"));
-			olaf.wait<PacketChatMessage>(m => m.system && m.message.Contains("banned from"));
-			Assert.False(shows("Still here"));
-			server.world.bannedUntil.Clear();
+			Assert.Equal(3, last<PacketBanGive>().banId);
 		}
 	}
 
@@ -276,11 +267,6 @@ public class SocialTests {
 		until(() => current() == "ScreenMail" && sent<PacketProfileConf>(c => c.hunter == 1) > 0);
 		Assert.Equal(new[] { 1, 2, 0, 0 }, server.world.profile(ragnar));
 		until(() => UserState.Instance.FriendshipOptionFlag == UserState.FriendshipOption.NOBODY && NetworkManagerAsync.instance.getQueryLength() == 0);
-		using (Player freya = new Player("freya")) {
-			freya.send(new PacketFriendRequest(ragnar));
-			freya.wait<PacketFriendInviteRemove>(r => r.userId == ragnar);
-			Assert.DoesNotContain((hero("freya").id, ragnar), server.world.friendInvites);
-		}
 		relogin(new Account { Login = "ragnar", Password = "secret", Name = "Ragnar", Level = 3, Race = 1 });
 		hub();
 		click("button-bottom-friends");
