@@ -163,6 +163,8 @@ public class AccountsTests {
 			Host.RunFor(0.5f);
 		}
 		until(() => AccountManager.Instance.PinState == PacketEmailPinState.State.TO_MANY_ATTEMPTS && current() == "ScreenPersonageManage");
+		click("my_account");
+		until(() => shows(Localization.Get("eb_many_atempts")));
 		Host.Reset();
 	}
 
@@ -189,6 +191,9 @@ public class AccountsTests {
 		type("enter_email", "freydis@x.org");
 		click("send_bind");
 		until(() => current() == "ScreenEmailBindVerify");
+		type("pin_code", "0");
+		click("send_bind");
+		until(() => !ScreenParent.isLocked());
 		type("pin_code", pinOf("freydis@x.org"));
 		click("send_bind");
 		until(() => current() == "ScreenPersonageManage" && shows("Freydis"));
@@ -201,6 +206,22 @@ public class AccountsTests {
 		click("send_bind");
 		until(() => current() == "ScreenPersonageManage" && AccountManager.Instance.getEmail() == "freydis@y.org");
 		Assert.Equal("freydis@y.org", server.world.emailOf(a.login));
+		Host.Reset();
+	}
+
+	[Fact]
+	public void anEmailWithoutAccountsOffersItsPinAgain() {
+		start();
+		until(() => shows("my_account"));
+		click("my_account");
+		type("enter_email", "nobody@x.org");
+		click("send_bind");
+		until(() => current() == "ScreenEmailBindVerify");
+		type("pin_code", pinOf("nobody@x.org"));
+		click("send_bind");
+		until(() => current() == "ScreenEmailStartPin");
+		click(FormatUtils.localizeFormat("send_pin_format", "nobody@x.org"));
+		until(() => current() == "ScreenEmailBindVerify");
 		Host.Reset();
 	}
 

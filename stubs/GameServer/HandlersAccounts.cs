@@ -64,7 +64,10 @@ public partial class Session {
 			r.attempts++;
 			server.log("wrong PIN for " + r.email + " (" + r.attempts + ")");
 			if (r.attempts >= World.PIN_ATTEMPTS) sendPinState();
+			// the start screen holds boxes: there the verify screen comes again
+			else if (account == null) send(new PacketLoginList { email = r.email, items = new List<PacketLogin>() });
 			else send(new PacketMsgBox { id = World.PIN_WRONG_BOX, text = "Wrong PIN. Attempts left: " + (World.PIN_ATTEMPTS - r.attempts), buttonsIds = new[] { 0 }, buttonsLabels = new[] { "ok" } });
+			send(new PacketUnlock());
 			return;
 		}
 		world.pins.Remove(r);
@@ -72,6 +75,7 @@ public partial class Session {
 		confirmedEmail = r.email;
 		sendPinState();
 		send(new PacketLoginList { email = r.email, items = world.accountsOf(r.email).Select(a => new PacketLogin(a.hero.name, a.login, a.password, a.hero.level, false) { race = a.hero.race, lastLogin = a.lastLogin }).ToList() });
+		send(new PacketUnlock());
 	}
 
 	private void onPacketEmaiPinReset(PacketEmaiPinReset p) {
