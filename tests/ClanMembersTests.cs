@@ -38,6 +38,14 @@ public class ClanMembersTests {
 		Assert.Equal((int) PacketClanAssign.AssignType.REMOVE, last<PacketClanAssign>().assignType);
 		until(() => ClanManager.Instance.Members.All(m => m.id != freya));
 		world.join(wolves, freya);
+		// removed by the head, Ragnar may found a clan at once
+		place(PacketClanUser.Status.MEMBER);
+		using (Player olaf = new Player("olaf")) {
+			olaf.send(new PacketClanAssign(hero("ragnar").id, PacketClanAssign.AssignType.REMOVE));
+			until(() => ClanManager.Instance.CanCreate);
+		}
+		click("button-bottom-clans");
+		until(() => current() == "ScreenClanNotExist" && shows("create"));
 	}
 
 	[Fact]

@@ -91,7 +91,10 @@ public partial class Session {
 			case PacketClanAssign.AssignType.REMOVE:
 				toClan(c, new PacketClanChange { type = PacketClanChange.Type.REMOVE, userId = p.userId });
 				world.leave(c, p.userId);
-				foreach (Session s in online(p.userId)) s.send(new PacketClan());
+				foreach (Session s in online(p.userId)) {
+					s.send(new PacketClan());
+					s.clanHub();
+				}
 				break;
 		}
 	}
