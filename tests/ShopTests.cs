@@ -95,6 +95,8 @@ public class ShopTests {
 		Assert.Equal(money - 45, ragnar.moneyGame);
 		until(() => UserState.Instance.MoneyGame == ragnar.moneyGame && CharacterState.Instance.getThingAllByUsesType(PacketThingType.UsesType.HELMET).Count == helmets + 1);
 		Assert.Empty(ShopManager.Instance.getShop(10).get(Shop.Tab.HELMET));
+		// the limited helmet, bought out, is locked where it was offered
+		until(() => shows("sprite:a1_ch_slot-lock"));
 	}
 
 	[Fact]

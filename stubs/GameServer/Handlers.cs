@@ -92,6 +92,11 @@ public partial class Session {
 				send(shop);
 			}
 		}
+		// the limited things in stock come apart from the shops' lists: the client then allows one buy of each
+		foreach (KeyValuePair<(int, int), int> s in world.stock.Where(s => s.Value > 0)) {
+			if (!cached) send(world.thingTypes[s.Key.Item2]);
+			send(new PacketShopThingAdd { locationId = s.Key.Item1, typeId = s.Key.Item2 });
+		}
 		foreach (KeyValuePair<int, Quest.State> q in h.quests) {
 			if (!cached || relogin) send(world.quests[q.Key]);
 			send(new PacketQuestState { questId = q.Key, state = q.Value, lastAccess = World.now() });

@@ -26,7 +26,7 @@ public partial class Session {
 		PacketThingType t;
 		int left;
 		bool limited = world.stock.TryGetValue((p.locationId, p.typeId), out left);
-		if (!world.shops.TryGetValue(p.locationId, out shop) || !shop.types.Contains(p.typeId) || !world.thingTypes.TryGetValue(p.typeId, out t)
+		if (!world.shops.TryGetValue(p.locationId, out shop) || !shop.types.Contains(p.typeId) && !limited || !world.thingTypes.TryGetValue(p.typeId, out t)
 			|| limited && left <= 0 || t.level > h.level || world.thingsOf(h).Count >= world.bagCapacity
 			|| !world.pay(h, (int) (shop.factorPlatinaSell * t.cost[1]), (int) (shop.factorSell * t.cost[0]))) {
 			server.log("buy refused: " + p.typeId + " for " + h.name);

@@ -8,7 +8,7 @@ public partial class World {
 	public int exchangeRate = 100;
 	public readonly Dictionary<long, List<PacketThing>> things = new Dictionary<long, List<PacketThing>>();
 	public readonly Dictionary<long, List<long>> worn = new Dictionary<long, List<long>>();
-	// (shop, type) -> things left; a type not listed is never sold out
+	// (shop, type) -> things left of a limited thing, offered apart from the shop's list
 	public readonly Dictionary<(int, int), int> stock = new Dictionary<(int, int), int> { { (10, 104), 1 } };
 	public static readonly Dictionary<PacketThingType.UsesType, string> slotNames = new Dictionary<PacketThingType.UsesType, string> {
 		{ PacketThingType.UsesType.WEAPON, "Weapon" }, { PacketThingType.UsesType.SHIELD, "Shield" }, { PacketThingType.UsesType.HELMET, "Helmet" },
