@@ -53,6 +53,7 @@ public class ServerJobTests {
 		click("item#2");
 		hub();
 		Assert.Equal(ScreenStartSelect.defaultRace == 1 ? 6 : 1, last<PacketStartNew>().characterId);
+		Assert.Equal(ScreenStartSelect.defaultRace == 1 ? "HeroWoman2" : "HeroWoman", ScreenManager.Instance.heroAB[UserState.Instance.CharacterId][1]);
 		UserAccount account = server.world.accounts.Last();
 		Assert.Equal(accounts + 1, server.world.accounts.Count);
 		Assert.Equal(account.login, AccountManager.getDefaultAccount().Login);

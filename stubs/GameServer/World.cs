@@ -100,10 +100,10 @@ public partial class World {
 		return DateTimeOffset.UtcNow.ToUnixTimeMilliseconds();
 	}
 
-	// characterId as the select screen sends it: 0/1 race 1, 5/6 race 2 (man/woman).
+	// characterId as the select screen sends it: 0/1 race 1, 5/6 race 2 (man/woman); the hero keeps its model of the client's heroAB (2/3 for race 2).
 	public UserAccount newAccount(int characterId) {
 		long id = nextId++;
-		Hero h = new Hero { id = id, characterId = characterId, race = characterId >= 5 ? 2 : 1, name = "Novice" + id, locationId = schoolLocation };
+		Hero h = new Hero { id = id, characterId = characterId >= 5 ? characterId - 3 : characterId, race = characterId >= 5 ? 2 : 1, name = "Novice" + id, locationId = schoolLocation };
 		h.health = h.healthMax;
 		foreach (PacketQuest q in quests.Values) {
 			if (places[q.locationId].school) h.quests[q.questId] = Quest.State.AVAILABLE;
