@@ -103,10 +103,9 @@ public class HubTests {
 	public void helpShowsATopicAndGoesBack() {
 		enter(3, 10);
 		click("help");
-		until(() => current() == "ScreenSupport" && shows(Localization.Get("Blows")));
-		click(Localization.Get("Quests"));
-		string text = Localization.Get(ScreenSupport.contents[Array.IndexOf(ScreenSupport.titles, "Quests")]).hyper("f2ce3d");
-		until(() => current() == "ScreenSupportItem" && shows("item \"" + Localization.Get("Quests") + "\"") && shows("item \"" + text + "\""));
+		until(() => current() == "ScreenSupport" && shows("\"Удары\""));
+		click("Задания");
+		until(() => current() == "ScreenSupportItem" && shows("item \"Задания\"") && shows("item \"Задания дают жители локаций, за выполненное задание полагается награда."));
 		click("back");
 		until(() => current() == "ScreenSupport");
 	}
