@@ -43,24 +43,24 @@ public class AccountsTests {
 	}
 
 	static void type(string name, string text) {
-		Assert.StartsWith("typed", Commands.run("type " + name + " " + text));
+		Assert.StartsWith("typed", Commands.run("type \"" + Localization.Get(name) + "\" " + text));
 	}
 
 	static void exitDialog(string button) {
 		Host.PressKey(KeyCode.Escape);
 		until(() => current() == "ScreenExitDialogBox");
-		click(button);
+		click(Localization.Get(button));
 	}
 
 	// ScreenEmailBind with the e-mail typed twice -> ScreenEmailBindVerify
 	static void bindUntilVerify(string email) {
 		exitDialog("diff_personage");
-		until(() => current() == "ScreenPersonageManage" && shows("my_account"));
-		click("my_account");
+		until(() => current() == "ScreenPersonageManage" && shows(Localization.Get("my_account")));
+		click(Localization.Get("my_account"));
 		until(() => current() == "ScreenEmailBind");
 		type("enter_email", email);
 		type("reenter_email", email);
-		click("send_bind");
+		click(Localization.Get("send_bind"));
 		until(() => current() == "ScreenEmailBindVerify");
 	}
 
@@ -80,7 +80,7 @@ public class AccountsTests {
 		hub();
 		until(() => UserState.Instance.Name == "Sigrid" && TestClient.shows("[F2CE3D]1[-]"));
 		exitDialog("diff_personage");
-		click("new_personage");
+		click(Localization.Get("new_personage"));
 		until(() => current() == "ScreenStartSelect");
 		Host.Reset();
 	}
@@ -91,21 +91,21 @@ public class AccountsTests {
 		start(a);
 		click("Registration");
 		until(() => current() == "ScreenRegistrationAfterTraining");
-		click("start_game");
+		click(Localization.Get("start_game"));
 		until(() => current() == "ScreenPersonageManage");
 		Assert.Equal("", server.receivedPackets.OfType<PacketStartNewRegistration>().Last().name);
 		click(a.hero.name);
 		hub();
 		click("Registration");
 		type("Input", "ragnar");
-		click("start_game");
+		click(Localization.Get("start_game"));
 		until(() => current() == "ScreenPersonageManage");
 		Assert.Equal(1, a.hero.locationId);
 		click(a.hero.name);
 		hub();
 		click("Registration");
 		type("Input", "Bjorn" + a.hero.id);
-		click("start_game");
+		click(Localization.Get("start_game"));
 		until(() => UserState.Instance.Name == "Bjorn" + a.hero.id && shows("Farmstead"));
 		Assert.Equal("Bjorn" + a.hero.id, a.hero.name);
 		Assert.Equal("Bjorn" + a.hero.id, AccountManager.getAccounts().Single().Name);
@@ -117,18 +117,18 @@ public class AccountsTests {
 		UserAccount a = novice("Astrid");
 		start(a);
 		exitDialog("diff_personage");
-		until(() => shows("my_account"));
-		click("my_account");
+		until(() => shows(Localization.Get("my_account")));
+		click(Localization.Get("my_account"));
 		until(() => current() == "ScreenEmailBind");
 		type("enter_email", "astrid@x.org");
 		type("reenter_email", "astra@x.org");
 		int lists = count<PacketLoginList>();
-		click("send_bind");
-		until(() => shows("emails_nequals_dialog"));
+		click(Localization.Get("send_bind"));
+		until(() => shows(Localization.Get("emails_nequals_dialog")));
 		Assert.Equal(lists, count<PacketLoginList>());
 		click("UI Root (2D)/Camera/PanelMsgBox/SystemPanel/button");
 		type("astra@x.org", "astrid@x.org");
-		click("send_bind");
+		click(Localization.Get("send_bind"));
 		until(() => current() == "ScreenEmailBindVerify");
 		Assert.Equal(new[] { a.login }, server.world.pins.Last().logins);
 		Assert.Equal(PacketEmailPinState.State.PIN, AccountManager.Instance.PinState);
@@ -142,24 +142,24 @@ public class AccountsTests {
 		bindUntilVerify("ingrid@x.org");
 		string pin = pinOf("ingrid@x.org");
 		type("pin_code", pin == "1111" ? "2222" : "1111");
-		click("send_bind");
+		click(Localization.Get("send_bind"));
 		until(() => shows("Wrong PIN. Attempts left: 2"));
 		click("UI Root (2D)/Camera/PanelMsgBox/SystemPanel/button");
 		type("Input", pin);
-		click("send_bind");
+		click(Localization.Get("send_bind"));
 		until(() => current() == "ScreenPersonageManage" && AccountManager.isLinked());
 		Assert.Equal("ingrid@x.org", server.world.emailOf(a.login));
 		Assert.Equal(a.login, AccountManager.getAccounts().Single().Login);
 
-		click("my_account");
+		click(Localization.Get("my_account"));
 		until(() => current() == "ScreenEmailRebind");
 		type("enter_email", "ingrid2@x.org");
-		click("send_bind");
+		click(Localization.Get("send_bind"));
 		until(() => current() == "ScreenEmailBindVerify");
 		for (int i = 0; i < World.PIN_ATTEMPTS; i++) {
 			if (i > 0) click("UI Root (2D)/Camera/PanelMsgBox/SystemPanel/button");
 			type("Input", "0");
-			click("send_bind");
+			click(Localization.Get("send_bind"));
 			Host.RunFor(0.5f);
 		}
 		until(() => AccountManager.Instance.PinState == PacketEmailPinState.State.TO_MANY_ATTEMPTS && current() == "ScreenPersonageManage");
@@ -183,22 +183,22 @@ public class AccountsTests {
 		UserAccount a = novice("Freydis");
 		lock (server.world) server.world.emails[a.login] = "freydis@x.org";
 		start();
-		until(() => shows("my_account"));
-		click("my_account");
+		until(() => shows(Localization.Get("my_account")));
+		click(Localization.Get("my_account"));
 		until(() => current() == "ScreenEmailSimpleBind");
 		type("enter_email", "freydis@x.org");
-		click("send_bind");
+		click(Localization.Get("send_bind"));
 		until(() => current() == "ScreenEmailBindVerify");
 		type("pin_code", pinOf("freydis@x.org"));
-		click("send_bind");
+		click(Localization.Get("send_bind"));
 		until(() => current() == "ScreenPersonageManage" && shows("Freydis"));
-		click("my_account");
+		click(Localization.Get("my_account"));
 		until(() => current() == "ScreenEmailRebind");
 		type("enter_email", "freydis@y.org");
-		click("send_bind");
+		click(Localization.Get("send_bind"));
 		until(() => current() == "ScreenEmailBindVerify");
 		type("pin_code", pinOf("freydis@y.org"));
-		click("send_bind");
+		click(Localization.Get("send_bind"));
 		until(() => current() == "ScreenPersonageManage" && AccountManager.Instance.getEmail() == "freydis@y.org");
 		Assert.Equal("freydis@y.org", server.world.emailOf(a.login));
 		Host.Reset();
@@ -219,7 +219,7 @@ public class AccountsTests {
 		exitDialog("music");
 		click("sound");
 		Assert.True(Settings.isMusic() && Settings.isSounds());
-		Commands.click(Commands.find("exit_game"));
+		Commands.click(Commands.find(Localization.Get("exit_game")));
 		Assert.True(Host.QuitRequested);
 		for (int i = 0; i < 50 && !server.receivedPackets.OfType<PacketAppState>().Any(p => p.state == (int) PacketAppState.State.EXIT); i++) System.Threading.Thread.Sleep(100);
 		Assert.Contains(server.receivedPackets.OfType<PacketAppState>(), p => p.state == (int) PacketAppState.State.EXIT);
@@ -240,13 +240,13 @@ public class AccountsTests {
 		a.hero.level = 2;
 		withoutLevel2();
 		start(a);
-		until(() => shows("resources_download_start_1") || shows("resources_download_start_N"));
+		until(() => showsResources("start"));
 		long money = a.hero.moneyGame;
 		click("UI Root (2D)/Camera/PanelMsgBox/SystemPanel/button");
 		until(() => server.receivedPackets.OfType<PacketMsgBoxAction>().Any(p => p.msgBoxId == ScreenMsgBox.RESOURCES_UPDATE && p.buttonId == 1));
 		until(() => Application.loadedLevelName == "ResourceLoading");
 		until(() => Application.loadedLevelName == "Location", 60);
-		until(() => shows("resources_download_stop_1"));
+		until(() => showsResources("stop_1"));
 		Assert.True(File.Exists(AssetBundleManager.getFullAssetBundleName("Cemetery", true)));
 		Assert.Equal(2, server.world.resourceLevel(a.login));
 		Assert.Equal(money + World.RESOURCES_BONUS, a.hero.moneyGame);
@@ -262,9 +262,9 @@ public class AccountsTests {
 		long money = a.hero.moneyGame;
 		withoutLevel2();
 		start(a);
-		until(() => shows("resources_download_start_N"));
+		until(() => showsResources("start_N"));
 		click("UI Root (2D)/Camera/PanelMsgBox/SystemPanel/button");
-		until(() => Application.loadedLevelName == "Location" && shows("resources_download_stop_N"), 60);
+		until(() => Application.loadedLevelName == "Location" && showsResources("stop_N"), 60);
 		Assert.Equal(money, a.hero.moneyGame);
 		Host.Reset();
 	}

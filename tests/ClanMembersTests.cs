@@ -31,10 +31,10 @@ public class ClanMembersTests {
 		click("button-bottom-clans");
 		until(() => current() == "ScreenClan" && shows("Freya[4]"));
 		clickRow(wolves.members.IndexOf(freya) + 1 + ". Freya");
-		until(() => current() == "ScreenUserCharacter" && shows("removeFromClan"));
-		click("removeFromClan");
+		until(() => current() == "ScreenUserCharacter" && shows(Localization.Get("removeFromClan")));
+		click(Localization.Get("removeFromClan"));
 		click(Localization.Get("yes"));
-		until(() => !wolves.members.Contains(freya) && !shows("removeFromClan"));
+		until(() => !wolves.members.Contains(freya) && !shows(Localization.Get("removeFromClan")));
 		Assert.Equal((int) PacketClanAssign.AssignType.REMOVE, last<PacketClanAssign>().assignType);
 		until(() => ClanManager.Instance.Members.All(m => m.id != freya));
 		world.join(wolves, freya);
@@ -57,15 +57,15 @@ public class ClanMembersTests {
 			olaf.send(new PacketChatStart(ScreenChat.COMMON_CHAT_ID));
 			click("button-bottom-chat");
 			until(() => current() == "ScreenChat");
-			click("tavern");
+			click(Localization.Get("tavern"));
 			until(() => current() == "ScreenTavern" && shows("\"Olaf\""));
 			click("Olaf");
-			until(() => current() == "ScreenUserCharacter" && shows("inviteClan"));
-			click("inviteClan");
-			until(() => wolves.invited.Contains(olafId) && shows("cancelInviteClan"));
+			until(() => current() == "ScreenUserCharacter" && shows(Localization.Get("inviteClan")));
+			click(Localization.Get("inviteClan"));
+			until(() => wolves.invited.Contains(olafId) && shows(Localization.Get("cancelInviteClan")));
 			olaf.wait<PacketMsgBox>(b => b.id == World.CLAN_INVITE_BOX);
-			click("cancelInviteClan");
-			until(() => !wolves.invited.Contains(olafId) && shows("inviteClan"));
+			click(Localization.Get("cancelInviteClan"));
+			until(() => !wolves.invited.Contains(olafId) && shows(Localization.Get("inviteClan")));
 		}
 		world.join(wolves, olafId);
 	}
@@ -80,15 +80,15 @@ public class ClanMembersTests {
 		});
 		click("button-bottom-duels");
 		until(() => current() == "ScreenDuels");
-		click("land");
-		until(() => current() == "ScreenLand" && shows("Owner"));
+		click(Localization.Get("land"));
+		until(() => current() == "ScreenLand" && shows(Localization.Get("Owner")));
 		click("Wolves");
 		until(() => current() == "ScreenClanAnother" && shows("Freya"));
 		world.lands[12].owner = 0;
 		place(null);
 		click("button-bottom-raiting");
 		until(() => current() == "ScreenTop");
-		click("Clans");
+		click(Localization.Get("Clans"));
 		until(() => shows("Wolves"));
 		clickRow(world.clans.OrderByDescending(c => c.ratio).ThenBy(c => c.id).ToList().IndexOf(wolves) + 1 + ". Wolves");
 		until(() => current() == "ScreenClanAnother" && shows("Freya"));

@@ -36,25 +36,25 @@ public class ClanTests {
 		h.moneyReal = 0;
 		place(null);
 		click("button-bottom-clans");
-		until(() => current() == "ScreenClanNotExist" && shows("create"));
+		until(() => current() == "ScreenClanNotExist" && shows(Localization.Get("create")));
 		Commands.run("type Input Ravens");
-		click("create");
+		click(Localization.Get("create"));
 		until(() => ScreenMsgBox.Instance.isShowed() && shows(Localization.Get("not_enough_money_msg_text")));
 		click(Localization.Get("no"));
 		h.moneyReal = real;
 		ragnarSession().send(ragnarSession().statusBar(h));
 		until(() => UserState.Instance.MoneyReal == real);
 		Commands.run("type Input Bad name!");
-		click("create");
+		click(Localization.Get("create"));
 		until(() => shows(Localization.Get("wrong_clan_name_msg_text")));
 		click(Localization.Get("ok"));
 		Commands.run("type Input Wolves");
-		click("create");
+		click(Localization.Get("create"));
 		click(Localization.Get("yes"));
 		until(() => shows("The name is taken"));
 		click(Localization.Get("ok"));
 		Commands.run("type Input Ravens");
-		click("create");
+		click(Localization.Get("create"));
 		click(Localization.Get("yes"));
 		until(() => current() == "ScreenClan" && shows("Ravens") && shows("1. Ragnar[3]"));
 		Assert.Equal(real - World.CLAN_CREATE_COST, h.moneyReal);
@@ -72,13 +72,13 @@ public class ClanTests {
 		openClan();
 		until(() => shows("1. Olaf[5]") && shows("2. Freya[4]") && shows("3. Ragnar[3]"));
 		Assert.False(shows("foreman [ ]") || shows("foreman#1 [ ]"), "a member assigns no foremen");
-		click("property");
+		click(Localization.Get("property"));
 		until(() => shows("\"" + Localization.Get("empty_clan_lands") + "\""));
 		Assert.False(shows(Localization.Get("revenue")), "the seeded Wolves hold and attack no land");
-		click("treasury");
-		until(() => shows("add_to_treasury"));
+		click(Localization.Get("treasury"));
+		until(() => shows(Localization.Get("add_to_treasury")));
 		Assert.Equal(wolves.purse, ClanManager.Instance.Purse);
-		click("totem");
+		click(Localization.Get("totem"));
 		until(() => shows("a1_clan-noactive") && shows("\"50\""));
 		Assert.False(shows(FormatUtils.localizeFormat("totem_format", wolves.totem + 1)), "only the head buys totems");
 	}
@@ -88,7 +88,7 @@ public class ClanTests {
 		place(PacketClanUser.Status.MEMBER);
 		long id = hero("ragnar").id;
 		openClan();
-		click("leave_clan");
+		click(Localization.Get("leave_clan"));
 		click(Localization.Get("yes"));
 		until(() => sent<PacketClanLeave>(l => !l.cancel) > 0 && wolves.leaving.ContainsKey(id));
 		until(() => ClanManager.Instance.Id == wolves.id && ClanManager.Instance.LeaveServerTimestamp != 0);
@@ -96,8 +96,8 @@ public class ClanTests {
 		click("button-bottom-clans");
 		until(() => current() == "ScreenClan" && ScreenMsgBox.Instance.isShowed());
 		click(Localization.Get("ok"));
-		click("reenter_clan");
-		until(() => sent<PacketClanLeave>(l => l.cancel) > 0 && !wolves.leaving.ContainsKey(id) && shows("leave_clan"));
+		click(Localization.Get("reenter_clan"));
+		until(() => sent<PacketClanLeave>(l => l.cancel) > 0 && !wolves.leaving.ContainsKey(id) && shows(Localization.Get("leave_clan")));
 	}
 
 	[Fact]
@@ -120,8 +120,8 @@ public class ClanTests {
 		Hero h = hero("ragnar");
 		int purse = wolves.purse, money = h.moneyGame;
 		openClan();
-		click("treasury");
-		click("add_to_treasury");
+		click(Localization.Get("treasury"));
+		click(Localization.Get("add_to_treasury"));
 		until(() => ScreenMsgBox.Instance.isShowed());
 		Commands.run("type Input 2");
 		click(Localization.Get("yes"));
@@ -134,7 +134,7 @@ public class ClanTests {
 	public void theHeadBuysATotemOnceTheTreasuryReachesIt() {
 		place(PacketClanUser.Status.HEAD);
 		openClan();
-		click("totem");
+		click(Localization.Get("totem"));
 		click(FormatUtils.localizeFormat("totem_format", 1));
 		click(Localization.Get("yes"));
 		until(() => shows(Localization.Get("not_enough_purse_msg_text")));
@@ -165,9 +165,9 @@ public class ClanTests {
 		using (Player freya = new Player("freya"))
 		using (Player stranger = new Player(newcomer())) {
 			openClan();
-			click("Chat");
+			click(Localization.Get("Chat"));
 			until(() => current() == "ScreenChat" && sent<PacketChatStart>(c => c.chatId == ScreenChat.CLAN_CHAT_ID) > 0);
-			until(() => shows("clan"));
+			until(() => shows(Localization.Get("clan")));
 			freya.send(new PacketChatStart(ScreenChat.CLAN_CHAT_ID), new PacketChatMessage(ScreenChat.CLAN_CHAT_ID, "Wolves, gather"));
 			stranger.send(new PacketChatStart(ScreenChat.CLAN_CHAT_ID), new PacketChatMessage(ScreenChat.CLAN_CHAT_ID, "Let me in"));
 			until(() => shows("Wolves, gather"));
@@ -182,14 +182,14 @@ public class ClanTests {
 	public void robberyAmbushIsCancelledByThePlayerOrForWantOfVictims() {
 		place(PacketClanUser.Status.MEMBER);
 		openClan();
-		click("Robberies");
-		until(() => current() == "ScreenClanRobbery" && shows("to_ambush"));
-		click("to_ambush");
+		click(Localization.Get("Robberies"));
+		until(() => current() == "ScreenClanRobbery" && shows(Localization.Get("to_ambush")));
+		click(Localization.Get("to_ambush"));
 		until(() => ScreenMsgBox.Instance.isShowed() && world.ambushing.Contains(hero("ragnar").id));
 		click(Localization.Get("Cancel"));
 		until(() => count(PacketType.CLAN_ROBBERY_CANCEL) > 0 && !world.ambushing.Contains(hero("ragnar").id));
-		until(() => !ScreenMsgBox.Instance.isShowed() && Commands.find("to_ambush") != null);
-		click("to_ambush");
+		until(() => !ScreenMsgBox.Instance.isShowed() && Commands.find(Localization.Get("to_ambush")) != null);
+		click(Localization.Get("to_ambush"));
 		until(() => shows(Localization.Get("ambush_no_victims_msg_text")), 10);
 	}
 
@@ -198,7 +198,7 @@ public class ClanTests {
 	public void robberiesListTheClansFightsAndTheHubShowsItsAmbush() {
 		boot("freya");
 		openClan();
-		click("Robberies");
+		click(Localization.Get("Robberies"));
 		until(() => current() == "ScreenClanRobbery" && shows("Olaf [BBDD33]VS[-] Swamp troll"));
 		back();
 		back();

@@ -68,7 +68,7 @@ public class FightTests {
 	// blows until the fight is over, then forward from the result to the hub
 	static void toTheEnd(Hero h) {
 		toTheResult(h);
-		click("forward");
+		click(Localization.Get("forward"));
 		until(() => current() == "ScreenLocation");
 	}
 
@@ -95,7 +95,7 @@ public class FightTests {
 		Assert.Contains("Rat", Commands.screen());
 		Assert.Equal(money + 20, h.moneyGame);
 		Assert.Equal(experience + 30, h.experience);
-		click("forward");
+		click(Localization.Get("forward"));
 		until(() => current() == "ScreenLocation" && count(PacketType.FIGHT_RESULT_OK) > 0);
 		Assert.Equal(h.health, UserState.Instance.Health);
 	}
@@ -163,8 +163,8 @@ public class FightTests {
 		Assert.Equal(durability - 1, sword.durabilityCurrent);
 		Assert.Equal(durability - 1, CharacterState.Instance.getWornThings().First(t => t.thingId == sword.thingId).durabilityCurrent);
 		Assert.DoesNotContain(armour.thingId, server.world.wornOf(h));
-		click("forward");
-		until(() => current() == "ScreenLocation" && Commands.screen().Contains("first_defeat"));
+		click(Localization.Get("forward"));
+		until(() => current() == "ScreenLocation" && Commands.screen().Contains(Localization.Get("first_defeat")));
 		click("ok");
 		until(() => Commands.screen().Contains("Leather armour"));
 	}
@@ -220,14 +220,14 @@ public class FightTests {
 		click("button-bottom-duels");
 		until(() => current() == "ScreenDuels");
 		server.world.duelWaitMs = 3000;
-		click("fightBegin");
+		click(Localization.Get("fightBegin"));
 		until(() => current() == "ScreenWait");
 		click("back");
 		until(() => current() == "ScreenDuels" && count(PacketType.DUELS_CANCEL_REQUEST) > 0 && !ScreenParent.isLocked());
 		Host.RunFor(3.5f);
 		Assert.Null(fightOf(h));
 		server.world.duelWaitMs = 500;
-		click("fightBegin");
+		click(Localization.Get("fightBegin"));
 		ready();
 		Fighter bot = rival(h);
 		Assert.NotNull(bot.hero);
@@ -265,7 +265,7 @@ public class FightTests {
 		server.world.duelWaitMs = 500;
 		using (new Player("freya")) {
 			click("button-bottom-duels");
-			click("fightBegin");
+			click(Localization.Get("fightBegin"));
 			ready();
 			bot = rival(h).hero;
 		}
@@ -275,7 +275,7 @@ public class FightTests {
 		int likes = server.world.votesFor(bot, PacketVote.Vote.GOOD);
 		click("a1_like");
 		until(() => server.world.votesFor(bot, PacketVote.Vote.GOOD) == likes + 1);
-		click("forward");
+		click(Localization.Get("forward"));
 		until(() => current() == "ScreenLocation");
 		ScreenUserCharacter.show(bot.id);
 		until(() => shows("[00FF00]" + server.world.votesFor(bot, PacketVote.Vote.GOOD) + "[-] / [ff5e5e]" + server.world.votesFor(bot, PacketVote.Vote.BAD) + "[-]"));

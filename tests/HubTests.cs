@@ -52,7 +52,7 @@ public class HubTests {
 	[Fact]
 	public void takeAWaitingQuestFollowItsCompassAndHandItIn() {
 		Hero h = enter(3, 10, x => { x.quests[203] = Quest.State.AVAILABLE; x.quests[204] = Quest.State.AVAILABLE; server.world.hub(x).done.Add(205); });
-		click("Quests");
+		click(Localization.Get("Quests"));
 		until(() => current() == "ScreenQuestSelect" && shows("Night watch") && shows("Road to the crossroads"));
 		click("Night watch");
 		until(() => current() == "ScreenQuestInfo");
@@ -63,14 +63,14 @@ public class HubTests {
 		Assert.Contains(PacketType.QUEST_CHECK, server.received);
 		int money = h.moneyGame;
 		while (ScreenMsgBox.Instance.isShowed()) click("button");
-		click("Quests");
+		click(Localization.Get("Quests"));
 		until(() => current() == "ScreenQuestSelect" && shows("a1_quest_end") && compass("Night watch"));
 		click("Night watch");
 		until(() => current() == "ScreenQuestInfo");
 		click("a1_quest-yes");
 		until(() => !h.quests.ContainsKey(204) && UserState.Instance.MoneyGame == money + 50);
 		while (ScreenMsgBox.Instance.isShowed()) click("button");
-		click("Quests");
+		click(Localization.Get("Quests"));
 		click("Road to the crossroads");
 		click("a1_quest-yes");
 		until(() => h.quests[203] == Quest.State.STARTED && current() == "ScreenLocation" && compass("Crossroads"));
@@ -116,7 +116,7 @@ public class HubTests {
 		Hero h = enter(3, 10, x => { HubState s = server.world.hub(x); s.bonusDay = 7; s.bonusTaken = DateTime.UtcNow.AddDays(-1); }, "ScreenBonus");
 		until(() => current() == "ScreenBonus");
 		int money = h.moneyGame;
-		click("take_bonus");
+		click(Localization.Get("take_bonus"));
 		until(() => current() == "ScreenLocation" && UserState.Instance.MoneyGame == money + 50);
 		Assert.Equal(1, server.world.hub(h).bonusDay);
 		Assert.Equal("1", label("label-money-silver"));
@@ -138,7 +138,7 @@ public class HubTests {
 		until(() => shows("The healer will treat your wounds"));
 		click("Heal");
 		until(() => h.health == h.healthMax && UserState.Instance.Health == h.healthMax && !ScreenParent.isLocked());
-		click("Quests");
+		click(Localization.Get("Quests"));
 		click("Night watch");
 		until(() => current() == "ScreenQuestInfo");
 		click("a1_quest-yes");

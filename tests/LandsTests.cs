@@ -32,7 +32,7 @@ public class LandsTests {
 		Hero h = login(locationId, setup);
 		click("button-bottom-duels");
 		until(() => current() == "ScreenDuels");
-		click("land");
+		click(Localization.Get("land"));
 		return h;
 	}
 
@@ -40,7 +40,7 @@ public class LandsTests {
 	static void phaseOver(string screen) {
 		server.landNext();
 		back();
-		click("land");
+		click(Localization.Get("land"));
 		until(() => current() == screen);
 	}
 
@@ -66,11 +66,11 @@ public class LandsTests {
 		Hero h = openLand(11);
 		until(() => current() == "ScreenLandRegistration");
 		Assert.Contains("Wolves", Commands.screen());
-		click("Registration");
+		click(Localization.Get("Registration"));
 		until(() => current() == "ScreenLandRegistration" && Commands.screen().Contains(h.name));
 		lock (server.world) Assert.Contains(h.id, server.world.lands[11].qualification);
-		click("Unregistration");
-		until(() => current() == "ScreenLandRegistration" && Commands.find("Registration") != null);
+		click(Localization.Get("Unregistration"));
+		until(() => current() == "ScreenLandRegistration" && Commands.find(Localization.Get("Registration")) != null);
 		Assert.DoesNotContain(h.name, Commands.screen());
 		lock (server.world) Assert.DoesNotContain(h.id, server.world.lands[11].qualification);
 		phaseOver("ScreenLand");
@@ -83,7 +83,7 @@ public class LandsTests {
 		Hero h = openLand(11, (hero, l) => { l.state = PacketLand.State.CAPTURE_REG; l.attacker = server.world.clanOf(hero.id).id; });
 		until(() => current() == "ScreenLandFightRegistration");
 		Assert.Contains("Wolves", Commands.screen());
-		click("Registration");
+		click(Localization.Get("Registration"));
 		until(() => current() == "ScreenLandFightRegistration" && Commands.screen().Contains(h.name));
 		lock (server.world) Assert.Equal(new[] { h.id }, server.world.lands[11].attack);
 		phaseOver("ScreenLandCaptureFight");
@@ -121,17 +121,17 @@ public class LandsTests {
 	public void landNextMovesThePhasesOnAndTellsTheClan() {
 		Hero h = openLand(11);
 		until(() => current() == "ScreenLandRegistration");
-		click("Registration");
+		click(Localization.Get("Registration"));
 		until(() => Commands.screen().Contains(h.name));
 		server.landNext();
 		back();
-		click("land");
+		click(Localization.Get("land"));
 		until(() => current() == "ScreenLandQualificationFight" && Commands.screen().Contains(h.name));
 		server.landNext();
 		back();
 		back();
 		click("button-bottom-clans");
-		click("property");
+		click(Localization.Get("property"));
 		until(() => current() == "ScreenClan" && Commands.screen().Contains("Swamp") && Commands.screen().Contains(FormatUtils.localizeFormat("attack_to", "Wolves")));
 	}
 
@@ -141,7 +141,7 @@ public class LandsTests {
 		login(11, (hero, l) => { l.state = PacketLand.State.CAPTURE_WAIT; l.attacker = server.world.clanOf(hero.id).id; });
 		click("button-bottom-clans");
 		until(() => current() == "ScreenClan");
-		click("property");
+		click(Localization.Get("property"));
 		until(() => Commands.screen().Contains("Swamp") && Commands.screen().Contains("\"" + FormatUtils.formatMoney(0, World.landAwards[11][1]) + "\""));
 		Assert.Single(ClanManager.Instance.Lands);
 		Assert.Equal(PacketLandOwn.State.TRY_CAPTURE, ClanManager.Instance.Lands[0].state);

@@ -17,7 +17,7 @@ public class PartsTests {
 		TestClient.init(server.port);
 		foreach (string f in Directory.GetFiles(TestClient.data, "accounts.dat*")) File.Delete(f);
 		Assert.True(TestClient.start(server.port, false, () => current() == "ScreenStartSelect", 60));
-		click("start_game");
+		click(Localization.Get("start_game"));
 		TestClient.hub();
 	}
 

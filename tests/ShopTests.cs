@@ -53,7 +53,7 @@ public class ShopTests {
 
 	static void openShopTab(string tab) {
 		openShop("tab-belt");
-		click(tab);
+		click(Localization.Get(tab));
 		until(() => current() == "ScreenCharacter2Thing");
 	}
 
@@ -71,8 +71,8 @@ public class ShopTests {
 	public void openShopShowsTabsByThingTypeAndNoShopGreysTheButton() {
 		boot();
 		openShop("tab-belt");
-		Assert.Equal("a1_ch_slot-button2", Commands.find("Weapon").GetComponent<UISprite>().spriteName);
-		Assert.Equal("a1_ch_slot-button4", Commands.find("Legs").GetComponent<UISprite>().spriteName);
+		Assert.Equal("a1_ch_slot-button2", Commands.find(Localization.Get("Weapon")).GetComponent<UISprite>().spriteName);
+		Assert.Equal("a1_ch_slot-button4", Commands.find(Localization.Get("Legs")).GetComponent<UISprite>().spriteName);
 		click("back");
 		click("Swamp");
 		until(() => Commands.find("label-location-name") != null && Commands.find("label-location-name").GetComponent<UILabel>().text == "Swamp");
@@ -144,7 +144,7 @@ public class ShopTests {
 		boot();
 		int money = ragnar.moneyGame, swords = bag(101).Count;
 		openShop("tab-info");
-		click("Weapon");
+		click(Localization.Get("Weapon"));
 		until(() => current() == "ScreenCharacter2Thing");
 		click(Localization.Get("Sell"));
 		yes(PacketType.THING_SELL);
@@ -235,7 +235,7 @@ public class ShopTests {
 		ScreenUserCharacter.show(freya.id);
 		until(() => Commands.screen().Contains("Freya"));
 		Assert.Equal(freya.id, server.receivedPackets.OfType<PacketCharacterOtherRequest>().Last().id);
-		click("outfit");
+		click(Localization.Get("outfit"));
 		until(() => current() == "ScreenUserInventory" && Commands.screen().Contains("Short sword"));
 	}
 }

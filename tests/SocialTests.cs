@@ -57,11 +57,11 @@ public class SocialTests {
 			freya.send(new PacketChatStart(ScreenChat.COMMON_CHAT_ID));
 			click("button-bottom-chat");
 			until(() => shows("Hello, everyone!") && shows("Freya[4]"));
-			Assert.True(shows("moderators"), "Ragnar moderates: the moderators tab");
+			Assert.True(shows(Localization.Get("moderators")), "Ragnar moderates: the moderators tab");
 			Commands.run("type Input Good morning");
 			until(() => shows("Good morning"));
 			Assert.Equal("Good morning", freya.wait<PacketChatMessage>(m => m.ownerId == hero("ragnar").id).message);
-			click("backyard");
+			click(Localization.Get("backyard"));
 			until(() => sent<PacketChatStart>(c => c.chatId == ScreenChat.BACKYARD_CHAT_ID) > 0 && !shows("Hello, everyone!"));
 			until(() => !waiting());
 			freya.send(new PacketChatStart(ScreenChat.BACKYARD_CHAT_ID), new PacketChatMessage(ScreenChat.BACKYARD_CHAT_ID, "Quiet here"));
@@ -82,11 +82,11 @@ public class SocialTests {
 			freya.send(new PacketChatStart(ScreenChat.COMMON_CHAT_ID));
 			click("button-bottom-chat");
 			until(() => shows("Hello, everyone!"));
-			click("tavern");
+			click(Localization.Get("tavern"));
 			until(() => current() == "ScreenTavern" && shows("\"Freya\"") && shows("\"Ragnar\""));
 			Assert.Equal(ScreenChat.COMMON_CHAT_ID, last<PacketChatUserListRequest>().id);
 			click("Freya");
-			until(() => current() == "ScreenUserCharacter" && shows("add_friend"));
+			until(() => current() == "ScreenUserCharacter" && shows(Localization.Get("add_friend")));
 			Assert.Equal(hero("freya").id, last<PacketCharacterOtherRequest>().id);
 		}
 	}
@@ -135,7 +135,7 @@ public class SocialTests {
 		back();
 		click("button-bottom-chat");
 		until(() => current() == "ScreenChat");
-		click("mail");
+		click(Localization.Get("mail"));
 		until(() => current() == "ScreenMail" && shows("Freya   "));
 	}
 
@@ -159,10 +159,10 @@ public class SocialTests {
 			until(() => server.world.thread(hero("ragnar").id, freyaId).unread == 0);
 			clickRow("Freya   ");
 			until(() => current() == "ScreenContactBaseChat" && shows("Coming soon"));
-			click("clearMsg");
+			click(Localization.Get("clearMsg"));
 			until(() => sent<PacketMailThreadClear>(c => c.id == freyaId) > 0 && !shows("Coming soon"));
 			Assert.Empty(server.world.thread(hero("ragnar").id, freyaId).mail);
-			click("removeContact");
+			click(Localization.Get("removeContact"));
 			until(() => current() == "ScreenMail" && sent<PacketMailThreadRemove>(c => c.id == freyaId) > 0);
 			Assert.False(shows("Freya   "));
 			Assert.DoesNotContain(server.world.threads, t => t.owner == hero("ragnar").id && t.other == freyaId);
@@ -174,10 +174,10 @@ public class SocialTests {
 		freya.send(new PacketChatStart(ScreenChat.COMMON_CHAT_ID));
 		click("button-bottom-chat");
 		until(() => current() == "ScreenChat");
-		click("tavern");
+		click(Localization.Get("tavern"));
 		until(() => current() == "ScreenTavern" && shows("\"Freya\""));
 		click("Freya");
-		until(() => current() == "ScreenUserCharacter" && shows("write_msg"));
+		until(() => current() == "ScreenUserCharacter" && shows(Localization.Get("write_msg")));
 	}
 
 	[Fact]
@@ -186,20 +186,20 @@ public class SocialTests {
 		long ragnar = hero("ragnar").id, freyaId = hero("freya").id;
 		using (Player freya = new Player("freya")) {
 			openFreya(freya);
-			click("add_friend");
-			until(() => sent<PacketFriendRequest>(r => r.id == freyaId) > 0 && !shows("add_friend"));
+			click(Localization.Get("add_friend"));
+			until(() => sent<PacketFriendRequest>(r => r.id == freyaId) > 0 && !shows(Localization.Get("add_friend")));
 			Assert.Contains((ragnar, freyaId), server.world.friendInvites);
-			Assert.False(shows("remove_friend"));
+			Assert.False(shows(Localization.Get("remove_friend")));
 			freya.send(new PacketFriendRequest(ragnar));
 			freya.wait<PacketFriendAdd>(a => a.listUserId.Contains(ragnar));
 			until(() => UserState.Instance.isFriend(freyaId));
 			Assert.Contains(freyaId, server.world.friendsOf(ragnar));
 			back();
 			click("Freya");
-			until(() => current() == "ScreenUserCharacter" && shows("remove_friend"));
-			Assert.False(shows("toIgnoreList"), "no ignoring a friend");
-			click("remove_friend");
-			until(() => shows("add_friend") && sent<PacketFriendRemove>(r => r.userId == freyaId) > 0);
+			until(() => current() == "ScreenUserCharacter" && shows(Localization.Get("remove_friend")));
+			Assert.False(shows(Localization.Get("toIgnoreList")), "no ignoring a friend");
+			click(Localization.Get("remove_friend"));
+			until(() => shows(Localization.Get("add_friend")) && sent<PacketFriendRemove>(r => r.userId == freyaId) > 0);
 			Assert.DoesNotContain(freyaId, server.world.friendsOf(ragnar));
 			freya.wait<PacketFriendRemove>(r => r.userId == ragnar);
 		}
@@ -212,7 +212,7 @@ public class SocialTests {
 		server.world.profile(freyaId)[2] = (int) UserState.MessageOption.FRIENDS;
 		using (Player freya = new Player("freya")) {
 			openFreya(freya);
-			click("write_msg");
+			click(Localization.Get("write_msg"));
 			until(() => current() == "ScreenContactBaseChat" && sent<PacketMailThreadOpen>(o => o.id == freyaId) > 0);
 			until(() => shows(FormatUtils.localizeFormat("ignore_msg", "Freya")));
 			int letters = server.world.thread(freyaId, hero("ragnar").id).mail.Count;
@@ -230,18 +230,18 @@ public class SocialTests {
 		long ragnar = hero("ragnar").id, freyaId = hero("freya").id;
 		using (Player freya = new Player("freya")) {
 			openFreya(freya);
-			click("toIgnoreList");
-			until(() => shows("fromIgnoreList") && server.world.ignoreList(ragnar).Contains(freyaId));
+			click(Localization.Get("toIgnoreList"));
+			until(() => shows(Localization.Get("fromIgnoreList")) && server.world.ignoreList(ragnar).Contains(freyaId));
 			back();
 			back();
-			click("mail");
+			click(Localization.Get("mail"));
 			until(() => current() == "ScreenMail");
-			click("ignoreList");
+			click(Localization.Get("ignoreList"));
 			until(() => current() == "ScreenIgnoreList" && shows("\"Freya\""));
 			click("Freya");
-			until(() => current() == "ScreenUserCharacter" && shows("fromIgnoreList"));
-			click("fromIgnoreList");
-			until(() => shows("toIgnoreList") && !server.world.ignoreList(ragnar).Contains(freyaId));
+			until(() => current() == "ScreenUserCharacter" && shows(Localization.Get("fromIgnoreList")));
+			click(Localization.Get("fromIgnoreList"));
+			until(() => shows(Localization.Get("toIgnoreList")) && !server.world.ignoreList(ragnar).Contains(freyaId));
 			until(() => sent<PacketIgnoreListRemove>(r => r.userId == freyaId) > 0 && !UserState.Instance.isIgnored(freyaId));
 		}
 	}
@@ -252,7 +252,7 @@ public class SocialTests {
 		Assert.Equal(2, UserState.Instance.NewsMessageCount);
 		click("button-bottom-friends");
 		until(() => current() == "ScreenMail");
-		click("news");
+		click(Localization.Get("news"));
 		until(() => current() == "ScreenNews" && shows("Welcome") && shows("A tournament starts soon."));
 		int reads = count(PacketType.NEWS_READ);
 		back();
@@ -268,7 +268,7 @@ public class SocialTests {
 		long ragnar = hero("ragnar").id;
 		click("button-bottom-friends");
 		until(() => current() == "ScreenMail");
-		click("screenOptions");
+		click(Localization.Get("screenOptions"));
 		until(() => current() == "ScreenOptions");
 		click("Checkbox-Friends");
 		click("Checkbox-None");
@@ -284,7 +284,7 @@ public class SocialTests {
 		relogin(new Account { Login = "ragnar", Password = "secret", Name = "Ragnar", Level = 3, Race = 1 });
 		hub();
 		click("button-bottom-friends");
-		click("screenOptions");
+		click(Localization.Get("screenOptions"));
 		until(() => current() == "ScreenOptions" && shows("Checkbox-Friends [x]"));
 		back();
 		until(() => current() == "ScreenMail");

@@ -5,6 +5,7 @@ using System.Linq;
 using System.Net;
 using System.Net.Sockets;
 using System.Reflection;
+using System.Text.RegularExpressions;
 using UnityEngine;
 using Xunit;
 
@@ -180,14 +181,20 @@ public static class TestClient {
 	// the hub after a login: the day's bonus, when the server offers it, is taken first
 	public static void hub() {
 		until(() => Application.loadedLevelName == "Location" && (current() == "ScreenLocation" || current() == "ScreenBonus"), 30);
-		if (current() == "ScreenBonus") click("take_bonus");
+		if (current() == "ScreenBonus") click(Localization.Get("take_bonus"));
 		until(() => current() == "ScreenLocation");
+	}
+
+	// a resources box of that kind (start or stop, _1 or _N) shows, its $ values filled in
+	public static bool showsResources(string kind) {
+		return new[] { "start_1", "start_N", "stop_1", "stop_N" }.Any(k => k.Contains(kind)
+			&& Regex.IsMatch(Commands.screen(), Regex.Replace(Regex.Escape(Localization.Get("resources_download_" + k)), @"\\\$[A-Z]+", ".+")));
 	}
 
 	// the boxes offering the resources of a new level (not the hub's) are answered as a user would; a download runs to its end
 	public static void settle() {
-		for (int i = 0; i < 3 && shows("resources_download_"); i++) {
-			bool download = shows("resources_download_start");
+		for (int i = 0; i < 3 && showsResources(""); i++) {
+			bool download = showsResources("start");
 			click("button");
 			if (download) until(() => Application.loadedLevelName == "Location" && current() != null && NetworkManagerAsync.instance.getQueryLength() == 0, 60);
 			Host.RunFor(0.5f);

@@ -31,7 +31,7 @@ public class TournamentTests {
 		until(() => ScreenFight.Instance.fightControl.labelNameRight.text == rival);
 		toTheResult(h);
 		until(() => UserState.Instance.Tournament == null);
-		click("forward");
+		click(Localization.Get("forward"));
 		until(() => current() == "ScreenLocation");
 	}
 
@@ -90,15 +90,15 @@ public class TournamentTests {
 		Hero h = enter(3, 10);
 		click("button-bottom-raiting");
 		until(() => current() == "ScreenTop" && Commands.screen().Contains("Olaf"));
-		click("MyLevel");
+		click(Localization.Get("MyLevel"));
 		until(() => !Commands.screen().Contains("Olaf") && !Commands.screen().Contains("Freya"));
 		Assert.Contains("Ragnar", Commands.screen());
-		click("show_only_online");
+		click(Localization.Get("show_only_online"));
 		until(() => Commands.screen().Contains("\"1. " + h.name + "   ") && !Commands.screen().Contains("Ragnar") && !ScreenParent.isLocked());
 		back();
 		click("button-bottom-duels");
 		click(Localization.Get("tournament"));
-		click("gloryWall");
+		click(Localization.Get("gloryWall"));
 		Func<string, int> glory = login => server.world.glory[server.world.find(login).hero.id];
 		until(() => current() == "ScreenTop" && Commands.screen().Contains("\"1. Olaf   " + glory("olaf") + "\"") && Commands.screen().Contains("\"2. Freya   " + glory("freya") + "\""));
 	}
