@@ -71,7 +71,7 @@ public class FightTests {
 	// blows until the fight is over, then forward from the result to the hub
 	static void toTheEnd(Hero h) {
 		toTheResult(h);
-		click("forward");
+		click(Localization.Get("forward"));
 		until(() => current() == "ScreenLocation");
 	}
 
@@ -98,7 +98,7 @@ public class FightTests {
 		Assert.Contains("Rat", Commands.screen());
 		Assert.Contains("label-a1_money-bronze \"" + (h.moneyGame - money) + "\"", Commands.screen());
 		Assert.Contains("exp \"" + (h.experience - experience) + "\"", Commands.screen());
-		click("forward");
+		click(Localization.Get("forward"));
 		until(() => current() == "ScreenLocation" && count(PacketType.FIGHT_RESULT_OK) > 0);
 		until(() => UserState.Instance.Health == h.health && CharacterState.Instance.winbot == "1");
 	}
@@ -164,8 +164,8 @@ public class FightTests {
 		Assert.Equal(durability - 1, sword.durabilityCurrent);
 		Assert.Equal(durability - 1, CharacterState.Instance.getWornThings().First(t => t.thingId == sword.thingId).durabilityCurrent);
 		Assert.DoesNotContain(armour.thingId, server.world.wornOf(h));
-		click("forward");
-		until(() => current() == "ScreenLocation" && Commands.screen().Contains("first_defeat"));
+		click(Localization.Get("forward"));
+		until(() => current() == "ScreenLocation" && Commands.screen().Contains(Localization.Get("first_defeat")));
 		click("ok");
 		until(() => Commands.screen().Contains("Leather armour"));
 	}
@@ -229,7 +229,7 @@ public class FightTests {
 		server.world.duelWaitMs = 500;
 		// with every other hero online the wait goes on until back
 		System.Collections.Generic.List<Player> others = server.world.accounts.Where(a => a.hero != h).Select(a => new Player(a.login, a.password)).ToList();
-		click("fightBegin");
+		click(Localization.Get("fightBegin"));
 		until(() => current() == "ScreenWait");
 		Host.RunFor(1.5f);
 		click("back");
@@ -237,7 +237,7 @@ public class FightTests {
 		others.ForEach(p => p.Dispose());
 		Host.RunFor(1);
 		Assert.Null(fightOf(h));
-		click("fightBegin");
+		click(Localization.Get("fightBegin"));
 		ready();
 		Fighter bot = rival(h);
 		Assert.NotNull(bot.hero);
@@ -289,7 +289,7 @@ public class FightTests {
 		Hero h = enter(3, 10);
 		server.world.duelWaitMs = 500;
 		click("button-bottom-duels");
-		click("fightBegin");
+		click(Localization.Get("fightBegin"));
 		ready();
 		Hero bot = rival(h).hero;
 		until(() => GameObject.Find("heroRight")?.GetComponent<Armament>().getArm()?.name == "1_sword");
@@ -297,7 +297,7 @@ public class FightTests {
 		int likes = server.world.votesFor(bot, PacketVote.Vote.GOOD);
 		click("a1_like");
 		until(() => server.world.votesFor(bot, PacketVote.Vote.GOOD) == likes + 1);
-		click("forward");
+		click(Localization.Get("forward"));
 		until(() => current() == "ScreenLocation");
 		ScreenUserCharacter.show(bot.id);
 		until(() => shows("[00FF00]" + server.world.votesFor(bot, PacketVote.Vote.GOOD) + "[-] / [ff5e5e]" + server.world.votesFor(bot, PacketVote.Vote.BAD) + "[-]"));

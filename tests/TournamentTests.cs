@@ -46,7 +46,7 @@ public class TournamentTests {
 		Hero h = enter(3, 10, x => { x.health = 8; seeded(0); });
 		attack("Wolf");
 		toTheResult(h);
-		click("forward");
+		click(Localization.Get("forward"));
 		click("ok");
 		openRegistration("survival", "Farmstead survival");
 		int registers = count(PacketType.TOURNAMENT_REGISTER);
@@ -76,7 +76,7 @@ public class TournamentTests {
 		until(() => ScreenFight.Instance.fightControl.labelNameRight.text == "Olaf");
 		toTheResult(h);
 		until(() => UserState.Instance.Tournament == null);
-		click("forward");
+		click(Localization.Get("forward"));
 		until(() => current() == "ScreenLocation");
 	}
 
@@ -86,15 +86,15 @@ public class TournamentTests {
 		Hero h = enter(3, 10);
 		click("button-bottom-raiting");
 		until(() => current() == "ScreenTop" && Commands.screen().Contains("Olaf"));
-		click("MyLevel");
+		click(Localization.Get("MyLevel"));
 		until(() => !Commands.screen().Contains("Olaf") && !Commands.screen().Contains("Freya"));
 		Assert.Contains("Ragnar", Commands.screen());
-		click("show_only_online");
+		click(Localization.Get("show_only_online"));
 		until(() => Commands.screen().Contains("\"1. " + h.name + "   ") && !Commands.screen().Contains("Ragnar") && !ScreenParent.isLocked());
 		back();
 		click("button-bottom-duels");
 		click(Localization.Get("tournament"));
-		click("gloryWall");
+		click(Localization.Get("gloryWall"));
 		Func<string, int> glory = login => server.world.glory[server.world.find(login).hero.id];
 		until(() => current() == "ScreenTop" && Commands.screen().Contains("\"1. Olaf   " + glory("olaf") + "\"") && Commands.screen().Contains("\"2. Freya   " + glory("freya") + "\""));
 	}
