@@ -45,7 +45,7 @@ public class ClanMembersTests {
 			until(() => ClanManager.Instance.CanCreate);
 		}
 		click("button-bottom-clans");
-		until(() => current() == "ScreenClanNotExist" && shows("create"));
+		until(() => current() == "ScreenClanNotExist" && shows(Localization.Get("create")));
 	}
 
 	[Fact]

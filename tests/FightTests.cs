@@ -250,9 +250,9 @@ public class FightTests {
 		toTheEnd(h);
 	}
 
-	// Olaf, a bot in the seeded swamp hunt, hunts himself; after a relogin his fight left running refuses the attack, and a box says why
+	// Olaf, a bot in the seeded swamp hunt, hunts himself; after a relogin the fight he left running keeps him from another until he leaves it
 	[Fact]
-	public void olafHuntsAndAnAttackTheServerRefusesTellsWhy() {
+	public void olafHuntsAndLeavesTheFightHeLeftRunning() {
 		Assert.True(TestClient.startOnce());
 		until(() => current() != null, 30);
 		login(server.world.find("olaf"));
@@ -261,10 +261,11 @@ public class FightTests {
 		click("button-bottom-hunter");
 		click("Rat");
 		click("yes");
-		until(() => shows("You are in a fight already."));
-		click("Ok");
-		click("no");
-		until(() => current() == "ScreenHunterSelect");
+		until(() => shows(Localization.Get("fight_not_allowed_msg_text")));
+		click("buttonLeft");
+		until(() => !UserState.Instance.InFight);
+		click("yes");
+		ready();
 	}
 
 	// the client keeps a hero without endurance from fights

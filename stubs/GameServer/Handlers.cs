@@ -81,7 +81,7 @@ public partial class Session {
 		Hero h = account.hero;
 		namesSent.Clear();
 		send(new PacketInitConf { id = h.id, name = h.name, race = h.race, characterId = h.characterId, serverTime = World.now(),
-			enduranceTimeout = World.ENDURANCE_SECONDS, resourcesLevel = world.resourceLevel(account.login) });
+			enduranceTimeout = World.ENDURANCE_SECONDS, resourcesLevel = world.resourceLevel(account.login), fightNotAllowed = world.fightOf(h) != null });
 		send(statusBar(h));
 		send(new PacketSuperBlowsList { blows = world.blows(h) });
 		sendPlace(h.locationId);

@@ -132,7 +132,9 @@ public partial class Session {
 	}
 
 	// the client's InFight ends only with this answer
+	// a hero who came back from another session leaves the fight it left running (the client's fight-not-allowed box)
 	private void onPacketFightLeave(PacketFightLeave p) {
+		if (fighter == null && account != null) fighter = world.fightOf(account.hero)?.all.First(x => x.hero == account.hero && x.session != null && x.alive);
 		Fight f = fighter == null ? null : world.fights.FirstOrDefault(x => !x.over && x.all.Contains(fighter));
 		if (f != null) {
 			f.side(fighter).Remove(fighter);

@@ -79,9 +79,10 @@ public partial class World {
 		return enduranceLeft.TryGetValue(h.id, out e) ? (int) Math.Min(ENDURANCE_MAX, e.left + (now() - e.at) / (ENDURANCE_SECONDS * 1000L)) : ENDURANCE_MAX;
 	}
 
+	// when the last point counted in endurance(h) came back: the client adds what comes after it
 	public long enduranceTime(Hero h) {
 		(int left, long at) e;
-		return enduranceLeft.TryGetValue(h.id, out e) ? e.at : now();
+		return enduranceLeft.TryGetValue(h.id, out e) ? e.at + (now() - e.at) / (ENDURANCE_SECONDS * 1000L) * ENDURANCE_SECONDS * 1000L : now();
 	}
 
 	// the hero's health with what came back since the last fight
