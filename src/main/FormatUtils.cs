@@ -108,8 +108,8 @@ public static class FormatUtils
 		return gold(moneyGame) + " " + Localization.Get("gold");
 	}
 	
-	public static String formatMoney(int moneyGame) {
-		return formatMoney(0, moneyGame);
+	public static String formatMoney(int moneyReal) {
+		return formatMoney(moneyReal, 0);
 	}
 	
 	public static String formatMoney(int moneyReal, int moneyGame) {

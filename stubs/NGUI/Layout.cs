@@ -286,7 +286,9 @@ public class UICenterOnChild : MonoBehaviour
 
 public class UICenterOnClick : MonoBehaviour
 {
-	public void OnClick()
+	void OnClick() { onClick(); }
+
+	public void onClick()
 	{
 		UICenterOnChild center = NGUITools.FindInParents<UICenterOnChild>(gameObject);
 		if (center != null && center.enabled) center.CenterOn(transform);

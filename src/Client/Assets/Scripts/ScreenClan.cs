@@ -321,7 +321,7 @@ public class ScreenClan : ScreenParent
 
 	private void filter(GSize gSize)
 	{
-		if (activeTab == Tab.TOTEM && clan.UserStatus == PacketClanUser.Status.HEAD && clan.TotemIndex + 1 < clan.TotemsTable.Count)
+		if (activeTab == Tab.TOTEM && clan.UserStatus == PacketClanUser.Status.HEAD)
 		{
 			updateTotemButton();
 			NGUITools.SetActive(buyTotemButton.gameObject, true);

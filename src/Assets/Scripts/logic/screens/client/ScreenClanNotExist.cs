@@ -74,7 +74,7 @@ public class ScreenClanNotExist : ScreenParent
         
 		string str;
 		if (clanManager.CanCreate) {
-			str = FormatUtils.localizeFormat("create_clan_offer_format", FormatUtils.formatMoney(clanManager.CreatePrice, 0));
+			str = FormatUtils.localizeFormat("create_clan_offer_format", FormatUtils.formatMoney(clanManager.CreatePrice));
 		} else if (clanManager.CanJoin) {
 			str = FormatUtils.localizeFormat("join_clan_offer_format", clanManager.CreateLevel);
 		} else {

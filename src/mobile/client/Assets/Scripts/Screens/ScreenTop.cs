@@ -176,7 +176,7 @@ public class ScreenTop : ScreenParent
                 if (index >= 0)
                 {
                     centerOnChild.childIndex = index;
-                    view.grid.transform.GetChild(index).GetComponent<UICenterOnClick>().OnClick();
+                    view.grid.transform.GetChild(index).GetComponent<UICenterOnClick>().onClick();
                     onFinishImmediate(view.grid.GetComponent<UICenterOnChild>(), currentPage - 1);
                 }
             }));
@@ -197,7 +197,7 @@ public class ScreenTop : ScreenParent
                     Debug.Log("toRightPageButton item < view.grid.transform.childCount");
                     centerOnChild.childIndex = item - offset;
                     onFinishImmediate(view.grid.GetComponent<UICenterOnChild>(), currentPage + 1);
-                    view.grid.transform.GetChild(item - offset).GetComponent<UICenterOnClick>().OnClick();
+                    view.grid.transform.GetChild(item - offset).GetComponent<UICenterOnClick>().onClick();
                 }
                 else
                 {

@@ -685,7 +685,7 @@ public class ScreenMsgBox : ScreenParent
 		Instance.setLeftButton(left, delegate()
 	    {
 	        Instance.hide();
-			if (bagAction != null) bagAction();
+			bagAction();
 		});
 		
 		string right = Localization.Get("no");
