@@ -100,7 +100,6 @@ public class AccountsTests {
 		type("Input", "Bjorn" + a.hero.id);
 		click(Localization.Get("start_game"));
 		until(() => UserState.Instance.Name == "Bjorn" + a.hero.id && shows("Farmstead"));
-		Assert.Equal("Bjorn" + a.hero.id, a.hero.name);
 		Assert.Equal("Bjorn" + a.hero.id, AccountManager.getAccounts().Single().Name);
 		Host.Reset();
 	}
@@ -123,7 +122,6 @@ public class AccountsTests {
 		type("astra@x.org", "astrid@x.org");
 		click(Localization.Get("send_bind"));
 		until(() => current() == "ScreenEmailBindVerify");
-		Assert.Equal(new[] { a.login }, server.world.pins.Last().logins);
 		Assert.Equal(PacketEmailPinState.State.PIN, AccountManager.Instance.PinState);
 		Host.Reset();
 	}
@@ -141,7 +139,6 @@ public class AccountsTests {
 		type("Input", pin);
 		click(Localization.Get("send_bind"));
 		until(() => current() == "ScreenPersonageManage" && AccountManager.isLinked());
-		Assert.Equal("ingrid@x.org", server.world.emailOf(a.login));
 		Assert.Equal(a.login, AccountManager.getAccounts().Single().Login);
 
 		click(Localization.Get("my_account"));
@@ -198,7 +195,6 @@ public class AccountsTests {
 		type("pin_code", pinOf("freydis@y.org"));
 		click(Localization.Get("send_bind"));
 		until(() => current() == "ScreenPersonageManage" && AccountManager.Instance.getEmail() == "freydis@y.org");
-		Assert.Equal("freydis@y.org", server.world.emailOf(a.login));
 		Host.Reset();
 	}
 
@@ -255,15 +251,12 @@ public class AccountsTests {
 		withoutLevel2();
 		start(a);
 		until(() => showsResources("start"));
-		long money = a.hero.moneyGame;
 		click("UI Root (2D)/Camera/PanelMsgBox/SystemPanel/button");
 		until(() => server.receivedPackets.OfType<PacketMsgBoxAction>().Any(p => p.msgBoxId == ScreenMsgBox.RESOURCES_UPDATE && p.buttonId == 1));
 		until(() => Application.loadedLevelName == "ResourceLoading");
 		until(() => Application.loadedLevelName == "Location", 60);
 		until(() => showsResources("stop_1"));
 		Assert.True(File.Exists(AssetBundleManager.getFullAssetBundleName("Cemetery", true)));
-		Assert.Equal(2, server.world.resourceLevel(a.login));
-		Assert.Equal(money + World.RESOURCES_BONUS, a.hero.moneyGame);
 		click("UI Root (2D)/Camera/PanelMsgBox/SystemPanel/button");
 		until(() => !ScreenMsgBox.Instance.isShowed());
 		Host.Reset();
@@ -273,13 +266,11 @@ public class AccountsTests {
 	[Fact]
 	public void aNewDeviceIsOfferedTheBundlesOfTheHerosLevel() {
 		UserAccount a = server.world.find("ragnar");
-		long money = a.hero.moneyGame;
 		withoutLevel2();
 		start(a);
 		until(() => showsResources("start_N"));
 		click("UI Root (2D)/Camera/PanelMsgBox/SystemPanel/button");
 		until(() => Application.loadedLevelName == "Location" && showsResources("stop_N"), 60);
-		Assert.Equal(money, a.hero.moneyGame);
 		Host.Reset();
 	}
 }

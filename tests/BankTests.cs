@@ -16,6 +16,11 @@ public class BankTests {
 		return ScreenMsgBox.Instance.isShowed() && Commands.screen().Contains(Localization.Get(key));
 	}
 
+	// the pack's confirm box: its platinum for its price
+	static void confirmBox(BankPrice p) {
+		until(() => ScreenMsgBox.Instance.isShowed() && Commands.screen().Contains(FormatUtils.localizeFormat("buy_game_currency_msg_text", FormatUtils.formatMoney(p.gameMoney), p.realPrice / 100.0f, p.realCurrency)));
+	}
+
 	[Fact]
 	public void withoutTelephonyTheFramesPlusOpensTheBankWithSmsGreyedAndNoPriceListsGiveTheSmsScreen() {
 		ShopTests.boot();
@@ -39,17 +44,15 @@ public class BankTests {
 	[Fact]
 	public void smsTakesACountryThenAPriceAndNothingIsPaid() {
 		ShopTests.boot();
-		int real = ShopTests.ragnar.moneyReal;
 		openBank();
 		click("sms");
 		until(() => current() == "ScreenBankSMSChooseCountry");
 		click("Ukraine");
 		until(() => current() == "ScreenBankSMS");
 		click("sms");
-		until(() => ScreenMsgBox.Instance.isShowed());
+		confirmBox(world.smsPrices.prices.First(p => p.countryId == 2));
 		click(Localization.Get("yes"));
 		until(() => showsBox("sms_sent_msg_text"));
-		Assert.Equal(real, UserState.Instance.MoneyReal);
 	}
 
 	[Fact]
@@ -101,15 +104,15 @@ public class BankTests {
 	[Fact]
 	public void googlePlayEndsUnpaid() {
 		ShopTests.boot();
-		int real = ShopTests.ragnar.moneyReal;
 		openBank();
 		click("googlePlay");
 		until(() => current() == "ScreenBankGooglePlay");
 		click("web-money");
-		until(() => ScreenMsgBox.Instance.isShowed());
+		confirmBox(world.googlePlayPrices[0]);
 		click(Localization.Get("yes"));
 		Host.RunFor(0.5f);
-		Assert.Equal(real, UserState.Instance.MoneyReal);
+		Assert.False(ScreenMsgBox.Instance.isShowed());
+		Assert.Equal("ScreenBankGooglePlay", current());
 	}
 
 	[Fact]

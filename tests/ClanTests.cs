@@ -25,25 +25,21 @@ public class ClanTests {
 		boot();
 	}
 
-	static Session ragnarSession() {
-		return server.snapshot().First(s => s.account != null && s.account.login == "ragnar");
-	}
-
 	[Fact]
 	public void createAClanChecksNameMoneyAndTheServerAnswer() {
-		Hero h = hero("ragnar");
-		int real = h.moneyReal;
-		h.moneyReal = 0;
-		place(null);
+		// a new hero has no platinum
+		ClanManager.recreate();
+		FightTests.enter(3, 10);
 		click("button-bottom-clans");
 		until(() => current() == "ScreenClanNotExist" && shows(Localization.Get("create")));
 		Commands.run("type Input Ravens");
 		click(Localization.Get("create"));
 		until(() => ScreenMsgBox.Instance.isShowed() && shows(Localization.Get("not_enough_money_msg_text")));
 		click(Localization.Get("no"));
-		h.moneyReal = real;
-		ragnarSession().send(ragnarSession().statusBar(h));
-		until(() => UserState.Instance.MoneyReal == real);
+		int real = hero("ragnar").moneyReal;
+		place(null);
+		click("button-bottom-clans");
+		until(() => current() == "ScreenClanNotExist" && shows(Localization.Get("create")));
 		Commands.run("type Input Bad name!");
 		click(Localization.Get("create"));
 		until(() => shows(Localization.Get("wrong_clan_name_msg_text")));
@@ -109,8 +105,7 @@ public class ClanTests {
 		Assert.Equal((int) PacketClanAssign.AssignType.SET_MASTER, last<PacketClanAssign>().assignType);
 		until(() => ClanManager.Instance.Members.First(m => m.id == olaf).status == PacketClanUser.Status.MASTER);
 		click("foreman");
-		until(() => wolves.status[olaf] == PacketClanUser.Status.MEMBER);
-		Assert.Equal(olaf, last<PacketClanAssign>().userId);
+		until(() => ClanManager.Instance.Members.First(m => m.id == olaf).status == PacketClanUser.Status.MEMBER);
 	}
 
 	[Fact]

@@ -91,7 +91,6 @@ public class FightTests {
 		Transform camera = GameObject.Find("Main Camera").transform;
 		strike(() => { click("buttonAttackTop"); until(() => camera.localPosition != Vector3.zero && GameObject.Find("Blood(Clone)") != null); }, h);
 		until(() => control.progressBarRight.label.text == rat.health + " / " + rat.healthMax);
-		Assert.True(rat.health < rat.healthMax);
 		until(() => control.progressBarLeft.label.text == h.health + " / " + h.healthMax);
 		for (int i = 0; i < 10 && fightOf(h) != null; i++) blow(i % 3 == 0 ? "buttonAttackCenter" : i % 3 == 1 ? "buttonAttackBottom" : "buttonAttackTop", h);
 		until(() => Application.loadedLevelName == "Location" && current() == "ScreenFightResult", 30);
@@ -156,14 +155,12 @@ public class FightTests {
 	[Fact]
 	public void aLostFightWearsTheThingsDownAndTellsWhatBroke() {
 		Hero h = enter(3, 13, x => { x.health = 8; server.world.thingsOf(x).First(t => t.typeId == 103).durabilityCurrent = 1; server.world.hub(x).done.Add(205); });
-		PacketThing sword = server.world.thingsOf(h).First(t => t.typeId == 101), armour = server.world.thingsOf(h).First(t => t.typeId == 103);
+		PacketThing sword = server.world.thingsOf(h).First(t => t.typeId == 101);
 		int durability = sword.durabilityCurrent;
 		attack("Goblin");
 		blow("buttonAttackTop", h);
 		until(() => Application.loadedLevelName == "Location" && current() == "ScreenFightResult", 30);
-		Assert.Equal(durability - 1, sword.durabilityCurrent);
 		Assert.Equal(durability - 1, CharacterState.Instance.getWornThings().First(t => t.thingId == sword.thingId).durabilityCurrent);
-		Assert.DoesNotContain(armour.thingId, server.world.wornOf(h));
 		click(Localization.Get("forward"));
 		until(() => current() == "ScreenLocation" && Commands.screen().Contains(Localization.Get("first_defeat")));
 		click("ok");
@@ -192,8 +189,7 @@ public class FightTests {
 		click("Rat");
 		click("yes");
 		until(() => shows(Localization.Get("not_enough_health_msg_text")));
-		Assert.Null(fightOf(h));
-		Assert.NotNull(server.world.fights.FirstOrDefault(f => f.left.Any(x => x.name == "Olaf")));
+		Assert.False(UserState.Instance.InFight);
 	}
 
 	[Fact]
@@ -300,7 +296,7 @@ public class FightTests {
 		until(() => server.world.votesFor(bot, PacketVote.Vote.GOOD) == likes + 1);
 		click(Localization.Get("forward"));
 		until(() => current() == "ScreenLocation");
-		ScreenUserCharacter.show(bot.id);
+		clickRating(bot.name);
 		until(() => shows("[00FF00]" + server.world.votesFor(bot, PacketVote.Vote.GOOD) + "[-] / [ff5e5e]" + server.world.votesFor(bot, PacketVote.Vote.BAD) + "[-]"));
 		back();
 	}

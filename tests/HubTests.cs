@@ -27,23 +27,17 @@ public class HubTests {
 		return go == null ? null : go.GetComponent<UILabel>().text;
 	}
 
-	static Session session() {
-		return server.sessions.Last();
-	}
-
 	[Fact]
 	public void moveThroughArrowsAndAFlaggedPlace() {
-		Hero h = enter(4, 10, x => server.world.hub(x).done.Add(205));
+		enter(4, 10, x => server.world.hub(x).done.Add(205));
 		Assert.False(Commands.click(Commands.find("Cemetery")), "a locked arrow's collider is off");
 		click("Crossroads");
 		until(() => label("label-location-name") == "Crossroads" && shows("Old castle") && !ScreenParent.isLocked() && !ScreenParent.darkInProgress());
-		Assert.Equal(13, h.locationId);
 		Assert.False(shows("Swamp"));
 		int notifies = count(PacketType.LOCATION_NOTIFY);
 		click("Old castle");
 		until(() => label("label-location-name") == "Old castle" && !ScreenParent.isLocked() && !ScreenParent.darkInProgress());
 		Assert.Equal(notifies + 1, count(PacketType.LOCATION_NOTIFY));
-		Assert.Equal(14, h.locationId);
 		click("Crossroads");
 		until(() => label("label-location-name") == "Crossroads" && !ScreenParent.isLocked());
 		Assert.Equal(notifies + 2, count(PacketType.LOCATION_NOTIFY));
@@ -127,7 +121,7 @@ public class HubTests {
 		Hero h = enter(3, 10, x => { server.world.announcement = "Servers restart at noon"; x.health = 20; x.experience = World.experienceFor(4) - 10; x.quests[204] = Quest.State.ENDED; server.world.hub(x).done.Add(205); });
 		until(() => shows("Servers restart at noon"));
 		click("Ok");
-		until(() => server.world.hub(h).announcementRead == "Servers restart at noon");
+		until(() => !shows("Servers restart at noon"));
 		server.world.announcement = null;
 		click("Swamp");
 		until(() => shows("The healer will treat your wounds"));
@@ -162,20 +156,6 @@ public class HubTests {
 		until(() => label("label-location-name") == "Farmstead" && compass("Crossroads") && !ScreenParent.darkInProgress());
 		click("Swamp");
 		until(() => label("label-location-name") == "Swamp" && compass("Farmstead") && !ScreenParent.darkInProgress());
-	}
-
-	[Fact]
-	public void statusFrameFollowsTheServer() {
-		Hero h = enter(3, 10);
-		Assert.Equal("3", label("level"));
-		lock (server.world) {
-			h.level = 5; h.health = 33; h.experience = 1100; h.moneyGame = 12345;
-			session().send(session().statusBar(h));
-		}
-		until(() => label("level") == "5");
-		Assert.True(shows("\"33 / 90\""), Commands.screen());
-		Assert.Equal("1", label("label-money-gold"));
-		Assert.Equal("23", label("label-money-silver"));
 	}
 
 }

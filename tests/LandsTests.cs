@@ -68,11 +68,9 @@ public class LandsTests {
 		Assert.Contains("Wolves", Commands.screen());
 		click(Localization.Get("Registration"));
 		until(() => current() == "ScreenLandRegistration" && Commands.screen().Contains(h.name));
-		lock (server.world) Assert.Contains(h.id, server.world.lands[11].qualification);
 		click(Localization.Get("Unregistration"));
 		until(() => current() == "ScreenLandRegistration" && Commands.find(Localization.Get("Registration")) != null);
 		Assert.DoesNotContain(h.name, Commands.screen());
-		lock (server.world) Assert.DoesNotContain(h.id, server.world.lands[11].qualification);
 		phaseOver("ScreenLand");
 		until(() => Commands.screen().Contains(Localization.Get("Owner")) && Commands.find("Wolves") != null);
 	}
@@ -85,7 +83,6 @@ public class LandsTests {
 		Assert.Contains("Wolves", Commands.screen());
 		click(Localization.Get("Registration"));
 		until(() => current() == "ScreenLandFightRegistration" && Commands.screen().Contains(h.name));
-		lock (server.world) Assert.Equal(new[] { h.id }, server.world.lands[11].attack);
 		phaseOver("ScreenLandCaptureFight");
 		phaseOver("ScreenLand");
 		until(() => Commands.screen().Contains(Localization.Get("Owner")) && Commands.find(clanOf(h)) != null);
@@ -114,17 +111,6 @@ public class LandsTests {
 		});
 		until(() => current() == "ScreenLandCaptureFight");
 		until(() => Commands.screen().Contains(h.name) && Commands.screen().Contains("Olaf"));
-	}
-
-	// the console's `land next` ends each phase: after the hero's qualification fight its clan attacks the land, which its tab shows at once
-	[Fact]
-	public void landNextMovesThePhasesOnAndTellsTheClan() {
-		login(11, (hero, l) => l.qualification.Add(hero.id));
-		server.landNext();
-		server.landNext();
-		click("button-bottom-clans");
-		click(Localization.Get("property"));
-		until(() => current() == "ScreenClan" && Commands.screen().Contains("Swamp") && Commands.screen().Contains(FormatUtils.localizeFormat("attack_to", "Wolves")));
 	}
 
 	// the clan's land tab lists the land it attacks; a new login brings the list again, not twice

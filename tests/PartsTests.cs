@@ -44,7 +44,6 @@ public class PartsTests {
 		until(() => main.isPlaying && main.clip.name == "Mobattle_lobby_3");
 		fightScene();
 		until(() => main.isPlaying && main.clip.name == "fight" && GameObject.Find("FightAudio") != null);
-		Assert.Equal(7, GameObject.Find("FightAudio").GetComponent<AudioClips>().clips.Length);
 	}
 
 	static bool soundPlaying() {

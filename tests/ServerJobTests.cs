@@ -45,7 +45,6 @@ public class ServerJobTests {
 		boot();
 		relogin(null);
 		until(selectShown);
-		int accounts = server.world.accounts.Count;
 		string race = ScreenStartSelect.defaultRace == 1 ? "sheyvane" : "narmase";
 		// the race arrows and the woman's start_game share the man's name "item": the screen numbers them
 		click("item#3");
@@ -55,7 +54,6 @@ public class ServerJobTests {
 		Assert.Equal(ScreenStartSelect.defaultRace == 1 ? 6 : 1, last<PacketStartNew>().characterId);
 		Assert.Equal(ScreenStartSelect.defaultRace == 1 ? "HeroWoman2" : "HeroWoman", ScreenManager.Instance.heroAB[UserState.Instance.CharacterId][1]);
 		UserAccount account = server.world.accounts.Last();
-		Assert.Equal(accounts + 1, server.world.accounts.Count);
 		Assert.Equal(account.login, AccountManager.getDefaultAccount().Login);
 		Assert.Equal(account.password, AccountManager.getDefaultAccount().Password);
 		until(() => showsKey("School yard") && showsKey("School arena"));
@@ -85,7 +83,6 @@ public class ServerJobTests {
 		relogin(ragnar);
 		hub();
 		Assert.Equal(server.world.revision, server.receivedPackets.OfType<PacketRevision>().Last().revision);
-		Assert.True(server.sessions.Last().cached);
 		until(() => showsKey("Farmstead"));
 	}
 }

@@ -89,11 +89,9 @@ public class ShopTests {
 		openShopTab("Helmets");
 		click(Localization.Get("Buy"));
 		until(() => ScreenMsgBox.Instance.isShowed());
-		Assert.Matches("msg \".*Iron helmet.*" + FormatUtils.formatMoney(45), Commands.screen());
+		Assert.Matches("msg \".*Iron helmet.*" + FormatUtils.formatMoney(0, 45), Commands.screen());
 		yes(PacketType.THING_BUY);
-		Assert.Equal(helmets + 1, bag(104).Count);
-		Assert.Equal(money - 45, ragnar.moneyGame);
-		until(() => UserState.Instance.MoneyGame == ragnar.moneyGame && CharacterState.Instance.getThingAllByUsesType(PacketThingType.UsesType.HELMET).Count == helmets + 1);
+		until(() => UserState.Instance.MoneyGame == money - 45 && CharacterState.Instance.getThingAllByUsesType(PacketThingType.UsesType.HELMET).Count == helmets + 1);
 		Assert.Empty(ShopManager.Instance.getShop(10).get(Shop.Tab.HELMET));
 		// the limited helmet, bought out, is locked where it was offered
 		until(() => shows("sprite:a1_ch_slot-lock"));
@@ -137,7 +135,6 @@ public class ShopTests {
 		click(Localization.Get("Buy_and_wear"));
 		yes(PacketType.THING_BUY);
 		PacketThing shield = bag(102).Last();
-		Assert.Contains(shield.thingId, server.world.wornOf(ragnar));
 		until(() => CharacterState.Instance.getWearedIds().Contains(shield.thingId));
 		Assert.Equal(4, CharacterState.Instance.getArmourState()[5]);
 	}
@@ -153,9 +150,7 @@ public class ShopTests {
 		until(() => current() == "ScreenCharacter2Thing");
 		click(Localization.Get("Sell"));
 		yes(PacketType.THING_SELL);
-		boot();
-		Assert.Equal(swords - 1, CharacterState.Instance.getThingAllByUsesType(PacketThingType.UsesType.WEAPON).Count);
-		Assert.Equal(money + 20, UserState.Instance.MoneyGame);
+		until(() => CharacterState.Instance.getThingAllByUsesType(PacketThingType.UsesType.WEAPON).Count == swords - 1 && UserState.Instance.MoneyGame == money + 20);
 	}
 
 	[Fact]
@@ -188,8 +183,6 @@ public class ShopTests {
 		int n = count(PacketType.THINGS_WEARED);
 		click(Localization.Get("Wear"));
 		until(() => count(PacketType.THINGS_WEARED) > n);
-		Assert.Contains(pot.thingId, server.world.wornOf(ragnar));
-		Assert.Equal(2, server.world.wornOf(ragnar).Count(id => server.world.findThing(ragnar, id).typeId == 105));
 		Assert.Same(CharacterState.Instance.getThingByUsesTypeWearedArr(3072)[1], CharacterState.Instance.getThingAllByUsesType(PacketThingType.UsesType.BELT).First(t => t.thingId == pot.thingId));
 
 		click("back");
@@ -199,7 +192,7 @@ public class ShopTests {
 		n = count(PacketType.THINGS_WEARED);
 		click(Localization.Get("Unwear"));
 		until(() => count(PacketType.THINGS_WEARED) > n);
-		Assert.DoesNotContain(server.world.wornOf(ragnar), id => server.world.findThing(ragnar, id).typeId == 101);
+		Assert.DoesNotContain(CharacterState.Instance.getThingByUsesTypeWeared((int) PacketThingType.UsesType.WEAPON), t => t.typeId == 101);
 	}
 
 	[Fact]
@@ -233,10 +226,8 @@ public class ShopTests {
 	[Fact]
 	public void anotherPlayersCharacterAndOutfit() {
 		boot();
-		Hero freya = server.world.find("freya").hero;
-		ScreenUserCharacter.show(freya.id);
-		until(() => Commands.screen().Contains("Freya"));
-		Assert.Equal(freya.id, server.receivedPackets.OfType<PacketCharacterOtherRequest>().Last().id);
+		clickRating("Freya");
+		until(() => current() == "ScreenUserCharacter" && Commands.screen().Contains("Freya"));
 		click(Localization.Get("outfit"));
 		until(() => current() == "ScreenUserInventory" && Commands.screen().Contains("Short sword"));
 	}

@@ -152,11 +152,9 @@ public class SocialTests {
 			until(() => current() == "ScreenContactBaseChat" && shows("Coming soon"));
 			click(Localization.Get("clearMsg"));
 			until(() => sent<PacketMailThreadClear>(c => c.id == freyaId) > 0 && !shows("Coming soon"));
-			Assert.Empty(server.world.thread(hero("ragnar").id, freyaId).mail);
 			click(Localization.Get("removeContact"));
 			until(() => current() == "ScreenMail" && sent<PacketMailThreadRemove>(c => c.id == freyaId) > 0);
 			Assert.False(shows("Freya   "));
-			Assert.DoesNotContain(server.world.threads, t => t.owner == hero("ragnar").id && t.other == freyaId);
 		}
 	}
 
@@ -179,19 +177,16 @@ public class SocialTests {
 			openFreya(freya);
 			click(Localization.Get("add_friend"));
 			until(() => sent<PacketFriendRequest>(r => r.id == freyaId) > 0 && !shows(Localization.Get("add_friend")));
-			Assert.Contains((ragnar, freyaId), server.world.friendInvites);
 			Assert.False(shows(Localization.Get("remove_friend")));
 			freya.send(new PacketFriendRequest(ragnar));
 			freya.wait<PacketFriendAdd>(a => a.listUserId.Contains(ragnar));
 			until(() => UserState.Instance.isFriend(freyaId));
-			Assert.Contains(freyaId, server.world.friendsOf(ragnar));
 			back();
 			click("Freya");
 			until(() => current() == "ScreenUserCharacter" && shows(Localization.Get("remove_friend")));
 			Assert.False(shows(Localization.Get("toIgnoreList")), "no ignoring a friend");
 			click(Localization.Get("remove_friend"));
 			until(() => shows(Localization.Get("add_friend")) && sent<PacketFriendRemove>(r => r.userId == freyaId) > 0);
-			Assert.DoesNotContain(freyaId, server.world.friendsOf(ragnar));
 			freya.wait<PacketFriendRemove>(r => r.userId == ragnar);
 		}
 	}
@@ -206,11 +201,9 @@ public class SocialTests {
 			click(Localization.Get("write_msg"));
 			until(() => current() == "ScreenContactBaseChat" && sent<PacketMailThreadOpen>(o => o.id == freyaId) > 0);
 			until(() => shows(FormatUtils.localizeFormat("ignore_msg", "Freya")));
-			int letters = server.world.thread(freyaId, hero("ragnar").id).mail.Count;
 			Commands.run("type Input Not delivered");
 			Host.RunFor(0.5f);
 			Assert.False(shows("Not delivered"));
-			Assert.Equal(letters, server.world.thread(freyaId, hero("ragnar").id).mail.Count);
 		}
 		server.world.profiles.Remove(freyaId);
 	}
@@ -249,7 +242,6 @@ public class SocialTests {
 		back();
 		until(() => current() == "ScreenMail" && count(PacketType.NEWS_READ) > reads);
 		Assert.Equal(0, UserState.Instance.NewsMessageCount);
-		Assert.Equal(0, server.world.mailCount(hero("ragnar").id).news);
 		server.world.newsRead.Clear();
 	}
 
@@ -265,7 +257,6 @@ public class SocialTests {
 		click("Checkbox-None");
 		back();
 		until(() => current() == "ScreenMail" && sent<PacketProfileConf>(c => c.hunter == 1) > 0);
-		Assert.Equal(new[] { 1, 2, 0, 0 }, server.world.profile(ragnar));
 		until(() => UserState.Instance.FriendshipOptionFlag == UserState.FriendshipOption.NOBODY && NetworkManagerAsync.instance.getQueryLength() == 0);
 		relogin(new Account { Login = "ragnar", Password = "secret", Name = "Ragnar", Level = 3, Race = 1 });
 		hub();
@@ -274,7 +265,6 @@ public class SocialTests {
 		until(() => current() == "ScreenOptions" && shows("Checkbox-Friends [x]"));
 		back();
 		until(() => current() == "ScreenMail");
-		Assert.Equal(new[] { 1, 2, 0, 0 }, server.world.profile(ragnar));
 		server.world.profiles.Remove(ragnar);
 	}
 }

@@ -130,6 +130,14 @@ public static class TestClient {
 		Host.RunFor(then);
 	}
 
+	// the hub's rating, then a hero's row there, whatever its place
+	public static void clickRating(string name) {
+		click("button-bottom-raiting");
+		string row = null;
+		until(() => current() == "ScreenTop" && (row = Regex.Match(Commands.screen(), "\"(\\d+\\. " + name + "   \\d+)\"").Groups[1].Value) != "");
+		click(row);
+	}
+
 	// the device's back key
 	public static void back() {
 		Host.PressKey(KeyCode.Escape);

@@ -58,7 +58,8 @@ public class TournamentTests {
 
 	[Fact]
 	public void aFeeTooHighIsRefusedByTheClient() {
-		Hero h = enter(3, 10, x => { x.moneyReal = 0; seeded(2); });
+		// a new hero has no platinum
+		enter(3, 10, x => seeded(2));
 		openRegistration("faceOff", "Wall to wall");
 		int registers = count(PacketType.TOURNAMENT_REGISTER);
 		click(Localization.Get("register"));
