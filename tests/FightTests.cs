@@ -250,6 +250,23 @@ public class FightTests {
 		toTheEnd(h);
 	}
 
+	// the hero fights on another device: the open duel is refused with its reason, and back from the wait is answered
+	[Fact]
+	public void aDuelWhileFightingOnAnotherDeviceIsRefusedWithItsReason() {
+		Hero h = enter(3, 10);
+		UserAccount a = server.world.accounts.First(x => x.hero == h);
+		using (Player other = new Player(a.login, a.password)) {
+			other.send(new PacketAttackMonster(10, server.world.monsters.First(m => m.name == "Rat" && m.locationId == 10).id));
+			other.wait<PacketInitOk>(p => p.path == "Fight");
+			click("button-bottom-duels");
+			click(Localization.Get("openFight"));
+			until(() => current() == "ScreenWait" && shows("msg \"You are in a fight already.\""));
+			click("SystemPanel/button");
+			click("back");
+			until(() => current() == "ScreenDuels" && !ScreenParent.isLocked());
+		}
+	}
+
 	// Olaf, a bot in the seeded swamp hunt, hunts himself; after a relogin the fight he left running keeps him from another until he leaves it
 	[Fact]
 	public void olafHuntsAndLeavesTheFightHeLeftRunning() {

@@ -99,6 +99,30 @@ public class ShopTests {
 		until(() => shows("sprite:a1_ch_slot-lock"));
 	}
 
+	// Olaf buys the last limited helmet while Ragnar's shop shows it: Ragnar's shop drops it, and his buy is refused with its reason and his money back
+	[Fact]
+	public void aLimitedThingBoughtOutByAnotherPlayerIsRefused() {
+		server.world.stock[(10, 104)] = 1;
+		try {
+			boot();
+			int money = ragnar.moneyGame, helmets = CharacterState.Instance.getThingAllByUsesType(PacketThingType.UsesType.HELMET).Count;
+			openShopTab("Helmets");
+			using (Player olaf = new Player("olaf")) {
+				olaf.send(new PacketThingBuy(10, 104, 1, false));
+				until(() => ShopManager.Instance.getShop(10).get(Shop.Tab.HELMET).Count == 0);
+			}
+			click(Localization.Get("Buy"));
+			yes(PacketType.THING_BUY);
+			click(Localization.Get("ok"));
+			until(() => shows("msg \"Iron helmet is sold out.\""));
+			click("SystemPanel/button");
+			until(() => !ScreenMsgBox.Instance.isShowed() && UserState.Instance.MoneyGame == money);
+			Assert.Equal(helmets, CharacterState.Instance.getThingAllByUsesType(PacketThingType.UsesType.HELMET).Count);
+		} finally {
+			server.world.stock[(10, 104)] = 1;
+		}
+	}
+
 	[Fact]
 	public void notEnoughMoneyOffersTheBankAndAFullBagWarns() {
 		int real = ragnar.moneyReal;

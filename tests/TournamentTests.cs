@@ -51,6 +51,8 @@ public class TournamentTests {
 		openRegistration("survival", "Farmstead survival");
 		int registers = count(PacketType.TOURNAMENT_REGISTER);
 		click(Localization.Get("register"));
+		until(() => shows("msg \"Your wounds are too grave to fight.\""));
+		click("SystemPanel/button");
 		until(() => count(PacketType.TOURNAMENT_REGISTER) > registers && shows("\"" + Localization.Get("register") + "\"") && !ScreenParent.isLocked());
 		Assert.Null(UserState.Instance.Tournament);
 		until(() => UserState.Instance.Health > 0);

@@ -21,13 +21,18 @@ public partial class Session {
 
 	private bool canFight(Hero h) { return refusal(h) == null; }
 
+	// a refused request's reason, in a box
+	private void refuse(string why) {
+		send(new PacketMsgBox { text = why, buttonsIds = new[] { 1 }, buttonsLabels = new[] { "Ok" } });
+	}
+
 	private void onPacketAttackMonster(PacketAttackMonster p) {
 		if (account == null) return;
 		Hero h = account.hero;
 		Monster m = world.monsters.FirstOrDefault(x => x.id == p.monsterId && x.locationId == p.locationId);
 		string why = m == null || h.locationId != p.locationId ? "The monster is not here." : refusal(h);
 		if (why != null) {
-			send(new PacketMsgBox { text = why, buttonsIds = new[] { 1 }, buttonsLabels = new[] { "Ok" } });
+			refuse(why);
 			return;
 		}
 		Fight f = world.newFight(p.locationId, false, true);
@@ -224,7 +229,12 @@ public partial class Session {
 	private void onPacketDuelsStartPrivate(PacketDuelsStartPrivate p) { duel(false); }
 
 	private void duel(bool open) {
-		if (account == null || !canFight(account.hero)) return;
+		if (account == null) return;
+		string why = refusal(account.hero);
+		if (why != null) {
+			refuse(why);
+			return;
+		}
 		duelTimer?.Dispose();
 		duelTimer = new System.Threading.Timer(_ => {
 			lock (world) {
@@ -243,9 +253,10 @@ public partial class Session {
 		}, null, world.duelWaitMs, world.duelWaitMs);
 	}
 
+	// answered unless the duel has begun
 	private void onPacketDuelsCancelRequest(PacketDuelsCancelRequest p) {
-		if (duelTimer == null) return;
-		duelTimer.Dispose();
+		if (myFight != null) return;
+		duelTimer?.Dispose();
 		duelTimer = null;
 		send(new PacketDuelsCancelResponse());
 	}

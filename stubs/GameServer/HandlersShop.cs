@@ -34,18 +34,20 @@ public partial class Session {
 		PacketThingType t;
 		int left;
 		bool limited = world.stock.TryGetValue((p.locationId, p.typeId), out left);
-		if (!world.shops.TryGetValue(p.locationId, out shop) || !shop.types.Contains(p.typeId) && !limited || !world.thingTypes.TryGetValue(p.typeId, out t)
-			|| limited && left <= 0 || t.level > h.level || world.thingsOf(h).Count >= world.bagCapacity
-			|| !world.pay(h, (int) (shop.factorPlatinaSell * t.cost[1]), (int) (shop.factorSell * t.cost[0]))) {
+		string why = !world.shops.TryGetValue(p.locationId, out shop) || !shop.types.Contains(p.typeId) && !limited || !world.thingTypes.TryGetValue(p.typeId, out t) ? "The shop does not sell it."
+			: limited && left <= 0 ? t.name + " is sold out." : t.level > h.level ? t.name + " is above your level." : world.thingsOf(h).Count >= world.bagCapacity ? "Your bag is full."
+			: !world.pay(h, (int) (shop.factorPlatinaSell * t.cost[1]), (int) (shop.factorSell * t.cost[0])) ? "You have not enough money." : null;
+		if (why != null) {
 			server.log("buy refused: " + p.typeId + " for " + h.name);
 			send(statusBar(h));
+			refuse(why);
 			return;
 		}
 		PacketThing thing = world.giveThing(h, p.typeId);
 		if (p.wear) wear(h, thing);
 		send(new PacketThingAdd { thingId = thing.thingId, typeId = thing.typeId, wear = p.wear, creation = thing.creation });
 		send(statusBar(h));
-		if (limited && (world.stock[(p.locationId, p.typeId)] = left - 1) == 0) send(new PacketShopThingRemove { locationId = p.locationId, typeId = p.typeId });
+		if (limited && (world.stock[(p.locationId, p.typeId)] = left - 1) == 0) server.sendAll(new PacketShopThingRemove { locationId = p.locationId, typeId = p.typeId });
 	}
 
 	// wearing a thing takes off the one worn in its place, as the client's CharacterState does (belt: 7 pots, 2 rings)

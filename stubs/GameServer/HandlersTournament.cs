@@ -17,13 +17,19 @@ public partial class Session {
 		Tournament t = p.getState ? world.tournamentOf(h) : world.tournaments.FirstOrDefault(x => x.id == p.id && !x.started);
 		if (!p.getState && t != null) {
 			bool isIn = t.players.Contains(h);
-			if (p.state && !isIn && world.tournamentOf(h) == null && h.level >= t.levelStart && h.level <= t.levelStop && t.players.Count < t.capacity && canFight(h) && world.pay(h, t.moneyReal, t.moneyGame)) {
+			string why = !p.state || isIn ? null : world.tournamentOf(h) != null ? "You are registered in another tournament." : h.level < t.levelStart || h.level > t.levelStop
+				? "The tournament is for levels " + t.levelStart + " to " + t.levelStop + "." : t.players.Count >= t.capacity ? "The tournament is full."
+				: refusal(h) ?? (world.pay(h, t.moneyReal, t.moneyGame) ? null : "You have not enough money.");
+			if (p.state && !isIn && why == null) {
 				t.players.Add(h);
 			} else if (!p.state && isIn) {
 				t.players.Remove(h);
 				h.moneyGame += t.moneyGame;
 				h.moneyReal += t.moneyReal;
-			} else server.log("tournament " + t.id + " refused for " + h.name);
+			} else {
+				server.log("tournament " + t.id + " refused for " + h.name);
+				if (why != null) refuse(why);
+			}
 			send(statusBar(h));
 		}
 		bool registered = t != null && t.players.Contains(h);
