@@ -68,7 +68,7 @@ public class BankTests {
 			click("qiwi");
 			ShopTests.yes(provider == "qiwi" ? PacketType.BANK_QIWI_PURCHASE : PacketType.BANK_A1MC_PURCHASE);
 			until(() => showsBox("not paid"));
-			click("OK");
+			click(Localization.Get("ok"));
 			click("back");
 			click("back");
 		}
@@ -93,7 +93,7 @@ public class BankTests {
 		click("web-money");
 		ShopTests.yes(PacketType.BANK_WM_PURCHASE);
 		until(() => showsBox("not paid"));
-		click("OK");
+		click(Localization.Get("ok"));
 		Payment p = world.payments.Last();
 		Assert.Equal("WebMoney Z123456789012 3", p.provider + " " + p.account + " " + p.priceId);
 	}

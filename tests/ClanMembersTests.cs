@@ -106,6 +106,7 @@ public class ClanMembersTests {
 		using (Player freya = new Player("freya")) {
 			openFreya(freya);
 			until(() => shows("\"Wolves\""));
+			Assert.True(shows("clan \"Member\""), "Freya's rank reads as a text");
 			click("Wolves");
 			until(() => current() == "ScreenClanAnother" && shows("Olaf"));
 		}

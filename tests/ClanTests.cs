@@ -176,6 +176,51 @@ public class ClanTests {
 		until(() => shows(Localization.Get("ambush_no_victims_msg_text")), 10);
 	}
 
+	// a hero of no clan who comes where Ragnar lies in ambush is caught and fights him; a wounded one escapes
+	[Fact]
+	public void anAmbushCatchesTheHeroWhoComesUnlessHeCannotFight() {
+		place(PacketClanUser.Status.MEMBER);
+		int at = hero("ragnar").locationId;
+		openClan();
+		click(Localization.Get("Robberies"));
+		click(Localization.Get("to_ambush"));
+		until(() => world.ambushing.Contains(hero("ragnar").id));
+		UserAccount wounded = newHero(1, 11, x => x.health = 3);
+		using (Player p = new Player(wounded.login, wounded.password)) {
+			p.send(new PacketLocationEnter(at));
+			until(() => shows(Localization.Get("ambush_victim_escape_msg_text")));
+		}
+		click(Localization.Get("ok"));
+		click(Localization.Get("to_ambush"));
+		until(() => world.ambushing.Contains(hero("ragnar").id));
+		UserAccount victim = newHero(1, 11);
+		using (Player p = new Player(victim.login, victim.password)) {
+			p.send(new PacketLocationEnter(at));
+			FightTests.ready();
+			Assert.Equal(victim.hero.name, ScreenFight.Instance.fightControl.labelNameRight.text);
+			Assert.Equal("Ragnar", p.wait<PacketFightHeroR>().data.name);
+			FightTests.toTheResult(hero("ragnar"));
+			Assert.Contains(victim.hero.name, Commands.screen());
+		}
+	}
+
+	// a hero of no clan walks into the Swamp where Olaf of the Wolves lies in ambush: the fight begins on his screen
+	[Fact]
+	public void aHeroComingWhereAnotherClanLiesInAmbushIsCaught() {
+		Hero h = FightTests.enter(3, 10);
+		using (Player olaf = new Player("olaf")) {
+			olaf.send(new PacketLocationEnter(11), new PacketClanRobberyStart());
+			until(() => world.ambushing.Contains(hero("olaf").id) && hero("olaf").locationId == 11);
+			click("Swamp");
+			FightTests.ready();
+			Assert.Equal("Olaf", ScreenFight.Instance.fightControl.labelNameRight.text);
+			click("buttonAttackTop");
+			until(() => olaf.all<PacketFightBlow>().Any(b => b.directionLeft));
+			FightTests.toTheResult(h);
+			Assert.Contains("Olaf", Commands.screen());
+		}
+	}
+
 	// Freya sees the running fights of the Wolves; where Olaf lies in ambush her hub shows the battle icon
 	[Fact]
 	public void robberiesListTheClansFightsAndTheHubShowsItsAmbush() {

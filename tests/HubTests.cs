@@ -126,7 +126,7 @@ public class HubTests {
 	public void serverBoxesAnnouncementHealerAndNewLevel() {
 		Hero h = enter(3, 10, x => { server.world.announcement = "Servers restart at noon"; x.health = 20; x.experience = World.experienceFor(4) - 10; x.quests[204] = Quest.State.ENDED; server.world.hub(x).done.Add(205); });
 		until(() => shows("Servers restart at noon"));
-		click("Ok");
+		click(Localization.Get("ok"));
 		until(() => server.world.hub(h).announcementRead == "Servers restart at noon");
 		server.world.announcement = null;
 		click("Swamp");
@@ -140,7 +140,7 @@ public class HubTests {
 		until(() => shows("Reward for \"Night watch\" received"));
 		click("Ok");
 		until(() => shows("You have reached level 4!"));
-		click("Ok");
+		click(Localization.Get("ok"));
 		until(() => server.receivedPackets.OfType<PacketMsgBoxAction>().Any(p => p.msgBoxId == ScreenMsgBox.NEW_LEVEL_ID));
 		Assert.Equal("4", label("level"));
 	}

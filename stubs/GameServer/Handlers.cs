@@ -133,6 +133,7 @@ public partial class Session {
 		h.locationId = locationId;
 		sendPlace(locationId);
 		send(new PacketLocationLoaded { locationId = locationId });
+		caught();
 	}
 
 	public PacketStatusBar statusBar(Hero h) {

@@ -66,7 +66,7 @@ public partial class Session {
 			if (r.attempts >= World.PIN_ATTEMPTS) sendPinState();
 			// the start screen holds boxes: there the verify screen comes again
 			else if (account == null) send(new PacketLoginList { email = r.email, items = new List<PacketLogin>() });
-			else send(new PacketMsgBox { id = World.PIN_WRONG_BOX, text = "Wrong PIN. Attempts left: " + (World.PIN_ATTEMPTS - r.attempts), buttonsIds = new[] { 0 }, buttonsLabels = new[] { "ok" } });
+			else send(new PacketMsgBox { id = World.PIN_WRONG_BOX, text = "Wrong PIN. Attempts left: " + (World.PIN_ATTEMPTS - r.attempts), buttonsIds = new[] { 0 }, buttonsLabels = new[] { Localization.Get("ok") } });
 			send(new PacketUnlock());
 			return;
 		}

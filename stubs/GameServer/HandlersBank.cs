@@ -30,7 +30,7 @@ public partial class Session {
 		Hero h = this.account.hero;
 		world.payments.Add(new Payment { heroId = h.id, provider = provider, account = account, priceId = priceId });
 		server.log("payment " + provider + " " + account + " price " + priceId + " for " + h.name + ": unpaid");
-		send(new PacketMsgBox { id = -1, text = provider + ": " + (price == null ? "?" : price.gameMoney.ToString()) + " platinum not paid", buttonsIds = new[] { 1 }, buttonsLabels = new[] { "OK" } });
+		send(new PacketMsgBox { id = -1, text = provider + ": " + (price == null ? "?" : price.gameMoney.ToString()) + " platinum not paid", buttonsIds = new[] { 1 }, buttonsLabels = new[] { Localization.Get("ok") } });
 		send(statusBar(h));
 	}
 

@@ -172,7 +172,7 @@ public partial class Session {
 		if (theirs != null) {
 			o.clanId = theirs.id;
 			o.clanName = theirs.name;
-			o.clanStatus = theirs.status[o.userId].ToString();
+			o.clanStatus = new[] { "", "Head of the clan", "Foreman", "Member" }[(int) theirs.status[o.userId]];
 		}
 		bool leader = mine != null && mine.status[account.hero.id] != PacketClanUser.Status.MEMBER;
 		o.canClanKick = mine != null && theirs == mine && mine.status[account.hero.id] == PacketClanUser.Status.HEAD && o.userId != account.hero.id;
@@ -192,6 +192,23 @@ public partial class Session {
 	private bool robberyAt(int locationId) {
 		Clan c = myClan;
 		return c != null && world.ambushing.Any(id => c.members.Contains(id) && world.hero(id).locationId == locationId);
+	}
+
+	// a hero of no or another clan coming where a clan lies in ambush is caught: both fight, or the ambush ends where he can't
+	private void caught() {
+		Hero h = account.hero;
+		Clan mine = myClan;
+		Session robber = world.ambushing.Where(id => world.hero(id).locationId == h.locationId && world.clanOf(id) != mine).SelectMany(online).FirstOrDefault();
+		if (robber == null) return;
+		world.ambushing.Remove(robber.account.hero.id);
+		if (!canFight(h)) {
+			robber.send(new PacketClanRobberyCancel { state = PacketClanRobberyCancel.State.OPPONENT_FLED });
+			return;
+		}
+		Fight f = world.newFight(h.locationId, true, false);
+		robber.enterFight(f, f.left);
+		enterFight(f, f.right);
+		robber.send(new PacketFightHeroR { data = heroData(fighter, false) });
 	}
 
 	// an ambush waits for a victim; with nobody coming the server calls it off

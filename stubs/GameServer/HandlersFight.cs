@@ -27,7 +27,7 @@ public partial class Session {
 		Monster m = world.monsters.FirstOrDefault(x => x.id == p.monsterId && x.locationId == p.locationId);
 		string why = m == null || h.locationId != p.locationId ? "The monster is not here." : refusal(h);
 		if (why != null) {
-			send(new PacketMsgBox { text = why, buttonsIds = new[] { 1 }, buttonsLabels = new[] { "Ok" } });
+			send(new PacketMsgBox { text = why, buttonsIds = new[] { 1 }, buttonsLabels = new[] { Localization.Get("ok") } });
 			return;
 		}
 		Fight f = world.newFight(p.locationId, false, true);
@@ -88,10 +88,12 @@ public partial class Session {
 			damage /= 2;
 		}
 		hit(fighter, o, damage);
-		send(new PacketFightBlow { directionLeft = false, id = combo >= 0 ? 4 : p.blowId, historyId = System.Math.Max(0, fighter.history.Count - 1), health = fighter.health, healthMax = fighter.healthMax,
-			aimAction = o.alive ? aim : 8, aimShield = o.shield, aimHealth = o.health, aimHealthMax = o.healthMax });
-		send(new PacketFightEffects { left = false, effects = new List<PacketFightEffectData>(), hits = o.health, hitsMax = o.healthMax });
+		blowShown(o, new PacketFightBlow { directionLeft = false, id = combo >= 0 ? 4 : p.blowId, historyId = System.Math.Max(0, fighter.history.Count - 1), health = fighter.health, healthMax = fighter.healthMax,
+			aimAction = o.alive ? aim : 8, aimShield = o.shield, aimHealth = o.health, aimHealthMax = o.healthMax },
+			new PacketFightEffects { left = false, effects = new List<PacketFightEffectData>(), hits = o.health, hitsMax = o.healthMax });
 		if (!o.alive) {
+			if (o.session != null) o.session.killed(f);
+			if (f.over) return;
 			Fighter next = f.opponent(fighter);
 			if (next == null) {
 				finish(f, f.side(fighter));
@@ -109,11 +111,26 @@ public partial class Session {
 			if (--fighter.shieldCount == 0) fighter.shield = false;
 		}
 		hit(o, fighter, back);
-		send(new PacketFightBlow { directionLeft = true, id = world.dice.Next(1, 4), historyId = -1, health = o.health, healthMax = o.healthMax,
-			aimAction = fighter.alive ? guard : 8, aimShield = fighter.shield, aimHealth = fighter.health, aimHealthMax = fighter.healthMax });
-		send(new PacketFightEffects { left = true, effects = new List<PacketFightEffectData>(), hits = fighter.health, hitsMax = fighter.healthMax });
-		if (fighter.alive) sendState();
-		else killed(f);
+		blowShown(o, new PacketFightBlow { directionLeft = true, id = world.dice.Next(1, 4), historyId = -1, health = o.health, healthMax = o.healthMax,
+			aimAction = fighter.alive ? guard : 8, aimShield = fighter.shield, aimHealth = fighter.health, aimHealthMax = fighter.healthMax },
+			new PacketFightEffects { left = true, effects = new List<PacketFightEffectData>(), hits = fighter.health, hitsMax = fighter.healthMax });
+		if (!fighter.alive) killed(f);
+		else {
+			sendState();
+			if (o.session != null) o.session.sendState();
+		}
+	}
+
+	// a blow and its effects; a player fighting back sees them from his side
+	private void blowShown(Fighter o, PacketFightBlow b, PacketFightEffects e) {
+		send(b);
+		send(e);
+		if (o.session == null) return;
+		b.directionLeft = !b.directionLeft;
+		b.historyId = -1;
+		e.left = !e.left;
+		o.session.send(b);
+		o.session.send(e);
 	}
 
 	private void hit(Fighter by, Fighter aim, int damage) {
@@ -159,7 +176,10 @@ public partial class Session {
 		fighter.health += heal;
 		h.health = fighter.health;
 		fighter.potDrunk = true;
-		pot.value--;
+		if (--pot.value == 0) {
+			world.thingsOf(h).Remove(pot);
+			world.wornOf(h).Remove(pot.thingId);
+		}
 		send(new PacketFightActionPotDrink { left = true });
 		send(new PacketFightPotUpdate { thingId = pot.thingId, val = pot.value });
 		send(new PacketFightEffects { left = true, effects = new List<PacketFightEffectData> { new PacketFightEffectData(192, heal) }, hits = fighter.health, hitsMax = fighter.healthMax });

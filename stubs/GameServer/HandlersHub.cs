@@ -14,7 +14,7 @@ public partial class Session {
 			if (q.Value == Quest.State.STARTED && world.goals.TryGetValue(q.Key, out QuestGoal g) && g.kind == QuestGoal.Kind.WAIT && !questTimer(q.Key, g)) setQuest(q.Key, Quest.State.ENDED);
 		}
 		if (world.announcement != null && s.announcementRead != world.announcement) {
-			send(new PacketMsgBox { id = ScreenMsgBox.INIT_MESSAGE_ID, text = world.announcement, buttonsIds = new[] { 1 }, buttonsLabels = new[] { "Ok" } });
+			send(new PacketMsgBox { id = ScreenMsgBox.INIT_MESSAGE_ID, text = world.announcement, buttonsIds = new[] { 1 }, buttonsLabels = new[] { Localization.Get("ok") } });
 		}
 		int day = world.bonusDayFor(s, DateTime.UtcNow);
 		if (day > 0) send(new PacketBonusDaily { day = day, items = world.bonusDays });
@@ -125,7 +125,7 @@ public partial class Session {
 		send(characterInfo(account));
 		if (levels > 0) {
 			send(new PacketSuperBlowsList { blows = world.blows(h) });
-			send(new PacketMsgBox { id = ScreenMsgBox.NEW_LEVEL_ID, text = "You have reached level " + h.level + "!", buttonsIds = new[] { 1 }, buttonsLabels = new[] { "Ok" } });
+			send(new PacketMsgBox { id = ScreenMsgBox.NEW_LEVEL_ID, text = "You have reached level " + h.level + "!", buttonsIds = new[] { 1 }, buttonsLabels = new[] { Localization.Get("ok") } });
 		}
 	}
 

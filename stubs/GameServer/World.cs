@@ -57,7 +57,7 @@ public partial class World {
 		thing(104, "Iron helmet", PacketThingType.UsesType.HELMET, 3, 45, 0, 0);
 		thing(105, "Health potion", PacketThingType.UsesType.POT, 1, 10, 0, 0);
 		thing(106, "Copper ring", PacketThingType.UsesType.RING, 3, 0, 5, 0);
-		thingTypes[101].geometry = 1; thingTypes[102].geometry = 4;
+		thingTypes[101].geometry = 1; thingTypes[102].geometry = 4; thingTypes[105].initValue = 3;
 		shops[10] = new PacketShop { shopId = 10, factorBuy = 0.5f, factorSell = 1f, factorPlatinaBuy = 0.5f, factorPlatinaSell = 1f, types = new List<int> { 101, 102, 103, 105, 106 } };
 		quest(201, "First steps", "Beat the training dummy", 1);
 		quest(202, "Rats in the barn", "Clear the barn of rats", 10);

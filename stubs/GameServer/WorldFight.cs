@@ -40,7 +40,6 @@ public partial class World {
 	public int duelWaitMs = 1500;
 
 	private void seedFight() {
-		thingTypes[105].initValue = 3;
 		// a hunt already running in the swamp: Olaf against the troll, to watch or join
 		Hero olaf = find("olaf")?.hero;
 		Monster troll = monsters.FirstOrDefault(m => m.name == "Swamp troll");

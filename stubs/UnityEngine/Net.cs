@@ -18,7 +18,7 @@ namespace UnityEngine {
 			Task.Run(async () => {
 				try {
 					if (url.StartsWith("file://", StringComparison.OrdinalIgnoreCase)) {
-						var p = url.Substring(7);
+						var p = Uri.UnescapeDataString(url.Substring(7));
 						if (p.Length > 2 && p[0] == '/' && p[2] == ':') p = p.Substring(1);
 						data = await File.ReadAllBytesAsync(p);
 					} else {
