@@ -201,6 +201,7 @@ public partial class Session {
 		Session robber = world.ambushing.Where(id => world.hero(id).locationId == h.locationId && world.clanOf(id) != mine).SelectMany(online).FirstOrDefault();
 		if (robber == null) return;
 		world.ambushing.Remove(robber.account.hero.id);
+		robber.ambushTimer?.Dispose();
 		if (!canFight(h)) {
 			robber.send(new PacketClanRobberyCancel { state = PacketClanRobberyCancel.State.OPPONENT_FLED });
 			return;
@@ -216,14 +217,17 @@ public partial class Session {
 		if (myClan == null) return;
 		long id = account.hero.id;
 		world.ambushing.Add(id);
-		ambushTimer = new System.Threading.Timer(_ => {
+		ambushTimer?.Dispose();
+		System.Threading.Timer t = null;
+		t = ambushTimer = new System.Threading.Timer(_ => {
 			lock (world) {
-				if (world.ambushing.Remove(id)) send(new PacketClanRobberyCancel { state = PacketClanRobberyCancel.State.NO_OPPONENTS });
+				if (ambushTimer == t && world.ambushing.Remove(id)) send(new PacketClanRobberyCancel { state = PacketClanRobberyCancel.State.NO_OPPONENTS });
 			}
 		}, null, World.ROBBERY_WAIT_MS, System.Threading.Timeout.Infinite);
 	}
 
 	private void onPacketClanRobberyCancel(PacketClanRobberyCancel p) {
 		if (account != null) world.ambushing.Remove(account.hero.id);
+		ambushTimer?.Dispose();
 	}
 }
