@@ -417,7 +417,7 @@ public class ScreenCharacter : ScreenParent
 	}
 			
 	private void nextPageRequest(int first, int last) { 
-		if (hasMore && (last + count > curIndex) && !requestSend) {
+		if (tabInventory && hasMore && (last + count > curIndex) && !requestSend) {
 				requestSend = true;
 				action();
 			}
@@ -725,6 +725,7 @@ public class ScreenCharacter : ScreenParent
 		}
 		
 		if (things == null || things.Count == 0) {                     
+			hasMore = false;
 			string emptyText = Localization.Get (emptyTabs [selectedButton]);
 			emptyPanel.setText(emptyText);
 			emptyPanel.setVisible(true);
