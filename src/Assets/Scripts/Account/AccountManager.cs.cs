@@ -253,6 +253,8 @@ class AccountManager : MonoBehaviour
     {
         instance.accounts.Clear();
         File.Delete(SavedData.getFullFileName(fileName2));
+        File.Delete(SavedData.getFullFileName(fileName));
+        File.Delete(SavedData.getFullFileName(oldFileName));
     }
 
     public static void saveGlobalAccount(string email, List<Account> accounts)
