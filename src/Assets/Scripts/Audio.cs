@@ -129,7 +129,7 @@ public class Audio : MonoBehaviour {
 		if (musicEnabled && (!mainAudio.isPlaying) && clipName != null) {
 			playMain(clipName);
 		}
-		else {
+		else if (!musicEnabled || clipName == null) {
 			StopMain();
 		}
 	}
