@@ -123,7 +123,7 @@ public class PartsTests {
 		string project = Path.Combine(Path.GetTempPath(), "parts-csv-" + Guid.NewGuid().ToString("N"));
 		string resources = Path.Combine(project, "Assets", "Resources");
 		Directory.CreateDirectory(resources);
-		File.WriteAllText(Path.Combine(resources, "English.txt"), "ok = OK\nexit = Exit\n// a comment\nmulti = Two\\nlines\n");
+		File.WriteAllText(Path.Combine(resources, "English.txt"), "ok = OK\nexit = Exit\n// a comment\nmulti = Two\\nlines\nquote = Say \"hi\", friend\n");
 		File.WriteAllText(Path.Combine(resources, "Russian.txt"), "ok = ОК\nexit = Выход\n");
 		string dataPath = Host.DataPath, cwd = Directory.GetCurrentDirectory();
 		try {
@@ -138,6 +138,7 @@ public class PartsTests {
 			Localization.language = "English";
 			Assert.Equal("Exit", Localization.Get("exit"));
 			Assert.Equal("Two\nlines", Localization.Get("multi"));
+			Assert.Equal("Say \"hi\", friend", Localization.Get("quote"));
 		} finally {
 			Directory.SetCurrentDirectory(cwd);
 			Host.DataPath = dataPath;

@@ -45,14 +45,14 @@ public class CreateCSV : MonoBehaviour {
 		sb.Write("\n");
 		foreach(KeyValuePair<string, string[]> kv in full)
 		{
-			sb.Write("\""+kv.Key+"\"");
+			sb.Write("\""+kv.Key.Replace("\"", "\"\"")+"\"");
 
 			for(int i = 0, imax = assets.Length; i <imax; ++i) {
 				string v = kv.Value[i];
 				if(string.IsNullOrEmpty(v)) {
 					v = kv.Key;
 				}
-				sb.Write(",\"" + v.Replace("\n", "\\n")+"\"");
+				sb.Write(",\"" + v.Replace("\"", "\"\"").Replace("\n", "\\n")+"\"");
 			}
 
 			sb.Write("\n");
