@@ -79,7 +79,7 @@ public class LocationSizeSetup : MonoBehaviour {
             index = 3;
         }
 
-        if (index != -1) {
+        if (index != -1 && index < atlasesKeys.Length) {
             string strKey = (string)atlasesKeys[index];
             if (strKey == null) {
                 loadAllAtlases();
