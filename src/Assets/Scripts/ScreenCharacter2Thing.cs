@@ -853,6 +853,9 @@ public class ScreenCharacter2Thing : ScreenParent {
             }
             int i0 = this.viewData.IndexOf(adaptor);
             this.viewData.RemoveAt(i0);
+            if (this.viewData != this.viewDataSrc) {
+                this.viewDataSrc.Remove(adaptor);
+            }
 
             if (this.viewData.Count == 0) {
                 ScreenManager.Instance.showPreviousScreen();
