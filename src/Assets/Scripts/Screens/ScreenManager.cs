@@ -195,7 +195,7 @@ public class ScreenManager : MonoBehaviour
 			}
 		}
 
-		if (result == null) {
+		if (result == null && id != 9) {
 			e = getStubBot((GameObject value) => {
 				result = value;
 			});
@@ -257,7 +257,7 @@ public class ScreenManager : MonoBehaviour
 			ab.Unload(false);
 		}
 
-		if (prefab == null) {
+		if (prefab == null && sceneId != defId) {
 			e = loadScenePrefab(defId, delegate(GameObject value) {
 				prefab = value;
 			});
