@@ -453,7 +453,7 @@ public class FightHeroManager : MonoBehaviour {
 		float len2 = aim != null ? startAnimation(aim, aniAim, delay, aniIdleAim) : 0;
 
 		if (aniIdleAim == AnimationNames.ACTION_DEFEAT) {
-			len2 += aim.getAnimationLength(0, Transformation.Actions.defeat.ToString()) + 0.5f;
+			len2 += aim != null ? aim.getAnimationLength(0, Transformation.Actions.defeat.ToString()) + 0.5f : 0f;
 			networkManager.setBlockProcessing(true);
 			needWaitUpdate = true;
 		}
