@@ -128,6 +128,7 @@ public class Zipper2 {
             Stream zipStream = zf.GetInputStream(ze);
             Stream destFs = new MemoryStream();
             StreamUtils.Copy(zipStream, destFs, buffer);
+            destFs.Position = 0;
             return destFs;
         } finally {
             if (zf != null) {
