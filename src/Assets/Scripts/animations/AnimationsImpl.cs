@@ -139,6 +139,9 @@ public class AnimationsImpl: MonoBehaviour {
 				clips = audioGO.transform.parent.GetComponent<AudioClips>();
 			}
 		}
+		if (clips == null && audioSrc != null) {
+			clips = audioSrc.transform.parent.GetComponent<AudioClips>();
+		}
 	}
 	
 	protected void Awake() {
