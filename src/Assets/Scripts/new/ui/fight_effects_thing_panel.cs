@@ -165,13 +165,13 @@ public class FightEffectsThingPanel {
 	}
 	
 	public void hideDiffLabels() {
-		NGUITools.SetActive(hitmaxDiffLabel.root, false);
-		NGUITools.SetActive(lossesDiffLabel.root, false);
-		NGUITools.SetActive(attackDiffLabel.root, false);
-		NGUITools.SetActive(absorbentDiffLabel.root, false);
-		NGUITools.SetActive(protectionDiffLabel.root, false);
-		NGUITools.SetActive(critDiffLabel.root, false);
-		NGUITools.SetActive(blockDiffLabel.root, false);
+		if (hitmaxDiffLabel != null) NGUITools.SetActive(hitmaxDiffLabel.root, false);
+		if (lossesDiffLabel != null) NGUITools.SetActive(lossesDiffLabel.root, false);
+		if (attackDiffLabel != null) NGUITools.SetActive(attackDiffLabel.root, false);
+		if (absorbentDiffLabel != null) NGUITools.SetActive(absorbentDiffLabel.root, false);
+		if (protectionDiffLabel != null) NGUITools.SetActive(protectionDiffLabel.root, false);
+		if (critDiffLabel != null) NGUITools.SetActive(critDiffLabel.root, false);
+		if (blockDiffLabel != null) NGUITools.SetActive(blockDiffLabel.root, false);
 	}
 	
 	public void updateDiffLabels(PacketThingType type) {
@@ -199,6 +199,9 @@ public class FightEffectsThingPanel {
 	}
 	
 	private void showDiffLabel(EffectEL el, int value) {
+		if (el == null) {
+			return;
+		}
 		UILabel label = el.label;
 		if (value > 0) {
 			label.text = "+" + value;
@@ -216,13 +219,13 @@ public class FightEffectsThingPanel {
 	public void updateFightEffects() {
 		CharacterState characterState = CharacterState.Instance;
 		
-		blockLabel.text = characterState.block.ToString();
-		critLabel.text = characterState.critMin + ".." + characterState.critMax;
-		protectionLabel.text = characterState.protectionMin + ".." + characterState.protectionMax;
-		absorbentLabel.text = characterState.absorbent.ToString();
-		attackLabel.text = characterState.attackMin + ".." + characterState.attackMax;
-		lossesLabel.text = characterState.lossesMin + ".." + characterState.lossesMax;
-		hitmaxLabel.text = characterState.hitmax.ToString();
+		if (blockLabel != null) blockLabel.text = characterState.block.ToString();
+		if (critLabel != null) critLabel.text = characterState.critMin + ".." + characterState.critMax;
+		if (protectionLabel != null) protectionLabel.text = characterState.protectionMin + ".." + characterState.protectionMax;
+		if (absorbentLabel != null) absorbentLabel.text = characterState.absorbent.ToString();
+		if (attackLabel != null) attackLabel.text = characterState.attackMin + ".." + characterState.attackMax;
+		if (lossesLabel != null) lossesLabel.text = characterState.lossesMin + ".." + characterState.lossesMax;
+		if (hitmaxLabel != null) hitmaxLabel.text = characterState.hitmax.ToString();
 		
 		if (styleLabel != null) {
 			updateStyle();
