@@ -49,6 +49,7 @@ public class ScreenContactBaseChat : ScreenParent {
         }
 
 		create(_sm);
+		mailThread = null;
 		PacketMailThread cachedMailThread = null;
 		if (mailThreadCache.TryGetValue(userId, out cachedMailThread)) {
 			UnityEngine.Debug.Log("PacketMailThread from cache: " + cachedMailThread.mail.Count);
