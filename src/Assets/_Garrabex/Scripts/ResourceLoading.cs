@@ -109,10 +109,17 @@ public class ResourceLoading : EpicMightMonoBehaviour
                     onException(http.Exception);
                     yield break;
                 }
-                currentSize += http.LocalFileSize;
                 if (http.LocalFileSize != http.RemoteFileSize) {
                     Debug.LogError(String.Format("File {0} not downloaded correctly.", record.Name));
                     yield return StartCoroutine(downloadFile(record));
+                    if (http != null && (http.Exception != null || http.LocalFileSize != http.RemoteFileSize)) {
+                        yield return null;
+                        onException(http.Exception ?? new IOException(String.Format("File {0} not downloaded correctly.", record.Name)));
+                        yield break;
+                    }
+                }
+                if (http != null) {
+                    currentSize += http.LocalFileSize;
                 }
                 showProgress(currentSize);
             }
@@ -329,11 +336,11 @@ public class ResourceLoading : EpicMightMonoBehaviour
         if (exc is System.Net.WebException) {
             System.Net.WebException wex = (System.Net.WebException)exc;
             Debug.LogError(String.Format("WebException status={0}", wex.Status));
-
-            MessageWindow.create("Connecting_error", "Repeat", "exit",
-                new EventDelegate.Callback(repeat),
-                new EventDelegate.Callback(exit));
         }
+
+        MessageWindow.create("Connecting_error", "Repeat", "exit",
+            new EventDelegate.Callback(repeat),
+            new EventDelegate.Callback(exit));
 
     }
 
