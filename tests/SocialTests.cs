@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 using Xunit;
@@ -104,6 +105,22 @@ public class SocialTests {
 			Host.RunFor(0.5f);
 			Assert.Single(Commands.screen().Split('\n'), l => l.Contains("Olaf is banned"));
 			Assert.Equal(3, last<PacketBanGive>().banId);
+		}
+		// fifty more lines push the one-line notice out of the chat: each line keeps its writer's name
+		List<PacketChatMessage> kept = server.world.history(ScreenChat.COMMON_CHAT_ID).ToList();
+		try {
+			using (Player freya = new Player("freya")) {
+				freya.send(new PacketChatStart(ScreenChat.COMMON_CHAT_ID));
+				for (int i = 1; i <= 50; i++) freya.send(new PacketChatMessage(ScreenChat.COMMON_CHAT_ID, "Line " + i));
+				until(() => shows("Line 50"));
+				Host.RunFor(0.5f);
+				Assert.Equal(50, Commands.screen().Split('\n').Count(l => l.Contains("Freya[4]")));
+			}
+		} finally {
+			lock (server.world) {
+				server.world.history(ScreenChat.COMMON_CHAT_ID).Clear();
+				server.world.history(ScreenChat.COMMON_CHAT_ID).AddRange(kept);
+			}
 		}
 	}
 

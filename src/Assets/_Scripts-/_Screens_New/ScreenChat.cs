@@ -137,8 +137,10 @@ public class ScreenChat : ScreenParent
 				if ( i > 1) break;
 			}
 
+			bool pair = items[0] != null && items[0].transform.Find("race") != null;
 			NGUITools.Destroy(items[0]);
-			NGUITools.Destroy(items[1]);
+			if (pair)
+				NGUITools.Destroy(items[1]);
 			count--;
 		}
 
