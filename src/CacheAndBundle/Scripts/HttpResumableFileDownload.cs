@@ -104,7 +104,7 @@ public class HttpResumableFileDownload {
 			HttpWebRequest request = (HttpWebRequest)WebRequest.Create(remoteFileName);
 			request.Timeout = 30000; //30 secs
 			request.AddRange((int)localFileSize, (int)remoteFileSize - 1);
-			request.Method = "POST";
+			request.Method = "GET";
 			request.BeginGetResponse(new AsyncCallback(asynckCallback), request);
 			
 			while( asynckResponse == null && exception == null ) {
