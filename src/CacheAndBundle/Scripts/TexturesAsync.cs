@@ -54,7 +54,7 @@ public class TexturesAsync {
 						else {
 							Texture2D tex = www.textureNonReadable;
 							tex.name = Path.GetFileName(www.url);
-							textures.Add(tex.name, tex);
+							textures[tex.name] = tex;
 						}
 						www.Dispose();
 						wwws.RemoveAt(i);
