@@ -896,6 +896,10 @@ public class ScreenClan : ScreenParent
 	private void showBuyTotemDialog()
 	{
 		int num = clan.TotemIndex + 1;
+		if (num >= clan.TotemsTable.Count)
+		{
+			return;
+		}
 		ClanManager.Totem totem = clan.TotemsTable[num];
 		ScreenMsgBox.showBuyTotemDialog(num + 1, totem.price, totem.feePrice, clan.Purse, buyTotem);
 	}
