@@ -19,6 +19,7 @@ namespace UnityEngine {
 		public override bool Equals(object o) => o is Vector2 v && x == v.x && y == v.y;
 		public override int GetHashCode() => HashCode.Combine(x, y);
 		public override string ToString() => $"({x}, {y})";
+		public string ToString(string format) => $"({x.ToString(format)}, {y.ToString(format)})";
 	}
 
 	public struct Vector3 {
@@ -122,6 +123,7 @@ namespace UnityEngine {
 		public static bool operator !=(Color x, Color y) => !x.Equals(y);
 		public override bool Equals(object o) => o is Color c && r == c.r && g == c.g && b == c.b && a == c.a;
 		public override int GetHashCode() => HashCode.Combine(r, g, b, a);
+		public string ToString(string format) => $"({r.ToString(format)}, {g.ToString(format)}, {b.ToString(format)}, {a.ToString(format)})";
 	}
 
 	public struct Rect {

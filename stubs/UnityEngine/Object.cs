@@ -17,6 +17,7 @@ namespace UnityEngine {
 		public static implicit operator bool(Object o) => !IsNull(o);
 		public override bool Equals(object o) => ReferenceEquals(this, o) || o == null && destroyed;
 		public override int GetHashCode() => id;
+		public int GetInstanceID() => id;
 		public override string ToString() => name + " (" + GetType().FullName + ")";
 
 		public static void Destroy(Object obj) { if (!IsNull(obj)) Host.QueueDestroy(obj, 0); }

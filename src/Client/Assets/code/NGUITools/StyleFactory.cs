@@ -3,7 +3,7 @@ using UnityEngine;
 
 public class StyleFactory
 {
-    private static Dictionary<int, Style> styles = new Dictionary<int, Style>();
+    private static Dictionary<string, Style> styles = new Dictionary<string, Style>();
     
     public static Style valueOf(Font font, int size, string textColorHEX, UILabel.Effect effect, Color effectColor, Vector2 distance)
     {
@@ -13,13 +13,13 @@ public class StyleFactory
     public static Style valueOf(Font font, int size, string textColorHEX, UILabel.Effect effect, Color effectColor, Vector2 distance, Vector2 spacing)
     {
         size = (int) (size*LocationSizeSetup.Instance.pixelSize);
-        int hash = font.GetHashCode() + size.GetHashCode() + textColorHEX.GetHashCode() + effect.GetHashCode()
-                      + effectColor.GetHashCode() + distance.GetHashCode() + spacing.GetHashCode();
+        string key = font.GetInstanceID() + "|" + size + "|" + effect + "|" + effectColor.ToString("R") + "|"
+                      + distance.ToString("R") + "|" + spacing.ToString("R") + "|" + textColorHEX;
         Style style;
-        bool found = styles.TryGetValue(hash, out style);
+        bool found = styles.TryGetValue(key, out style);
         if (!found)
         {
-            styles.Add(hash, style = new Style(font, size, textColorHEX, effect, effectColor, distance, spacing));
+            styles.Add(key, style = new Style(font, size, textColorHEX, effect, effectColor, distance, spacing));
         }
         return style;
     }
@@ -27,24 +27,24 @@ public class StyleFactory
     public static Style valueOf(Font font, int size, string textColorHEX)
     {
         size = (int)(size * LocationSizeSetup.Instance.pixelSize);
-        int hash = font.GetHashCode() + size.GetHashCode() + textColorHEX.GetHashCode();
+        string key = font.GetInstanceID() + "|" + size + "|" + textColorHEX;
         Style style;
-        bool found = styles.TryGetValue(hash, out style);
+        bool found = styles.TryGetValue(key, out style);
         if (!found)
         {
-            styles.Add(hash, style = new Style(font, size, textColorHEX));
+            styles.Add(key, style = new Style(font, size, textColorHEX));
         }
         return style;
     }
 	public static Style valueOf(UIFont font, int size, string textColorHEX)
 	{
 		size = (int)(size * LocationSizeSetup.Instance.pixelSize);
-		int hash = font.GetHashCode() + size.GetHashCode() + textColorHEX.GetHashCode();
+		string key = font.GetInstanceID() + "|" + size + "|" + textColorHEX;
 		Style style;
-		bool found = styles.TryGetValue(hash, out style);
+		bool found = styles.TryGetValue(key, out style);
 		if (!found)
 		{
-			styles.Add(hash, style = new Style(font, size, textColorHEX));
+			styles.Add(key, style = new Style(font, size, textColorHEX));
 		}
 		return style;
 	}
