@@ -59,6 +59,7 @@ public class ScreenFight : ScreenParent
 			{
 				NGUITools.SetActive(panel.gameObject, true);
 			}
+			applyBlowHistory();
 
 			foreach (UIPanel _panel in panels)
 			{
