@@ -94,7 +94,7 @@ public abstract class SavedData {
     }
 
     public static int[] stringToIntArray(String str) {
-        String[] s = str.Split(SavedData.ARRAY_SEP);
+        String[] s = str.Split(new Char[] { SavedData.ARRAY_SEP }, StringSplitOptions.RemoveEmptyEntries);
         int[] a = new int[s.Length];
         for(int i=0; i<a.Length; i++) a[i] = int.Parse(s[i]);
         return a;
