@@ -172,7 +172,7 @@ public class ScreenTop : ScreenParent
         toLeftPageButton.gameObject.transform.localPosition = new Vector3(-bg.width / 2, 0);
         toLeftPageButton.button.addClickEvent(new EventDelegate.Callback(() =>
             {
-                int index = (currentPage - 1) * PAGE_SIZE;
+                int index = (currentPage - 1) * PAGE_SIZE - offset;
                 if (index >= 0)
                 {
                     centerOnChild.childIndex = index;
@@ -222,7 +222,7 @@ public class ScreenTop : ScreenParent
         {
             Debug.Log("centerOnChild.childIndex = " + centerOnChild.childIndex);
             Debug.Log("value = " + view.grid.GetChild(centerOnChild.childIndex).GetComponent<ValueInt>().value);
-            page = view.grid.GetChild(centerOnChild.childIndex).GetComponent<ValueInt>().value / PAGE_SIZE;
+            page = (view.grid.GetChild(centerOnChild.childIndex).GetComponent<ValueInt>().value - 1) / PAGE_SIZE;
             Debug.Log("page = " + page);
         }
         if (page > currentPage)
