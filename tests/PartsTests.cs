@@ -6,7 +6,7 @@ using UnityEngine;
 using Xunit;
 using static TestClient;
 
-// Music and sounds, fight scene detail and the localization tool (issue 15).
+// Music and sounds, fight scene detail and the localization tool.
 public class PartsTests {
 	static void click(string name) {
 		TestClient.click(name, 0.1f);

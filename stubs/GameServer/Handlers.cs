@@ -75,7 +75,7 @@ public partial class Session {
 		return new PacketLogin(a.hero.name, a.login, a.password, a.hero.level, init) { race = a.hero.race, lastLogin = a.lastLogin };
 	}
 
-	// The hub's order (shared/GAPS.md): conf, status, blows, names, transitions, monsters, shop, quests, show, "Location".
+	// The hub's order: conf, status, blows, names, transitions, monsters, shop, quests, show, "Location".
 	// After a relogin the client's recreated state has lost its quests.
 	private void enterHub(bool relogin = false) {
 		Hero h = account.hero;

@@ -50,7 +50,7 @@ public partial class Session {
 		sendFightStart(f);
 	}
 
-	// the order the client needs (shared/GAPS.md): blows, "Fight", left hero, belt, combo history, right hero, state
+	// the order the client needs: blows, "Fight", left hero, belt, combo history, right hero, state
 	private void sendFightStart(Fight f) {
 		Hero h = account.hero;
 		send(new PacketSuperBlowsList { blows = world.blows(h) });
