@@ -82,115 +82,115 @@ public class ScreenActiveFight : ScreenParent
 
 	public ScrollView createDragPanel(GameObject _parent, GSize gSize, UIAnchor.Side side)
 	{
-		int num;
-		Vector4 v;
-		int num2;
-		int num3;
+		int cellHeight;
+		Vector4 anchorOffset;
+		int nameX;
+		int healthX;
 		if (gSize == GSize.G480)
 		{
-			num = ScaleUtils.scaledPosition(20);
-			v = ((side == UIAnchor.Side.Left) ? ScaleUtils.scaledVector(new Vector4(-55f, 15f, 75f, 235f)) : ScaleUtils.scaledVector(new Vector4(-55f, -235f, 75f, -15f)));
-			num2 = ScaleUtils.scaledPosition(30);
-			num3 = -ScaleUtils.scaledPosition(15);
+			cellHeight = ScaleUtils.scaledPosition(20);
+			anchorOffset = ((side == UIAnchor.Side.Left) ? ScaleUtils.scaledVector(new Vector4(-55f, 15f, 75f, 235f)) : ScaleUtils.scaledVector(new Vector4(-55f, -235f, 75f, -15f)));
+			nameX = ScaleUtils.scaledPosition(30);
+			healthX = -ScaleUtils.scaledPosition(15);
 		}
 		else
 		{
-			num = ScaleUtils.scaledPosition(28);
-			v = ((side == UIAnchor.Side.Left) ? ScaleUtils.scaledVector(new Vector4(-77f, 30f, 103f, 394f)) : ScaleUtils.scaledVector(new Vector4(-77f, -394f, 103f, -30f)));
-			num2 = ScaleUtils.scaledPosition(78);
-			num3 = -ScaleUtils.scaledPosition(26);
+			cellHeight = ScaleUtils.scaledPosition(28);
+			anchorOffset = ((side == UIAnchor.Side.Left) ? ScaleUtils.scaledVector(new Vector4(-77f, 30f, 103f, 394f)) : ScaleUtils.scaledVector(new Vector4(-77f, -394f, 103f, -30f)));
+			nameX = ScaleUtils.scaledPosition(78);
+			healthX = -ScaleUtils.scaledPosition(26);
 		}
-		Vector4 v2 = ((side == UIAnchor.Side.Left) ? new Vector4(1f, 0f, 0f, 0f) : new Vector4(1f, 1f, 0f, 1f));
+		Vector4 relativeAnchor = ((side == UIAnchor.Side.Left) ? new Vector4(1f, 0f, 0f, 0f) : new Vector4(1f, 1f, 0f, 1f));
 		UIWidget bg = ScreenUtils.addSlicedSprite(_parent, (side == UIAnchor.Side.Left) ? "bg-left" : "bg-right", "a1_fight_result_table", 2, 2, UIWidget.Pivot.Center);
-		AnchorsUtils.unified(bg, _parent.transform, v, v2);
+		AnchorsUtils.unified(bg, _parent.transform, anchorOffset, relativeAnchor);
 		NGUITools.AddWidgetCollider(bg.gameObject);
-		UILabel uILabel = ScreenUtils.addLabelLocalized(bg.gameObject, "item", style, "name", UIWidget.Pivot.Top, 1);
-		AnchorsUtils.unified(uILabel, bg.transform, new Vector4(0f, num2, 0f - uILabel.height, num2 + uILabel.width), new Vector4(1f, 0f, 1f, 0f));
-		uILabel = ScreenUtils.addLabelLocalized(bg.gameObject, "item", style, "health", UIWidget.Pivot.Top, 1);
-		AnchorsUtils.unified(uILabel, bg.transform, new Vector4(0f, num3 - uILabel.width, 0f - uILabel.height, num3), new Vector4(1f, 1f, 1f, 1f));
-		return ScreenUtils.addScrollView(_parent, bg.transform, new Vector4(0f - (float)uILabel.height, 0f), 1, bg.width, num, 1, UIGrid.Arrangement.Horizontal, UIScrollView.Movement.Vertical, "a1_scroll", "a1_scroll-handler", UIProgressBar.FillDirection.TopToBottom, side);
+		UILabel titleLabel = ScreenUtils.addLabelLocalized(bg.gameObject, "item", style, "name", UIWidget.Pivot.Top, 1);
+		AnchorsUtils.unified(titleLabel, bg.transform, new Vector4(0f, nameX, 0f - titleLabel.height, nameX + titleLabel.width), new Vector4(1f, 0f, 1f, 0f));
+		titleLabel = ScreenUtils.addLabelLocalized(bg.gameObject, "item", style, "health", UIWidget.Pivot.Top, 1);
+		AnchorsUtils.unified(titleLabel, bg.transform, new Vector4(0f, healthX - titleLabel.width, 0f - titleLabel.height, healthX), new Vector4(1f, 1f, 1f, 1f));
+		return ScreenUtils.addScrollView(_parent, bg.transform, new Vector4(0f - (float)titleLabel.height, 0f), 1, bg.width, cellHeight, 1, UIGrid.Arrangement.Horizontal, UIScrollView.Movement.Vertical, "a1_scroll", "a1_scroll-handler", UIProgressBar.FillDirection.TopToBottom, side);
 	}
 
 	private void addContent(ScrollView view, GSize gSize, System.Collections.Generic.List<PacketFightDetailingItem> fighters)
 	{
-		int xOffset;
-		int x;
-		int x2;
+		int nameX;
+		int healthX;
+		int deathX;
 		if (gSize == GSize.G480)
 		{
-			xOffset = -ScaleUtils.scaledPosition(99);
-			x = ScaleUtils.scaledPosition(85);
-			x2 = ScaleUtils.scaledPosition(105);
+			nameX = -ScaleUtils.scaledPosition(99);
+			healthX = ScaleUtils.scaledPosition(85);
+			deathX = ScaleUtils.scaledPosition(105);
 		}
 		else
 		{
-			xOffset = -ScaleUtils.scaledPosition(148);
-			x = ScaleUtils.scaledPosition(140);
-			x2 = ScaleUtils.scaledPosition(170);
+			nameX = -ScaleUtils.scaledPosition(148);
+			healthX = ScaleUtils.scaledPosition(140);
+			deathX = ScaleUtils.scaledPosition(170);
 		}
-		GameObject gameObject = view.grid.gameObject;
+		GameObject gridGo = view.grid.gameObject;
 		foreach (PacketFightDetailingItem fighter in fighters)
 		{
-			bool flag = fighter.hits == 0;
-			GameObject gameObject2 = NGUITools.AddChild(gameObject);
-			gameObject2.name = "item";
-			ScreenUtils.addSlicedSprite(gameObject2, "item", "a1_fight-result-line", (int)view.grid.cellWidth, (int)view.grid.cellHeight);
-			UILabel uILabel = ScreenUtils.addLabel(gameObject2, "label0", style, fighter.name, UIWidget.Pivot.Left);
-			uILabel.transform.localPosition = new Vector3(xOffset, 0f);
-			string text = FormatUtils.raceMarker(fighter.race);
-			if (text != null)
+			bool dead = fighter.hits == 0;
+			GameObject item = NGUITools.AddChild(gridGo);
+			item.name = "item";
+			ScreenUtils.addSlicedSprite(item, "item", "a1_fight-result-line", (int)view.grid.cellWidth, (int)view.grid.cellHeight);
+			UILabel label = ScreenUtils.addLabel(item, "label0", style, fighter.name, UIWidget.Pivot.Left);
+			label.transform.localPosition = new Vector3(nameX, 0f);
+			string race = FormatUtils.raceMarker(fighter.race);
+			if (race != null)
 			{
-				GameObject obj = ScreenUtils.addSprite(gameObject2, "race", text, UIWidget.Pivot.Right, 1).gameObject;
-				ScreenUtils.addAnchor(obj.gameObject, uILabel.gameObject, Vector2.zero, UIAnchor.Side.Left);
+				GameObject raceGo = ScreenUtils.addSprite(item, "race", race, UIWidget.Pivot.Right, 1).gameObject;
+				ScreenUtils.addAnchor(raceGo.gameObject, label.gameObject, Vector2.zero, UIAnchor.Side.Left);
 			}
-			string text2 = fighter.hits.ToString();
-			if (flag)
+			string hitsText = fighter.hits.ToString();
+			if (dead)
 			{
-				text2 = FormatUtils.formatColor(text2, 16711680);
+				hitsText = FormatUtils.formatColor(hitsText, 16711680);
 			}
-			uILabel = ScreenUtils.addLabel(gameObject2, "label1", style, text2, UIWidget.Pivot.Right);
-			uILabel.transform.localPosition = new Vector3(x, 0f);
-			if (flag)
+			label = ScreenUtils.addLabel(item, "label1", style, hitsText, UIWidget.Pivot.Right);
+			label.transform.localPosition = new Vector3(healthX, 0f);
+			if (dead)
 			{
-				GameObject gameObject3 = ScreenUtils.addSprite(gameObject2, "item", "a1_fight-result-skull", UIWidget.Pivot.Right, 1).gameObject;
-				gameObject3.transform.localPosition = new Vector3(x2, 0f);
+				GameObject skullGo = ScreenUtils.addSprite(item, "item", "a1_fight-result-skull", UIWidget.Pivot.Right, 1).gameObject;
+				skullGo.transform.localPosition = new Vector3(deathX, 0f);
 			}
-			view.addDragScrollView(gameObject2);
+			view.addDragScrollView(item);
 		}
 		view.reposition();
 	}
 
 	private void createButtons(ScreenManager _sm, GameObject _parent)
 	{
-		int num;
-		int num2;
+		int width;
+		int height;
 		int xOffset;
-		int num3;
-		int num4;
+		int yOffset;
+		int joinX;
 		GSize gSize = _sm.gSize;
 		if (gSize == GSize.G480)
 		{
-			num = ScaleUtils.scaledPosition(110);
-			num2 = ScaleUtils.scaledPosition(43);
+			width = ScaleUtils.scaledPosition(110);
+			height = ScaleUtils.scaledPosition(43);
 			xOffset = ScaleUtils.scaledPosition(70);
-			num3 = ScaleUtils.scaledPosition(47);
-			num4 = ScaleUtils.scaledPosition(200);
+			yOffset = ScaleUtils.scaledPosition(47);
+			joinX = ScaleUtils.scaledPosition(200);
 		}
 		else
 		{
-			num = ScaleUtils.scaledPosition(166);
-			num2 = ScaleUtils.scaledPosition(64);
+			width = ScaleUtils.scaledPosition(166);
+			height = ScaleUtils.scaledPosition(64);
 			xOffset = ScaleUtils.scaledPosition(116);
-			num3 = ScaleUtils.scaledPosition(68);
-			num4 = ScaleUtils.scaledPosition(300);
+			yOffset = ScaleUtils.scaledPosition(68);
+			joinX = ScaleUtils.scaledPosition(300);
 		}
-		ImageButtonControl imageButtonControl = ScreenUtils.addImageSlicedButton(_parent, "refresh", "a1_button-scale", "a1_button-scale-selected", num, num2, buttonStyle, "refresh", UIWidget.Pivot.Center, Vector3.zero);
-		ScreenUtils.setPosition(imageButtonControl.gameObject, UIWidget.Pivot.BottomLeft, new Vector3(xOffset, num3));
+		ImageButtonControl imageButtonControl = ScreenUtils.addImageSlicedButton(_parent, "refresh", "a1_button-scale", "a1_button-scale-selected", width, height, buttonStyle, "refresh", UIWidget.Pivot.Center, Vector3.zero);
+		ScreenUtils.setPosition(imageButtonControl.gameObject, UIWidget.Pivot.BottomLeft, new Vector3(xOffset, yOffset));
 		imageButtonControl.button.addClickEvent(sendRefreshCommand);
 		if (fightId != 0)
 		{
-			imageButtonControl = ScreenUtils.addImageSlicedButton(_parent, "joinFight", "a1_button-scale", "a1_button-scale-selected", num, num2, buttonStyle, "joinFight", UIWidget.Pivot.Center, Vector3.zero);
-			ScreenUtils.setPosition(imageButtonControl.gameObject, UIWidget.Pivot.BottomLeft, new Vector3(num4, num3));
+			imageButtonControl = ScreenUtils.addImageSlicedButton(_parent, "joinFight", "a1_button-scale", "a1_button-scale-selected", width, height, buttonStyle, "joinFight", UIWidget.Pivot.Center, Vector3.zero);
+			ScreenUtils.setPosition(imageButtonControl.gameObject, UIWidget.Pivot.BottomLeft, new Vector3(joinX, yOffset));
 			imageButtonControl.button.addClickEvent(delegate
 			{
 				checkFightConstrains(joinFight);
@@ -214,8 +214,7 @@ public class ScreenActiveFight : ScreenParent
 	private void updateScrollControl(ScrollView scrollControl, System.Collections.Generic.List<PacketFightDetailingItem> fighters)
 	{
 		scrollControl.clearAll();
-		ScreenManager instance = ScreenManager.Instance;
-		addContent(scrollControl, instance.gSize, fighters);
+		addContent(scrollControl, ScreenManager.Instance.gSize, fighters);
 	}
 
 	public void fightJoinError()
