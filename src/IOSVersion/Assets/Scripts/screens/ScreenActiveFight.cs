@@ -108,7 +108,7 @@ public class ScreenActiveFight : ScreenParent
 		AnchorsUtils.unified(titleLabel, bg.transform, new Vector4(0f, nameX, 0f - titleLabel.height, nameX + titleLabel.width), new Vector4(1f, 0f, 1f, 0f));
 		titleLabel = ScreenUtils.addLabelLocalized(bg.gameObject, "item", style, "health", UIWidget.Pivot.Top, 1);
 		AnchorsUtils.unified(titleLabel, bg.transform, new Vector4(0f, healthX - titleLabel.width, 0f - titleLabel.height, healthX), new Vector4(1f, 1f, 1f, 1f));
-		return ScreenUtils.addScrollView(_parent, bg.transform, new Vector4(0f - (float)titleLabel.height, 0f), 1, bg.width, cellHeight, 1, UIGrid.Arrangement.Horizontal, UIScrollView.Movement.Vertical, "a1_scroll", "a1_scroll-handler", UIProgressBar.FillDirection.TopToBottom, side);
+		return ScreenUtils.addScrollView(_parent, bg.transform, new Vector4(0f - titleLabel.height, 0f), 1, bg.width, cellHeight, 1, UIGrid.Arrangement.Horizontal, UIScrollView.Movement.Vertical, "a1_scroll", "a1_scroll-handler", UIProgressBar.FillDirection.TopToBottom, side);
 	}
 
 	private void addContent(ScrollView view, GSize gSize, System.Collections.Generic.List<PacketFightDetailingItem> fighters)
