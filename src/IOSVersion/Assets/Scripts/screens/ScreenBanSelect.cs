@@ -75,54 +75,54 @@ public class ScreenBanSelect : ScreenParent
 
 	private void addContent(string title)
 	{
-		GameObject gameObject = view.table.gameObject;
-		GameObject gameObject2 = NGUITools.AddChild(gameObject.gameObject);
-		gameObject2.name = "item";
-		GameObject obj = ScreenUtils.addSprite(gameObject2, "race", FormatUtils.raceMarker(message.race), UIWidget.Pivot.TopLeft).gameObject;
-		UILabel uILabel = ScreenUtils.addLabel(gameObject2, "title", textStyle, title, UIWidget.Pivot.Left, 1);
-		ScreenUtils.addAnchor(uILabel.gameObject, obj, Vector2.zero, UIAnchor.Side.Right);
-		view.addDragScrollView(gameObject2);
-		gameObject2 = NGUITools.AddChild(gameObject.gameObject);
-		gameObject2.name = "item";
-		uILabel = ScreenUtils.addLabel(gameObject2, "msg", textStyle, message.message, UIWidget.Pivot.TopLeft, (int)view.panel.finalClipRegion.z, 0, 1);
-		view.addDragScrollView(gameObject2);
+		GameObject tableGo = view.table.gameObject;
+		GameObject item = NGUITools.AddChild(tableGo.gameObject);
+		item.name = "item";
+		GameObject raceGo = ScreenUtils.addSprite(item, "race", FormatUtils.raceMarker(message.race), UIWidget.Pivot.TopLeft).gameObject;
+		UILabel label = ScreenUtils.addLabel(item, "title", textStyle, title, UIWidget.Pivot.Left, 1);
+		ScreenUtils.addAnchor(label.gameObject, raceGo, Vector2.zero, UIAnchor.Side.Right);
+		view.addDragScrollView(item);
+		item = NGUITools.AddChild(tableGo.gameObject);
+		item.name = "item";
+		label = ScreenUtils.addLabel(item, "msg", textStyle, message.message, UIWidget.Pivot.TopLeft, (int)view.panel.finalClipRegion.z, 0, 1);
+		view.addDragScrollView(item);
 		view.reposition();
 	}
 
 	private void addButtons(GameObject _parent, GSize gSize)
 	{
-		int num;
-		int num2;
-		Vector3 vector;
+		int buttonHeight;
+		int buttonWidth;
+		Vector3 offset;
 		if (gSize == GSize.G480)
 		{
-			num = ScaleUtils.scaledPosition(35);
-			num2 = ScaleUtils.scaledPosition(115);
-			vector = ScaleUtils.scaledVector(new Vector3(-62f, -80f));
+			buttonHeight = ScaleUtils.scaledPosition(35);
+			buttonWidth = ScaleUtils.scaledPosition(115);
+			offset = ScaleUtils.scaledVector(new Vector3(-62f, -80f));
 		}
 		else
 		{
-			num = ScaleUtils.scaledPosition(55);
-			num2 = ScaleUtils.scaledPosition(185);
-			vector = ScaleUtils.scaledVector(new Vector3(-100f, -113f));
+			buttonHeight = ScaleUtils.scaledPosition(55);
+			buttonWidth = ScaleUtils.scaledPosition(185);
+			offset = ScaleUtils.scaledVector(new Vector3(-100f, -113f));
 		}
-		GameObject gameObject = NGUITools.AddChild(_parent);
-		gameObject.name = "buttons";
-		ScreenUtils.addAnchor(gameObject, null, Vector2.zero, UIAnchor.Side.TopRight);
-		GameObject gameObject2 = NGUITools.AddChild(gameObject);
-		gameObject2.name = "Offset";
-		gameObject2.transform.localPosition = vector;
+		GameObject buttonsGo = NGUITools.AddChild(_parent);
+		buttonsGo.name = "buttons";
+		ScreenUtils.addAnchor(buttonsGo, null, Vector2.zero, UIAnchor.Side.TopRight);
+		GameObject offsetGo = NGUITools.AddChild(buttonsGo);
+		offsetGo.name = "Offset";
+		offsetGo.transform.localPosition = offset;
 		System.Collections.Generic.List<PacketBan> bansConfig = UserState.Instance.BansConfig;
-		int num3 = 0;
+		int i = 0;
 		Vector3 pos;
-		for (; num3 < bansConfig.Count; num3++)
+		for (; i < bansConfig.Count; i++)
 		{
-			PacketBan ban = bansConfig[num3];
-			pos = new Vector3(-num2 + num2 * (num3 % 2), -num * (num3 / 2));
-			addButton(gameObject2, num2, num, pos, ban);
+			PacketBan ban = bansConfig[i];
+			pos = new Vector3(-buttonWidth + buttonWidth * (i % 2), -buttonHeight * (i / 2));
+			addButton(offsetGo, buttonWidth, buttonHeight, pos, ban);
 		}
-		pos = new Vector3(-num2 + num2 * (num3 % 2), -num * (num3 / 2));
-		addCancelButton(gameObject2, num2, num, pos);
+		pos = new Vector3(-buttonWidth + buttonWidth * (i % 2), -buttonHeight * (i / 2));
+		addCancelButton(offsetGo, buttonWidth, buttonHeight, pos);
 	}
 
 	private void addButton(GameObject _parent, int w, int h, Vector3 pos, PacketBan ban)
