@@ -45,26 +45,26 @@ public class ScreenBank : ScreenParent
 	{
 		UIPanel panel = _sm._panel;
 		GSize gSize = _sm.gSize;
-		int num;
-		int num2;
-		int num3;
+		int buttonWidth;
+		int buttonHeight;
+		int panelY;
 		if (gSize == GSize.G480)
 		{
-			num = ScaleUtils.scaledPosition(193);
-			num2 = ScaleUtils.scaledPosition(45);
-			num3 = ScaleUtils.scaledPosition(70);
+			buttonWidth = ScaleUtils.scaledPosition(193);
+			buttonHeight = ScaleUtils.scaledPosition(45);
+			panelY = ScaleUtils.scaledPosition(70);
 		}
 		else
 		{
-			num = ScaleUtils.scaledPosition(287);
-			num2 = ScaleUtils.scaledPosition(64);
-			num3 = ScaleUtils.scaledPosition(80);
+			buttonWidth = ScaleUtils.scaledPosition(287);
+			buttonHeight = ScaleUtils.scaledPosition(64);
+			panelY = ScaleUtils.scaledPosition(80);
 		}
 		UIPanel parent = ScreenUtils.addPanel(panel.gameObject, "panel");
 		panelScreen = parent;
-		ScreenUtils.setPosition(parent.gameObject, UIWidget.Pivot.Center, new Vector3(0f, num3));
-		ImageButtonControl imageButtonControl = ScreenUtils.addImageSlicedButton(panelScreen.gameObject, "qiwi", "a1_button-scale", "a1_button-scale-selected", num, num2, textStyle, Localization.Get("QIWI"), false, UIWidget.Pivot.Center, Vector3.zero, false);
-		imageButtonControl.gameObject.transform.localPosition -= new Vector3(num / 2, 0f);
+		ScreenUtils.setPosition(parent.gameObject, UIWidget.Pivot.Center, new Vector3(0f, panelY));
+		ImageButtonControl imageButtonControl = ScreenUtils.addImageSlicedButton(panelScreen.gameObject, "qiwi", "a1_button-scale", "a1_button-scale-selected", buttonWidth, buttonHeight, textStyle, Localization.Get("QIWI"), false, UIWidget.Pivot.Center, Vector3.zero, false);
+		imageButtonControl.gameObject.transform.localPosition -= new Vector3(buttonWidth / 2, 0f);
 		imageButtonControl.button.addClickEvent(delegate
 		{
 			ScreenBankQIWI.Instance.show(_sm);
@@ -73,8 +73,8 @@ public class ScreenBank : ScreenParent
 		{
 			imageButtonControl.disableFull(ScreenUtils.DISABLE_COLOR, DISABLE_ALPHA);
 		}
-		imageButtonControl = ScreenUtils.addImageSlicedButton(panelScreen.gameObject, "webMoney", "a1_button-scale", "a1_button-scale-selected", num, num2, textStyle, "WebMoney", false, UIWidget.Pivot.Center, Vector3.zero, false);
-		imageButtonControl.gameObject.transform.localPosition += new Vector3(num / 2, 0f);
+		imageButtonControl = ScreenUtils.addImageSlicedButton(panelScreen.gameObject, "webMoney", "a1_button-scale", "a1_button-scale-selected", buttonWidth, buttonHeight, textStyle, "WebMoney", false, UIWidget.Pivot.Center, Vector3.zero, false);
+		imageButtonControl.gameObject.transform.localPosition += new Vector3(buttonWidth / 2, 0f);
 		imageButtonControl.button.addClickEvent(delegate
 		{
 			ScreenBankWebMoney.Instance.show(_sm);
@@ -83,8 +83,8 @@ public class ScreenBank : ScreenParent
 		{
 			imageButtonControl.disableFull(ScreenUtils.DISABLE_COLOR, DISABLE_ALPHA);
 		}
-		imageButtonControl = ScreenUtils.addImageSlicedButton(panelScreen.gameObject, "sms", "a1_button-scale", "a1_button-scale-selected", num, num2, textStyle, "SMS", false, UIWidget.Pivot.Center, Vector3.zero, false);
-		imageButtonControl.gameObject.transform.localPosition -= new Vector3(num / 2, num2);
+		imageButtonControl = ScreenUtils.addImageSlicedButton(panelScreen.gameObject, "sms", "a1_button-scale", "a1_button-scale-selected", buttonWidth, buttonHeight, textStyle, "SMS", false, UIWidget.Pivot.Center, Vector3.zero, false);
+		imageButtonControl.gameObject.transform.localPosition -= new Vector3(buttonWidth / 2, buttonHeight);
 		imageButtonControl.button.addClickEvent(delegate
 		{
 			ScreenBankSMS.show();
@@ -93,8 +93,8 @@ public class ScreenBank : ScreenParent
 		{
 			imageButtonControl.disableFull(ScreenUtils.DISABLE_COLOR, DISABLE_ALPHA);
 		}
-		imageButtonControl = ScreenUtils.addImageSlicedButton(panelScreen.gameObject, "mc", "a1_button-scale", "a1_button-scale-selected", num, num2, textStyle, Localization.Get("MC"), false, UIWidget.Pivot.Center, Vector3.zero, false);
-		imageButtonControl.gameObject.transform.localPosition += new Vector3(num / 2, -num2);
+		imageButtonControl = ScreenUtils.addImageSlicedButton(panelScreen.gameObject, "mc", "a1_button-scale", "a1_button-scale-selected", buttonWidth, buttonHeight, textStyle, Localization.Get("MC"), false, UIWidget.Pivot.Center, Vector3.zero, false);
+		imageButtonControl.gameObject.transform.localPosition += new Vector3(buttonWidth / 2, -buttonHeight);
 		imageButtonControl.button.addClickEvent(delegate
 		{
 			ScreenBankMC.Instance.show(_sm);
@@ -103,8 +103,8 @@ public class ScreenBank : ScreenParent
 		{
 			imageButtonControl.disableFull(ScreenUtils.DISABLE_COLOR, DISABLE_ALPHA);
 		}
-		imageButtonControl = ScreenUtils.addImageSlicedButton(panelScreen.gameObject, "googlePlay", "a1_button-scale", "a1_button-scale-selected", 2 * num, num2, textStyle, "Google Play", false, UIWidget.Pivot.Center, Vector3.zero, false);
-		imageButtonControl.gameObject.transform.localPosition -= new Vector3(0f, 2 * num2);
+		imageButtonControl = ScreenUtils.addImageSlicedButton(panelScreen.gameObject, "googlePlay", "a1_button-scale", "a1_button-scale-selected", 2 * buttonWidth, buttonHeight, textStyle, "Google Play", false, UIWidget.Pivot.Center, Vector3.zero, false);
+		imageButtonControl.gameObject.transform.localPosition -= new Vector3(0f, 2 * buttonHeight);
 		imageButtonControl.button.addClickEvent(delegate
 		{
 			ScreenBankGooglePlay.Instance.show(_sm);
@@ -113,8 +113,8 @@ public class ScreenBank : ScreenParent
 		{
 			imageButtonControl.disableFull(ScreenUtils.DISABLE_COLOR, DISABLE_ALPHA);
 		}
-		imageButtonControl = ScreenUtils.addImageSlicedButton(panelScreen.gameObject, "platExchange", "a1_button-scale", "a1_button-scale-selected", num, num2, textStyle, Localization.Get("platExchange"), false, UIWidget.Pivot.Center, Vector3.zero, false);
-		imageButtonControl.gameObject.transform.localPosition += new Vector3(0f, (float)(-3.5) * (float)num2);
+		imageButtonControl = ScreenUtils.addImageSlicedButton(panelScreen.gameObject, "platExchange", "a1_button-scale", "a1_button-scale-selected", buttonWidth, buttonHeight, textStyle, Localization.Get("platExchange"), false, UIWidget.Pivot.Center, Vector3.zero, false);
+		imageButtonControl.gameObject.transform.localPosition += new Vector3(0f, (float)(-3.5) * (float)buttonHeight);
 		imageButtonControl.button.addClickEvent(delegate
 		{
 			ScreenBankPlatExchange.Instance.show(_sm);
