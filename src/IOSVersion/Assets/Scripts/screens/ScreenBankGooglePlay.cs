@@ -36,33 +36,33 @@ public class ScreenBankGooglePlay : ScreenParent
 	{
 		UIPanel panel = _sm._panel;
 		GSize gSize = _sm.gSize;
-		int num;
-		int num2;
-		int num3;
-		int y;
+		int moneyButtonW;
+		int moneyButtonH;
+		int moneyButtonW2;
+		int moneyButtonY;
 		if (gSize == GSize.G480)
 		{
-			num = ScaleUtils.scaledPosition(193);
-			num2 = ScaleUtils.scaledPosition(45);
-			num3 = ScaleUtils.scaledPosition(125);
-			y = -ScaleUtils.scaledPosition(140);
+			moneyButtonW = ScaleUtils.scaledPosition(193);
+			moneyButtonH = ScaleUtils.scaledPosition(45);
+			moneyButtonW2 = ScaleUtils.scaledPosition(125);
+			moneyButtonY = -ScaleUtils.scaledPosition(140);
 		}
 		else
 		{
-			num = ScaleUtils.scaledPosition(367);
-			num2 = ScaleUtils.scaledPosition(64);
-			num3 = ScaleUtils.scaledPosition(190);
-			y = -ScaleUtils.scaledPosition(220);
+			moneyButtonW = ScaleUtils.scaledPosition(367);
+			moneyButtonH = ScaleUtils.scaledPosition(64);
+			moneyButtonW2 = ScaleUtils.scaledPosition(190);
+			moneyButtonY = -ScaleUtils.scaledPosition(220);
 		}
 		UIPanel parent = ScreenUtils.addPanel(panel.gameObject, "panel");
 		panelScreen = parent;
-		int num4 = 0;
+		int i = 0;
 		foreach (PacketBankGooglePlayPrice price in prices)
 		{
-			int x = -num3 + num4 % 2 * num3 * 2;
-			int y2 = y - num4 / 2 * num2;
-			num4++;
-			addPriceButton(panelScreen.gameObject, x, y2, num, num2, price);
+			int x = -moneyButtonW2 + i % 2 * moneyButtonW2 * 2;
+			int y = moneyButtonY - i / 2 * moneyButtonH;
+			i++;
+			addPriceButton(panelScreen.gameObject, x, y, moneyButtonW, moneyButtonH, price);
 		}
 	}
 
@@ -83,9 +83,9 @@ public class ScreenBankGooglePlay : ScreenParent
 
 	private void addMoney(GameObject _parent, int money)
 	{
-		UILabel uILabel = ScreenUtils.addLabel(_parent, "label", moneyStyle, money.ToString(), UIWidget.Pivot.Bottom, 1);
-		GameObject obj = ScreenUtils.addSprite(_parent, "money", "a1_money-platinum", UIWidget.Pivot.Right, 1).gameObject;
-		ScreenUtils.addAnchor(obj, uILabel.gameObject, new Vector2(-0.6f, 0.05f), UIAnchor.Side.Center);
+		UILabel label = ScreenUtils.addLabel(_parent, "label", moneyStyle, money.ToString(), UIWidget.Pivot.Bottom, 1);
+		GameObject sprite = ScreenUtils.addSprite(_parent, "money", "a1_money-platinum", UIWidget.Pivot.Right, 1).gameObject;
+		ScreenUtils.addAnchor(sprite, label.gameObject, new Vector2(-0.6f, 0.05f), UIAnchor.Side.Center);
 	}
 
 	public void setPrices(System.Collections.Generic.List<PacketBankGooglePlayPrice> prices)
