@@ -378,7 +378,7 @@ public class ScreenClan : ScreenParent
 				}
 				break;
 			}
-			view = ScreenUtils.addScrollView(panelScreen.gameObject, background.transform, new Vector4(0f - ScreenUtils.topLeft.y - (float)num, 0f), 2, 1, UITable.Direction.Down, UIScrollView.Movement.Vertical, "a1_scroll", "a1_scroll-handler", UIProgressBar.FillDirection.TopToBottom, UIAnchor.Side.Right);
+			view = ScreenUtils.addScrollView(panelScreen.gameObject, background.transform, new Vector4(0f - ScreenUtils.topLeft.y - num, 0f), 2, 1, UITable.Direction.Down, UIScrollView.Movement.Vertical, "a1_scroll", "a1_scroll-handler", UIProgressBar.FillDirection.TopToBottom, UIAnchor.Side.Right);
 			view.table.padding = padding;
 		}
 		GameObject parent = NGUITools.AddChild(background.gameObject);
