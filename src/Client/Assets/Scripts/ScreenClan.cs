@@ -120,151 +120,151 @@ public class ScreenClan : ScreenParent
 		UIPanel panel = _sm._panel;
 		GSize gSize = _sm.gSize;
 		clan = ClanManager.Instance;
-		int num;
-		int num2;
-		int num3;
-		Vector4 uirect;
+		int clanNameY;
+		int helpX;
+		int helpY;
+		Vector4 sizeOffset;
 		if (gSize == GSize.G480)
 		{
-			num = -ScaleUtils.scaledPosition(45);
-			num2 = ScaleUtils.scaledPosition(33);
-			num3 = -ScaleUtils.scaledPosition(60);
-			uirect = ScaleUtils.scaledVector(new Vector4(-83f, 150f, 67f, -15f));
+			clanNameY = -ScaleUtils.scaledPosition(45);
+			helpX = ScaleUtils.scaledPosition(33);
+			helpY = -ScaleUtils.scaledPosition(60);
+			sizeOffset = ScaleUtils.scaledVector(new Vector4(-83f, 150f, 67f, -15f));
 		}
 		else
 		{
-			num = -ScaleUtils.scaledPosition(90);
-			num2 = ScaleUtils.scaledPosition(31);
-			num3 = -ScaleUtils.scaledPosition(78);
-			uirect = ScaleUtils.scaledVector(new Vector4(-113f, 220f, 111f, -30f));
+			clanNameY = -ScaleUtils.scaledPosition(90);
+			helpX = ScaleUtils.scaledPosition(31);
+			helpY = -ScaleUtils.scaledPosition(78);
+			sizeOffset = ScaleUtils.scaledVector(new Vector4(-113f, 220f, 111f, -30f));
 		}
-		UIPanel panel2 = ScreenUtils.addPanel(panel.gameObject, "panel");
-		panel2.depth = 1;
-		panelScreen = panel2;
-		ImageButton2Control imageButton2Control = ScreenUtils.addImageButton2Sprite(panel2.gameObject, "help", "a1_help-bg", "a1_help-bg-selected", "a1_help-icon", Vector3.zero);
-		imageButton2Control.sprite.depth = 1;
-		imageButton2Control.sprite2.depth = 2;
-		ScreenUtils.setPosition(imageButton2Control.gameObject, UIWidget.Pivot.TopLeft, new Vector3(num2, num3));
-		imageButton2Control.button.addClickEvent(delegate
+		UIPanel screenPanel = ScreenUtils.addPanel(panel.gameObject, "panel");
+		screenPanel.depth = 1;
+		panelScreen = screenPanel;
+		ImageButton2Control helpButton = ScreenUtils.addImageButton2Sprite(screenPanel.gameObject, "help", "a1_help-bg", "a1_help-bg-selected", "a1_help-icon", Vector3.zero);
+		helpButton.sprite.depth = 1;
+		helpButton.sprite2.depth = 2;
+		ScreenUtils.setPosition(helpButton.gameObject, UIWidget.Pivot.TopLeft, new Vector3(helpX, helpY));
+		helpButton.button.addClickEvent(delegate
 		{
 			ScreenSupportItem.Instance.setContent("Clans", "support_clan");
 			ScreenSupportItem.Instance.show(_sm);
 		});
-		UILabel uILabel = ScreenUtils.addLabel(panel2.gameObject, "clanName", titleStyle, clan.Name, UIWidget.Pivot.Center);
-		uILabel.transform.localPosition = new Vector3(0f, num);
+		UILabel clanNameLabel = ScreenUtils.addLabel(screenPanel.gameObject, "clanName", titleStyle, clan.Name, UIWidget.Pivot.Center);
+		clanNameLabel.transform.localPosition = new Vector3(0f, clanNameY);
 		UISprite uISprite = background = ScreenUtils.addSlicedSprite(panelScreen.gameObject, "a1_bg", "a1_bg", 2, 2, UIWidget.Pivot.Center, 1);
 		UISprite sprite = uISprite;
-		AnchorsUtils.unified(sprite, panelScreen.transform, uirect);
+		AnchorsUtils.unified(sprite, panelScreen.transform, sizeOffset);
 		NGUITools.AddWidgetCollider(uISprite.gameObject);
-		createButtons(panel2.gameObject, gSize);
+		createButtons(screenPanel.gameObject, gSize);
 		filter(gSize);
 	}
 
 	private void createButtons(GameObject _parent, GSize gSize)
 	{
-		int width;
-		int num;
-		int num2;
-		int width2;
-		int num3;
-		int height;
-		Vector3 position;
-		Vector3 position2;
+		int buttonWidth;
+		int buttonHeight;
+		int rightMargin;
+		int bottomMargin;
+		int ratingButtonWidth;
+		int ratingButtonHeight;
+		Vector3 offset;
+		Vector3 ratingOffset;
 		if (gSize == GSize.G480)
 		{
-			width = ScaleUtils.scaledPosition(132);
-			num = ScaleUtils.scaledPosition(42);
-			num2 = ScaleUtils.scaledPosition(70);
-			width2 = ScaleUtils.scaledPosition(40);
-			num3 = ScaleUtils.scaledPosition(127);
-			height = ScaleUtils.scaledPosition(31);
-			position = ScaleUtils.scaledVector(new Vector3(81f, -90f));
-			position2 = ScaleUtils.scaledVector(new Vector3(-78f, -68f));
+			buttonWidth = ScaleUtils.scaledPosition(132);
+			buttonHeight = ScaleUtils.scaledPosition(42);
+			rightMargin = ScaleUtils.scaledPosition(70);
+			bottomMargin = ScaleUtils.scaledPosition(40);
+			ratingButtonWidth = ScaleUtils.scaledPosition(127);
+			ratingButtonHeight = ScaleUtils.scaledPosition(31);
+			offset = ScaleUtils.scaledVector(new Vector3(81f, -90f));
+			ratingOffset = ScaleUtils.scaledVector(new Vector3(-78f, -68f));
 		}
 		else
 		{
-			width = ScaleUtils.scaledPosition(185);
-			num = ScaleUtils.scaledPosition(64);
-			num2 = ScaleUtils.scaledPosition(123);
-			width2 = ScaleUtils.scaledPosition(70);
-			num3 = ScaleUtils.scaledPosition(197);
-			height = ScaleUtils.scaledPosition(38);
-			position = ScaleUtils.scaledVector(new Vector3(122f, -110f));
-			position2 = ScaleUtils.scaledVector(new Vector3(-130f, -94f));
+			buttonWidth = ScaleUtils.scaledPosition(185);
+			buttonHeight = ScaleUtils.scaledPosition(64);
+			rightMargin = ScaleUtils.scaledPosition(123);
+			bottomMargin = ScaleUtils.scaledPosition(70);
+			ratingButtonWidth = ScaleUtils.scaledPosition(197);
+			ratingButtonHeight = ScaleUtils.scaledPosition(38);
+			offset = ScaleUtils.scaledVector(new Vector3(122f, -110f));
+			ratingOffset = ScaleUtils.scaledVector(new Vector3(-130f, -94f));
 		}
-		ImageButtonControl imageButtonControl = ScreenUtils.addImageSlicedButton(_parent, "item", "a1_button-scale", "a1_button-scale-selected", num3, height, buttonRatingStyle, FormatUtils.localizeFormat("rating_format", clan.Rating), false);
+		ImageButtonControl imageButtonControl = ScreenUtils.addImageSlicedButton(_parent, "item", "a1_button-scale", "a1_button-scale-selected", ratingButtonWidth, ratingButtonHeight, buttonRatingStyle, FormatUtils.localizeFormat("rating_format", clan.Rating), false);
 		imageButtonControl.uisprite.depth = 2;
 		imageButtonControl.label.depth = 3;
-		ScreenUtils.addAnchorWithPixelOffset(imageButtonControl.gameObject, null, position2, UIAnchor.Side.TopRight);
+		ScreenUtils.addAnchorWithPixelOffset(imageButtonControl.gameObject, null, ratingOffset, UIAnchor.Side.TopRight);
 		imageButtonControl.button.addClickEvent(delegate
 		{
 			ScreenTop.showMyClan();
 		});
-		GameObject gameObject = NGUITools.AddChild(_parent);
-		gameObject.name = "buttons";
-		ScreenUtils.addAnchor(gameObject, null);
-		GameObject gameObject2 = NGUITools.AddChild(gameObject);
-		gameObject2.name = "Offset";
-		gameObject2.transform.localPosition = position;
-		int num4 = -num / 2;
-		imageButtonControl = ScreenUtils.addImageSlicedButton(gameObject2, "item", "a1_button-scale", "a1_button-scale-selected", width, num, buttonLeftStyle, "property");
-		imageButtonControl.gameObject.transform.localPosition = new Vector3(0f, num4);
+		GameObject buttonsGo = NGUITools.AddChild(_parent);
+		buttonsGo.name = "buttons";
+		ScreenUtils.addAnchor(buttonsGo, null);
+		GameObject offsetGo = NGUITools.AddChild(buttonsGo);
+		offsetGo.name = "Offset";
+		offsetGo.transform.localPosition = offset;
+		int buttonY = -buttonHeight / 2;
+		imageButtonControl = ScreenUtils.addImageSlicedButton(offsetGo, "item", "a1_button-scale", "a1_button-scale-selected", buttonWidth, buttonHeight, buttonLeftStyle, "property");
+		imageButtonControl.gameObject.transform.localPosition = new Vector3(0f, buttonY);
 		buttons[0] = imageButtonControl;
 		imageButtonControl.button.addClickEvent(delegate
 		{
 			showTab(Tab.LAND);
 		});
-		num4 -= num;
-		imageButtonControl = ScreenUtils.addImageSlicedButton(gameObject2, "item", "a1_button-scale", "a1_button-scale-selected", width, num, buttonLeftStyle, "list");
-		imageButtonControl.gameObject.transform.localPosition = new Vector3(0f, num4);
+		buttonY -= buttonHeight;
+		imageButtonControl = ScreenUtils.addImageSlicedButton(offsetGo, "item", "a1_button-scale", "a1_button-scale-selected", buttonWidth, buttonHeight, buttonLeftStyle, "list");
+		imageButtonControl.gameObject.transform.localPosition = new Vector3(0f, buttonY);
 		buttons[1] = imageButtonControl;
 		imageButtonControl.button.addClickEvent(delegate
 		{
 			showTab(Tab.LIST);
 		});
-		num4 -= num;
-		imageButtonControl = ScreenUtils.addImageSlicedButton(gameObject2, "item", "a1_button-scale", "a1_button-scale-selected", width, num, buttonLeftStyle, "treasury");
-		imageButtonControl.gameObject.transform.localPosition = new Vector3(0f, num4);
+		buttonY -= buttonHeight;
+		imageButtonControl = ScreenUtils.addImageSlicedButton(offsetGo, "item", "a1_button-scale", "a1_button-scale-selected", buttonWidth, buttonHeight, buttonLeftStyle, "treasury");
+		imageButtonControl.gameObject.transform.localPosition = new Vector3(0f, buttonY);
 		buttons[2] = imageButtonControl;
 		imageButtonControl.button.addClickEvent(delegate
 		{
 			showTab(Tab.TREASURY);
 		});
-		num4 -= num;
-		imageButtonControl = ScreenUtils.addImageSlicedButton(gameObject2, "item", "a1_button-scale", "a1_button-scale-selected", width, num, buttonLeftStyle, "totem");
-		imageButtonControl.gameObject.transform.localPosition = new Vector3(0f, num4);
+		buttonY -= buttonHeight;
+		imageButtonControl = ScreenUtils.addImageSlicedButton(offsetGo, "item", "a1_button-scale", "a1_button-scale-selected", buttonWidth, buttonHeight, buttonLeftStyle, "totem");
+		imageButtonControl.gameObject.transform.localPosition = new Vector3(0f, buttonY);
 		buttons[3] = imageButtonControl;
 		imageButtonControl.button.addClickEvent(delegate
 		{
 			showTab(Tab.TOTEM);
 		});
-		num4 -= num;
-		buyTotemButton = ScreenUtils.addImageSlicedButton(gameObject2, "item", "a1_button-scale", "a1_button-scale-selected", width, num, buttonLeftStyle, string.Empty, false);
-		buyTotemButton.gameObject.transform.localPosition = new Vector3(0f, num4);
+		buttonY -= buttonHeight;
+		buyTotemButton = ScreenUtils.addImageSlicedButton(offsetGo, "item", "a1_button-scale", "a1_button-scale-selected", buttonWidth, buttonHeight, buttonLeftStyle, string.Empty, false);
+		buyTotemButton.gameObject.transform.localPosition = new Vector3(0f, buttonY);
 		buyTotemButton.button.addClickEvent(showBuyTotemDialog);
-		leaveButton = ScreenUtils.addImageSlicedButton(_parent, "item", "a1_button-scale", "a1_button-scale-selected", width, num, buttonBottomStyle, "leave_clan");
-		ScreenUtils.setPosition(leaveButton.gameObject, UIWidget.Pivot.BottomRight, new Vector3(-num2, width2));
+		leaveButton = ScreenUtils.addImageSlicedButton(_parent, "item", "a1_button-scale", "a1_button-scale-selected", buttonWidth, buttonHeight, buttonBottomStyle, "leave_clan");
+		ScreenUtils.setPosition(leaveButton.gameObject, UIWidget.Pivot.BottomRight, new Vector3(-rightMargin, bottomMargin));
 		leaveButton.button.addClickEvent(delegate
 		{
 			ScreenMsgBox.showLeaveClanDialog(clanLeft);
 		});
-		cancelLeaveButton = ScreenUtils.addImageSlicedButton(_parent, "item", "a1_button-scale", "a1_button-scale-selected", width, num, buttonBottomStyle, "reenter_clan");
-		ScreenUtils.setPosition(cancelLeaveButton.gameObject, UIWidget.Pivot.BottomRight, new Vector3(-num2, width2));
+		cancelLeaveButton = ScreenUtils.addImageSlicedButton(_parent, "item", "a1_button-scale", "a1_button-scale-selected", buttonWidth, buttonHeight, buttonBottomStyle, "reenter_clan");
+		ScreenUtils.setPosition(cancelLeaveButton.gameObject, UIWidget.Pivot.BottomRight, new Vector3(-rightMargin, bottomMargin));
 		cancelLeaveButton.button.addClickEvent(clanLeftCancel);
 		updateLeaveButtons();
-		int num5 = width;
-		imageButtonControl = ScreenUtils.addImageSlicedButton(_parent, "item", "a1_button-scale", "a1_button-scale-selected", width, num, buttonBottomStyle, "Robberies");
-		ScreenUtils.setPosition(imageButtonControl.gameObject, UIWidget.Pivot.BottomRight, new Vector3(-num2 - num5, width2));
+		int leftShift = buttonWidth;
+		imageButtonControl = ScreenUtils.addImageSlicedButton(_parent, "item", "a1_button-scale", "a1_button-scale-selected", buttonWidth, buttonHeight, buttonBottomStyle, "Robberies");
+		ScreenUtils.setPosition(imageButtonControl.gameObject, UIWidget.Pivot.BottomRight, new Vector3(-rightMargin - leftShift, bottomMargin));
 		imageButtonControl.button.addClickEvent(delegate
 		{
 			checkInTournamentAndFightConstrain(showRobberyScreen);
 		});
-		num5 += width;
-		imageButtonControl = ScreenUtils.addImageSlicedButton(_parent, "item", "a1_button-scale", "a1_button-scale-selected", width, num, buttonBottomStyle, "Chat");
-		ScreenUtils.setPosition(imageButtonControl.gameObject, UIWidget.Pivot.BottomRight, new Vector3(-num2 - num5, width2));
+		leftShift += buttonWidth;
+		imageButtonControl = ScreenUtils.addImageSlicedButton(_parent, "item", "a1_button-scale", "a1_button-scale-selected", buttonWidth, buttonHeight, buttonBottomStyle, "Chat");
+		ScreenUtils.setPosition(imageButtonControl.gameObject, UIWidget.Pivot.BottomRight, new Vector3(-rightMargin - leftShift, bottomMargin));
 		imageButtonControl.button.addClickEvent(ScreenChat.showClan);
-		GameObject gameObject3 = ScreenUtils.addSprite(imageButtonControl.gameObject, "a2_chat", "a1_button-chat", UIWidget.Pivot.Right, 2).gameObject;
-		ScreenUtils.addAnchor(gameObject3, imageButtonControl.label.gameObject, Vector2.zero, UIAnchor.Side.Left);
+		GameObject chatIcon = ScreenUtils.addSprite(imageButtonControl.gameObject, "a2_chat", "a1_button-chat", UIWidget.Pivot.Right, 2).gameObject;
+		ScreenUtils.addAnchor(chatIcon, imageButtonControl.label.gameObject, Vector2.zero, UIAnchor.Side.Left);
 		setFilterActive((int)activeTab);
 	}
 
@@ -289,9 +289,9 @@ public class ScreenClan : ScreenParent
 
 	private void updateLeaveButtons()
 	{
-		bool flag = clan.LeaveServerTimestamp == 0L;
-		NGUITools.SetActive(leaveButton.gameObject, flag);
-		NGUITools.SetActive(cancelLeaveButton.gameObject, !flag);
+		bool canLeave = clan.LeaveServerTimestamp == 0L;
+		NGUITools.SetActive(leaveButton.gameObject, canLeave);
+		NGUITools.SetActive(cancelLeaveButton.gameObject, !canLeave);
 	}
 
 	private void showTab(Tab tab)
@@ -354,31 +354,31 @@ public class ScreenClan : ScreenParent
 		}
 		if (activeTab != Tab.TREASURY)
 		{
-			int num = 0;
+			int headerHeight = 0;
 			switch (activeTab)
 			{
 			case Tab.LIST:
 				if (gSize == GSize.G480)
 				{
-					num = ScaleUtils.scaledPosition(20);
+					headerHeight = ScaleUtils.scaledPosition(20);
 				}
 				else
 				{
-					num = ScaleUtils.scaledPosition(28);
+					headerHeight = ScaleUtils.scaledPosition(28);
 				}
 				break;
 			case Tab.TOTEM:
 				if (gSize == GSize.G480)
 				{
-					num = ScaleUtils.scaledPosition(20);
+					headerHeight = ScaleUtils.scaledPosition(20);
 				}
 				else
 				{
-					num = ScaleUtils.scaledPosition(28);
+					headerHeight = ScaleUtils.scaledPosition(28);
 				}
 				break;
 			}
-			view = ScreenUtils.addScrollView(panelScreen.gameObject, background.transform, new Vector4(0f - ScreenUtils.topLeft.y - num, 0f), 2, 1, UITable.Direction.Down, UIScrollView.Movement.Vertical, "a1_scroll", "a1_scroll-handler", UIProgressBar.FillDirection.TopToBottom, UIAnchor.Side.Right);
+			view = ScreenUtils.addScrollView(panelScreen.gameObject, background.transform, new Vector4(0f - ScreenUtils.topLeft.y - headerHeight, 0f), 2, 1, UITable.Direction.Down, UIScrollView.Movement.Vertical, "a1_scroll", "a1_scroll-handler", UIProgressBar.FillDirection.TopToBottom, UIAnchor.Side.Right);
 			view.table.padding = padding;
 		}
 		GameObject parent = NGUITools.AddChild(background.gameObject);
@@ -409,62 +409,62 @@ public class ScreenClan : ScreenParent
 		}
 		case Tab.LIST:
 		{
-			int num4;
-			int num5;
-			int num9;
-			int height;
+			int nameX;
+			int championX;
+			int ratingX;
+			int delimiterHeight;
 			if (gSize == GSize.G480)
 			{
-				num4 = ScaleUtils.scaledPosition(15);
-				num5 = ScaleUtils.scaledPosition(175);
-				num9 = -ScaleUtils.scaledPosition(0);
-				height = ScaleUtils.scaledPosition(5);
+				nameX = ScaleUtils.scaledPosition(15);
+				championX = ScaleUtils.scaledPosition(175);
+				ratingX = -ScaleUtils.scaledPosition(0);
+				delimiterHeight = ScaleUtils.scaledPosition(5);
 			}
 			else
 			{
-				num4 = ScaleUtils.scaledPosition(50);
-				num5 = ScaleUtils.scaledPosition(330);
-				num9 = -ScaleUtils.scaledPosition(10);
-				height = ScaleUtils.scaledPosition(6);
+				nameX = ScaleUtils.scaledPosition(50);
+				championX = ScaleUtils.scaledPosition(330);
+				ratingX = -ScaleUtils.scaledPosition(10);
+				delimiterHeight = ScaleUtils.scaledPosition(6);
 			}
 			view.table.columns = 1;
 			view.table.padding = Vector2.zero;
-			UILabel uILabel = ScreenUtils.addLabelLocalized(parent, "name", titleStyle, "name", UIWidget.Pivot.TopLeft, 2);
-			ScreenUtils.addAnchorWithPixelOffset(uILabel.gameObject, background.gameObject, new Vector2(num4, 0f - ScreenUtils.topLeft.y), UIAnchor.Side.TopLeft);
-			uILabel = ScreenUtils.addLabel(parent, "name", titleStyle, Localization.Get("champion"), UIWidget.Pivot.TopLeft, 2);
-			ScreenUtils.addAnchorWithPixelOffset(uILabel.gameObject, background.gameObject, new Vector2(num5, 0f - ScreenUtils.topLeft.y), UIAnchor.Side.TopLeft);
-			uILabel = ScreenUtils.addLabelLocalized(parent, "rating", titleStyle, "Raiting", UIWidget.Pivot.TopRight, 2);
-			ScreenUtils.addAnchorWithPixelOffset(uILabel.gameObject, background.gameObject, new Vector2(num9, 0f - ScreenUtils.topLeft.y), UIAnchor.Side.TopRight);
-			GameObject gameObject2 = ScreenUtils.addSlicedSprite(parent, "a1_delimiter", "a1_delimiter", (int)view.panel.finalClipRegion.z, height, UIWidget.Pivot.Top, 2).gameObject;
-			ScreenUtils.addAnchorWithPixelOffset(gameObject2, background.gameObject, new Vector2(0f, 0f - ScreenUtils.topLeft.y - uILabel.localSize.y), UIAnchor.Side.Top);
+			UILabel label = ScreenUtils.addLabelLocalized(parent, "name", titleStyle, "name", UIWidget.Pivot.TopLeft, 2);
+			ScreenUtils.addAnchorWithPixelOffset(label.gameObject, background.gameObject, new Vector2(nameX, 0f - ScreenUtils.topLeft.y), UIAnchor.Side.TopLeft);
+			label = ScreenUtils.addLabel(parent, "name", titleStyle, Localization.Get("champion"), UIWidget.Pivot.TopLeft, 2);
+			ScreenUtils.addAnchorWithPixelOffset(label.gameObject, background.gameObject, new Vector2(championX, 0f - ScreenUtils.topLeft.y), UIAnchor.Side.TopLeft);
+			label = ScreenUtils.addLabelLocalized(parent, "rating", titleStyle, "Raiting", UIWidget.Pivot.TopRight, 2);
+			ScreenUtils.addAnchorWithPixelOffset(label.gameObject, background.gameObject, new Vector2(ratingX, 0f - ScreenUtils.topLeft.y), UIAnchor.Side.TopRight);
+			GameObject delimiter = ScreenUtils.addSlicedSprite(parent, "a1_delimiter", "a1_delimiter", (int)view.panel.finalClipRegion.z, delimiterHeight, UIWidget.Pivot.Top, 2).gameObject;
+			ScreenUtils.addAnchorWithPixelOffset(delimiter, background.gameObject, new Vector2(0f, 0f - ScreenUtils.topLeft.y - label.localSize.y), UIAnchor.Side.Top);
 			fillLst(gSize);
 			break;
 		}
 		case Tab.TREASURY:
 		{
-			int num7;
-			int num8;
+			int purseX;
+			int purseY;
 			int purseButtonHeight;
 			if (gSize == GSize.G480)
 			{
 				purseButtonHeight = ScaleUtils.scaledPosition(37);
-				num7 = -ScaleUtils.scaledPosition(145);
-				num8 = -ScaleUtils.scaledPosition(20);
+				purseX = -ScaleUtils.scaledPosition(145);
+				purseY = -ScaleUtils.scaledPosition(20);
 			}
 			else
 			{
 				purseButtonHeight = ScaleUtils.scaledPosition(37);
-				num7 = -ScaleUtils.scaledPosition(245);
-				num8 = -ScaleUtils.scaledPosition(40);
+				purseX = -ScaleUtils.scaledPosition(245);
+				purseY = -ScaleUtils.scaledPosition(40);
 			}
-			UILabel uILabel = purseLabel = ScreenUtils.addLabel(parent, "item", style, string.Empty, UIWidget.Pivot.Left);
+			UILabel label = purseLabel = ScreenUtils.addLabel(parent, "item", style, string.Empty, UIWidget.Pivot.Left);
 			updatePurseLabel();
-			ScreenUtils.addAnchorWithPixelOffset(uILabel.gameObject, background.gameObject, new Vector2(num7, num8), UIAnchor.Side.Top);
+			ScreenUtils.addAnchorWithPixelOffset(label.gameObject, background.gameObject, new Vector2(purseX, purseY), UIAnchor.Side.Top);
 			string text = FormatUtils.localizeFormat("clan_purse_fee_format", FormatUtils.formatGold(clan.TotemFeePrice));
-			uILabel = ScreenUtils.addLabel(parent, "item", style, text, UIWidget.Pivot.TopLeft);
-			ScreenUtils.addAnchorWithPixelOffset(uILabel.gameObject, purseLabel.gameObject, Vector2.zero, UIAnchor.Side.BottomLeft);
-			UILabel uILabel2 = ScreenUtils.addLabel(parent, "item", style, FormatUtils.localizeFormat("property_gain_format", FormatUtils.formatGold(clan.Rent)), UIWidget.Pivot.TopLeft);
-			ScreenUtils.addAnchorWithPixelOffset(uILabel2.gameObject, uILabel.gameObject, Vector2.zero, UIAnchor.Side.BottomLeft);
+			label = ScreenUtils.addLabel(parent, "item", style, text, UIWidget.Pivot.TopLeft);
+			ScreenUtils.addAnchorWithPixelOffset(label.gameObject, purseLabel.gameObject, Vector2.zero, UIAnchor.Side.BottomLeft);
+			UILabel gainLabel = ScreenUtils.addLabel(parent, "item", style, FormatUtils.localizeFormat("property_gain_format", FormatUtils.formatGold(clan.Rent)), UIWidget.Pivot.TopLeft);
+			ScreenUtils.addAnchorWithPixelOffset(gainLabel.gameObject, label.gameObject, Vector2.zero, UIAnchor.Side.BottomLeft);
 			purseButton = ScreenUtils.addImageSlicedButton(parent, "item", "a1_line", "a1_line-selected", background.width, purseButtonHeight, style, "add_to_treasury");
 			purseButton.uisprite.depth = 2;
 			purseButton.label.depth = 3;
@@ -494,20 +494,20 @@ public class ScreenClan : ScreenParent
 
 	private void addToTreasury(string goldStr)
 	{
-		int num = FormatUtils.gold(UserState.Instance.MoneyGame);
-		int result;
-		if (int.TryParse(goldStr, out result) && result > 0 && result <= num)
+		int userGold = FormatUtils.gold(UserState.Instance.MoneyGame);
+		int gold;
+		if (int.TryParse(goldStr, out gold) && gold > 0 && gold <= userGold)
 		{
-			UserState.Instance.minusMoney(0, FormatUtils.fromGold(result));
+			UserState.Instance.minusMoney(0, FormatUtils.fromGold(gold));
 			ScreenParent.updateMoney();
-			clan.Purse += FormatUtils.fromGold(result);
+			clan.Purse += FormatUtils.fromGold(gold);
 			updatePurseLabel();
 			updatePurseButton();
-			NetworkManagerAsync.instance.sendClanPursePay(result);
+			NetworkManagerAsync.instance.sendClanPursePay(gold);
 		}
 		else
 		{
-			ScreenMsgBox.showNotValidPurseSumDialog(num);
+			ScreenMsgBox.showNotValidPurseSumDialog(userGold);
 		}
 	}
 
@@ -519,8 +519,8 @@ public class ScreenClan : ScreenParent
 
 	private void updatePurseButton()
 	{
-		int num = FormatUtils.gold(UserState.Instance.MoneyGame);
-		if (num == 0)
+		int userGold = FormatUtils.gold(UserState.Instance.MoneyGame);
+		if (userGold == 0)
 		{
 			disable(purseButton);
 		}
@@ -528,83 +528,83 @@ public class ScreenClan : ScreenParent
 
 	private void fillLst(GSize gSize)
 	{
-		int width;
-		Vector3 vector;
-		int width2;
-		int height;
-		int num3;
-		int num4;
-		int width3;
+		int rowHeight;
+		Vector3 labelOffset;
+		int foremanWidth;
+		int foremanHeight;
+		int foremanX;
+		int nameWidth;
+		int onlineIconX;
 		if (gSize == GSize.G480)
 		{
-			width = ScaleUtils.scaledPosition(37);
-			vector = ScaleUtils.scaledVector(new Vector3(144f, 0f));
-			width2 = ScaleUtils.scaledPosition(65);
-			height = ScaleUtils.scaledPosition(40);
-			num3 = ScaleUtils.scaledPosition(55);
-			num4 = ScaleUtils.scaledPosition(140);
-			width3 = ScaleUtils.scaledPosition(30);
+			rowHeight = ScaleUtils.scaledPosition(37);
+			labelOffset = ScaleUtils.scaledVector(new Vector3(144f, 0f));
+			foremanWidth = ScaleUtils.scaledPosition(65);
+			foremanHeight = ScaleUtils.scaledPosition(40);
+			foremanX = ScaleUtils.scaledPosition(55);
+			nameWidth = ScaleUtils.scaledPosition(140);
+			onlineIconX = ScaleUtils.scaledPosition(30);
 		}
 		else
 		{
-			width = ScaleUtils.scaledPosition(37);
-			vector = ScaleUtils.scaledVector(new Vector3(253f, 0f));
-			width2 = ScaleUtils.scaledPosition(75);
-			height = ScaleUtils.scaledPosition(40);
-			num3 = ScaleUtils.scaledPosition(100);
-			num4 = ScaleUtils.scaledPosition(270);
-			width3 = ScaleUtils.scaledPosition(65);
+			rowHeight = ScaleUtils.scaledPosition(37);
+			labelOffset = ScaleUtils.scaledVector(new Vector3(253f, 0f));
+			foremanWidth = ScaleUtils.scaledPosition(75);
+			foremanHeight = ScaleUtils.scaledPosition(40);
+			foremanX = ScaleUtils.scaledPosition(100);
+			nameWidth = ScaleUtils.scaledPosition(270);
+			onlineIconX = ScaleUtils.scaledPosition(65);
 		}
 		foremanCount = 0;
 		foremanTabs = new List<ForemanTab>();
-		GameObject go = view.table.gameObject;
+		GameObject table = view.table.gameObject;
 		using (List<PacketClanUser>.Enumerator enumerator = clan.Members.GetEnumerator())
 		{
 			while (enumerator.MoveNext())
 			{
 				PacketClanUser localMember = enumerator.Current;
-				bool flag = localMember.status == PacketClanUser.Status.HEAD;
-				bool flag2 = localMember.status == PacketClanUser.Status.MASTER;
-				if (flag2)
+				bool isHead = localMember.status == PacketClanUser.Status.HEAD;
+				bool isMaster = localMember.status == PacketClanUser.Status.MASTER;
+				if (isMaster)
 				{
 					foremanCount++;
 				}
-				string text = formatMemberEntry(localMember);
-				ImageButtonControl imageButtonControl = ScreenUtils.addImageSlicedButton(go, "item", "a1_line", "a1_line-selected", (int)view.panel.finalClipRegion.z, width, true);
+				string memberEntry = formatMemberEntry(localMember);
+				ImageButtonControl imageButtonControl = ScreenUtils.addImageSlicedButton(table, "item", "a1_line", "a1_line-selected", (int)view.panel.finalClipRegion.z, rowHeight, true);
 				imageButtonControl.uisprite.depth = 1;
-				UILabel uILabel = ScreenUtils.addLabel(imageButtonControl.gameObject, "label", style, text, UIWidget.Pivot.Left, num4, 1, UILabel.Overflow.ClampContent, 2);
-				imageButtonControl.label = uILabel;
+				UILabel label = ScreenUtils.addLabel(imageButtonControl.gameObject, "label", style, memberEntry, UIWidget.Pivot.Left, nameWidth, 1, UILabel.Overflow.ClampContent, 2);
+				imageButtonControl.label = label;
 				imageButtonControl.label.depth = 2;
-				uILabel.transform.localPosition = -vector;
-				if (flag)
+				label.transform.localPosition = -labelOffset;
+				if (isHead)
 				{
 					imageButtonControl.uisprite.color = Color.yellow;
 				}
-				uILabel = ScreenUtils.addLabel(imageButtonControl.gameObject, "ratio", style, localMember.ratio.ToString(), UIWidget.Pivot.Right);
-				uILabel.depth = 2;
-				uILabel.transform.localPosition = vector;
-				GameObject gameObject2;
+				label = ScreenUtils.addLabel(imageButtonControl.gameObject, "ratio", style, localMember.ratio.ToString(), UIWidget.Pivot.Right);
+				label.depth = 2;
+				label.transform.localPosition = labelOffset;
+				GameObject icon;
 				if (UserState.Instance.isOnline(localMember.id))
 				{
-					gameObject2 = ScreenUtils.addSprite(imageButtonControl.gameObject, "item", "a1_online-icon", UIWidget.Pivot.Right, 1).gameObject;
+					icon = ScreenUtils.addSprite(imageButtonControl.gameObject, "item", "a1_online-icon", UIWidget.Pivot.Right, 1).gameObject;
 				}
 				else
 				{
-					gameObject2 = ScreenUtils.addSprite(imageButtonControl.gameObject, "item", "a1_offline-icon", UIWidget.Pivot.Right, 1).gameObject;
+					icon = ScreenUtils.addSprite(imageButtonControl.gameObject, "item", "a1_offline-icon", UIWidget.Pivot.Right, 1).gameObject;
 				}
-				gameObject2.transform.localPosition = new Vector3(width3, 0f, 0f);
+				icon.transform.localPosition = new Vector3(onlineIconX, 0f, 0f);
 				if (clan.CanAssignMaster && UserState.Instance.Id != localMember.id)
 				{
-					TabControl tabControl = ScreenUtils.addTab(imageButtonControl.gameObject, "foreman", 0, null, false, null, "a1_button-scale", "a1_button-scale-selected1", width2, height, flag2);
+					TabControl tabControl = ScreenUtils.addTab(imageButtonControl.gameObject, "foreman", 0, null, false, null, "a1_button-scale", "a1_button-scale-selected1", foremanWidth, foremanHeight, isMaster);
 					tabControl.sprite.depth = 2;
 					tabControl.activeSprite.depth = 3;
-					tabControl.gameObject.transform.localPosition = new Vector3(num3, 0f, 0f);
-					GameObject gameObject = ScreenUtils.addSprite(tabControl.sprite.gameObject, "foreman", "a1_foreman_icon", UIWidget.Pivot.Center, 4).gameObject;
+					tabControl.gameObject.transform.localPosition = new Vector3(foremanX, 0f, 0f);
+					GameObject spriteGo = ScreenUtils.addSprite(tabControl.sprite.gameObject, "foreman", "a1_foreman_icon", UIWidget.Pivot.Center, 4).gameObject;
 					GameObject spriteActiveGo = ScreenUtils.addSprite(tabControl.activeSprite.gameObject, "foreman", "a1_foreman_icon", UIWidget.Pivot.Center, 4).gameObject;
 					ForemanTab foremanTab = new ForemanTab
 					{
 						control = tabControl,
-						spriteGo = gameObject,
+						spriteGo = spriteGo,
 						spriteActiveGo = spriteActiveGo,
 						member = localMember
 					};
@@ -649,10 +649,10 @@ public class ScreenClan : ScreenParent
 						}
 					});
 				}
-				else if (flag2)
+				else if (isMaster)
 				{
-					gameObject2 = ScreenUtils.addSprite(imageButtonControl.gameObject, "foreman", "a1_foreman_icon", UIWidget.Pivot.Center, 4).gameObject;
-					gameObject2.transform.localPosition = new Vector3(num3, 0f, 0f);
+					icon = ScreenUtils.addSprite(imageButtonControl.gameObject, "foreman", "a1_foreman_icon", UIWidget.Pivot.Center, 4).gameObject;
+					icon.transform.localPosition = new Vector3(foremanX, 0f, 0f);
 				}
 				imageButtonControl.button.addClickEvent(delegate
 				{
@@ -693,23 +693,23 @@ public class ScreenClan : ScreenParent
 	private void disable(ForemanTab tab)
 	{
 		tab.control.disableFull(ScreenUtils.DISABLE_COLOR, DISABLE_ALPHA);
-		UISprite component = tab.spriteGo.GetComponent<UISprite>();
-		component.color = ScreenUtils.DISABLE_COLOR;
-		component.alpha = DISABLE_ALPHA;
-		UISprite component2 = tab.spriteActiveGo.GetComponent<UISprite>();
-		component2.color = ScreenUtils.DISABLE_COLOR;
-		component2.alpha = DISABLE_ALPHA;
+		UISprite sprite = tab.spriteGo.GetComponent<UISprite>();
+		sprite.color = ScreenUtils.DISABLE_COLOR;
+		sprite.alpha = DISABLE_ALPHA;
+		UISprite activeSprite = tab.spriteActiveGo.GetComponent<UISprite>();
+		activeSprite.color = ScreenUtils.DISABLE_COLOR;
+		activeSprite.alpha = DISABLE_ALPHA;
 	}
 
 	private void enable(ForemanTab tab)
 	{
 		tab.control.enable();
-		UISprite component = tab.spriteGo.GetComponent<UISprite>();
-		component.color = Color.white;
-		component.alpha = 1f;
-		UISprite component2 = tab.spriteActiveGo.GetComponent<UISprite>();
-		component2.color = Color.white;
-		component2.alpha = 1f;
+		UISprite sprite = tab.spriteGo.GetComponent<UISprite>();
+		sprite.color = Color.white;
+		sprite.alpha = 1f;
+		UISprite activeSprite = tab.spriteActiveGo.GetComponent<UISprite>();
+		activeSprite.color = Color.white;
+		activeSprite.alpha = 1f;
 	}
 
 	private string formatMemberEntry(PacketClanUser member)
@@ -719,72 +719,72 @@ public class ScreenClan : ScreenParent
 
 	private void fillLand(GSize gSize)
 	{
-		GameObject go = view.table.gameObject;
+		GameObject table = view.table.gameObject;
 		view.table.columns = 1;
 		view.table.padding = Vector2.zero;
-		int num;
-		int height;
-		int num2;
+		int viewWidth;
+		int delimiterHeight;
+		int lineStep;
 		if (gSize == GSize.G480)
 		{
-			height = ScaleUtils.scaledPosition(5);
-			num2 = -ScaleUtils.scaledPosition(20);
+			delimiterHeight = ScaleUtils.scaledPosition(5);
+			lineStep = -ScaleUtils.scaledPosition(20);
 		}
 		else
 		{
-			height = ScaleUtils.scaledPosition(6);
+			delimiterHeight = ScaleUtils.scaledPosition(6);
 			view.table.padding = ScaleUtils.scaledVector(new Vector2(0f, 2f));
-			num2 = -ScaleUtils.scaledPosition(20);
+			lineStep = -ScaleUtils.scaledPosition(20);
 		}
-		num = (int)view.panel.finalClipRegion.z;
+		viewWidth = (int)view.panel.finalClipRegion.z;
 		using (List<PacketLandOwn>.Enumerator enumerator = clan.Lands.GetEnumerator())
 		{
 			while (enumerator.MoveNext())
 			{
 				PacketLandOwn land = enumerator.Current;
 				Location location = LocationManager.Instance.getLocation(land.id);
-				GameObject gameObject = NGUITools.AddChild(go);
-				gameObject.name = "parentItem";
-				GameObject gameObject2 = NGUITools.AddChild(gameObject);
-				gameObject2.name = "item";
-				UILabel uILabel = ScreenUtils.addLabel(gameObject2, "item", locationStyle, location.Name, UIWidget.Pivot.Center);
+				GameObject parentItem = NGUITools.AddChild(table);
+				parentItem.name = "parentItem";
+				GameObject item = NGUITools.AddChild(parentItem);
+				item.name = "item";
+				UILabel label = ScreenUtils.addLabel(item, "item", locationStyle, location.Name, UIWidget.Pivot.Center);
 				if (land.state == PacketLandOwn.State.NONE)
 				{
-					gameObject2 = NGUITools.AddChild(gameObject);
-					uILabel = ScreenUtils.addLabel(gameObject2, "item", style, Localization.Get("next_fight"), UIWidget.Pivot.Left);
-					uILabel.transform.localPosition = new Vector3(-num / 2, num2, 0f);
-					uILabel = ScreenUtils.addLabel(gameObject2, "item", style, FormatUtils.formatCaptureDay(land.day), UIWidget.Pivot.Right);
-					uILabel.transform.localPosition = new Vector3(num / 2, num2, 0f);
+					item = NGUITools.AddChild(parentItem);
+					label = ScreenUtils.addLabel(item, "item", style, Localization.Get("next_fight"), UIWidget.Pivot.Left);
+					label.transform.localPosition = new Vector3(-viewWidth / 2, lineStep, 0f);
+					label = ScreenUtils.addLabel(item, "item", style, FormatUtils.formatCaptureDay(land.day), UIWidget.Pivot.Right);
+					label.transform.localPosition = new Vector3(viewWidth / 2, lineStep, 0f);
 				}
 				else if (land.state == PacketLandOwn.State.DEFENCE)
 				{
-					GameObject gameObject3 = ScreenUtils.addSprite(gameObject2, "item", "a1_protection-icon", UIWidget.Pivot.Center).gameObject;
-					ScreenUtils.addAnchorWithPixelOffset(uILabel.gameObject, gameObject3, new Vector2((0f - uILabel.localSize.x) / 2f, 0f), UIAnchor.Side.Left);
+					GameObject defenceIcon = ScreenUtils.addSprite(item, "item", "a1_protection-icon", UIWidget.Pivot.Center).gameObject;
+					ScreenUtils.addAnchorWithPixelOffset(label.gameObject, defenceIcon, new Vector2((0f - label.localSize.x) / 2f, 0f), UIAnchor.Side.Left);
 					string text = FormatUtils.localizeFormat("defence_from", land.attackClanName);
-					uILabel = ScreenUtils.addLabel(gameObject2, "item", locationStyle, text, UIWidget.Pivot.Left);
-					ScreenUtils.addAnchorWithPixelOffset(uILabel.gameObject, gameObject3, new Vector2(0f, 0f), UIAnchor.Side.Right);
+					label = ScreenUtils.addLabel(item, "item", locationStyle, text, UIWidget.Pivot.Left);
+					ScreenUtils.addAnchorWithPixelOffset(label.gameObject, defenceIcon, new Vector2(0f, 0f), UIAnchor.Side.Right);
 				}
 				else if (land.state == PacketLandOwn.State.TRY_CAPTURE)
 				{
-					GameObject gameObject4 = ScreenUtils.addSprite(gameObject2, "item", "a1_attack_icon", UIWidget.Pivot.Center).gameObject;
-					ScreenUtils.addAnchorWithPixelOffset(uILabel.gameObject, gameObject4, new Vector2((0f - uILabel.localSize.x) / 2f, 0f), UIAnchor.Side.Left);
+					GameObject attackIcon = ScreenUtils.addSprite(item, "item", "a1_attack_icon", UIWidget.Pivot.Center).gameObject;
+					ScreenUtils.addAnchorWithPixelOffset(label.gameObject, attackIcon, new Vector2((0f - label.localSize.x) / 2f, 0f), UIAnchor.Side.Left);
 					string text2 = FormatUtils.localizeFormat("attack_to", land.attackClanName);
-					uILabel = ScreenUtils.addLabel(gameObject2, "item", locationStyle, text2, UIWidget.Pivot.Left);
-					ScreenUtils.addAnchorWithPixelOffset(uILabel.gameObject, gameObject4, Vector2.zero, UIAnchor.Side.Right);
+					label = ScreenUtils.addLabel(item, "item", locationStyle, text2, UIWidget.Pivot.Left);
+					ScreenUtils.addAnchorWithPixelOffset(label.gameObject, attackIcon, Vector2.zero, UIAnchor.Side.Right);
 				}
-				gameObject2 = NGUITools.AddChild(gameObject);
-				uILabel = ScreenUtils.addLabel(gameObject2, "item", style, Localization.Get("revenue"), UIWidget.Pivot.Left);
-				uILabel.transform.localPosition = new Vector3(-num / 2, num2 * 2, 0f);
-				uILabel = ScreenUtils.addLabel(gameObject2, "item", style, FormatUtils.formatMoney(0, location.CaptureAwardClan), UIWidget.Pivot.Right);
-				uILabel.transform.localPosition = new Vector3(num / 2, num2 * 2, 0f);
-				gameObject2 = NGUITools.AddChild(gameObject);
-				uILabel = ScreenUtils.addLabel(gameObject2, "item", style, Localization.Get("personal_revenue"), UIWidget.Pivot.Left);
-				uILabel.transform.localPosition = new Vector3(-num / 2, num2 * 3, 0f);
-				uILabel = ScreenUtils.addLabel(gameObject2, "item", style, FormatUtils.formatMoney(0, location.CaptureAward), UIWidget.Pivot.Right);
-				uILabel.transform.localPosition = new Vector3(num / 2, num2 * 3, 0f);
-				gameObject2 = ScreenUtils.addSlicedSprite(gameObject, "a1_delimiter", "a1_delimiter", num, height, UIWidget.Pivot.Center, 1).gameObject;
-				gameObject2.transform.localPosition = new Vector3(0f, num2 * 4, 0f);
-				view.addDragScrollView(gameObject);
+				item = NGUITools.AddChild(parentItem);
+				label = ScreenUtils.addLabel(item, "item", style, Localization.Get("revenue"), UIWidget.Pivot.Left);
+				label.transform.localPosition = new Vector3(-viewWidth / 2, lineStep * 2, 0f);
+				label = ScreenUtils.addLabel(item, "item", style, FormatUtils.formatMoney(0, location.CaptureAwardClan), UIWidget.Pivot.Right);
+				label.transform.localPosition = new Vector3(viewWidth / 2, lineStep * 2, 0f);
+				item = NGUITools.AddChild(parentItem);
+				label = ScreenUtils.addLabel(item, "item", style, Localization.Get("personal_revenue"), UIWidget.Pivot.Left);
+				label.transform.localPosition = new Vector3(-viewWidth / 2, lineStep * 3, 0f);
+				label = ScreenUtils.addLabel(item, "item", style, FormatUtils.formatMoney(0, location.CaptureAward), UIWidget.Pivot.Right);
+				label.transform.localPosition = new Vector3(viewWidth / 2, lineStep * 3, 0f);
+				item = ScreenUtils.addSlicedSprite(parentItem, "a1_delimiter", "a1_delimiter", viewWidth, delimiterHeight, UIWidget.Pivot.Center, 1).gameObject;
+				item.transform.localPosition = new Vector3(0f, lineStep * 4, 0f);
+				view.addDragScrollView(parentItem);
 			}
 		}
 		view.reposition();
@@ -792,25 +792,25 @@ public class ScreenClan : ScreenParent
 
 	private void fillTotem(GSize gSize, GameObject title, float w, GameObject bg)
 	{
-		UILabel uILabel = null;
-		GameObject go = view.table.gameObject;
-		int height;
+		UILabel label = null;
+		GameObject table = view.table.gameObject;
+		int rowHeight;
 		if (gSize == GSize.G480)
 		{
-			height = ScaleUtils.scaledPosition(32);
+			rowHeight = ScaleUtils.scaledPosition(32);
 		}
 		else
 		{
-			height = ScaleUtils.scaledPosition(32);
+			rowHeight = ScaleUtils.scaledPosition(32);
 		}
-		int num = -(int)ScreenUtils.topLeft.y;
-		float num2;
+		int headerY = -(int)ScreenUtils.topLeft.y;
+		float columnWidth;
 		for (int i = 0; i < clan.TotemsTable.Count; i++)
 		{
 			ClanManager.Totem totem = clan.TotemsTable[i];
 			PacketThingType type = totem.type;
-			num2 = w / 10f;
-			float num3 = num2;
+			columnWidth = w / 10f;
+			float columnX = columnWidth;
 			string spriteName;
 			if (i > clan.TotemIndex)
 			{
@@ -824,98 +824,98 @@ public class ScreenClan : ScreenParent
 			{
 				spriteName = "a1_clan-active";
 			}
-			GameObject gameObject = NGUITools.AddChild(go);
-			gameObject.name = "item";
-			ScreenUtils.addSlicedSprite(gameObject, "a1_bg", spriteName, (int)w, height, UIWidget.Pivot.Left);
-			uILabel = ScreenUtils.addLabel(gameObject, "item", style, (i + 1).ToString(), UIWidget.Pivot.Center, 1);
-			uILabel.transform.localPosition = new Vector3(num3, 0f, 0f);
-			num3 += num2;
+			GameObject item = NGUITools.AddChild(table);
+			item.name = "item";
+			ScreenUtils.addSlicedSprite(item, "a1_bg", spriteName, (int)w, rowHeight, UIWidget.Pivot.Left);
+			label = ScreenUtils.addLabel(item, "item", style, (i + 1).ToString(), UIWidget.Pivot.Center, 1);
+			label.transform.localPosition = new Vector3(columnX, 0f, 0f);
+			columnX += columnWidth;
 			if (i == clan.TotemIndex + 1 && clan.UserStatus == PacketClanUser.Status.HEAD)
 			{
-				ButtonBuilder.Button button = ButtonBuilder.setSimpleButtonParams(gameObject, "a1_plus", "a1_plus", Vector3.zero, showBuyTotemDialog, 2, UIWidget.Pivot.Left, false);
-				ScreenUtils.addAnchor(button.target, uILabel.gameObject, new Vector2(0.45f, 0f), UIAnchor.Side.Right);
+				ButtonBuilder.Button button = ButtonBuilder.setSimpleButtonParams(item, "a1_plus", "a1_plus", Vector3.zero, showBuyTotemDialog, 2, UIWidget.Pivot.Left, false);
+				ScreenUtils.addAnchor(button.target, label.gameObject, new Vector2(0.45f, 0f), UIAnchor.Side.Right);
 			}
-			uILabel = ScreenUtils.addLabel(gameObject, "item", style, type.bonusAttack.ToString(), UIWidget.Pivot.Center, 1);
-			uILabel.transform.localPosition = new Vector3(num3, 0f);
-			num3 += num2;
-			uILabel = ScreenUtils.addLabel(gameObject, "item", style, type.bonusLosses.ToString(), UIWidget.Pivot.Center, 1);
-			uILabel.transform.localPosition = new Vector3(num3, 0f);
-			num3 += num2;
-			uILabel = ScreenUtils.addLabel(gameObject, "item", style, type.bonusBlock.ToString(), UIWidget.Pivot.Center, 1);
-			uILabel.transform.localPosition = new Vector3(num3, 0f);
-			num3 += num2;
-			uILabel = ScreenUtils.addLabel(gameObject, "item", style, type.bonusCriticalStunning.ToString(), UIWidget.Pivot.Center, 1);
-			uILabel.transform.localPosition = new Vector3(num3, 0f);
-			num3 += num2;
-			uILabel = ScreenUtils.addLabel(gameObject, "item", style, type.bonusProtection.ToString(), UIWidget.Pivot.Center, 1);
-			uILabel.transform.localPosition = new Vector3(num3, 0f);
-			num3 += num2;
-			uILabel = ScreenUtils.addLabel(gameObject, "item", style, type.bonusAbsorbentLosses.ToString(), UIWidget.Pivot.Center, 1);
-			uILabel.transform.localPosition = new Vector3(num3, 0f);
-			num3 += num2;
-			uILabel = ScreenUtils.addLabel(gameObject, "item", style, type.bonusHitMax.ToString(), UIWidget.Pivot.Center, 1);
-			uILabel.transform.localPosition = new Vector3(num3, 0f);
-			num3 += num2;
-			uILabel = ScreenUtils.addLabel(gameObject, "item", style, totem.rating.ToString(), UIWidget.Pivot.Center, 1);
-			uILabel.transform.localPosition = new Vector3(num3, 0f);
-			num3 += num2;
-			view.addDragScrollView(gameObject);
+			label = ScreenUtils.addLabel(item, "item", style, type.bonusAttack.ToString(), UIWidget.Pivot.Center, 1);
+			label.transform.localPosition = new Vector3(columnX, 0f);
+			columnX += columnWidth;
+			label = ScreenUtils.addLabel(item, "item", style, type.bonusLosses.ToString(), UIWidget.Pivot.Center, 1);
+			label.transform.localPosition = new Vector3(columnX, 0f);
+			columnX += columnWidth;
+			label = ScreenUtils.addLabel(item, "item", style, type.bonusBlock.ToString(), UIWidget.Pivot.Center, 1);
+			label.transform.localPosition = new Vector3(columnX, 0f);
+			columnX += columnWidth;
+			label = ScreenUtils.addLabel(item, "item", style, type.bonusCriticalStunning.ToString(), UIWidget.Pivot.Center, 1);
+			label.transform.localPosition = new Vector3(columnX, 0f);
+			columnX += columnWidth;
+			label = ScreenUtils.addLabel(item, "item", style, type.bonusProtection.ToString(), UIWidget.Pivot.Center, 1);
+			label.transform.localPosition = new Vector3(columnX, 0f);
+			columnX += columnWidth;
+			label = ScreenUtils.addLabel(item, "item", style, type.bonusAbsorbentLosses.ToString(), UIWidget.Pivot.Center, 1);
+			label.transform.localPosition = new Vector3(columnX, 0f);
+			columnX += columnWidth;
+			label = ScreenUtils.addLabel(item, "item", style, type.bonusHitMax.ToString(), UIWidget.Pivot.Center, 1);
+			label.transform.localPosition = new Vector3(columnX, 0f);
+			columnX += columnWidth;
+			label = ScreenUtils.addLabel(item, "item", style, totem.rating.ToString(), UIWidget.Pivot.Center, 1);
+			label.transform.localPosition = new Vector3(columnX, 0f);
+			columnX += columnWidth;
+			view.addDragScrollView(item);
 		}
 		view.reposition();
-		num2 = w / 10f + 0.3f * LocationSizeSetup.Instance.pixelSize;
-		float num4 = num2 - w / 2f;
-		uILabel = ScreenUtils.addLabelLocalized(title, "item", style, "level", UIWidget.Pivot.Top, 1);
-		ScreenUtils.addAnchorWithPixelOffset(uILabel.gameObject, bg, new Vector2(num4, num), UIAnchor.Side.Top);
-		num4 += num2;
-		GameObject gameObject2 = ScreenUtils.addSprite(title, "item", "a1_fight-effect-accuracy", UIWidget.Pivot.Top, 1).gameObject;
-		ScreenUtils.addAnchorWithPixelOffset(gameObject2, bg, new Vector2(num4, num), UIAnchor.Side.Top);
-		num4 += num2;
-		gameObject2 = ScreenUtils.addSprite(title, "item", "a1_fight-effect-damage", UIWidget.Pivot.Top, 1).gameObject;
-		ScreenUtils.addAnchorWithPixelOffset(gameObject2, bg, new Vector2(num4, num), UIAnchor.Side.Top);
-		num4 += num2;
-		gameObject2 = ScreenUtils.addSprite(title, "item", "a1_fight-effect-block", UIWidget.Pivot.Top, 1).gameObject;
-		ScreenUtils.addAnchorWithPixelOffset(gameObject2, bg, new Vector2(num4, num), UIAnchor.Side.Top);
-		num4 += num2;
-		gameObject2 = ScreenUtils.addSprite(title, "item", "a1_fight-effect-stunning", UIWidget.Pivot.Top, 1).gameObject;
-		ScreenUtils.addAnchorWithPixelOffset(gameObject2, bg, new Vector2(num4, num), UIAnchor.Side.Top);
-		num4 += num2;
-		gameObject2 = ScreenUtils.addSprite(title, "item", "a1_fight-effect-dodge", UIWidget.Pivot.Top, 1).gameObject;
-		ScreenUtils.addAnchorWithPixelOffset(gameObject2, bg, new Vector2(num4, num), UIAnchor.Side.Top);
-		num4 += num2;
-		gameObject2 = ScreenUtils.addSprite(title, "item", "a1_fight-effect-armour", UIWidget.Pivot.Top, 1).gameObject;
-		ScreenUtils.addAnchorWithPixelOffset(gameObject2, bg, new Vector2(num4, num), UIAnchor.Side.Top);
-		num4 += num2;
-		gameObject2 = ScreenUtils.addSprite(title, "item", "a1_fight-effect-health", UIWidget.Pivot.Top, 1).gameObject;
-		ScreenUtils.addAnchorWithPixelOffset(gameObject2, bg, new Vector2(num4, num), UIAnchor.Side.Top);
-		num4 += num2;
-		uILabel = ScreenUtils.addLabelLocalized(title, "item", style, "Raiting", UIWidget.Pivot.Top, 1);
-		ScreenUtils.addAnchorWithPixelOffset(uILabel.gameObject, bg, new Vector2(num4, num), UIAnchor.Side.Top);
-		num4 += num2;
+		columnWidth = w / 10f + 0.3f * LocationSizeSetup.Instance.pixelSize;
+		float headerX = columnWidth - w / 2f;
+		label = ScreenUtils.addLabelLocalized(title, "item", style, "level", UIWidget.Pivot.Top, 1);
+		ScreenUtils.addAnchorWithPixelOffset(label.gameObject, bg, new Vector2(headerX, headerY), UIAnchor.Side.Top);
+		headerX += columnWidth;
+		GameObject icon = ScreenUtils.addSprite(title, "item", "a1_fight-effect-accuracy", UIWidget.Pivot.Top, 1).gameObject;
+		ScreenUtils.addAnchorWithPixelOffset(icon, bg, new Vector2(headerX, headerY), UIAnchor.Side.Top);
+		headerX += columnWidth;
+		icon = ScreenUtils.addSprite(title, "item", "a1_fight-effect-damage", UIWidget.Pivot.Top, 1).gameObject;
+		ScreenUtils.addAnchorWithPixelOffset(icon, bg, new Vector2(headerX, headerY), UIAnchor.Side.Top);
+		headerX += columnWidth;
+		icon = ScreenUtils.addSprite(title, "item", "a1_fight-effect-block", UIWidget.Pivot.Top, 1).gameObject;
+		ScreenUtils.addAnchorWithPixelOffset(icon, bg, new Vector2(headerX, headerY), UIAnchor.Side.Top);
+		headerX += columnWidth;
+		icon = ScreenUtils.addSprite(title, "item", "a1_fight-effect-stunning", UIWidget.Pivot.Top, 1).gameObject;
+		ScreenUtils.addAnchorWithPixelOffset(icon, bg, new Vector2(headerX, headerY), UIAnchor.Side.Top);
+		headerX += columnWidth;
+		icon = ScreenUtils.addSprite(title, "item", "a1_fight-effect-dodge", UIWidget.Pivot.Top, 1).gameObject;
+		ScreenUtils.addAnchorWithPixelOffset(icon, bg, new Vector2(headerX, headerY), UIAnchor.Side.Top);
+		headerX += columnWidth;
+		icon = ScreenUtils.addSprite(title, "item", "a1_fight-effect-armour", UIWidget.Pivot.Top, 1).gameObject;
+		ScreenUtils.addAnchorWithPixelOffset(icon, bg, new Vector2(headerX, headerY), UIAnchor.Side.Top);
+		headerX += columnWidth;
+		icon = ScreenUtils.addSprite(title, "item", "a1_fight-effect-health", UIWidget.Pivot.Top, 1).gameObject;
+		ScreenUtils.addAnchorWithPixelOffset(icon, bg, new Vector2(headerX, headerY), UIAnchor.Side.Top);
+		headerX += columnWidth;
+		label = ScreenUtils.addLabelLocalized(title, "item", style, "Raiting", UIWidget.Pivot.Top, 1);
+		ScreenUtils.addAnchorWithPixelOffset(label.gameObject, bg, new Vector2(headerX, headerY), UIAnchor.Side.Top);
+		headerX += columnWidth;
 	}
 
 	private void showBuyTotemDialog()
 	{
-		int num = clan.TotemIndex + 1;
-		if (num >= clan.TotemsTable.Count)
+		int nextTotemIndex = clan.TotemIndex + 1;
+		if (nextTotemIndex >= clan.TotemsTable.Count)
 		{
 			return;
 		}
-		ClanManager.Totem totem = clan.TotemsTable[num];
-		ScreenMsgBox.showBuyTotemDialog(num + 1, totem.price, totem.feePrice, clan.Purse, buyTotem);
+		ClanManager.Totem totem = clan.TotemsTable[nextTotemIndex];
+		ScreenMsgBox.showBuyTotemDialog(nextTotemIndex + 1, totem.price, totem.feePrice, clan.Purse, buyTotem);
 	}
 
 	private void updateTotemButton()
 	{
-		int num = clan.TotemIndex + 2;
-		buyTotemButton.label.text = FormatUtils.localizeFormat("totem_format", num);
+		int nextTotemNumber = clan.TotemIndex + 2;
+		buyTotemButton.label.text = FormatUtils.localizeFormat("totem_format", nextTotemNumber);
 	}
 
 	private void buyTotem()
 	{
-		int num = clan.TotemIndex + 1;
-		if (clan.TotemsTable[num].price <= clan.Purse)
+		int nextTotemIndex = clan.TotemIndex + 1;
+		if (clan.TotemsTable[nextTotemIndex].price <= clan.Purse)
 		{
-			clan.TotemIndex = num;
+			clan.TotemIndex = nextTotemIndex;
 			showTab(Tab.TOTEM);
 			NetworkManagerAsync.instance.sendClanTotemBuy();
 		}
