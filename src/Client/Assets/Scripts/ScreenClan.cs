@@ -152,10 +152,9 @@ public class ScreenClan : ScreenParent
 		});
 		UILabel clanNameLabel = ScreenUtils.addLabel(screenPanel.gameObject, "clanName", titleStyle, clan.Name, UIWidget.Pivot.Center);
 		clanNameLabel.transform.localPosition = new Vector3(0f, clanNameY);
-		UISprite uISprite = background = ScreenUtils.addSlicedSprite(panelScreen.gameObject, "a1_bg", "a1_bg", 2, 2, UIWidget.Pivot.Center, 1);
-		UISprite sprite = uISprite;
+		UISprite sprite = background = ScreenUtils.addSlicedSprite(panelScreen.gameObject, "a1_bg", "a1_bg", 2, 2, UIWidget.Pivot.Center, 1);
 		AnchorsUtils.unified(sprite, panelScreen.transform, sizeOffset);
-		NGUITools.AddWidgetCollider(uISprite.gameObject);
+		NGUITools.AddWidgetCollider(sprite.gameObject);
 		createButtons(screenPanel.gameObject, gSize);
 		filter(gSize);
 	}
@@ -460,8 +459,7 @@ public class ScreenClan : ScreenParent
 			UILabel label = purseLabel = ScreenUtils.addLabel(parent, "item", style, string.Empty, UIWidget.Pivot.Left);
 			updatePurseLabel();
 			ScreenUtils.addAnchorWithPixelOffset(label.gameObject, background.gameObject, new Vector2(purseX, purseY), UIAnchor.Side.Top);
-			string text = FormatUtils.localizeFormat("clan_purse_fee_format", FormatUtils.formatGold(clan.TotemFeePrice));
-			label = ScreenUtils.addLabel(parent, "item", style, text, UIWidget.Pivot.TopLeft);
+			label = ScreenUtils.addLabel(parent, "item", style, FormatUtils.localizeFormat("clan_purse_fee_format", FormatUtils.formatGold(clan.TotemFeePrice)), UIWidget.Pivot.TopLeft);
 			ScreenUtils.addAnchorWithPixelOffset(label.gameObject, purseLabel.gameObject, Vector2.zero, UIAnchor.Side.BottomLeft);
 			UILabel gainLabel = ScreenUtils.addLabel(parent, "item", style, FormatUtils.localizeFormat("property_gain_format", FormatUtils.formatGold(clan.Rent)), UIWidget.Pivot.TopLeft);
 			ScreenUtils.addAnchorWithPixelOffset(gainLabel.gameObject, label.gameObject, Vector2.zero, UIAnchor.Side.BottomLeft);
@@ -513,8 +511,7 @@ public class ScreenClan : ScreenParent
 
 	private void updatePurseLabel()
 	{
-		string text = FormatUtils.localizeFormat("clan_purse_format", FormatUtils.formatGold(clan.Purse));
-		purseLabel.text = text;
+		purseLabel.text = FormatUtils.localizeFormat("clan_purse_format", FormatUtils.formatGold(clan.Purse));
 	}
 
 	private void updatePurseButton()
@@ -760,16 +757,14 @@ public class ScreenClan : ScreenParent
 				{
 					GameObject defenceIcon = ScreenUtils.addSprite(item, "item", "a1_protection-icon", UIWidget.Pivot.Center).gameObject;
 					ScreenUtils.addAnchorWithPixelOffset(label.gameObject, defenceIcon, new Vector2((0f - label.localSize.x) / 2f, 0f), UIAnchor.Side.Left);
-					string text = FormatUtils.localizeFormat("defence_from", land.attackClanName);
-					label = ScreenUtils.addLabel(item, "item", locationStyle, text, UIWidget.Pivot.Left);
+					label = ScreenUtils.addLabel(item, "item", locationStyle, FormatUtils.localizeFormat("defence_from", land.attackClanName), UIWidget.Pivot.Left);
 					ScreenUtils.addAnchorWithPixelOffset(label.gameObject, defenceIcon, new Vector2(0f, 0f), UIAnchor.Side.Right);
 				}
 				else if (land.state == PacketLandOwn.State.TRY_CAPTURE)
 				{
 					GameObject attackIcon = ScreenUtils.addSprite(item, "item", "a1_attack_icon", UIWidget.Pivot.Center).gameObject;
 					ScreenUtils.addAnchorWithPixelOffset(label.gameObject, attackIcon, new Vector2((0f - label.localSize.x) / 2f, 0f), UIAnchor.Side.Left);
-					string text2 = FormatUtils.localizeFormat("attack_to", land.attackClanName);
-					label = ScreenUtils.addLabel(item, "item", locationStyle, text2, UIWidget.Pivot.Left);
+					label = ScreenUtils.addLabel(item, "item", locationStyle, FormatUtils.localizeFormat("attack_to", land.attackClanName), UIWidget.Pivot.Left);
 					ScreenUtils.addAnchorWithPixelOffset(label.gameObject, attackIcon, Vector2.zero, UIAnchor.Side.Right);
 				}
 				item = NGUITools.AddChild(parentItem);
