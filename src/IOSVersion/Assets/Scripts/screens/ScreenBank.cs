@@ -114,7 +114,7 @@ public class ScreenBank : ScreenParent
 			imageButtonControl.disableFull(ScreenUtils.DISABLE_COLOR, DISABLE_ALPHA);
 		}
 		imageButtonControl = ScreenUtils.addImageSlicedButton(panelScreen.gameObject, "platExchange", "a1_button-scale", "a1_button-scale-selected", buttonWidth, buttonHeight, textStyle, Localization.Get("platExchange"), false, UIWidget.Pivot.Center, Vector3.zero, false);
-		imageButtonControl.gameObject.transform.localPosition += new Vector3(0f, (float)(-3.5) * (float)buttonHeight);
+		imageButtonControl.gameObject.transform.localPosition += new Vector3(0f, (float)(-3.5) * buttonHeight);
 		imageButtonControl.button.addClickEvent(delegate
 		{
 			ScreenBankPlatExchange.Instance.show(_sm);
