@@ -223,10 +223,10 @@ public class ScreenCharacter2 : ScreenParent
 
         //border
         //
-        UISprite backWhite = ScreenUtils.addSlicedSprite(((Component)(this.panelScreenBack)).gameObject, "a1_bg", "a1_bg", 2, 2, UIWidget.Pivot.Center, 1);
+        UISprite backWhite = ScreenUtils.addSlicedSprite(this.panelScreenBack.gameObject, "a1_bg", "a1_bg", 2, 2, UIWidget.Pivot.Center, 1);
         backWhite.width = ScaleUtils.scaledPosition(444);
         backWhite.height = ScaleUtils.scaledPosition(369);
-        AnchorsUtils.unified(((UIRect)(backWhite)), ((Component)(tabInfo.toggle)).transform, new Vector4((float)(-tabDiffH / 2), (1.0f * -2.5f * tabDiffW), ((float)((-tabDiffH / 2) - (backWhite.height))), (float)(tabDiffW / 2)));
+        AnchorsUtils.unified(backWhite, tabInfo.toggle.transform, new Vector4(-tabDiffH / 2, (1.0f * -2.5f * tabDiffW), ((-tabDiffH / 2) - (backWhite.height)), tabDiffW / 2));
 
         this.effectPanelY = (int)(tabInfo.gameObject.transform.localPosition.y - backWhite.height + backWhite.height / 10);
         this.buttonsY = (int)(tabInfo.gameObject.transform.localPosition.y - backWhite.height);
@@ -237,7 +237,7 @@ public class ScreenCharacter2 : ScreenParent
         backGray.height = ScaleUtils.scaledPosition(369);
         NGUITools.AddWidgetCollider(backGray.gameObject);
 
-        AnchorsUtils.unified(((UIRect)(backGray)), ((Component)(tabInfo.toggle)).transform, new Vector4((float)(-tabDiffH / 2), (float)(tabDiffW / 2 - backGray.width), ((float)((-tabDiffH / 2) - (backGray.height))), (float)(tabDiffW / 2)));
+        AnchorsUtils.unified(backGray, tabInfo.toggle.transform, new Vector4(-tabDiffH / 2, tabDiffW / 2 - backGray.width, ((-tabDiffH / 2) - (backGray.height)), tabDiffW / 2));
 
         // Inventory grid
         //
@@ -253,7 +253,7 @@ public class ScreenCharacter2 : ScreenParent
         this.infoCellHeight = infoCellHeight;
         infoCellWidth = backGray.width;
 
-        UIDragAdapter dragAdapter = ((Component)(this.stockView.grid)).gameObject.AddComponent<UIDragAdapter>();
+        UIDragAdapter dragAdapter = this.stockView.grid.gameObject.AddComponent<UIDragAdapter>();
         dragAdapter.getPosition = delegate(int first, int last) {
         };
 
@@ -374,7 +374,7 @@ public class ScreenCharacter2 : ScreenParent
             tabInventory == TabMode.INFO);
         EventDelegate.Add(tabInfo.toggle.onChange, delegate
         {
-            UIToggle item = UIToggle.current as UIToggle;
+            UIToggle item = UIToggle.current;
             if (item == tabInfo.toggle)
             {
                 if (tabInfo.toggle.value)
@@ -395,7 +395,7 @@ public class ScreenCharacter2 : ScreenParent
             tabInventory == TabMode.BELT);
         EventDelegate.Add(tabBelt.toggle.onChange, delegate
         {
-            UIToggle item = UIToggle.current as UIToggle;
+            UIToggle item = UIToggle.current;
             if (item == tabBelt.toggle)
             {
                 if (tabBelt.toggle.value)
@@ -416,7 +416,7 @@ public class ScreenCharacter2 : ScreenParent
             this.tabInventory == TabMode.INVENTORY);
         EventDelegate.Add(tabInv.toggle.onChange, delegate
         {
-            UIToggle item = UIToggle.current as UIToggle;
+            UIToggle item = UIToggle.current;
             if (item == tabInv.toggle)
             {
                 if (tabInv.toggle.value)
