@@ -79,7 +79,7 @@ public class ImageButton3Control
 	public void fixColliderBySprite2()
 	{
 		UISpriteData atlasSprite = this.sprite2.GetAtlasSprite();
-		this.collider.size = new Vector3((float)ScaleUtils.scaledPosition(atlasSprite.width), 
-			(float)ScaleUtils.scaledPosition(atlasSprite.height), 0f);
+		this.collider.size = new Vector3(ScaleUtils.scaledPosition(atlasSprite.width), 
+			ScaleUtils.scaledPosition(atlasSprite.height), 0f);
 	}
 }
