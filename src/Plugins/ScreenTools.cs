@@ -17,10 +17,10 @@ public static class ScreenTools {
 	/// <param name="needWidth">Need width.</param>
 	/// <param name="needHeight">Need height.</param>
 	public static float getTextureScale(int textureWidth, int textureHeight, int needWidth, int needHeight) {
-		return textureWidth != needWidth || textureHeight != needHeight ? Mathf.Max((float)needWidth / (float)textureWidth, (float)needHeight / (float)textureHeight) : 1f;
+		return textureWidth != needWidth || textureHeight != needHeight ? Mathf.Max((float)needWidth / textureWidth, (float)needHeight / textureHeight) : 1f;
 	}
 
 	public static float getTextureScaleToNearest(int textureWidth, int textureHeight, int needWidth, int needHeight) {
-		return textureWidth != needWidth || textureHeight != needHeight ? Mathf.Min((float)needWidth / (float)textureWidth, (float)needHeight / (float)textureHeight) : 1f;
+		return textureWidth != needWidth || textureHeight != needHeight ? Mathf.Min((float)needWidth / textureWidth, (float)needHeight / textureHeight) : 1f;
 	}
 }

@@ -123,8 +123,8 @@ public class ScreenUtils
 		{
 			tex2D.MakePixelPerfect();
 			
-			float ratio = Mathf.Max((float)ScreenUtils.screenWidth/(float)tex2D.width,
-			                       (float)ScreenUtils.screenHeight/(float)tex2D.height);
+			float ratio = Mathf.Max((float)ScreenUtils.screenWidth/tex2D.width,
+			                       (float)ScreenUtils.screenHeight/tex2D.height);
 			
 			tex2D.width  = Mathf.RoundToInt(tex2D.width*ratio);
 			tex2D.height = Mathf.RoundToInt(tex2D.height*ratio);
@@ -1869,7 +1869,7 @@ public class ScreenUtils
 	/// </summary>
 	public static float screenAspectRatio()
 	{
-		return Mathf.Round( (float) screenWidth / (float) screenHeight * 100) / 100f;
+		return Mathf.Round( (float) screenWidth / screenHeight * 100) / 100f;
 	}
 
 	/**
