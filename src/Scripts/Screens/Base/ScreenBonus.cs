@@ -275,7 +275,7 @@ public class ScreenBonus : ScreenParent
 
 		view.onReset = delegate
 		{
-			view.scrollBar.value = (float)(bonus.day - 1) / (float)(bonus.items.Count - 1);
+			view.scrollBar.value = (float)(bonus.day - 1) / (bonus.items.Count - 1);
 		};
 	}
 

@@ -279,7 +279,7 @@ public class ScreenCharacter : ScreenParent
 		ProgressBarControl progressBarControl = ScreenUtils.addProgressBar (
             _parent, "a1_progressbar-border-thin-big", barPivotX, barPivotY, 1, 
 			"a1_progressbar-bag", UIProgressBar.FillDirection.LeftToRight, 
-			(float)pers.bagCount / (float)pers.bagCapacity, capacityStyle, 
+			(float)pers.bagCount / pers.bagCapacity, capacityStyle, 
 			pers.bagCount + " / " + pers.bagCapacity);
 		
 		UILabel capacityLabel = ScreenUtils.addLabelLocalized (progressBarControl.gameObject, "capacity-name", capacityStyle, "Inventory", labelPivot);

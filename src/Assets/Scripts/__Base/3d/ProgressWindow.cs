@@ -12,7 +12,7 @@ public class ProgressWindow : EpicMightMonoBehaviour
 	}
 	public void setSize(long current, long total)
 	{
-		progressBar.value = (total > 0) ? (1f * (float)current / (float)total) : 0f;
+		progressBar.value = (total > 0) ? (1f * current / total) : 0f;
 		sliderLabel.text = current + " kb / " + total + " " + "kb";
 	}
 	private void Start()
