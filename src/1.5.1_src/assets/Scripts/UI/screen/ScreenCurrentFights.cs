@@ -156,7 +156,7 @@ public class ScreenCurrentFights : ScreenParent
             posY = (int)ScaleUtils.scaledPosition(68f);
         }
 
-        ImageButtonControl refreshButton = ScreenUtils.addImageSlicedButton(_parent, "item", "a1_button-scale", "a1_button-scale-selected", (int)buttonWidth, (int)buttonHeight, buttonStyle, "refresh", UIWidget.Pivot.Center);
+        ImageButtonControl refreshButton = ScreenUtils.addImageSlicedButton(_parent, "item", "a1_button-scale", "a1_button-scale-selected", buttonWidth, buttonHeight, buttonStyle, "refresh", UIWidget.Pivot.Center);
         ScreenUtils.setPosition(refreshButton.gameObject, UIWidget.Pivot.Bottom, new Vector3(-posX, posY, 0));
         refreshButton.button.addClickEvent(delegate
                                      {

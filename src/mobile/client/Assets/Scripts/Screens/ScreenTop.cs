@@ -480,7 +480,7 @@ public class ScreenTop : ScreenParent
         Debug.Log("this.offset=" + this.offset);
         if (view.grid.transform.childCount == 0 && this.offset > 0)
         {
-            currentPage = (int)this.offset / PAGE_SIZE;
+            currentPage = this.offset / PAGE_SIZE;
             Debug.Log("currentPage=" + currentPage);
             pageLabel.text = (currentPage + 1).ToString();
             Debug.Log("pageLabel.tect=" + pageLabel.text);
