@@ -80,10 +80,10 @@ public class LocationSizeSetup : MonoBehaviour {
         }
 
         if (index != -1 && index < atlasesKeys.Length) {
-            string strKey = (string)atlasesKeys[index];
+            string strKey = atlasesKeys[index];
             if (strKey == null) {
                 loadAllAtlases();
-                strKey = (string)atlasesKeys[index];
+                strKey = atlasesKeys[index];
             }
             UIAtlas res = (UIAtlas)AssetBundleCache.Instance.getValue(strKey);
             if (res == null) {

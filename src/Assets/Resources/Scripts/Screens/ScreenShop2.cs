@@ -127,7 +127,7 @@ public class ScreenShop2 : ScreenParent
             ScreenCharacter2Thing.Instance.setData(
                 list,
                 null,
-                (Int32)0,
+                0,
                 tabState == TabMode.BUY ? ScreenCharacter2Thing.Mode.BUY : ScreenCharacter2Thing.Mode.SELL,
                 false,
                 compassTypeIds);

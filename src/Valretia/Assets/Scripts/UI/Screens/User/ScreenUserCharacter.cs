@@ -193,7 +193,7 @@ public class ScreenUserCharacter : ScreenParent
             OnClickAction clickAction = raiting.gameObject.AddComponent<OnClickAction>();
             NGUITools.AddWidgetCollider(raiting.gameObject);
 
-            clickAction.action = () => ScreenClanAnother.show((long)info.clanId);
+            clickAction.action = () => ScreenClanAnother.show(info.clanId);
 
             //CLAN STATUS
             if (info.clanStatus != null)
