@@ -120,7 +120,7 @@ public class ScreenTournamentSurvival : ScreenParent
 		if (tournament.moneyReal > 0)
 		{
 			UISprite uISprite2 = ScreenUtils.addSprite(uISprite.gameObject, "money", "a1_money-platinum", UIWidget.Pivot.BottomLeft);
-			uISprite2.transform.localPosition = new Vector3((float)(-uISprite.width / 2), (float)(uISprite.height / 2));
+			uISprite2.transform.localPosition = new Vector3(-uISprite.width / 2, uISprite.height / 2);
 			int num8 = tournament.moneyReal;
 			uILabel = ScreenUtils.addLabel(uISprite.gameObject, "money-value", buttonStyle, num8.ToString(), UIWidget.Pivot.BottomLeft);
 			AnchorsUtils.anchor(uILabel, uILabel.leftAnchor, uISprite2.transform, 1f, num6);
@@ -151,7 +151,7 @@ public class ScreenTournamentSurvival : ScreenParent
 				str1 = num9.ToString();
 			}
 			UISprite uISprite3 = ScreenUtils.addSprite(uISprite.gameObject, "money", str, UIWidget.Pivot.BottomLeft);
-			uISprite3.transform.localPosition = new Vector3((float)(-uISprite.width / 2), (float)(uISprite.height / 2));
+			uISprite3.transform.localPosition = new Vector3(-uISprite.width / 2, uISprite.height / 2);
 			uILabel = ScreenUtils.addLabel(uISprite.gameObject, "money-value", buttonStyle, str1, UIWidget.Pivot.BottomLeft);
 			AnchorsUtils.anchor(uILabel, uILabel.leftAnchor, uISprite3.transform, 1f, num6);
 			AnchorsUtils.anchor(uILabel, uILabel.bottomAnchor, uISprite3.transform, 0f, 0f);
@@ -168,15 +168,15 @@ public class ScreenTournamentSurvival : ScreenParent
 		uILabel3 = ScreenUtils.addLabelLocalized(uIPanel.gameObject, "item", titleStyle, "participants", UIWidget.Pivot.Bottom, 1);
 		ScreenUtils.addAnchor(uILabel3.gameObject, uISprite.gameObject, Vector2.zero, UIAnchor.Side.Top);
 		uILabel3 = ScreenUtils.addLabel(uIPanel.gameObject, "item", titleStyle, Localization.Get("name"), UIWidget.Pivot.TopLeft, 2);
-		ScreenUtils.addAnchorWithPixelOffset(uILabel3.gameObject, uISprite.gameObject, new Vector2((float)num1, -uILabel3.localSize.y / 2f), UIAnchor.Side.TopLeft);
+		ScreenUtils.addAnchorWithPixelOffset(uILabel3.gameObject, uISprite.gameObject, new Vector2(num1, -uILabel3.localSize.y / 2f), UIAnchor.Side.TopLeft);
 		uILabel3 = ScreenUtils.addLabel(uIPanel.gameObject, "item", titleStyle, Localization.Get("level"), UIWidget.Pivot.TopRight, 2);
-		ScreenUtils.addAnchorWithPixelOffset(uILabel3.gameObject, uISprite.gameObject, new Vector2((float)num2, -uILabel3.localSize.y / 2f), UIAnchor.Side.TopLeft);
+		ScreenUtils.addAnchorWithPixelOffset(uILabel3.gameObject, uISprite.gameObject, new Vector2(num2, -uILabel3.localSize.y / 2f), UIAnchor.Side.TopLeft);
 		uILabel3 = ScreenUtils.addLabel(uIPanel.gameObject, "item", titleStyle, Localization.Get("name"), UIWidget.Pivot.TopLeft, 2);
-		ScreenUtils.addAnchorWithPixelOffset(uILabel3.gameObject, uISprite.gameObject, new Vector2((float)(num1 + width / 2), -uILabel3.localSize.y / 2f), UIAnchor.Side.TopLeft);
+		ScreenUtils.addAnchorWithPixelOffset(uILabel3.gameObject, uISprite.gameObject, new Vector2(num1 + width / 2, -uILabel3.localSize.y / 2f), UIAnchor.Side.TopLeft);
 		uILabel3 = ScreenUtils.addLabel(uIPanel.gameObject, "item", titleStyle, Localization.Get("level"), UIWidget.Pivot.TopRight, 2);
-		ScreenUtils.addAnchorWithPixelOffset(uILabel3.gameObject, uISprite.gameObject, new Vector2((float)(num2 + width / 2), -uILabel3.localSize.y / 2f), UIAnchor.Side.TopLeft);
+		ScreenUtils.addAnchorWithPixelOffset(uILabel3.gameObject, uISprite.gameObject, new Vector2(num2 + width / 2, -uILabel3.localSize.y / 2f), UIAnchor.Side.TopLeft);
 		GameObject gameObject = ScreenUtils.addSlicedSprite(uISprite.gameObject, "a1_delimiter", "a1_delimiter", width, num, UIWidget.Pivot.Top, 2).gameObject;
-		ScreenUtils.addAnchorWithPixelOffset(gameObject, uISprite.gameObject, new Vector2(0f, (float)num3), UIAnchor.Side.Top);
+		ScreenUtils.addAnchorWithPixelOffset(gameObject, uISprite.gameObject, new Vector2(0f, num3), UIAnchor.Side.Top);
 		scrollLeft = ScreenUtils.addScrollView(uIPanel.gameObject, uISprite.transform, new Vector4((float)(-ScreenUtils.topLeft.y - num5), 0f), 1, uISprite1.width / 2, num4, 2, UIGrid.Arrangement.Horizontal, UIScrollView.Movement.Vertical, "a1_scroll", "a1_scroll-handler", UIProgressBar.FillDirection.TopToBottom, UIAnchor.Side.Left);
 		fill();
 		addButtons(uIPanel.gameObject, gSize, uISprite.gameObject, uISprite1.height);
@@ -212,11 +212,11 @@ public class ScreenTournamentSurvival : ScreenParent
 			ImageButtonControl imageButtonControl = ScreenUtils.addImageSlicedButton(gameObject, "item", "a1_line", "a1_line-selected", (int)scroll.grid.cellWidth, (int)scroll.grid.cellHeight, null, null, UIWidget.Pivot.Center, Vector3.zero);
 			imageButtonControl.button.addScaleEvent(() => ScreenUserCharacter.showWithCheckOnSelf(packetTournamentPlayer.userId));
 			UILabel uILabel = ScreenUtils.addLabel(imageButtonControl.gameObject, "name", textStyle, player.name, UIWidget.Pivot.Left);
-			uILabel.transform.localPosition = new Vector3(-scroll.grid.cellWidth / 2f + (float)num, 0f);
+			uILabel.transform.localPosition = new Vector3(-scroll.grid.cellWidth / 2f + num, 0f);
 			GameObject gameObject1 = ScreenUtils.addSprite(imageButtonControl.gameObject, "race", FormatUtils.raceMarker(packetTournamentPlayer.race), UIWidget.Pivot.Right).gameObject;
 			ScreenUtils.addAnchorWithPixelOffset(gameObject1, uILabel.gameObject, Vector2.zero, UIAnchor.Side.Left);
 			UILabel uILabel1 = ScreenUtils.addLabel(imageButtonControl.gameObject, "level", textStyle, player.level.ToString(), UIWidget.Pivot.Right);
-			uILabel1.transform.localPosition = new Vector3(scroll.grid.cellWidth / 2f - (float)num, 0f);
+			uILabel1.transform.localPosition = new Vector3(scroll.grid.cellWidth / 2f - num, 0f);
 			scroll.addDragScrollView(imageButtonControl.gameObject);
 		}
 	}
@@ -240,12 +240,12 @@ public class ScreenTournamentSurvival : ScreenParent
 		regButton = ScreenUtils.addImageSlicedButton(_parent, "item", "a1_button-scale", "a1_button-scale-selected", num, num1, buttonStyle, str, false, UIWidget.Pivot.Center, Vector3.zero);
 		regButton.uisprite.depth = 1;
 		regButton.label.depth = 2;
-		ScreenUtils.addAnchorWithPixelOffset(regButton.gameObject, anchor, new Vector2((float)(-num / 2), (float)(-2 * num1 / 3)), UIAnchor.Side.BottomRight);
+		ScreenUtils.addAnchorWithPixelOffset(regButton.gameObject, anchor, new Vector2(-num / 2, -2 * num1 / 3), UIAnchor.Side.BottomRight);
 		regButton.button.addClickEvent(onRegisterClickAction);
 		refreshButton = ScreenUtils.addImageSlicedButton(_parent, "item", "a1_button-scale", "a1_button-scale-selected", num, num1, buttonStyle, "refresh", true, UIWidget.Pivot.Center, Vector3.zero);
 		refreshButton.uisprite.depth = 1;
 		refreshButton.label.depth = 2;
-		ScreenUtils.addAnchorWithPixelOffset(refreshButton.gameObject, anchor, new Vector2((float)(num / 2), (float)(-2 * num1 / 3)), UIAnchor.Side.BottomLeft);
+		ScreenUtils.addAnchorWithPixelOffset(refreshButton.gameObject, anchor, new Vector2(num / 2, -2 * num1 / 3), UIAnchor.Side.BottomLeft);
 		refreshButton.button.addClickEvent(onRefreshClickAction);
 	}
 
