@@ -68,8 +68,8 @@ public class ScreenTournamentSurvival : ScreenParent
 		scrollLeft.clearAll();
 		fill();
 		regButton.enableFull(onRegisterClickAction);
-		string str = ScreenTournamentRegistration.registerString(tournament);
-		regButton.label.text = str;
+		string registerText = ScreenTournamentRegistration.registerString(tournament);
+		regButton.label.text = registerText;
 		WaitPanel.setVisi(false);
 	}
 
@@ -77,110 +77,110 @@ public class ScreenTournamentSurvival : ScreenParent
 	{
 		UIPanel panel = _sm._panel;
 		GSize gSize = _sm.gSize;
-		int num;
-		int num1;
-		int num2;
-		int num3;
-		int num4;
-		int num5;
-		Vector4 vector4;
-		int num6;
-		int num7;
+		int delimiterHeight;
+		int nameOffsetX;
+		int levelOffsetX;
+		int delimiterY;
+		int itemHeight;
+		int scrollOffset;
+		Vector4 pos;
+		int spacing;
+		int titlePadding;
 		if (gSize == GSize.G480)
 		{
-			num = ScaleUtils.scaledPosition(4);
-			num1 = ScaleUtils.scaledPosition(42);
-			num2 = ScaleUtils.scaledPosition(205);
-			num3 = -ScaleUtils.scaledPosition(24);
-			num4 = ScaleUtils.scaledPosition(30);
-			num5 = ScaleUtils.scaledPosition(25);
-			vector4 = ScaleUtils.scaledVector(new Vector4(-76f, 15f, 74f, -15f));
-			num6 = ScaleUtils.scaledPosition(10);
-			num7 = ScaleUtils.scaledPosition(240);
+			delimiterHeight = ScaleUtils.scaledPosition(4);
+			nameOffsetX = ScaleUtils.scaledPosition(42);
+			levelOffsetX = ScaleUtils.scaledPosition(205);
+			delimiterY = -ScaleUtils.scaledPosition(24);
+			itemHeight = ScaleUtils.scaledPosition(30);
+			scrollOffset = ScaleUtils.scaledPosition(25);
+			pos = ScaleUtils.scaledVector(new Vector4(-76f, 15f, 74f, -15f));
+			spacing = ScaleUtils.scaledPosition(10);
+			titlePadding = ScaleUtils.scaledPosition(240);
 		}
 		else
 		{
-			num = ScaleUtils.scaledPosition(6);
-			num1 = ScaleUtils.scaledPosition(52);
-			num2 = ScaleUtils.scaledPosition(340);
-			num3 = -ScaleUtils.scaledPosition(34);
-			num4 = ScaleUtils.scaledPosition(40);
-			num5 = ScaleUtils.scaledPosition(30);
-			vector4 = ScaleUtils.scaledVector(new Vector4(-100f, 30f, 110f, -30f));
-			num6 = ScaleUtils.scaledPosition(17);
-			num7 = ScaleUtils.scaledPosition(400);
+			delimiterHeight = ScaleUtils.scaledPosition(6);
+			nameOffsetX = ScaleUtils.scaledPosition(52);
+			levelOffsetX = ScaleUtils.scaledPosition(340);
+			delimiterY = -ScaleUtils.scaledPosition(34);
+			itemHeight = ScaleUtils.scaledPosition(40);
+			scrollOffset = ScaleUtils.scaledPosition(30);
+			pos = ScaleUtils.scaledVector(new Vector4(-100f, 30f, 110f, -30f));
+			spacing = ScaleUtils.scaledPosition(17);
+			titlePadding = ScaleUtils.scaledPosition(400);
 		}
-		UIPanel uIPanel = ScreenUtils.addPanel(panel.gameObject, "panel", -1);
-		panelScreen = uIPanel;
-		UISprite uISprite = ScreenUtils.addSlicedSprite(uIPanel.gameObject, "a1_bg", "a1_bg", 2, 2, UIWidget.Pivot.Center, 1);
-		UISprite uISprite1 = uISprite;
-		AnchorsUtils.unified(uISprite1, uIPanel.transform, vector4);
-		NGUITools.AddWidgetCollider(uISprite.gameObject);
-		UILabel uILabel;
+		UIPanel screenPanel = ScreenUtils.addPanel(panel.gameObject, "panel", -1);
+		panelScreen = screenPanel;
+		UISprite content = ScreenUtils.addSlicedSprite(screenPanel.gameObject, "a1_bg", "a1_bg", 2, 2, UIWidget.Pivot.Center, 1);
+		UISprite background = content;
+		AnchorsUtils.unified(background, screenPanel.transform, pos);
+		NGUITools.AddWidgetCollider(content.gameObject);
+		UILabel moneyLabel;
 		if (tournament.moneyReal > 0)
 		{
-			UISprite uISprite2 = ScreenUtils.addSprite(uISprite.gameObject, "money", "a1_money-platinum", UIWidget.Pivot.BottomLeft);
-			uISprite2.transform.localPosition = new Vector3(-uISprite.width / 2, uISprite.height / 2);
+			UISprite moneySprite = ScreenUtils.addSprite(content.gameObject, "money", "a1_money-platinum", UIWidget.Pivot.BottomLeft);
+			moneySprite.transform.localPosition = new Vector3(-content.width / 2, content.height / 2);
 			int num8 = tournament.moneyReal;
-			uILabel = ScreenUtils.addLabel(uISprite.gameObject, "money-value", buttonStyle, num8.ToString(), UIWidget.Pivot.BottomLeft);
-			AnchorsUtils.anchor(uILabel, uILabel.leftAnchor, uISprite2.transform, 1f, num6);
-			AnchorsUtils.anchor(uILabel, uILabel.bottomAnchor, uISprite2.transform, 0f, 0f);
-			AnchorsUtils.anchor(uILabel, uILabel.topAnchor, uISprite2.transform, 1f, 0f);
+			moneyLabel = ScreenUtils.addLabel(content.gameObject, "money-value", buttonStyle, num8.ToString(), UIWidget.Pivot.BottomLeft);
+			AnchorsUtils.anchor(moneyLabel, moneyLabel.leftAnchor, moneySprite.transform, 1f, spacing);
+			AnchorsUtils.anchor(moneyLabel, moneyLabel.bottomAnchor, moneySprite.transform, 0f, 0f);
+			AnchorsUtils.anchor(moneyLabel, moneyLabel.topAnchor, moneySprite.transform, 1f, 0f);
 		}
 		else
 		{
-			int num8;
-			int num9;
-			int num10;
-			FormatUtils.convertMoney(tournament.moneyGame, out num8, out num9, out num10);
-			string str;
-			string str1;
-			if (num8 > 0)
+			int gold;
+			int silver;
+			int bronze;
+			FormatUtils.convertMoney(tournament.moneyGame, out gold, out silver, out bronze);
+			string resourceName;
+			string moneyText;
+			if (gold > 0)
 			{
-				str = "a1_money-gold";
-				str1 = num8.ToString();
+				resourceName = "a1_money-gold";
+				moneyText = gold.ToString();
 			}
-			else if (num9 <= 0)
+			else if (silver <= 0)
 			{
-				str = "a1_money-bronze";
-				str1 = num10.ToString();
+				resourceName = "a1_money-bronze";
+				moneyText = bronze.ToString();
 			}
 			else
 			{
-				str = "a1_money-silver";
-				str1 = num9.ToString();
+				resourceName = "a1_money-silver";
+				moneyText = silver.ToString();
 			}
-			UISprite uISprite3 = ScreenUtils.addSprite(uISprite.gameObject, "money", str, UIWidget.Pivot.BottomLeft);
-			uISprite3.transform.localPosition = new Vector3(-uISprite.width / 2, uISprite.height / 2);
-			uILabel = ScreenUtils.addLabel(uISprite.gameObject, "money-value", buttonStyle, str1, UIWidget.Pivot.BottomLeft);
-			AnchorsUtils.anchor(uILabel, uILabel.leftAnchor, uISprite3.transform, 1f, num6);
-			AnchorsUtils.anchor(uILabel, uILabel.bottomAnchor, uISprite3.transform, 0f, 0f);
-			AnchorsUtils.anchor(uILabel, uILabel.topAnchor, uISprite3.transform, 1f, 0f);
+			UISprite moneySprite = ScreenUtils.addSprite(content.gameObject, "money", resourceName, UIWidget.Pivot.BottomLeft);
+			moneySprite.transform.localPosition = new Vector3(-content.width / 2, content.height / 2);
+			moneyLabel = ScreenUtils.addLabel(content.gameObject, "money-value", buttonStyle, moneyText, UIWidget.Pivot.BottomLeft);
+			AnchorsUtils.anchor(moneyLabel, moneyLabel.leftAnchor, moneySprite.transform, 1f, spacing);
+			AnchorsUtils.anchor(moneyLabel, moneyLabel.bottomAnchor, moneySprite.transform, 0f, 0f);
+			AnchorsUtils.anchor(moneyLabel, moneyLabel.topAnchor, moneySprite.transform, 1f, 0f);
 		}
-		string str2 = FormatUtils.localizeFormat("tournament_time", new object[] { TimeConverter.fromJavaTimestamp(tournament.timeStart) });
-		UILabel uILabel2 = ScreenUtils.addLabel(uISprite.gameObject, "time", ScreenTournamentRegistration.Instance.contentStyle, str2, UIWidget.Pivot.BottomLeft);
-		AnchorsUtils.anchor(uILabel2, uILabel2.leftAnchor, uILabel.transform, 1f, num6);
-		AnchorsUtils.anchor(uILabel2, uILabel2.bottomAnchor, uILabel.transform, 0f, 0f);
-		AnchorsUtils.anchor(uILabel2, uILabel2.topAnchor, uILabel.transform, 1f, 0f);
-		int width = uISprite1.width;
-		UILabel uILabel3 = ScreenUtils.addLabel(uIPanel.gameObject, "title", textStyle, ScreenTournamentRegistration.formatLevels(tournament), UIWidget.Pivot.Top, width - num7, 2, 1);
-		ScreenUtils.addAnchorWithPixelOffset(uILabel3.gameObject, uISprite.gameObject, new Vector2(0f, -uILabel3.localSize.y / 2f), UIAnchor.Side.Bottom);
-		uILabel3 = ScreenUtils.addLabelLocalized(uIPanel.gameObject, "item", titleStyle, "participants", UIWidget.Pivot.Bottom, 1);
-		ScreenUtils.addAnchor(uILabel3.gameObject, uISprite.gameObject, Vector2.zero, UIAnchor.Side.Top);
-		uILabel3 = ScreenUtils.addLabel(uIPanel.gameObject, "item", titleStyle, Localization.Get("name"), UIWidget.Pivot.TopLeft, 2);
-		ScreenUtils.addAnchorWithPixelOffset(uILabel3.gameObject, uISprite.gameObject, new Vector2(num1, -uILabel3.localSize.y / 2f), UIAnchor.Side.TopLeft);
-		uILabel3 = ScreenUtils.addLabel(uIPanel.gameObject, "item", titleStyle, Localization.Get("level"), UIWidget.Pivot.TopRight, 2);
-		ScreenUtils.addAnchorWithPixelOffset(uILabel3.gameObject, uISprite.gameObject, new Vector2(num2, -uILabel3.localSize.y / 2f), UIAnchor.Side.TopLeft);
-		uILabel3 = ScreenUtils.addLabel(uIPanel.gameObject, "item", titleStyle, Localization.Get("name"), UIWidget.Pivot.TopLeft, 2);
-		ScreenUtils.addAnchorWithPixelOffset(uILabel3.gameObject, uISprite.gameObject, new Vector2(num1 + width / 2, -uILabel3.localSize.y / 2f), UIAnchor.Side.TopLeft);
-		uILabel3 = ScreenUtils.addLabel(uIPanel.gameObject, "item", titleStyle, Localization.Get("level"), UIWidget.Pivot.TopRight, 2);
-		ScreenUtils.addAnchorWithPixelOffset(uILabel3.gameObject, uISprite.gameObject, new Vector2(num2 + width / 2, -uILabel3.localSize.y / 2f), UIAnchor.Side.TopLeft);
-		GameObject gameObject = ScreenUtils.addSlicedSprite(uISprite.gameObject, "a1_delimiter", "a1_delimiter", width, num, UIWidget.Pivot.Top, 2).gameObject;
-		ScreenUtils.addAnchorWithPixelOffset(gameObject, uISprite.gameObject, new Vector2(0f, num3), UIAnchor.Side.Top);
-		scrollLeft = ScreenUtils.addScrollView(uIPanel.gameObject, uISprite.transform, new Vector4((float)(-ScreenUtils.topLeft.y - num5), 0f), 1, uISprite1.width / 2, num4, 2, UIGrid.Arrangement.Horizontal, UIScrollView.Movement.Vertical, "a1_scroll", "a1_scroll-handler", UIProgressBar.FillDirection.TopToBottom, UIAnchor.Side.Left);
+		string timeText = FormatUtils.localizeFormat("tournament_time", new object[] { TimeConverter.fromJavaTimestamp(tournament.timeStart) });
+		UILabel timeLabel = ScreenUtils.addLabel(content.gameObject, "time", ScreenTournamentRegistration.Instance.contentStyle, timeText, UIWidget.Pivot.BottomLeft);
+		AnchorsUtils.anchor(timeLabel, timeLabel.leftAnchor, moneyLabel.transform, 1f, spacing);
+		AnchorsUtils.anchor(timeLabel, timeLabel.bottomAnchor, moneyLabel.transform, 0f, 0f);
+		AnchorsUtils.anchor(timeLabel, timeLabel.topAnchor, moneyLabel.transform, 1f, 0f);
+		int width = background.width;
+		UILabel label = ScreenUtils.addLabel(screenPanel.gameObject, "title", textStyle, ScreenTournamentRegistration.formatLevels(tournament), UIWidget.Pivot.Top, width - titlePadding, 2, 1);
+		ScreenUtils.addAnchorWithPixelOffset(label.gameObject, content.gameObject, new Vector2(0f, -label.localSize.y / 2f), UIAnchor.Side.Bottom);
+		label = ScreenUtils.addLabelLocalized(screenPanel.gameObject, "item", titleStyle, "participants", UIWidget.Pivot.Bottom, 1);
+		ScreenUtils.addAnchor(label.gameObject, content.gameObject, Vector2.zero, UIAnchor.Side.Top);
+		label = ScreenUtils.addLabel(screenPanel.gameObject, "item", titleStyle, Localization.Get("name"), UIWidget.Pivot.TopLeft, 2);
+		ScreenUtils.addAnchorWithPixelOffset(label.gameObject, content.gameObject, new Vector2(nameOffsetX, -label.localSize.y / 2f), UIAnchor.Side.TopLeft);
+		label = ScreenUtils.addLabel(screenPanel.gameObject, "item", titleStyle, Localization.Get("level"), UIWidget.Pivot.TopRight, 2);
+		ScreenUtils.addAnchorWithPixelOffset(label.gameObject, content.gameObject, new Vector2(levelOffsetX, -label.localSize.y / 2f), UIAnchor.Side.TopLeft);
+		label = ScreenUtils.addLabel(screenPanel.gameObject, "item", titleStyle, Localization.Get("name"), UIWidget.Pivot.TopLeft, 2);
+		ScreenUtils.addAnchorWithPixelOffset(label.gameObject, content.gameObject, new Vector2(nameOffsetX + width / 2, -label.localSize.y / 2f), UIAnchor.Side.TopLeft);
+		label = ScreenUtils.addLabel(screenPanel.gameObject, "item", titleStyle, Localization.Get("level"), UIWidget.Pivot.TopRight, 2);
+		ScreenUtils.addAnchorWithPixelOffset(label.gameObject, content.gameObject, new Vector2(levelOffsetX + width / 2, -label.localSize.y / 2f), UIAnchor.Side.TopLeft);
+		GameObject delimiter = ScreenUtils.addSlicedSprite(content.gameObject, "a1_delimiter", "a1_delimiter", width, delimiterHeight, UIWidget.Pivot.Top, 2).gameObject;
+		ScreenUtils.addAnchorWithPixelOffset(delimiter, content.gameObject, new Vector2(0f, delimiterY), UIAnchor.Side.Top);
+		scrollLeft = ScreenUtils.addScrollView(screenPanel.gameObject, content.transform, new Vector4((float)(-ScreenUtils.topLeft.y - scrollOffset), 0f), 1, background.width / 2, itemHeight, 2, UIGrid.Arrangement.Horizontal, UIScrollView.Movement.Vertical, "a1_scroll", "a1_scroll-handler", UIProgressBar.FillDirection.TopToBottom, UIAnchor.Side.Left);
 		fill();
-		addButtons(uIPanel.gameObject, gSize, uISprite.gameObject, uISprite1.height);
-		WaitPanel.create(uISprite.gameObject, titleStyle, uISprite.gameObject);
+		addButtons(screenPanel.gameObject, gSize, content.gameObject, background.height);
+		WaitPanel.create(content.gameObject, titleStyle, content.gameObject);
 		WaitPanel.setVisi(false);
 	}
 
@@ -195,57 +195,57 @@ public class ScreenTournamentSurvival : ScreenParent
 
 	private void fillPlayers(ScrollView scroll, List<PacketTournamentPlayer> players)
 	{
-		int num;
+		int offsetX;
 		if (ScreenManager.Instance.gSize == GSize.G480)
 		{
-			num = ScaleUtils.scaledPosition(15);
+			offsetX = ScaleUtils.scaledPosition(15);
 		}
 		else
 		{
-			num = ScaleUtils.scaledPosition(30);
+			offsetX = ScaleUtils.scaledPosition(30);
 		}
 
-		GameObject gameObject = scroll.grid.gameObject;
+		GameObject gridGo = scroll.grid.gameObject;
 		foreach (PacketTournamentPlayer player in players)
 		{
-			PacketTournamentPlayer packetTournamentPlayer = player;
-			ImageButtonControl imageButtonControl = ScreenUtils.addImageSlicedButton(gameObject, "item", "a1_line", "a1_line-selected", (int)scroll.grid.cellWidth, (int)scroll.grid.cellHeight, null, null, UIWidget.Pivot.Center, Vector3.zero);
-			imageButtonControl.button.addScaleEvent(() => ScreenUserCharacter.showWithCheckOnSelf(packetTournamentPlayer.userId));
-			UILabel uILabel = ScreenUtils.addLabel(imageButtonControl.gameObject, "name", textStyle, player.name, UIWidget.Pivot.Left);
-			uILabel.transform.localPosition = new Vector3(-scroll.grid.cellWidth / 2f + num, 0f);
-			GameObject gameObject1 = ScreenUtils.addSprite(imageButtonControl.gameObject, "race", FormatUtils.raceMarker(packetTournamentPlayer.race), UIWidget.Pivot.Right).gameObject;
-			ScreenUtils.addAnchorWithPixelOffset(gameObject1, uILabel.gameObject, Vector2.zero, UIAnchor.Side.Left);
-			UILabel uILabel1 = ScreenUtils.addLabel(imageButtonControl.gameObject, "level", textStyle, player.level.ToString(), UIWidget.Pivot.Right);
-			uILabel1.transform.localPosition = new Vector3(scroll.grid.cellWidth / 2f - num, 0f);
+			PacketTournamentPlayer localPlayer = player;
+			ImageButtonControl imageButtonControl = ScreenUtils.addImageSlicedButton(gridGo, "item", "a1_line", "a1_line-selected", (int)scroll.grid.cellWidth, (int)scroll.grid.cellHeight, null, null, UIWidget.Pivot.Center, Vector3.zero);
+			imageButtonControl.button.addScaleEvent(() => ScreenUserCharacter.showWithCheckOnSelf(localPlayer.userId));
+			UILabel nameLabel = ScreenUtils.addLabel(imageButtonControl.gameObject, "name", textStyle, player.name, UIWidget.Pivot.Left);
+			nameLabel.transform.localPosition = new Vector3(-scroll.grid.cellWidth / 2f + offsetX, 0f);
+			GameObject raceGo = ScreenUtils.addSprite(imageButtonControl.gameObject, "race", FormatUtils.raceMarker(localPlayer.race), UIWidget.Pivot.Right).gameObject;
+			ScreenUtils.addAnchorWithPixelOffset(raceGo, nameLabel.gameObject, Vector2.zero, UIAnchor.Side.Left);
+			UILabel levelLabel = ScreenUtils.addLabel(imageButtonControl.gameObject, "level", textStyle, player.level.ToString(), UIWidget.Pivot.Right);
+			levelLabel.transform.localPosition = new Vector3(scroll.grid.cellWidth / 2f - offsetX, 0f);
 			scroll.addDragScrollView(imageButtonControl.gameObject);
 		}
 	}
 
 	private void addButtons(GameObject _parent, GSize gSize, GameObject anchor, int offset)
 	{
-		int num;
-		int num1;
+		int buttonWidth;
+		int buttonHeight;
 		if (gSize == GSize.G480)
 		{
-			num = ScaleUtils.scaledPosition(120);
-			num1 = ScaleUtils.scaledPosition(45);
+			buttonWidth = ScaleUtils.scaledPosition(120);
+			buttonHeight = ScaleUtils.scaledPosition(45);
 		}
 		else
 		{
-			num = ScaleUtils.scaledPosition(200);
-			num1 = ScaleUtils.scaledPosition(65);
+			buttonWidth = ScaleUtils.scaledPosition(200);
+			buttonHeight = ScaleUtils.scaledPosition(65);
 		}
 
-		string str = ScreenTournamentRegistration.registerString(tournament);
-		regButton = ScreenUtils.addImageSlicedButton(_parent, "item", "a1_button-scale", "a1_button-scale-selected", num, num1, buttonStyle, str, false, UIWidget.Pivot.Center, Vector3.zero);
+		string registerText = ScreenTournamentRegistration.registerString(tournament);
+		regButton = ScreenUtils.addImageSlicedButton(_parent, "item", "a1_button-scale", "a1_button-scale-selected", buttonWidth, buttonHeight, buttonStyle, registerText, false, UIWidget.Pivot.Center, Vector3.zero);
 		regButton.uisprite.depth = 1;
 		regButton.label.depth = 2;
-		ScreenUtils.addAnchorWithPixelOffset(regButton.gameObject, anchor, new Vector2(-num / 2, -2 * num1 / 3), UIAnchor.Side.BottomRight);
+		ScreenUtils.addAnchorWithPixelOffset(regButton.gameObject, anchor, new Vector2(-buttonWidth / 2, -2 * buttonHeight / 3), UIAnchor.Side.BottomRight);
 		regButton.button.addClickEvent(onRegisterClickAction);
-		refreshButton = ScreenUtils.addImageSlicedButton(_parent, "item", "a1_button-scale", "a1_button-scale-selected", num, num1, buttonStyle, "refresh", true, UIWidget.Pivot.Center, Vector3.zero);
+		refreshButton = ScreenUtils.addImageSlicedButton(_parent, "item", "a1_button-scale", "a1_button-scale-selected", buttonWidth, buttonHeight, buttonStyle, "refresh", true, UIWidget.Pivot.Center, Vector3.zero);
 		refreshButton.uisprite.depth = 1;
 		refreshButton.label.depth = 2;
-		ScreenUtils.addAnchorWithPixelOffset(refreshButton.gameObject, anchor, new Vector2(num / 2, -2 * num1 / 3), UIAnchor.Side.BottomLeft);
+		ScreenUtils.addAnchorWithPixelOffset(refreshButton.gameObject, anchor, new Vector2(buttonWidth / 2, -2 * buttonHeight / 3), UIAnchor.Side.BottomLeft);
 		refreshButton.button.addClickEvent(onRefreshClickAction);
 	}
 
