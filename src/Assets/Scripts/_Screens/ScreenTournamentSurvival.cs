@@ -121,8 +121,7 @@ public class ScreenTournamentSurvival : ScreenParent
 		{
 			UISprite moneySprite = ScreenUtils.addSprite(content.gameObject, "money", "a1_money-platinum", UIWidget.Pivot.BottomLeft);
 			moneySprite.transform.localPosition = new Vector3(-content.width / 2, content.height / 2);
-			int num8 = tournament.moneyReal;
-			moneyLabel = ScreenUtils.addLabel(content.gameObject, "money-value", buttonStyle, num8.ToString(), UIWidget.Pivot.BottomLeft);
+			moneyLabel = ScreenUtils.addLabel(content.gameObject, "money-value", buttonStyle, tournament.moneyReal.ToString(), UIWidget.Pivot.BottomLeft);
 			AnchorsUtils.anchor(moneyLabel, moneyLabel.leftAnchor, moneySprite.transform, 1f, spacing);
 			AnchorsUtils.anchor(moneyLabel, moneyLabel.bottomAnchor, moneySprite.transform, 0f, 0f);
 			AnchorsUtils.anchor(moneyLabel, moneyLabel.topAnchor, moneySprite.transform, 1f, 0f);
