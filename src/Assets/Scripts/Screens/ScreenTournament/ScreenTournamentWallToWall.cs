@@ -129,9 +129,9 @@ public class ScreenTournamentWallToWall : ScreenParent
             uilabel2.transform.localPosition = new Vector3(0f, yoffset);
         }
 
-        AnchorsUtils.unified(uisprite, uilabel2.transform, new Vector4((float)(uisprite.height / 2), (float)(-uisprite.width), (float)(-uisprite.height / 2), 0f), new Vector4(0.5f, 0f, 0.5f, 0f));
+        AnchorsUtils.unified(uisprite, uilabel2.transform, new Vector4(uisprite.height / 2, -uisprite.width, -uisprite.height / 2, 0f), new Vector4(0.5f, 0f, 0.5f, 0f));
        
-        WaitPanel.create(uipanel.gameObject, this.titleStyle, new Vector3(0f, (float)(-ScreenUtils.screenHeight / 2)));
+        WaitPanel.create(uipanel.gameObject, this.titleStyle, new Vector3(0f, -ScreenUtils.screenHeight / 2));
         WaitPanel.setVisi(false);
 
         this.scrollLeft = this.fillCommand(gSize, uipanel.gameObject, true);
@@ -139,7 +139,7 @@ public class ScreenTournamentWallToWall : ScreenParent
 
         GameObject buttonsContainer = this.addButtons(uipanel.gameObject, gSize, this.scrollRight.panel.gameObject, this.scrollLeft.panel.gameObject);
 
-        int num4 = (int)(this.scrollLeft.panel.width + this.scrollRight.panel.width - (float)numbeteween);
+        int num4 = (int)(this.scrollLeft.panel.width + this.scrollRight.panel.width - numbeteween);
         UILabel uilabel3 = ScreenUtils.addLabel(uipanel.gameObject, "title", this.textStyle, ScreenTournamentRegistration.formatLevels(this.tournament), UIWidget.Pivot.Center, num4, 2, 1);
         uilabel3.transform.localPosition = new Vector3(0f, buttonsContainer.transform.localPosition.y);
     }
@@ -212,19 +212,19 @@ public class ScreenTournamentWallToWall : ScreenParent
         AnchorsUtils.unified(uiwidget, _parent.transform, pos, anchors);
         NGUITools.AddWidgetCollider(uispriteBg.gameObject);
 
-        ScrollView scrollView = ScreenUtils.addScrollView(_parent, uispriteBg.transform, new Vector4((float)headerY, 0f), 1, uiwidget.width, itemHeight, 1, UIGrid.Arrangement.Horizontal, UIScrollView.Movement.Vertical, "a1_scroll", "a1_scroll-handler", UIProgressBar.FillDirection.TopToBottom, (UIAnchor.Side)(left ? 1 : 5));
+        ScrollView scrollView = ScreenUtils.addScrollView(_parent, uispriteBg.transform, new Vector4(headerY, 0f), 1, uiwidget.width, itemHeight, 1, UIGrid.Arrangement.Horizontal, UIScrollView.Movement.Vertical, "a1_scroll", "a1_scroll-handler", UIProgressBar.FillDirection.TopToBottom, (UIAnchor.Side)(left ? 1 : 5));
 
         UILabel uilabel = ScreenUtils.addLabel(_parent, "item", this.titleStyle, left ? Localization.Get("team_1") : Localization.Get("team_2"), UIWidget.Pivot.Bottom, 2);
         ScreenUtils.addAnchor(uilabel.gameObject, uispriteBg.gameObject, Vector2.zero, UIAnchor.Side.Top);
 
         uilabel = ScreenUtils.addLabel(_parent, "item", this.titleStyle, Localization.Get("name"), UIWidget.Pivot.TopLeft, 2);
-        ScreenUtils.addAnchorWithPixelOffset(uilabel.gameObject, uispriteBg.gameObject, new Vector2((float)offsetX, -(uilabel.localSize.y / 2f)), UIAnchor.Side.TopLeft);
+        ScreenUtils.addAnchorWithPixelOffset(uilabel.gameObject, uispriteBg.gameObject, new Vector2(offsetX, -(uilabel.localSize.y / 2f)), UIAnchor.Side.TopLeft);
 
         uilabel = ScreenUtils.addLabel(_parent, "item", this.titleStyle, Localization.Get("level"), UIWidget.Pivot.TopRight, 2);
-        ScreenUtils.addAnchorWithPixelOffset(uilabel.gameObject, uispriteBg.gameObject, new Vector2((float)offsetY, -(uilabel.localSize.y / 2f)), UIAnchor.Side.TopRight);
+        ScreenUtils.addAnchorWithPixelOffset(uilabel.gameObject, uispriteBg.gameObject, new Vector2(offsetY, -(uilabel.localSize.y / 2f)), UIAnchor.Side.TopRight);
 
         UISprite uisprite = ScreenUtils.addSlicedSprite(uispriteBg.gameObject, "a1_delimiter", "a1_delimiter", uiwidget.width, delimiterHeight, UIWidget.Pivot.Top, 2);
-        ScreenUtils.addAnchorWithPixelOffset(uisprite.gameObject, uispriteBg.gameObject, new Vector2(0f, (float)delimiterY), UIAnchor.Side.Top);
+        ScreenUtils.addAnchorWithPixelOffset(uisprite.gameObject, uispriteBg.gameObject, new Vector2(0f, delimiterY), UIAnchor.Side.Top);
 
         this.fillPlayers(scrollView, left ? this.tournament.playersL : this.tournament.playersR);
         return scrollView;
@@ -297,13 +297,13 @@ public class ScreenTournamentWallToWall : ScreenParent
         this.regButton = ScreenUtils.addImageSlicedButton(_parent, "item", "a1_button-scale", "a1_button-scale-selected", buttonwidth, buttonheight, this.buttonStyle, text, false, UIWidget.Pivot.Center, Vector3.zero);
         this.regButton.uisprite.depth = 1;
         this.regButton.label.depth = 2;
-        ScreenUtils.addAnchorWithPixelOffset(this.regButton.gameObject, anchor, new Vector2((float)(-buttonwidth / 2), (float)(-2 * buttonheight / 3)), UIAnchor.Side.BottomRight);
+        ScreenUtils.addAnchorWithPixelOffset(this.regButton.gameObject, anchor, new Vector2(-buttonwidth / 2, -2 * buttonheight / 3), UIAnchor.Side.BottomRight);
         this.regButton.button.addClickEvent(new EventDelegate.Callback(this.onRegisterClickAction));
 
         this.refreshButton = ScreenUtils.addImageSlicedButton(_parent, "item", "a1_button-scale", "a1_button-scale-selected", buttonwidth, buttonheight, this.buttonStyle, "refresh", true, UIWidget.Pivot.Center, Vector3.zero);
         this.refreshButton.uisprite.depth = 1;
         this.refreshButton.label.depth = 2;
-        ScreenUtils.addAnchorWithPixelOffset(this.refreshButton.gameObject, anchor1, new Vector2((float)(buttonwidth / 2), (float)(-2 * buttonheight / 3)), UIAnchor.Side.BottomLeft);
+        ScreenUtils.addAnchorWithPixelOffset(this.refreshButton.gameObject, anchor1, new Vector2(buttonwidth / 2, -2 * buttonheight / 3), UIAnchor.Side.BottomLeft);
         this.refreshButton.button.addClickEvent(new EventDelegate.Callback(this.onRefreshClickAction));
 
         return this.refreshButton.gameObject;
