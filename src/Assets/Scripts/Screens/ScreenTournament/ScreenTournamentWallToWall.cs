@@ -70,8 +70,8 @@ public class ScreenTournamentWallToWall : ScreenParent
     {
         var _panel = _sm._panel;
         GSize gSize = _sm.gSize;
-        UIPanel uipanel = ScreenUtils.addPanel(_panel.gameObject, "panel", -1);
-        this.panelScreen = uipanel;
+        UIPanel screenPanel = ScreenUtils.addPanel(_panel.gameObject, "panel", -1);
+        this.panelScreen = screenPanel;
        
         int yoffset;
         int numbeteween;
@@ -86,62 +86,62 @@ public class ScreenTournamentWallToWall : ScreenParent
             numbeteween = ScaleUtils.scaledPosition(400);
         }
 
-        string str = FormatUtils.localizeFormat("tournament_time", TimeConverter.fromJavaTimestamp(this.tournament.timeStart));
-        UILabel uilabel = ScreenUtils.addLabel(uipanel.gameObject, "time", this.contentStyle, str, UIWidget.Pivot.TopLeft);
-        uilabel.transform.localPosition = new Vector3(0f, yoffset);
+        string timeText = FormatUtils.localizeFormat("tournament_time", TimeConverter.fromJavaTimestamp(this.tournament.timeStart));
+        UILabel timeLabel = ScreenUtils.addLabel(screenPanel.gameObject, "time", this.contentStyle, timeText, UIWidget.Pivot.TopLeft);
+        timeLabel.transform.localPosition = new Vector3(0f, yoffset);
 
-        UISprite uisprite;
-        UILabel uilabel2;
+        UISprite moneySprite;
+        UILabel moneyLabel;
         if (this.tournament.moneyReal > 0)
         {
-            uisprite = ScreenUtils.addSprite(uipanel.gameObject, "money", "a1_money-platinum", UIWidget.Pivot.BottomLeft);
-            string text = this.tournament.moneyReal.ToString();
-            uilabel2 = ScreenUtils.addLabel(uipanel.gameObject, "money-value", this.contentStyle, text + ", ", UIWidget.Pivot.TopRight);
-            uilabel2.transform.localPosition = new Vector3(0f, yoffset);
+            moneySprite = ScreenUtils.addSprite(screenPanel.gameObject, "money", "a1_money-platinum", UIWidget.Pivot.BottomLeft);
+            string moneyText = this.tournament.moneyReal.ToString();
+            moneyLabel = ScreenUtils.addLabel(screenPanel.gameObject, "money-value", this.contentStyle, moneyText + ", ", UIWidget.Pivot.TopRight);
+            moneyLabel.transform.localPosition = new Vector3(0f, yoffset);
         }
         else
         {
-            int num;
-            int num2;
-            int num3;
-            FormatUtils.convertMoney(this.tournament.moneyGame, out num, out num2, out num3);
+            int gold;
+            int silver;
+            int bronze;
+            FormatUtils.convertMoney(this.tournament.moneyGame, out gold, out silver, out bronze);
 
             string resourceName;
-            string text2;
-            if (num > 0)
+            string moneyText;
+            if (gold > 0)
             {
                 resourceName = "a1_money-gold";
-                text2 = num.ToString();
+                moneyText = gold.ToString();
             }
-            else if (num2 > 0)
+            else if (silver > 0)
             {
                 resourceName = "a1_money-silver";
-                text2 = num2.ToString();
+                moneyText = silver.ToString();
             }
             else
             {
                 resourceName = "a1_money-bronze";
-                text2 = num3.ToString();
+                moneyText = bronze.ToString();
             }
 
-            uisprite = ScreenUtils.addSprite(uipanel.gameObject, "money", resourceName, UIWidget.Pivot.BottomLeft);
-            uilabel2 = ScreenUtils.addLabel(uipanel.gameObject, "money-value", this.contentStyle, text2 + ", ", UIWidget.Pivot.TopRight);
-            uilabel2.transform.localPosition = new Vector3(0f, yoffset);
+            moneySprite = ScreenUtils.addSprite(screenPanel.gameObject, "money", resourceName, UIWidget.Pivot.BottomLeft);
+            moneyLabel = ScreenUtils.addLabel(screenPanel.gameObject, "money-value", this.contentStyle, moneyText + ", ", UIWidget.Pivot.TopRight);
+            moneyLabel.transform.localPosition = new Vector3(0f, yoffset);
         }
 
-        AnchorsUtils.unified(uisprite, uilabel2.transform, new Vector4(uisprite.height / 2, -uisprite.width, -uisprite.height / 2, 0f), new Vector4(0.5f, 0f, 0.5f, 0f));
+        AnchorsUtils.unified(moneySprite, moneyLabel.transform, new Vector4(moneySprite.height / 2, -moneySprite.width, -moneySprite.height / 2, 0f), new Vector4(0.5f, 0f, 0.5f, 0f));
        
-        WaitPanel.create(uipanel.gameObject, this.titleStyle, new Vector3(0f, -ScreenUtils.screenHeight / 2));
+        WaitPanel.create(screenPanel.gameObject, this.titleStyle, new Vector3(0f, -ScreenUtils.screenHeight / 2));
         WaitPanel.setVisi(false);
 
-        this.scrollLeft = this.fillCommand(gSize, uipanel.gameObject, true);
-        this.scrollRight = this.fillCommand(gSize, uipanel.gameObject, false);
+        this.scrollLeft = this.fillCommand(gSize, screenPanel.gameObject, true);
+        this.scrollRight = this.fillCommand(gSize, screenPanel.gameObject, false);
 
-        GameObject buttonsContainer = this.addButtons(uipanel.gameObject, gSize, this.scrollRight.panel.gameObject, this.scrollLeft.panel.gameObject);
+        GameObject buttonsContainer = this.addButtons(screenPanel.gameObject, gSize, this.scrollRight.panel.gameObject, this.scrollLeft.panel.gameObject);
 
-        int num4 = (int)(this.scrollLeft.panel.width + this.scrollRight.panel.width - numbeteween);
-        UILabel uilabel3 = ScreenUtils.addLabel(uipanel.gameObject, "title", this.textStyle, ScreenTournamentRegistration.formatLevels(this.tournament), UIWidget.Pivot.Center, num4, 2, 1);
-        uilabel3.transform.localPosition = new Vector3(0f, buttonsContainer.transform.localPosition.y);
+        int titleWidth = (int)(this.scrollLeft.panel.width + this.scrollRight.panel.width - numbeteween);
+        UILabel titleLabel = ScreenUtils.addLabel(screenPanel.gameObject, "title", this.textStyle, ScreenTournamentRegistration.formatLevels(this.tournament), UIWidget.Pivot.Center, titleWidth, 2, 1);
+        titleLabel.transform.localPosition = new Vector3(0f, buttonsContainer.transform.localPosition.y);
     }
     
     public void refresh(PacketTournamentStateItem newTournament)
@@ -208,23 +208,23 @@ public class ScreenTournamentWallToWall : ScreenParent
         Vector4 anchors = left ? new Vector4(1f, 0f, 0f, 0.5f) : new Vector4(1f, 0.5f, 0f, 1f);
 
         UISprite uispriteBg = ScreenUtils.addSlicedSprite(_parent, left ? "bg-left" : "bg-right", "a1_bg", 2, 2, UIWidget.Pivot.Center, 1);
-        UIWidget uiwidget = uispriteBg;
-        AnchorsUtils.unified(uiwidget, _parent.transform, pos, anchors);
+        UIWidget background = uispriteBg;
+        AnchorsUtils.unified(background, _parent.transform, pos, anchors);
         NGUITools.AddWidgetCollider(uispriteBg.gameObject);
 
-        ScrollView scrollView = ScreenUtils.addScrollView(_parent, uispriteBg.transform, new Vector4(headerY, 0f), 1, uiwidget.width, itemHeight, 1, UIGrid.Arrangement.Horizontal, UIScrollView.Movement.Vertical, "a1_scroll", "a1_scroll-handler", UIProgressBar.FillDirection.TopToBottom, (UIAnchor.Side)(left ? 1 : 5));
+        ScrollView scrollView = ScreenUtils.addScrollView(_parent, uispriteBg.transform, new Vector4(headerY, 0f), 1, background.width, itemHeight, 1, UIGrid.Arrangement.Horizontal, UIScrollView.Movement.Vertical, "a1_scroll", "a1_scroll-handler", UIProgressBar.FillDirection.TopToBottom, (UIAnchor.Side)(left ? 1 : 5));
 
-        UILabel uilabel = ScreenUtils.addLabel(_parent, "item", this.titleStyle, left ? Localization.Get("team_1") : Localization.Get("team_2"), UIWidget.Pivot.Bottom, 2);
-        ScreenUtils.addAnchor(uilabel.gameObject, uispriteBg.gameObject, Vector2.zero, UIAnchor.Side.Top);
+        UILabel headerLabel = ScreenUtils.addLabel(_parent, "item", this.titleStyle, left ? Localization.Get("team_1") : Localization.Get("team_2"), UIWidget.Pivot.Bottom, 2);
+        ScreenUtils.addAnchor(headerLabel.gameObject, uispriteBg.gameObject, Vector2.zero, UIAnchor.Side.Top);
 
-        uilabel = ScreenUtils.addLabel(_parent, "item", this.titleStyle, Localization.Get("name"), UIWidget.Pivot.TopLeft, 2);
-        ScreenUtils.addAnchorWithPixelOffset(uilabel.gameObject, uispriteBg.gameObject, new Vector2(offsetX, -(uilabel.localSize.y / 2f)), UIAnchor.Side.TopLeft);
+        headerLabel = ScreenUtils.addLabel(_parent, "item", this.titleStyle, Localization.Get("name"), UIWidget.Pivot.TopLeft, 2);
+        ScreenUtils.addAnchorWithPixelOffset(headerLabel.gameObject, uispriteBg.gameObject, new Vector2(offsetX, -(headerLabel.localSize.y / 2f)), UIAnchor.Side.TopLeft);
 
-        uilabel = ScreenUtils.addLabel(_parent, "item", this.titleStyle, Localization.Get("level"), UIWidget.Pivot.TopRight, 2);
-        ScreenUtils.addAnchorWithPixelOffset(uilabel.gameObject, uispriteBg.gameObject, new Vector2(offsetY, -(uilabel.localSize.y / 2f)), UIAnchor.Side.TopRight);
+        headerLabel = ScreenUtils.addLabel(_parent, "item", this.titleStyle, Localization.Get("level"), UIWidget.Pivot.TopRight, 2);
+        ScreenUtils.addAnchorWithPixelOffset(headerLabel.gameObject, uispriteBg.gameObject, new Vector2(offsetY, -(headerLabel.localSize.y / 2f)), UIAnchor.Side.TopRight);
 
-        UISprite uisprite = ScreenUtils.addSlicedSprite(uispriteBg.gameObject, "a1_delimiter", "a1_delimiter", uiwidget.width, delimiterHeight, UIWidget.Pivot.Top, 2);
-        ScreenUtils.addAnchorWithPixelOffset(uisprite.gameObject, uispriteBg.gameObject, new Vector2(0f, delimiterY), UIAnchor.Side.Top);
+        UISprite delimiter = ScreenUtils.addSlicedSprite(uispriteBg.gameObject, "a1_delimiter", "a1_delimiter", background.width, delimiterHeight, UIWidget.Pivot.Top, 2);
+        ScreenUtils.addAnchorWithPixelOffset(delimiter.gameObject, uispriteBg.gameObject, new Vector2(0f, delimiterY), UIAnchor.Side.Top);
 
         this.fillPlayers(scrollView, left ? this.tournament.playersL : this.tournament.playersR);
         return scrollView;
@@ -247,28 +247,28 @@ public class ScreenTournamentWallToWall : ScreenParent
             offsetX = ScaleUtils.scaledPosition(30);
         }
 
-        GameObject gameObject = scroll.grid.gameObject;
+        GameObject gridGo = scroll.grid.gameObject;
         using (List<PacketTournamentPlayer>.Enumerator enumerator = players.GetEnumerator())
         {
             while (enumerator.MoveNext())
             {
                 var localPlayer = enumerator.Current;
-                ImageButtonControl imageButtonControl = ScreenUtils.addImageSlicedButton(gameObject, "item", "a1_line", "a1_line-selected", (int)scroll.grid.cellWidth, (int)scroll.grid.cellHeight, null, null, UIWidget.Pivot.Center, Vector3.zero);
+                ImageButtonControl imageButtonControl = ScreenUtils.addImageSlicedButton(gridGo, "item", "a1_line", "a1_line-selected", (int)scroll.grid.cellWidth, (int)scroll.grid.cellHeight, null, null, UIWidget.Pivot.Center, Vector3.zero);
 
                 imageButtonControl.button.addScaleEvent(delegate
                 {
                     ScreenUserCharacter.showWithCheckOnSelf(localPlayer.userId);
                 });
 
-                UILabel uilabel = ScreenUtils.addLabel(imageButtonControl.gameObject, "name", this.textStyle, localPlayer.name, UIWidget.Pivot.Left, 0);
-                uilabel.transform.localPosition = new Vector3(-scroll.grid.cellWidth / 2f + offsetX, 0f);
+                UILabel label = ScreenUtils.addLabel(imageButtonControl.gameObject, "name", this.textStyle, localPlayer.name, UIWidget.Pivot.Left, 0);
+                label.transform.localPosition = new Vector3(-scroll.grid.cellWidth / 2f + offsetX, 0f);
 
-                UISprite uisprite = ScreenUtils.addSprite(imageButtonControl.gameObject, "race", FormatUtils.raceMarker(localPlayer.race), UIWidget.Pivot.Right, 0);
-                GameObject gameObject2 = uisprite.gameObject;
-                ScreenUtils.addAnchorWithPixelOffset(gameObject2, uilabel.gameObject, Vector2.zero, UIAnchor.Side.Left);
+                UISprite raceSprite = ScreenUtils.addSprite(imageButtonControl.gameObject, "race", FormatUtils.raceMarker(localPlayer.race), UIWidget.Pivot.Right, 0);
+                GameObject raceGo = raceSprite.gameObject;
+                ScreenUtils.addAnchorWithPixelOffset(raceGo, label.gameObject, Vector2.zero, UIAnchor.Side.Left);
 
-                uilabel = ScreenUtils.addLabel(imageButtonControl.gameObject, "level", this.textStyle, localPlayer.level.ToString(), UIWidget.Pivot.Right, 0);
-                uilabel.transform.localPosition = new Vector3(scroll.grid.cellWidth / 2f - offsetX, 0f);
+                label = ScreenUtils.addLabel(imageButtonControl.gameObject, "level", this.textStyle, localPlayer.level.ToString(), UIWidget.Pivot.Right, 0);
+                label.transform.localPosition = new Vector3(scroll.grid.cellWidth / 2f - offsetX, 0f);
 
                 scroll.addDragScrollView(imageButtonControl.gameObject);
             }
@@ -293,8 +293,8 @@ public class ScreenTournamentWallToWall : ScreenParent
             buttonheight = ScaleUtils.scaledPosition(65);
         }
 
-        string text = ScreenTournamentRegistration.registerString(this.tournament);
-        this.regButton = ScreenUtils.addImageSlicedButton(_parent, "item", "a1_button-scale", "a1_button-scale-selected", buttonwidth, buttonheight, this.buttonStyle, text, false, UIWidget.Pivot.Center, Vector3.zero);
+        string registerText = ScreenTournamentRegistration.registerString(this.tournament);
+        this.regButton = ScreenUtils.addImageSlicedButton(_parent, "item", "a1_button-scale", "a1_button-scale-selected", buttonwidth, buttonheight, this.buttonStyle, registerText, false, UIWidget.Pivot.Center, Vector3.zero);
         this.regButton.uisprite.depth = 1;
         this.regButton.label.depth = 2;
         ScreenUtils.addAnchorWithPixelOffset(this.regButton.gameObject, anchor, new Vector2(-buttonwidth / 2, -2 * buttonheight / 3), UIAnchor.Side.BottomRight);
