@@ -149,16 +149,16 @@ public class ScreenClanAnother : ScreenParent {
 
 	private void setFilterActive(int cur) {
 		for (int i = 0; i < buttons.Length; i++) {
-			ImageButtonControl buttons2 = buttons[i];
+			ImageButtonControl button = buttons[i];
 			if (i == cur) {
-				var collider = buttons2.gameObject.GetComponent<BoxCollider>();
+				var collider = button.gameObject.GetComponent<BoxCollider>();
 				collider.enabled = false;
-				buttons2.uisprite.spriteName = "a1_button-scale-selected";
+				button.uisprite.spriteName = "a1_button-scale-selected";
 				continue;
 			}
-			var collider2 = buttons2.gameObject.GetComponent<BoxCollider>();
+			var collider2 = button.gameObject.GetComponent<BoxCollider>();
 			collider2.enabled = true;
-			buttons2.uisprite.spriteName = "a1_button-scale";
+			button.uisprite.spriteName = "a1_button-scale";
 		}
 	}
 
@@ -297,21 +297,21 @@ public class ScreenClanAnother : ScreenParent {
 			ClanManager.Totem t = table[i];
 			PacketThingType tp = t.type;
 			
-			int num = clan.totem - 1;
+			int totemIndex = clan.totem - 1;
 			_w = w / 10f;
 			x = _w;
-			string str;
-			if (i > num) {
-				str = "a1_clan-noactive";
+			string spriteName;
+			if (i > totemIndex) {
+				spriteName = "a1_clan-noactive";
 			}
 			else {
-				str = i == num ? "a1_clan-actual" : "a1_clan-active";
+				spriteName = i == totemIndex ? "a1_clan-actual" : "a1_clan-active";
 			}
 			
 			var _o = NGUITools.AddChild(_item);
 			_o.name = "item";
                 
-			ScreenUtils.addSlicedSprite(_o, "a1_bg", str, (int) w, _clipHeight, UIWidget.Pivot.Left);
+			ScreenUtils.addSlicedSprite(_o, "a1_bg", spriteName, (int) w, _clipHeight, UIWidget.Pivot.Left);
 
 			label = ScreenUtils.addLabel(_o, "item", style, (i + 1).ToString(), UIWidget.Pivot.Center, 1);
 			label.transform.localPosition = new Vector3(x, 0);
