@@ -56,15 +56,15 @@ public class Background : EpicMightMonoBehaviour
 			{
 				textureScale *= EMUI.Root.pixelSizeAdjustment;
 			}
-			int num = Mathf.RoundToInt((float)mainTexture.width * textureScale);
-			int num2 = Mathf.RoundToInt((float)mainTexture.height * textureScale);
-			if (texture.width != num)
+			int scaledWidth = Mathf.RoundToInt((float)mainTexture.width * textureScale);
+			int scaledHeight = Mathf.RoundToInt((float)mainTexture.height * textureScale);
+			if (texture.width != scaledWidth)
 			{
-				texture.width = num;
+				texture.width = scaledWidth;
 			}
-			if (texture.height != num2)
+			if (texture.height != scaledHeight)
 			{
-				texture.height = num2;
+				texture.height = scaledHeight;
 			}
 		}
 	}
