@@ -9,11 +9,11 @@ public class LocationBackground : EpicMightMonoBehaviour
 	private WWW www;
 	public void setTexture(string fileName)
 	{
-		string text = path + fileName;
+		string url = path + fileName;
 		while (www != null)
 		{
 		}
-		e = setTextureC(text);
+		e = setTextureC(url);
 		while (e.MoveNext())
 		{
 		}
@@ -22,8 +22,8 @@ public class LocationBackground : EpicMightMonoBehaviour
 	{
 		try
 		{
-			byte[] array = File.ReadAllBytes(fileName);
-			if (array != null && array.Length > 0)
+			byte[] bytes = File.ReadAllBytes(fileName);
+			if (bytes != null && bytes.Length > 0)
 			{
 				if ((bool)texture.mainTexture)
 				{
@@ -37,7 +37,7 @@ public class LocationBackground : EpicMightMonoBehaviour
 					}
 				}
 				texture.mainTexture = new Texture2D(1, 1);
-				((Texture2D)texture.mainTexture).LoadImage(array);
+				((Texture2D)texture.mainTexture).LoadImage(bytes);
 				if ((bool)texture.mainTexture)
 				{
 					scaleTexture();
