@@ -56,8 +56,8 @@ public class Background : EpicMightMonoBehaviour
 			{
 				textureScale *= EMUI.Root.pixelSizeAdjustment;
 			}
-			int scaledWidth = Mathf.RoundToInt((float)mainTexture.width * textureScale);
-			int scaledHeight = Mathf.RoundToInt((float)mainTexture.height * textureScale);
+			int scaledWidth = Mathf.RoundToInt(mainTexture.width * textureScale);
+			int scaledHeight = Mathf.RoundToInt(mainTexture.height * textureScale);
 			if (texture.width != scaledWidth)
 			{
 				texture.width = scaledWidth;

@@ -88,8 +88,8 @@ public class LocationBackground : EpicMightMonoBehaviour
 	private void scaleTexture()
 	{
 		float textureScale = ScreenTools.getTextureScale(texture.mainTexture.width, texture.mainTexture.height, Screen.width, Screen.height);
-		texture.width = Mathf.RoundToInt((float)texture.mainTexture.width * textureScale);
-		texture.height = Mathf.RoundToInt((float)texture.mainTexture.height * textureScale);
+		texture.width = Mathf.RoundToInt(texture.mainTexture.width * textureScale);
+		texture.height = Mathf.RoundToInt(texture.mainTexture.height * textureScale);
 	}
 	private void Awake()
 	{
