@@ -27,18 +27,18 @@ public class LocationDataControl
 	public List<GameObject> showTransitions(ScreenManager screenManager, Location locationFrom)
 	{
 		Style locationButtonStyle;
-		int num;
+		int lineWidth;
 		if (ScreenManager.Instance.gSize == GSize.G480)
 		{
 			locationButtonStyle = StyleFactory.valueOf(FontManager.Instance.a_AlternaRg.font, 14, "F2CE3D",
 				 UILabel.Effect.Outline, Color.black, Vector2.one);
-			num = ScaleUtils.scaledPosition(100);
+			lineWidth = ScaleUtils.scaledPosition(100);
 		}
 		else
 		{
 			locationButtonStyle = StyleFactory.valueOf(FontManager.Instance.a_AlternaRg.font, 18, "F2CE3D",
 			UILabel.Effect.Outline, Color.black, Vector2.one);
-			num = ScaleUtils.scaledPosition(120);
+			lineWidth = ScaleUtils.scaledPosition(120);
 		}
 		if (panels == null)
 		{
@@ -60,7 +60,7 @@ public class LocationDataControl
 		int transitionCounter = 0;
 		List<int> locationIds = Compass.Instance.getPointerIdsByType(ScreenParent.getLocationId(),
 			PacketCompassPointer.Type.LOCATION);
-		List<GameObject> list = new List<GameObject>();
+		List<GameObject> compassArrows = new List<GameObject>();
 		for (int pivotCounter = 0; pivotCounter < pivots.Length; pivotCounter++)
 		{
 			for (int locationTransitionYCounter = 0; locationTransitionYCounter < locationTransitionY.Length;
@@ -68,7 +68,7 @@ public class LocationDataControl
 			{
 				if (transitionCounter >= transitions.Count)
 				{
-					return list;
+					return compassArrows;
 				}
 				UIPanel uipanel = ScreenUtils.addPanel(panel.gameObject, "locationButton", 0);
 				uipanel.depth = 3;
@@ -86,7 +86,7 @@ public class LocationDataControl
 				}
 				ImageButton2Control imageButtonControl = ScreenUtils.addImageButton2Sprite(uipanel.gameObject,
 					 "button-location-" + locationTransitionYCounter, spriteName, "a1_arrow-selected", pivots[pivotCounter],
-					 null, locationButtonStyle, localLocationTo.Name, false, UIWidget.Pivot.Center, Vector3.zero, num,
+					 null, locationButtonStyle, localLocationTo.Name, false, UIWidget.Pivot.Center, Vector3.zero, lineWidth,
 					 pivotCounter == 1);
 				imageButtonControl.label.maxLineCount = 2;
 				imageButtonControl.panel = uipanel;
@@ -126,24 +126,24 @@ public class LocationDataControl
 				}
 				if (locationIds.Contains(localLocationTo.Id))
 				{
-					GameObject item;
+					GameObject arrow;
 					if (pivotCounter == 1)
 					{
-						item = CompassArrow.RIGHT_LOCATION.point(imageButtonControl.gameObject, imageButtonControl.sprite.gameObject);
+						arrow = CompassArrow.RIGHT_LOCATION.point(imageButtonControl.gameObject, imageButtonControl.sprite.gameObject);
 					}
 					else
 					{
-						item = CompassArrow.LEFT_LOCATION.point(imageButtonControl.gameObject, imageButtonControl.sprite.gameObject);
+						arrow = CompassArrow.LEFT_LOCATION.point(imageButtonControl.gameObject, imageButtonControl.sprite.gameObject);
 					}
-					list.Add(item);
+					compassArrows.Add(arrow);
 				}
 				transitionCounter++;
 				if (transitionCounter == transitions.Count)
 				{
-					return list;
+					return compassArrows;
 				}
 			}
 		}
-		return list;
+		return compassArrows;
 	}
 }
