@@ -111,7 +111,7 @@ public class FightControl
 		}
 
 		blowButtons = new ImageButton3Control[3];
-		float num = LocationSizeSetup.Instance.pixelSize;
+		float pixelSize = LocationSizeSetup.Instance.pixelSize;
 
 		ImageButton3Control imageButtonControl = ScreenUtils.addImageButton3Sprite(panel.gameObject,
 			 "buttonAttackTop", "a2_blow_bg_2", "a2_blow_bg_2", "a2_blow_upward",
@@ -119,7 +119,7 @@ public class FightControl
 
 		imageButtonControl.fixColliderBySprite2();
 		ScreenUtils.setPosition(imageButtonControl.gameObject, UIWidget.Pivot.Right,
-			 new Vector3(sideX, -sideY, 0f) * num);
+			 new Vector3(sideX, -sideY, 0f) * pixelSize);
 
 		imageButtonControl.button.addClickEvent(delegate()
 		{
@@ -132,7 +132,7 @@ public class FightControl
 			 Vector3.zero, "a2_select_round", selectOffset);
 
 		ScreenUtils.setPosition(imageButtonControl.gameObject, UIWidget.Pivot.Right,
-			 new Vector3(centerX, 0f, 0f) * num);
+			 new Vector3(centerX, 0f, 0f) * pixelSize);
 		imageButtonControl.fixColliderBySprite2();
 		imageButtonControl.button.addClickEvent(delegate()
 		{
@@ -146,7 +146,7 @@ public class FightControl
 			 Vector3.zero, "a2_select_round", selectOffset);
 
 		ScreenUtils.setPosition(imageButtonControl.gameObject, UIWidget.Pivot.Right,
-			 new Vector3(sideX, sideY, 0f) * num);
+			 new Vector3(sideX, sideY, 0f) * pixelSize);
 
 		imageButtonControl.fixColliderBySprite2();
 		imageButtonControl.button.addClickEvent(delegate()
