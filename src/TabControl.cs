@@ -10,10 +10,10 @@ public class TabControl
 
 	public void disableFull(Color color, float alpha)
 	{
-		UIButtonScale component = this.gameObject.GetComponent<UIButtonScale>();
-		if (component != null)
+		UIButtonScale buttonScale = this.gameObject.GetComponent<UIButtonScale>();
+		if (buttonScale != null)
 		{
-			component.enabled = false;
+			buttonScale.enabled = false;
 		}
 		this.sprite.color = color;
 		this.sprite.alpha = alpha;
@@ -29,10 +29,10 @@ public class TabControl
 
 	public void enable()
 	{
-		UIButtonScale component = this.gameObject.GetComponent<UIButtonScale>();
-		if (component != null)
+		UIButtonScale buttonScale = this.gameObject.GetComponent<UIButtonScale>();
+		if (buttonScale != null)
 		{
-			component.enabled = true;
+			buttonScale.enabled = true;
 		}
 		this.sprite.color = Color.white;
 		this.sprite.alpha = 1f;
