@@ -27,11 +27,11 @@ public class ScrollView
 	{
 		grid.gameObject.AddComponent<UIDragScrollView>();
 		NGUITools.AddWidgetCollider(grid.gameObject);
-		BoxCollider component = grid.gameObject.GetComponent<BoxCollider>();
-		Vector3 size = component.size;
-		component.size = new Vector3(grid.cellWidth, size.y, size.z);
-		Vector3 center = component.center;
-		component.center = new Vector3(grid.cellWidth / 2f, center.y, center.z);
+		BoxCollider boxCollider = grid.gameObject.GetComponent<BoxCollider>();
+		Vector3 size = boxCollider.size;
+		boxCollider.size = new Vector3(grid.cellWidth, size.y, size.z);
+		Vector3 center = boxCollider.center;
+		boxCollider.center = new Vector3(grid.cellWidth / 2f, center.y, center.z);
 	}
 
 
