@@ -39,8 +39,8 @@ public class MessageWindow : EpicMightMonoBehaviour
 	}
 	private static void setButtonCaption(GameObject button, string caption)
 	{
-		UILocalize component = button.transform.Find("Label").GetComponent<UILocalize>();
-		component.key = caption;
+		UILocalize localize = button.transform.Find("Label").GetComponent<UILocalize>();
+		localize.key = caption;
 	}
 	public void setMessage(string message)
 	{
@@ -63,23 +63,23 @@ public class MessageWindow : EpicMightMonoBehaviour
 	}
 	public static void create(string message, string okCaption, string cancelCaption, EventDelegate.Callback onOkClick, EventDelegate.Callback onCancelClick)
 	{
-		GameObject original = Resources.Load<GameObject>("Prefabs/UI/MessageWindow");
-		GameObject gameObject = find<UIAnchor>("WindowPanel/AnchorTop").gameObject;
-		GameObject obj = NGUITools.AddChild(gameObject, original);
-		obj.name = "MessageWindow";
-		MessageWindow component = obj.GetComponent<MessageWindow>();
-		component.setMessage(message);
-		component.setOkButtonCaption(okCaption);
-		component.setCancelButtonCaption(cancelCaption);
-		component.setOkButtonOnClick(onOkClick);
-		component.setCancelButtonOnClick(onCancelClick);
+		GameObject prefab = Resources.Load<GameObject>("Prefabs/UI/MessageWindow");
+		GameObject anchorTop = find<UIAnchor>("WindowPanel/AnchorTop").gameObject;
+		GameObject windowGo = NGUITools.AddChild(anchorTop, prefab);
+		windowGo.name = "MessageWindow";
+		MessageWindow window = windowGo.GetComponent<MessageWindow>();
+		window.setMessage(message);
+		window.setOkButtonCaption(okCaption);
+		window.setCancelButtonCaption(cancelCaption);
+		window.setOkButtonOnClick(onOkClick);
+		window.setCancelButtonOnClick(onCancelClick);
 	}
 	public static void destroy()
 	{
-		UnityEngine.Object @object = GameObject.Find("MessageWindow");
-		if (@object != null)
+		UnityEngine.Object window = GameObject.Find("MessageWindow");
+		if (window != null)
 		{
-			NGUITools.Destroy(@object);
+			NGUITools.Destroy(window);
 		}
 	}
 }
