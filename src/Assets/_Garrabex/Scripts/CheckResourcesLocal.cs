@@ -113,14 +113,14 @@ public class CheckResourcesLocal : MonoBehaviour
         if (Application.platform == RuntimePlatform.Android) 
         {
             // расширения файлов в obb
-            int num = 0;
+            int versionCode = 0;
             String packageName;
             using (AndroidJavaClass cls_UnityPlayer = new AndroidJavaClass("com.unity3d.player.UnityPlayer")) {
                 AndroidJavaObject obj_Activity = cls_UnityPlayer.GetStatic<AndroidJavaObject>("currentActivity");
                 packageName = obj_Activity.Call<String>("getPackageName");
                 AndroidJavaObject obj_PackageManager = obj_Activity.Call<AndroidJavaObject>("getPackageManager");
                 AndroidJavaObject obj_PackageInfo = obj_PackageManager.Call<AndroidJavaObject>("getPackageInfo", packageName, 0);
-                num = obj_PackageInfo.Get<int>("versionCode");
+                versionCode = obj_PackageInfo.Get<int>("versionCode");
             }
             String obbFolderPath;
             using (AndroidJavaClass cls_File = new AndroidJavaClass("android.os.Environment"))
@@ -132,9 +132,9 @@ public class CheckResourcesLocal : MonoBehaviour
             String expansionFilename;
             for (int i = 0; i < 30; i++)
             {
-                num = i;
+                versionCode = i;
 
-                expansionFilename = string.Format("{0}/main.{1}.{2}.obb", obbFolderPath, num, packageName);
+                expansionFilename = string.Format("{0}/main.{1}.{2}.obb", obbFolderPath, versionCode, packageName);
                 try {
                     File.Delete(expansionFilename);
                 } catch (Exception exc) {
