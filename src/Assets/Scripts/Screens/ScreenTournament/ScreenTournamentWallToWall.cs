@@ -212,7 +212,7 @@ public class ScreenTournamentWallToWall : ScreenParent
         AnchorsUtils.unified(background, _parent.transform, pos, anchors);
         NGUITools.AddWidgetCollider(uispriteBg.gameObject);
 
-        ScrollView scrollView = ScreenUtils.addScrollView(_parent, uispriteBg.transform, new Vector4(headerY, 0f), 1, background.width, itemHeight, 1, UIGrid.Arrangement.Horizontal, UIScrollView.Movement.Vertical, "a1_scroll", "a1_scroll-handler", UIProgressBar.FillDirection.TopToBottom, (UIAnchor.Side)(left ? 1 : 5));
+        ScrollView scrollView = ScreenUtils.addScrollView(_parent, uispriteBg.transform, new Vector4(headerY, 0f), 1, background.width, itemHeight, 1, UIGrid.Arrangement.Horizontal, UIScrollView.Movement.Vertical, "a1_scroll", "a1_scroll-handler", UIProgressBar.FillDirection.TopToBottom, left ? UIAnchor.Side.Left : UIAnchor.Side.Right);
 
         UILabel headerLabel = ScreenUtils.addLabel(_parent, "item", this.titleStyle, left ? Localization.Get("team_1") : Localization.Get("team_2"), UIWidget.Pivot.Bottom, 2);
         ScreenUtils.addAnchor(headerLabel.gameObject, uispriteBg.gameObject, Vector2.zero, UIAnchor.Side.Top);
